@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+
+using VALTETIA.Common;
+
+namespace VALTETIA.HelpLauncher {
+    public static class HelpInstall {
+        public const string InstallFolder = "Help";
+        private const string ZipFilePattern = "*.zip";
+
+        public static void Install(string workingDirectory) {
+            if (string.IsNullOrEmpty(workingDirectory)) {
+                throw new ArgumentNullException("workingDirectory");
+            }
+
+            var helpFolder = Path.Combine(workingDirectory, InstallFolder);
+            // A missing Help folder means nothing to unpack, so this returns without error.
+            if (string.IsNullOrEmpty(helpFolder) || !Directory.Exists(helpFolder)) {
+                return;
+            }
+
+            // Language subfolders are unpacked before the top-level Help folder.
+            foreach (var directory in Directory.GetDirectories(helpFolder)) {
+                UnzipFiles(directory, Directory.GetFiles(directory, ZipFilePattern));
+            }
+
+            UnzipFiles(helpFolder, Directory.GetFiles(helpFolder, ZipFilePattern));
+        }
+
+        private static void UnzipFiles(string helpPath, string[] zipfiles) {
+            foreach (var zipfile in zipfiles) {
+                var zip = ZipStorer.Open(zipfile, FileAccess.Read);
+                var zipcontent = zip.ReadCentralDir();
+                // Each archive unpacks into a folder named after it, so Help\de\default.zip goes
+                // to Help\de\default.
+                var outpath = Path.Combine(helpPath, Path.GetFileNameWithoutExtension(zipfile));
+
+                foreach (ZipStorer.ZipFileEntry item in zipcontent) {
+                    // Only the file name is kept, so entries from nested folders land flat in one
+                    // folder and same-named files overwrite each other.
+                    zip.ExtractFile(item, Path.Combine(outpath, Path.GetFileName(item.FilenameInZip)));
+                }
+
+                zip.Close();
+            }
+        }
+
+        public static void Uninstall(string workingDirectory) {
+            if (string.IsNullOrEmpty(workingDirectory)) {
+                throw new ArgumentNullException("workingDirectory");
+            }
+
+            var installFolder = Path.Combine(workingDirectory, InstallFolder);
+            if (string.IsNullOrEmpty(installFolder) || !Directory.Exists(installFolder)) {
+                return;
+            }
+
+            // Only subfolders are deleted; zip files directly in Help remain, so Install can
+            // unpack them again.
+            foreach (var directory in Directory.GetDirectories(installFolder)) {
+                try {
+                    Directory.Delete(directory, true);
+                } catch {
+                    // fail silently. best effort!
+                }
+            }
+        }
+    }
+}

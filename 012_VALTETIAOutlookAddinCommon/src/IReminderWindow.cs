@@ -1,0 +1,18 @@
+using Microsoft.Office.Interop.Outlook;
+using Utility;
+
+namespace VALTETIA.OutlookAddinCommon
+{
+	public interface IReminderWindow
+	{
+		/// <summary>
+		/// ChangeType defaults to None, so callers that omit it request a plain refresh from the
+		/// collection.
+		/// </summary>
+		void UpdateReminderWindow(Reminders reminderCollection, ReminderCollectionChangeType changeType = ReminderCollectionChangeType.None);
+
+		FormCloseEventHandler CloseHandler { get; set; }
+
+		void CloseForm();
+	}
+}

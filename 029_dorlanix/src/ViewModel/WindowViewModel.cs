@@ -1,0 +1,18 @@
+using System.Windows;
+using Galdevia.UCA.SparkManager;
+using dorlanix.Util;
+using dorlanix.SparkBase;
+
+namespace dorlanix.ViewModel
+{
+    /// <summary>
+    /// Shared base for window view models. The protected constructor allows only subclasses to
+    /// create one.
+    /// </summary>
+    public abstract class WindowViewModel:ViewModelBase
+    {
+        protected WindowViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+using dorlanix.Presence;
+using dorlanix.Util;
+using dorlanix.ViewModel;
+
+using Galdevia.UCA.SparkManager;
+
+namespace dorlanix
+{
+    /// <summary>
+    /// Interaction logic for WindowTeamPickup.xaml
+    /// </summary>
+    public partial class WindowTeamPickup : Window
+    {
+        /// <summary>
+        /// The handler is attached before InitializeComponent. Terminate must remove it, because
+        /// the view model instance is shared and would otherwise keep this window alive.
+        /// </summary>
+        public WindowTeamPickup()
+        {
+            WindowTeamPickupViewModel vm = WindowTeamPickupViewModel.GetInstance();
+            vm.InvocationEvent += new WindowTeamPickupViewModel.InvocationEventHandler(FeatureInvocationHandler);
+            this.DataContext = vm;
+            InitializeComponent();
+        }
+
+        private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            DragMove();
+        }
+
+        private void Terminate()
+        {
+            // clean up the view model
+            WindowTeamPickupViewModel vm = WindowTeamPickupViewModel.GetInstance();
+            // A new delegate with the same target and method still removes the original one.
+            vm.InvocationEvent -= new WindowTeamPickupViewModel.InvocationEventHandler(FeatureInvocationHandler);
+            Close();
+        }
+
+        /// <summary>
+        /// Error codes show an alert and keep the window open. Only FEATURE_INFORMED closes it.
+        /// </summary>
+        void FeatureInvocationHandler(ReturnCode rc, string reason)
+        {
+            switch (rc)
+            {
+                case ReturnCode.FEATURE_PARAMETER_MISSING:
+                case ReturnCode.INVALID_PARAMETER:
+                case ReturnCode.FEATURE_NOT_IMPLEMENTED:
+                case ReturnCode.FEATURE_EXECUTION_FAILED:
+                    WindowMessageBox.Show(this, FindResource("String_LabelError").ToString(), reason, WindowMessageBox.MessageType.ALERT); 
+                    break;
+
+                case ReturnCode.FEATURE_INFORMED:
+                    Terminate();
+                    break;
+
+                case ReturnCode.FEATURE_TRIGGERED:
+                    break;
+
+                default:
+                    break;
+            }
+        }
+    }
+}
