@@ -210,7 +210,7 @@ namespace MessengerAPILib
         [MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.Struct)]
         [DispId(1610940416)]
-        object StartConversation([In][ComAliasName("MessengerAPILib.ConversationType")] ConversationType ConversationType, [In][Optional][MarshalAs(UnmanagedType.Struct)] object participants, [In][Optional][MarshalAs(UnmanagedType.Struct)] object contextualData, [In][Optional][MarshalAs(UnmanagedType.Struct)] object subject, [In][Optional][MarshalAs(UnmanagedType.Struct)] object conversationIndex, [In][Optional][MarshalAs(UnmanagedType.Struct)] object conversationData);
+        object StartConversation([In][ComAliasName("MessengerAPILib.ConversationType")] CONVERSATION_TYPE ConversationType, [In][Optional][MarshalAs(UnmanagedType.Struct)] object participants, [In][Optional][MarshalAs(UnmanagedType.Struct)] object contextualData, [In][Optional][MarshalAs(UnmanagedType.Struct)] object subject, [In][Optional][MarshalAs(UnmanagedType.Struct)] object conversationIndex, [In][Optional][MarshalAs(UnmanagedType.Struct)] object conversationData);
 
         [MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.BStr)]

@@ -291,7 +291,7 @@ namespace MessengerAPILib
         /// <returns>Returns a string containing the Contact ID that should be used to resolve the contact</returns>
         [DispId(0x60020000)]
         [return: MarshalAs(UnmanagedType.BStr)]
-        string ResolveContact([In, ComAliasName("MessengerAPILib.ADDRESS_TYPE")] ADDRESS_TYPE AddressType, [In, ComAliasName("MessengerAPILib.CONTACT_RESOLUTION_TYPE")] CONTACT_RESOLUTION_TYPE ResolutionType, [In, MarshalAs(UnmanagedType.BStr)] string bstrAddress);
+        string ResolveContact([In, ComAliasName("MessengerAPILib.ADDRESS_TYPE")] ADDRESS_TYPE AddressType, [In, ComAliasName("MessengerAPILib.CONTACT_RESOLUTION_TYPE")] CONTACT_SEARCH_ATTRIBUTE ResolutionType, [In, MarshalAs(UnmanagedType.BStr)] string bstrAddress);
     }
 
     /// <summary>

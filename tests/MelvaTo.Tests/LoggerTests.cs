@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using MelvaTo;
+using Xunit;
+
+namespace MelvaTo.Tests
+{
+    public enum TestLogCat { General, Media }
+
+    public class LoggerTests
+    {
+        [Fact]
+        public void WritesEntriesAtOrAboveTheSelectedLevelOnly()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "melvato-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var file = Logger<TestLogCat>.LogFileInstance;
+            file.WriteStyle = etLogWriteStyle.OverwritePreviousFile;
+            file.FilePrefix = "test";
+            file.FilePath = dir;
+            file.LogLevel = LEVEL.NOTICE;
+            Logger<TestLogCat>.SelectedLogCategories = null;
+            Logger<TestLogCat>.SelectedLogCategories.Add(TestLogCat.General);
+            Assert.True(Logger<TestLogCat>.Initialize());
+
+            var log = new Logger<TestLogCat>(TestLogCat.General);
+            log.LogNotice("notice {0}", 1);
+            log.LogWarn("warn {0}", 2);
+            log.LogDebug("debug {0}", 3);
+            log.LogNotice(TestLogCat.Media, "unselected notice");
+            log.LogError(TestLogCat.Media, "unselected error");
+            Logger<TestLogCat>.Terminate();
+
+            string text = File.ReadAllText(file.CurrentFileName);
+            Assert.Contains("NOTICE General", text);
+            Assert.Contains("notice 1", text);
+            Assert.Contains("warn 2", text);
+            Assert.DoesNotContain("debug 3", text);
+            Assert.DoesNotContain("unselected notice", text);
+            Assert.Contains("unselected error", text);
+        }
+    }
+}
