@@ -251,6 +251,7 @@ namespace sydelor
                     {
                         case MessageBoxResult.Yes:
                             viewModel.SaveFile();
+                            viewModel.OpenFile();
                             break;
                         case MessageBoxResult.No:
                             viewModel.OpenFile();

@@ -18,6 +18,14 @@ namespace sydelor.ViewModel
         }
 
         /// <summary>
+        /// Reads and writes through the given document instead of the file dialogs.
+        /// </summary>
+        public UserControlCustomizeViewModel(IConfigDoc configDoc)
+        {
+            this.configDoc = configDoc;
+        }
+
+        /// <summary>
         /// Name passed to the config loader and saver for both reading and writing this document.
         /// </summary>
         private const string fileName = "customize"; //Document name.
@@ -474,7 +482,7 @@ namespace sydelor.ViewModel
         /// </summary>
         public override void OpenFile()
         {
-            var document = (dorlanix.Config.Customize)this.configDoc.Load(typeof(dorlanix.Config.Customize), fileName);
+            var document = (dorlanix.Config.Customize)this.configDoc.Load(typeof(dorlanix.Config.Customize), fileName, null);
             // A null result from the loader leaves every setting untouched and the loaded flag
             // false.
             if (document == null)
@@ -785,7 +793,7 @@ namespace sydelor.ViewModel
             {
                 document.IMPresence = imPresence;
             }
-            this.configDoc.Save(document, typeof(dorlanix.Config.Customize), fileName);
+            this.configDoc.Save(document, typeof(dorlanix.Config.Customize), fileName, null);
             // Cleared after saving so AllowSave falls back to reflecting only the values that are
             // set.
             this.isCustomezeLoaded = false;

@@ -20,6 +20,17 @@ namespace sydelor.ViewModel
         private int selectedIndex = -1;
         private IConfigDoc configDoc = new ConfigDoc();
 
+        public UserControlDialingRulesViewModel()
+        { }
+
+        /// <summary>
+        /// Reads and writes through the given document instead of the file dialogs.
+        /// </summary>
+        public UserControlDialingRulesViewModel(IConfigDoc configDoc)
+        {
+            this.configDoc = configDoc;
+        }
+
         public ObservableCollection<WindowDialingRulesPatternViewModel> Rules
         {
             get { return rules; }

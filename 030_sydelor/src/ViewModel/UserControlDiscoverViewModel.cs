@@ -28,6 +28,17 @@ namespace sydelor.ViewModel
         private string serverFile = string.Empty;
         private IConfigDoc configDoc = new ConfigDoc();
 
+        public UserControlDiscoverViewModel()
+        { }
+
+        /// <summary>
+        /// Reads and writes through the given document instead of the file dialogs.
+        /// </summary>
+        public UserControlDiscoverViewModel(IConfigDoc configDoc)
+        {
+            this.configDoc = configDoc;
+        }
+
         /// <summary>
         /// A null AutoRun means "not configured", which is different from false.
         /// </summary>
@@ -234,9 +245,10 @@ namespace sydelor.ViewModel
                         IsAM = null;
                     }
                     else
-                        if (datetime.Hour > 12)
+                        if (datetime.Hour >= 12)
                         {
-                            Hour = datetime.Hour - 12;
+                            // Noon stays 12 PM; saving keeps a PM 12 as hour 12.
+                            Hour = datetime.Hour == 12 ? 12 : datetime.Hour - 12;
                             IsAM = true;
                         }
                         else

@@ -22,6 +22,14 @@ namespace sydelor.ViewModel
         { }
 
         /// <summary>
+        /// Reads and writes through the given document instead of the file dialogs.
+        /// </summary>
+        public UserControlFeaturesViewModel(Config.IConfigDoc configDoc)
+        {
+            this.configDoc = configDoc;
+        }
+
+        /// <summary>
         /// Each setter also raises "AllowSave", because AllowSave depends on whether any of the
         /// main settings is non-null.
         /// </summary>

@@ -8,6 +8,17 @@ namespace sydelor.ViewModel
     {
         private Config.IConfigDoc configDoc = new Config.ConfigDoc();
 
+        public UserControlLoginViewModel()
+        { }
+
+        /// <summary>
+        /// Reads and writes through the given document instead of the file dialogs.
+        /// </summary>
+        public UserControlLoginViewModel(Config.IConfigDoc configDoc)
+        {
+            this.configDoc = configDoc;
+        }
+
         private const string fileName = "login";
         private bool? allowAutoLogin = null;
         private bool? rememberLoginCredentials = null;
