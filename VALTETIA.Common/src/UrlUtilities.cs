@@ -1,0 +1,9 @@
+namespace VALTETIA.Common
+{
+    /// <summary>
+    /// URL helpers handed to the service installer.
+    /// </summary>
+    public class UrlUtilities
+    {
+    }
+}
