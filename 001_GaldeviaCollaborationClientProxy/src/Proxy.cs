@@ -26,8 +26,8 @@ namespace Galdevia.Collaboration.ClientProxy
         static Proxy()
         {
             // WCFServerURLFormat is used as a format string whose {0} takes the service port;
-            // "/ws" is appended before formatting.
-            CollaborationHost = ApplicationConfigurationManager.Instance.WCFServerURLFormat + "/ws";
+            // "/ws/" is appended before formatting, the address the server gives its SOAP endpoint.
+            CollaborationHost = ApplicationConfigurationManager.Instance.WCFServerURLFormat + "/ws/";
             logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
             var host = string.Format(CollaborationHost, ApplicationConfigurationManager.Instance.Configuration.ServicePort);
@@ -58,7 +58,7 @@ namespace Galdevia.Collaboration.ClientProxy
         /// Gets or sets the collaboration proxy.
         /// </summary>
         /// <value>The collaboration proxy.</value>
-        private static Collaboration CollaborationProxy
+        private static CollaborationProxy.Collaboration CollaborationProxy
         {
             get;
             set;

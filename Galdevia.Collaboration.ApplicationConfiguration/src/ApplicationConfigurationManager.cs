@@ -8,10 +8,10 @@ namespace Galdevia.Collaboration.ApplicationConfiguration
 {
     /// <summary>
     /// Reads the application settings and keeps the service's port. The settings come from
-    /// ApplicationConfiguration.xml beside this assembly. The service listens on the configured
-    /// ServicePort, or on a free port of the range that starts there, and records that port with
-    /// UpdateHttpServerPort for the current user; every client of that user then reads it as
-    /// Configuration.ServicePort, so the server's address and the clients' agree.
+    /// ApplicationConfiguration.xml beside this assembly's installed file. The service listens on
+    /// the configured ServicePort, or on a free port of the range that starts there, and records
+    /// that port with UpdateHttpServerPort for the current user; every client of that user then
+    /// reads it as Configuration.ServicePort, so the server's address and the clients' agree.
     /// </summary>
     public sealed class ApplicationConfigurationManager
     {
@@ -33,7 +33,9 @@ namespace Galdevia.Collaboration.ApplicationConfiguration
 
         private ApplicationConfigurationManager()
         {
-            string path = Path.Combine(Path.GetDirectoryName(typeof(ApplicationConfigurationManager).Assembly.Location), ConfigurationFileName);
+            // CodeBase is where the assembly was installed, also when the host runs a shadow copy.
+            string directory = Path.GetDirectoryName(new Uri(typeof(ApplicationConfigurationManager).Assembly.CodeBase).LocalPath);
+            string path = Path.Combine(directory, ConfigurationFileName);
             using (var stream = File.OpenRead(path))
             {
                 Configuration = (Configuration)new XmlSerializer(typeof(Configuration)).Deserialize(stream);
