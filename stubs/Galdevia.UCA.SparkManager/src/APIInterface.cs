@@ -1,0 +1,1229 @@
+// Stand-in for the telephony engine (Galdevia.UCA.SparkManager.APIInterface). The real engine is a
+// native program that talks to phone servers and audio/video devices over a local XML port; none
+// of that is here. Each request is answered with the responses and events the client waits for,
+// built from the request's own values and from what earlier requests left (the account logged in,
+// the calls and conferences made, the contacts and groups added). The answers are raised on one
+// background thread, in order, as the engine's port reader does.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+
+namespace Galdevia.UCA.SparkManager
+{
+    public class APIInterface : IEngine
+    {
+        private readonly BlockingCollection<object> outgoing = new BlockingCollection<object>();
+        private readonly object stateLock = new object();
+        private readonly Dictionary<int, CallSessionInformation> sessions = new Dictionary<int, CallSessionInformation>();
+        private readonly Dictionary<int, List<int>> conferences = new Dictionary<int, List<int>>();
+        private readonly List<Contact> contacts = new List<Contact>();
+        private readonly List<ContactsGroup> groups = new List<ContactsGroup>();
+        private readonly List<UserAddress> userAddresses = new List<UserAddress>();
+        private readonly List<CallHistoryData> callHistory = new List<CallHistoryData>();
+        private readonly List<LoggerSettings> registeredLoggers = new List<LoggerSettings>();
+        private SearchDirectory searchDirectory;
+        private int nextId = 1;
+        private int nextRequestId = 1;
+        private string account;
+        private bool registered;
+        private bool audioMuted;
+        private Thread dispatcher;
+
+        public event EventHandler<ReceivedEventArgs> MessageReceived;
+        public event EventHandler<ConnectionClosedEventArgs> ConnectionClosed;
+
+        public string Address
+        {
+            get { return "127.0.0.1"; }
+        }
+
+        public bool Connected { get; private set; }
+
+        public int Port { get; set; }
+
+        public void InitializeLogging(string componentName, string filePrefix, string filePath, string backupPath, Galdevia.UCA.Logger.LEVEL level, string[] categories)
+        {
+            APILogger.LogFileInstance.ComponentTitle = componentName;
+            APILogger.LogFileInstance.FilePrefix = filePrefix;
+            APILogger.LogFileInstance.FilePath = filePath;
+            APILogger.LogFileInstance.BackupPath = backupPath;
+            APILogger.LogFileInstance.LogLevel = (MelvaTo.LEVEL)level;
+            APILogger.SelectedLogCategories = categories
+                .Where(c => Enum.IsDefined(typeof(etSparkManagerLogCat), c))
+                .Select(c => (etSparkManagerLogCat)Enum.Parse(typeof(etSparkManagerLogCat), c)).ToList();
+            APILogger.Initialize();
+        }
+
+        /// <summary>
+        /// Connects to the engine: the client's application registration is accepted.
+        /// </summary>
+        public void Start(SparkConfigurationArgs args, RegisterApplicationRequest request)
+        {
+            Port = args.Port;
+            Connected = true;
+            if (dispatcher == null)
+            {
+                dispatcher = new Thread(Dispatch) { IsBackground = true, Name = "SparkManager messages" };
+                dispatcher.Start();
+            }
+            Post(new RegisterApplicationResponse { statusCode = ReturnCode.SUCCESS, reason = request.applicationName });
+        }
+
+        public void Stop()
+        {
+            Connected = false;
+            Post(new ShutdownStartedEvent());
+            ConnectionClosed?.Invoke(this, new ConnectionClosedEventArgs());
+        }
+
+        /// <summary>
+        /// Messages the client builds itself. Requests are answered like the matching RequestXxx
+        /// call; a response from the client (to a request the engine sent) closes that exchange.
+        /// </summary>
+        public void SendMessage(object msg)
+        {
+            if (msg is CreateSessionRequest create)
+            {
+                CreateAudioSession(create.remoteAddress, new CreateSessionParameters { targetId = create.targetId });
+            }
+            else if (msg is VerifyCertRequest verify)
+            {
+                Post(new VerifyCertResponse { statusCode = ReturnCode.SUCCESS, thumbprint = verify.thumbprint });
+            }
+            else if (msg is SessionMediaActionRequest action)
+            {
+                switch (action.action)
+                {
+                    case MediaAction.TYPE.PAUSE: PauseVideo(action.connectionId, action.conferenceId, -1); break;
+                    case MediaAction.TYPE.RESUME: ResumeVideo(action.connectionId, action.conferenceId, -1); break;
+                    case MediaAction.TYPE.STOP: StopVideo(action.connectionId, action.conferenceId, -1); break;
+                }
+            }
+            else if (msg is GetVideoCameraInfoRequest)
+            {
+                RequestGetVideoCameraInfo();
+            }
+        }
+
+        #region start-up and logging
+
+        public void RequestStartupStatus()
+        {
+            Post(new StartupStatusResponse { isReady = Connected });
+        }
+
+        public void RequestEndpointInfo()
+        {
+            lock (stateLock)
+            {
+                Post(new GetEndpointInfoResponse
+                {
+                    statusCode = ReturnCode.SUCCESS,
+                    data = new EndpointInfo
+                    {
+                        registered = registered,
+                        phoneName = account,
+                        serverAddress = Configuration.Instance.SipProxyServerList,
+                        softwareVersion = typeof(APIInterface).Assembly.GetName().Version.ToString()
+                    }
+                });
+            }
+        }
+
+        public void RequestRegisterLogger(LoggerSettings settings)
+        {
+            lock (stateLock)
+            {
+                registeredLoggers.RemoveAll(l => l.componentName == settings.componentName);
+                registeredLoggers.Add(settings);
+            }
+            Post(new RegisterLoggerResponse { statusCode = ReturnCode.SUCCESS, reason = settings.componentName });
+        }
+
+        public void RequestGetLoggerSettings()
+        {
+            lock (stateLock)
+            {
+                List<LoggerSettings> all = new List<LoggerSettings> { APILogger.LoggerInstance.GetLogSettings() };
+                all.AddRange(registeredLoggers);
+                Post(new GetLoggerSettingsResponse { statusCode = ReturnCode.SUCCESS, loggerSettings = all.ToArray() });
+            }
+        }
+
+        /// <summary>
+        /// The engine's own entry is applied here; the entries of the registered client components
+        /// are handed back to the client to apply.
+        /// </summary>
+        public void RequestSetLoggerSettings(LoggerSettings[] settings)
+        {
+            APILogger.LoggerInstance.ProcessLogSettings(settings);
+            LoggerSettings[] forClients;
+            lock (stateLock)
+            {
+                forClients = settings.Where(s => registeredLoggers.Any(l => l.componentName == s.componentName)).ToArray();
+                foreach (LoggerSettings s in forClients)
+                {
+                    registeredLoggers.RemoveAll(l => l.componentName == s.componentName);
+                    registeredLoggers.Add(s);
+                }
+            }
+            Post(new SetLoggerSettingsResponse { statusCode = ReturnCode.SUCCESS });
+            if (forClients.Length > 0)
+            {
+                Post(new SetLoggerComponentSettingsRequest { clientId = 0, requestId = NextRequestId(), loggerSettings = forClients });
+            }
+        }
+
+        #endregion
+
+        #region registration
+
+        /// <summary>
+        /// Registers the account given. With no phone server to ask, an empty account or password
+        /// is refused as invalid credentials and any other is accepted.
+        /// </summary>
+        public void RequestLogin(string user, string password, bool forced, int? networkRegion)
+        {
+            Post(new LoginResponse { statusCode = ReturnCode.SUCCESS, reason = user });
+            Post(new LoginStartedEvent());
+            bool accepted = !string.IsNullOrEmpty(user) && !string.IsNullOrEmpty(password);
+            lock (stateLock)
+            {
+                registered = accepted;
+                account = accepted ? user : null;
+            }
+            Post(new LoginStatusEvent { registered = accepted, inactive = false, statusCode = accepted ? ReturnCode.SUCCESS : ReturnCode.INVALID_CREDENTIALS });
+        }
+
+        public void RequestLogoff(bool unregister, bool forced)
+        {
+            Post(new LogoffResponse { statusCode = ReturnCode.SUCCESS });
+            Post(new LogoffStartedEvent());
+            lock (stateLock)
+            {
+                registered = false;
+                account = null;
+            }
+            Post(new LoginStatusEvent { registered = false, inactive = false, statusCode = ReturnCode.SUCCESS });
+        }
+
+        public void RequestPairedEndpointLogin(string user, string password, bool forced)
+        {
+            Post(new PairedEndpointLoginResponse { statusCode = string.IsNullOrEmpty(user) ? ReturnCode.INVALID_CREDENTIALS : ReturnCode.SUCCESS });
+        }
+
+        public void RequestPairedEndpointLogout(bool forced)
+        {
+        }
+
+        public void RequestOneXServerLogin(string url, string user, string password)
+        {
+            bool accepted = !string.IsNullOrEmpty(url) && !string.IsNullOrEmpty(user) && !string.IsNullOrEmpty(password);
+            Post(new OneXPortalLoginResponse { statusCode = ReturnCode.SUCCESS });
+            Post(new OneXPortalLoginStatusEvent
+            {
+                statusCode = accepted ? ReturnCode.SUCCESS : ReturnCode.SCM_LOGIN_ONEXPORTAL_INVALID_CREDENTIALS,
+                displayName = user,
+                reason = url
+            });
+        }
+
+        public void RequestOneXServerLogoff()
+        {
+            Post(new OneXPortalLogoutResponse { statusCode = ReturnCode.SUCCESS });
+        }
+
+        public void RequestOneXServerLists()
+        {
+        }
+
+        public void RequestDeletePhone()
+        {
+        }
+
+        public void RequestUserAddresses()
+        {
+            lock (stateLock)
+            {
+                Post(new UserAddressListEvent { userAddresses = userAddresses.ToArray() });
+            }
+        }
+
+        /// <summary>
+        /// One user mode: this computer or the phone chosen at login, as Configuration holds it.
+        /// </summary>
+        public void RequestUserModes()
+        {
+            StationMode.TYPE station = (StationMode.TYPE)Configuration.Instance.LoginMode;
+            Post(new UserModeListEvent
+            {
+                userModes = new[]
+                {
+                    new UserMode { id = 1, active = true, primaryStationMode = station, primaryStationAddress = Configuration.Instance.TelecommuteNumber }
+                }
+            });
+        }
+
+        public void RequestAddUserAddress(UserAddress address, bool onexPortal)
+        {
+            lock (stateLock)
+            {
+                address.id = (nextId++).ToString();
+                userAddresses.Add(address);
+            }
+            Post(new UserAddressAddedEvent { errorCode = 0, userAddress = address });
+        }
+
+        public void RequestUpdateUserAddress(UserAddress address, bool onexPortal)
+        {
+            lock (stateLock)
+            {
+                userAddresses.RemoveAll(a => a.id == address.id);
+                userAddresses.Add(address);
+            }
+            Post(new UserAddressUpdatedEvent { errorCode = 0, userAddress = address });
+        }
+
+        public void RequestRemoveUserAddress(string addressId)
+        {
+            lock (stateLock)
+            {
+                userAddresses.RemoveAll(a => a.id == addressId);
+            }
+            Post(new UserAddressDeletedEvent { errorCode = 0, userAddressId = addressId });
+        }
+
+        public void RequestSetOutgoingCallSettings(string address, bool onexPortal)
+        {
+        }
+
+        public void RequestSetUserIdleState(UserIdleState.TYPE state)
+        {
+        }
+
+        public void SendSetApplicationDisplayName(string displayName)
+        {
+        }
+
+        #endregion
+
+        #region calls
+
+        public void CreateAudioSession(string target, CreateSessionParameters parameters)
+        {
+            CreateSession(target, parameters, MediaType.TYPE.AUDIO);
+        }
+
+        public void CreateVideoSession(string target, VideoInformation video, CreateSessionParameters parameters)
+        {
+            CreateSession(target, parameters, MediaType.TYPE.VIDEO);
+        }
+
+        /// <summary>
+        /// A call to the address asked for: created, delivered and, with no far end to wait for,
+        /// established at once. Without a registered account the request is refused.
+        /// </summary>
+        private void CreateSession(string target, CreateSessionParameters parameters, MediaType.TYPE mediaType)
+        {
+            parameters = parameters ?? new CreateSessionParameters();
+            CallSessionInformation session;
+            lock (stateLock)
+            {
+                if (!registered || string.IsNullOrEmpty(target))
+                {
+                    Post(new CreateSessionResponse { statusCode = registered ? ReturnCode.BAD_PARAMETER : ReturnCode.ERR_NOT_LOGIN, reason = target });
+                    return;
+                }
+                session = new CallSessionInformation
+                {
+                    connectionId = nextId++,
+                    conferenceId = -1,
+                    lineAppearanceId = parameters.lineAppearanceId,
+                    lineAppearanceIdSpecified = parameters.lineAppearanceIdSpecified,
+                    lineAppearanceOwner = parameters.lineAppearanceOwner,
+                    mediaType = mediaType,
+                    outgoing = true,
+                    remoteAddress = target,
+                    remoteUserName = string.IsNullOrEmpty(parameters.remoteUserDisplayName) ? target : parameters.remoteUserDisplayName
+                };
+                sessions[session.connectionId] = session;
+            }
+            Post(new CreateSessionResponse { statusCode = ReturnCode.SUCCESS });
+            Post(new SessionCreatedEvent
+            {
+                connectionId = session.connectionId,
+                outgoing = true,
+                remoteAddress = session.remoteAddress,
+                remoteUserName = session.remoteUserName,
+                lineAppearanceId = session.lineAppearanceId,
+                lineAppearanceOwner = session.lineAppearanceOwner
+            });
+            Post(new DeliveredEvent { connectionId = session.connectionId, remoteUserName = session.remoteUserName });
+            Post(new EstablishedEvent { connectionId = session.connectionId, conferenceId = -1 });
+            AddHistory(session, false);
+        }
+
+        public void RequestAcceptSession(int connectionId, int targetId, MediaType.TYPE mediaType)
+        {
+            RequestAcceptSession(connectionId, targetId, mediaType, false);
+        }
+
+        public void RequestAcceptSession(int connectionId, int targetId, MediaType.TYPE mediaType, bool? startVideo)
+        {
+            bool known = HasSession(connectionId);
+            Post(new AcceptSessionResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (known)
+            {
+                Post(new EstablishedEvent { connectionId = connectionId, conferenceId = -1 });
+            }
+        }
+
+        public void RequestDenySession(int connectionId, int denyType)
+        {
+            bool known = RemoveSession(connectionId);
+            Post(new DenySessionResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (known)
+            {
+                Post(new SessionEndedEvent { connectionId = connectionId });
+            }
+        }
+
+        public void RequestEndSession(int connectionId)
+        {
+            bool known = RemoveSession(connectionId);
+            Post(new EndSessionResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (known)
+            {
+                Post(new SessionEndedEvent { connectionId = connectionId });
+            }
+        }
+
+        public void RequestSessionHold(int connectionId)
+        {
+            bool known = HasSession(connectionId);
+            Post(new HoldSessionResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (known)
+            {
+                Post(new HeldEvent { connectionId = connectionId });
+            }
+        }
+
+        public void RequestSessionUnhold(int connectionId)
+        {
+            bool known = HasSession(connectionId);
+            Post(new UnholdSessionResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (known)
+            {
+                Post(new UnheldEvent { connectionId = connectionId });
+            }
+        }
+
+        /// <summary>
+        /// The call is handed to the target: it ends here.
+        /// </summary>
+        public void RequestSessionTransfer(int connectionId, string target, int lineAppearanceId)
+        {
+            bool known = !string.IsNullOrEmpty(target) && RemoveSession(connectionId);
+            Post(new TransferSessionResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER, reason = target });
+            if (known)
+            {
+                Post(new SessionEndedEvent { connectionId = connectionId });
+            }
+        }
+
+        public void RequestJoinSession(int connectionId, MediaType.TYPE mediaType)
+        {
+            Post(new JoinSessionResponse { statusCode = HasSession(connectionId) ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+        }
+
+        public void RequestCreateConference(int lineAppearanceId)
+        {
+            int conferenceId;
+            lock (stateLock)
+            {
+                conferenceId = nextId++;
+                conferences[conferenceId] = new List<int>();
+            }
+            Post(new CreateConferenceResponse { statusCode = ReturnCode.SUCCESS });
+            Post(new ConferenceCreatedEvent { conferenceId = conferenceId, conference = new BridgeConference { bridgeConferenceId = conferenceId.ToString() } });
+        }
+
+        public void RequestMovingSessionToConference(int conferenceId, int connectionId)
+        {
+            bool known;
+            lock (stateLock)
+            {
+                CallSessionInformation session;
+                known = conferences.ContainsKey(conferenceId) && sessions.TryGetValue(connectionId, out session);
+                if (known)
+                {
+                    conferences[conferenceId].Add(connectionId);
+                    sessions[connectionId].conferenceId = conferenceId;
+                    sessions[connectionId].conferenceIdSpecified = true;
+                }
+            }
+            Post(new MoveSessionToConferenceResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (known)
+            {
+                Post(new ConferenceUpdatedEvent { conference = new BridgeConference { bridgeConferenceId = conferenceId.ToString() } });
+            }
+        }
+
+        public void RequestConferenceHold(int conferenceId)
+        {
+            Post(new ConferenceHoldResponse { statusCode = HasConference(conferenceId) ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (HasConference(conferenceId))
+            {
+                Post(new ConferenceHeldEvent { conferenceId = conferenceId });
+            }
+        }
+
+        public void RequestConferenceUnhold(int conferenceId)
+        {
+            Post(new ConferenceResumeResponse { statusCode = HasConference(conferenceId) ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (HasConference(conferenceId))
+            {
+                Post(new ConferenceResumedEvent { conferenceId = conferenceId });
+            }
+        }
+
+        /// <summary>
+        /// Ends the conference and every call in it.
+        /// </summary>
+        public void RequestEndConference(int conferenceId)
+        {
+            List<int> members;
+            lock (stateLock)
+            {
+                if (conferences.TryGetValue(conferenceId, out members))
+                {
+                    conferences.Remove(conferenceId);
+                    members.ForEach(id => sessions.Remove(id));
+                }
+            }
+            Post(new EndConferenceResponse { statusCode = members != null ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (members != null)
+            {
+                members.ForEach(id => Post(new SessionEndedEvent { connectionId = id }));
+                Post(new ConferenceEndedEvent { conference = new BridgeConference { bridgeConferenceId = conferenceId.ToString() } });
+            }
+        }
+
+        public void RequestDropParticipant(int conferenceId, string participantId)
+        {
+            Post(new DropParticipantResponse { statusCode = HasConference(conferenceId) ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER, reason = participantId });
+        }
+
+        public void RequestHoldParticipant(int conferenceId, string participantId, bool hold)
+        {
+            Post(new HoldParticipantResponse { statusCode = HasConference(conferenceId) ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER, reason = participantId });
+        }
+
+        public void RequestMuteParticipant(int conferenceId, string participantId, bool mute)
+        {
+            Post(new MuteParticipantResponse { statusCode = HasConference(conferenceId) ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER, reason = participantId });
+        }
+
+        public void RequestAudioMute()
+        {
+            SetAudioMute(true);
+        }
+
+        public void RequestAudioUnmute()
+        {
+            SetAudioMute(false);
+        }
+
+        private void SetAudioMute(bool muted)
+        {
+            audioMuted = muted;
+            Post(new MuteStateEvent { connectionId = -1, audioMuted = muted, audioMutedSpecified = true });
+        }
+
+        public void RequestMuteSparkRinging()
+        {
+        }
+
+        public void RequestButtonPress(int connectionId, Button.TYPE button, bool pressed, int duration)
+        {
+            Post(new SendDTMFResponse { statusCode = HasSession(connectionId) ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER, reason = button.ToString() });
+        }
+
+        /// <summary>
+        /// No dialing rules are configured in the stand-in: the number is dialled as given.
+        /// </summary>
+        public void RequestApplyDialingRules(string number, bool privateCall, int lineAppearanceId)
+        {
+            Post(new ApplyDialingRulesResponse { statusCode = ReturnCode.SUCCESS, originalNumber = number, formattedNumber = number, displayName = number, privateCall = privateCall });
+        }
+
+        public void RequestSessionData()
+        {
+            lock (stateLock)
+            {
+                Post(new CallSessionInfoListResponse
+                {
+                    statusCode = ReturnCode.SUCCESS,
+                    callList = sessions.Values.ToArray(),
+                    confList = conferences.Keys.Select(id => new ConferenceListElement { conferenceId = id }).ToArray()
+                });
+            }
+        }
+
+        public void RequestFeatureButtonData()
+        {
+            Post(new ASTFeaturesListResponse { statusCode = ReturnCode.SUCCESS, list = new ASTFeatureList { feature = new ASTFeature[0] } });
+        }
+
+        public void RequestFeatureInvocation(ASTFeature feature)
+        {
+            Post(new ASTFeatureInvocationResponse { statusCode = ReturnCode.FEATURE_NOT_IMPLEMENTED, fnu = feature.fnu });
+        }
+
+        public int RequestFeatureAction(ASTFeature feature, FeatureAction.TYPE action, ASTFeatureAttribute[] attributes)
+        {
+            return RequestFeatureAction(feature, action, attributes, null);
+        }
+
+        public int RequestFeatureAction(ASTFeature feature, FeatureAction.TYPE action, ASTFeatureAttribute[] attributes, string callId)
+        {
+            int requestId = NextRequestId();
+            Post(new FeatureActionResponse { requestId = requestId, statusCode = ReturnCode.FEATURE_NOT_IMPLEMENTED });
+            return requestId;
+        }
+
+        public void MuteRemoteClient()
+        {
+        }
+
+        public void UnMuteRemoteClient()
+        {
+        }
+
+        public void SendCallBlockSettingsRequest(CallBlock.TYPE callBlock)
+        {
+        }
+
+        public void SendRingOtherPhonesSettingsRequest(string[] ringPhones, bool ringMobilePhone)
+        {
+        }
+
+        public void SendTelephonySetSettingsRequest(string userName, string password)
+        {
+        }
+
+        public void GetTelephonySettingsRequest()
+        {
+            Post(new TelephonyGetSettingsResponse { statusCode = ReturnCode.SUCCESS });
+        }
+
+        public int RequestCreateInstantMessageSession(string address, HandleSubtype.TYPE handleSubtype)
+        {
+            return NextRequestId();
+        }
+
+        #endregion
+
+        #region contacts and directory
+
+        public void RequestContactsData()
+        {
+            lock (stateLock)
+            {
+                Post(new GetContactListResponse { statusCode = ReturnCode.SUCCESS, list = contacts.ToArray() });
+            }
+        }
+
+        public void RequestGetContact(string id, bool fullDetail)
+        {
+            Contact contact = FindContact(c => c.stringId == id || c.id.ToString() == id);
+            Post(new GetContactResponse { statusCode = contact != null ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER, contact = contact });
+        }
+
+        public void RequestContactDetails(string id)
+        {
+            Contact contact = FindContact(c => c.stringId == id || c.id.ToString() == id);
+            if (contact != null)
+            {
+                Post(new ContactDetailsFetchedEvent { contact = contact });
+            }
+        }
+
+        /// <summary>
+        /// The contact gets an id and is in the next contacts data.
+        /// </summary>
+        public void RequestAddContact(Contact contact)
+        {
+            lock (stateLock)
+            {
+                contact.id = nextId++;
+                contacts.Add(contact);
+            }
+            Post(new AddContactResponse { statusCode = ReturnCode.SUCCESS });
+            Post(new ContactsAddedEvent { contacts = new[] { contact } });
+        }
+
+        public void RequestChangeContact(Contact contact)
+        {
+            bool known;
+            lock (stateLock)
+            {
+                known = contacts.RemoveAll(c => c.id == contact.id) > 0;
+                if (known)
+                {
+                    contacts.Add(contact);
+                }
+            }
+            Post(new ChangeContactResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (known)
+            {
+                Post(new ContactsUpdatedEvent { contacts = new[] { contact } });
+            }
+        }
+
+        public void RequestDeleteContact(int id)
+        {
+            bool known;
+            lock (stateLock)
+            {
+                known = contacts.RemoveAll(c => c.id == id) > 0;
+            }
+            Post(new DeleteContactResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (known)
+            {
+                Post(new ContactListUpdatedEvent { deletedContacts = new[] { id } });
+            }
+        }
+
+        public void RequestGetContactGroups()
+        {
+            lock (stateLock)
+            {
+                Post(new GetContactGroupsResponse { statusCode = ReturnCode.SUCCESS, contactsGroupList = groups.ToArray() });
+            }
+        }
+
+        public void RequestAddContactsGroup(string name)
+        {
+            ContactsGroup group;
+            lock (stateLock)
+            {
+                bool exists = groups.Any(g => g.name == name);
+                if (exists)
+                {
+                    Post(new AddContactsGroupResponse { statusCode = ReturnCode.ContactsGroupAlreadyExists });
+                    return;
+                }
+                group = new ContactsGroup { id = (nextId++).ToString(), name = name, order = groups.Count };
+                groups.Add(group);
+            }
+            Post(new AddContactsGroupResponse { statusCode = ReturnCode.SUCCESS });
+            PostGroups();
+        }
+
+        public void RequestChangeContactsGroup(ContactsGroup group)
+        {
+            bool known;
+            lock (stateLock)
+            {
+                known = groups.RemoveAll(g => g.id == group.id) > 0;
+                if (known)
+                {
+                    groups.Add(group);
+                }
+            }
+            Post(new ChangeContactsGroupResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            PostGroups();
+        }
+
+        public void RequestDeleteContactsGroup(int groupId)
+        {
+            bool known;
+            lock (stateLock)
+            {
+                known = groups.RemoveAll(g => g.id == groupId.ToString()) > 0;
+            }
+            Post(new DeleteContactsGroupResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            PostGroups();
+        }
+
+        private void PostGroups()
+        {
+            lock (stateLock)
+            {
+                Post(new ContactGroupsUpdatedEvent { contactsGroupList = groups.ToArray() });
+            }
+        }
+
+        /// <summary>
+        /// Searches the contacts held here by name, address and numbers.
+        /// </summary>
+        public void RequestSearchContacts(int searchRequestId, string searchString, string phoneNumber, string directory)
+        {
+            string text = (searchString ?? string.Empty).Trim();
+            Contact[] results = contacts.Count == 0 || text.Length == 0 ? new Contact[0]
+                : FindContacts(c => Matches(c, text) || (!string.IsNullOrEmpty(phoneNumber) && Matches(c, phoneNumber)));
+            Post(new SearchContactsResponse { searchRequestId = searchRequestId, results = results });
+        }
+
+        public void RequestAdvancedSearchContacts(int searchRequestId, Dictionary<string, string> searchParams, string directory)
+        {
+            List<string> terms = (searchParams ?? new Dictionary<string, string>()).Values.Where(v => !string.IsNullOrEmpty(v)).ToList();
+            Contact[] results = terms.Count == 0 ? new Contact[0] : FindContacts(c => terms.All(t => Matches(c, t)));
+            Post(new ContactsSearchEvent { searchRequestId = searchRequestId, results = results });
+        }
+
+        public void RequestSearchDirectory()
+        {
+            Post(new GetSearchDirectoryResponse { searchDir = searchDirectory ?? new SearchDirectory() });
+        }
+
+        public void RequestChangeSearchDirectory(SearchDirectory directory)
+        {
+            searchDirectory = directory;
+            Post(new ChangeSearchDirectoryResponse { statusCode = ReturnCode.SUCCESS });
+        }
+
+        public void RequestImportContactList(ImportExportType.TYPE type, string filePath)
+        {
+            Post(new ImportContactListResponse { statusCode = ReturnCode.SUCCESS, imported = 0, importedSpecified = true, duplicates = 0, duplicatesSpecified = true, notImported = 0, notImportedSpecified = true });
+        }
+
+        public void RequestExportContactList(ImportExportType.TYPE type, string filePath)
+        {
+            Post(new ExportContactListResponse { statusCode = ReturnCode.SUCCESS });
+        }
+
+        public void RequestAbortContactsImport(bool remote, ImportExportType.TYPE type)
+        {
+            Post(new AbortContactsImportResponse { statusCode = ReturnCode.CONTACTS_IMPORT_ABORTED });
+        }
+
+        public void RequestSearchPresenceSubscribe(List<string> addresses)
+        {
+            Post(new SubscribeSearchResultPresenceResponse { statusCode = ReturnCode.SUCCESS });
+        }
+
+        public void RequestSearchPresenceUnsubscribe(List<string> addresses)
+        {
+        }
+
+        #endregion
+
+        #region presence
+
+        public void RequestSetAvailability(bool autoManage, PresenceState.TYPE state)
+        {
+            Post(new LocalUserPresenceEvent { presence = new PresenceData { userId = account, presentity = state.ToString() } });
+        }
+
+        public void RequestSetPresenceLocationMode(LocationMode.TYPE location)
+        {
+        }
+
+        public void RequestSetPresenceNote(string note)
+        {
+        }
+
+        public void RequestUpdateACL(ACLEntry[] acl)
+        {
+            Post(new ACLEvent { acl = acl });
+        }
+
+        #endregion
+
+        #region call log and voicemail
+
+        public void RequestCallLogData()
+        {
+            lock (stateLock)
+            {
+                Post(new GetCallHistoryEntriesResponse
+                {
+                    statusCode = ReturnCode.SUCCESS,
+                    callHistoryList = new CallHistoryList { callHistoryData = callHistory.ToArray(), partialListSent = false }
+                });
+            }
+        }
+
+        public void RequestDeleteCallLogEntry(int id)
+        {
+            RequestDeleteCallLogEntries(new[] { id });
+        }
+
+        public void RequestDeleteCallLogEntries(int[] ids)
+        {
+            lock (stateLock)
+            {
+                callHistory.RemoveAll(h => ids.Contains(h.callHistoryId));
+            }
+            Post(new DeleteCallHistoryEntriesResponse { statusCode = ReturnCode.SUCCESS });
+            Post(new CallHistoryEntriesDeletedEvent { historyId = ids });
+        }
+
+        public void RequestDeleteAllCallLogEntries()
+        {
+            int[] ids;
+            lock (stateLock)
+            {
+                ids = callHistory.Select(h => h.callHistoryId).ToArray();
+            }
+            RequestDeleteCallLogEntries(ids);
+        }
+
+        public void RequestUpdateCallHistoryEntry(CallHistoryData entry)
+        {
+            lock (stateLock)
+            {
+                callHistory.RemoveAll(h => h.callHistoryId == entry.callHistoryId);
+                callHistory.Add(entry);
+            }
+        }
+
+        private void AddHistory(CallSessionInformation session, bool missed)
+        {
+            CallHistoryData entry = new CallHistoryData
+            {
+                callHistoryId = session.connectionId,
+                incoming = !session.outgoing,
+                missed = missed,
+                startTime = (ulong)DateTimeOffset.Now.ToUnixTimeSeconds(),
+                remoteUsers = new[] { new RemoteUser { farEndAddress = session.remoteAddress, name = session.remoteUserName } }
+            };
+            lock (stateLock)
+            {
+                callHistory.Add(entry);
+            }
+            Post(new CallHistoryEntryEvent { callHistoryEntry = entry });
+        }
+
+        /// <summary>
+        /// No voicemail server: no message is waiting.
+        /// </summary>
+        public void RequestMessageWaitingIndicatorState()
+        {
+            Post(new GetMessageWaitingIndicationResponse { statusCode = ReturnCode.SUCCESS });
+            Post(new MessageWaitingIndicationEvent { IsPrimaryMWIaddress = 1, messagewaiting = false });
+        }
+
+        public void RequestMessageFile(string messageId)
+        {
+            Post(new VMMMessageFileResponse { statusCode = ReturnCode.INVALID_PARAMETER, reason = messageId });
+        }
+
+        public void RequestSetMessageFlag(string messageId, VMMMessageFlagType.TYPE flag, bool set)
+        {
+            Post(new VMMMessageSetFlagResponse { statusCode = ReturnCode.INVALID_PARAMETER, reason = messageId });
+        }
+
+        public void RequestDeleteMessage(string messageId)
+        {
+            Post(new VMMDeleteMessageResponse { statusCode = ReturnCode.INVALID_PARAMETER, reason = messageId });
+        }
+
+        public void RequestDeleteMessages(string[] messageIds)
+        {
+            foreach (string id in messageIds)
+            {
+                RequestDeleteMessage(id);
+            }
+        }
+
+        public void RequestVoicemailSettings(string displayName, string mailBox, string password, string notifySms, string subscriberUrl)
+        {
+        }
+
+        #endregion
+
+        #region audio and video devices
+
+        public void RequestAudioDevices()
+        {
+            Post(new GetAudioDevicesResponse { statusCode = ReturnCode.SUCCESS, playbackList = new DeviceStatus[0], microphoneList = new DeviceStatus[0], ringerList = new DeviceStatus[0] });
+        }
+
+        public void RequestNewAudioDevices()
+        {
+        }
+
+        public void RequestChangedAudioDevices()
+        {
+        }
+
+        public void SetAudioDevices(string playbackGuid, string playbackName, string microphoneGuid, string microphoneName, string ringerGuid, string ringerName, bool enableRingerDevice, bool ringSecondDevice, bool save)
+        {
+            Post(new SetAudioDevicesResponse { statusCode = ReturnCode.SUCCESS });
+            Post(new AudioDeviceSelectionEvent
+            {
+                selectedPlaybackDevice = playbackName,
+                selectedMicrophoneDevice = microphoneName,
+                selectedRingerDevice = ringerName,
+                activePlaybackChanged = true,
+                activeMicrophoneChanged = true,
+                activeRingerChanged = true
+            });
+        }
+
+        public void SetNewAudioDevices(string microphoneGuid, string microphoneName, string playbackGuid, string playbackName)
+        {
+        }
+
+        public void SetAudioPreferenceLists(DeviceStatus[] playbackList, DeviceStatus[] microphoneList, DeviceStatus[] ringerList)
+        {
+        }
+
+        public void RequestSetVolume(string guid, string name, AudioDeviceType.TYPE type, int volume, bool save, string applicationName)
+        {
+            Post(new SetVolumeResponse { statusCode = ReturnCode.SUCCESS, reason = name });
+        }
+
+        public void RequestDeviceMuteStatus()
+        {
+            Post(new DeviceMuteStatusEvent { isMicrophoneMuted = audioMuted });
+        }
+
+        public void RequestStartPlaybackTest()
+        {
+            Post(new StartPlaybackTestResponse { statusCode = ReturnCode.SUCCESS });
+        }
+
+        public void RequestEndPlaybackTest()
+        {
+            Post(new EndPlaybackTestResponse { statusCode = ReturnCode.SUCCESS });
+        }
+
+        public void RequestStartRingerTest()
+        {
+        }
+
+        public void RequestEndRingerTest()
+        {
+        }
+
+        public void RequestUpdateRingtones()
+        {
+        }
+
+        public void PlayAudioFile(string file, bool loop, bool local, bool remote, bool mix, bool stopOthers)
+        {
+        }
+
+        public void StopAudioFile()
+        {
+        }
+
+        public void StopPlayAll()
+        {
+        }
+
+        public void StartPowerMonitor()
+        {
+        }
+
+        public void StopPowerMonitor()
+        {
+        }
+
+        /// <summary>
+        /// No camera device: the preferred camera is reported as not selected.
+        /// </summary>
+        public void RequestGetVideoCameraInfo()
+        {
+            Post(new GetVideoCameraInfoResponse());
+        }
+
+        public void RequestSetCameraAcquireMode(bool acquire)
+        {
+            Post(new CameraSelectionChangeEvent { acquireCameraMode = acquire, selectedCamera = string.Empty });
+        }
+
+        public void RequestMediaCapabilities(MediaType.TYPE mediaType)
+        {
+        }
+
+        public void RequestStartMetricMonitor(MetricSubFrequency.TYPE frequency, string metrics)
+        {
+        }
+
+        public void RequestEndMetricMonitor(MetricSubFrequency.TYPE frequency, string metrics)
+        {
+        }
+
+        public void RequestStartSignalCapabilitiesMonitor(bool farEnd, bool local)
+        {
+        }
+
+        public void RequestEndSignalCapabilitiesMonitor()
+        {
+        }
+
+        /// <summary>
+        /// Video starts on the call asked for, in the direction and size asked for.
+        /// </summary>
+        public void StartVideo(VideoInformation[] videoInformation, int connectionId, int conferenceId, int sessionId)
+        {
+            VideoInformation video = videoInformation != null && videoInformation.Length > 0 ? videoInformation[0] : new VideoInformation();
+            PostVideoActivity(connectionId, true, false, video);
+            if (video.size != null)
+            {
+                Post(new VideoResolutionChangeEvent { isRemote = false, width = video.size.width, height = video.size.height });
+            }
+        }
+
+        public void PauseVideo(int connectionId, int conferenceId, int sessionId)
+        {
+            Post(new MuteStateEvent { connectionId = connectionId, sessionId = sessionId, audioMuted = audioMuted, videoMuted = true, videoMutedSpecified = true });
+            PostVideoActivity(connectionId, true, true, null);
+        }
+
+        public void ResumeVideo(int connectionId, int conferenceId, int sessionId)
+        {
+            Post(new MuteStateEvent { connectionId = connectionId, sessionId = sessionId, audioMuted = audioMuted, videoMuted = false, videoMutedSpecified = true });
+            PostVideoActivity(connectionId, true, false, null);
+        }
+
+        public void StopVideo(int connectionId, int conferenceId, int sessionId)
+        {
+            PostVideoActivity(connectionId, false, false, null);
+            Post(new VideoSignalingIdleEvent { connectionId = connectionId, videoidleReason = VideoIdleReason.TYPE.LOCAL_STOP });
+        }
+
+        private void PostVideoActivity(int connectionId, bool active, bool localMuted, VideoInformation video)
+        {
+            Post(new SessionMediaVideoActivityEvent
+            {
+                connectionId = connectionId,
+                videoActivityInfo = new[]
+                {
+                    new VideoActivityInformation
+                    {
+                        videoActive = active,
+                        videoLocalMuted = localMuted,
+                        videoRemoteMuted = false,
+                        videoInformation = video ?? new VideoInformation { direction = MediaDirection.TYPE.SENDRECV }
+                    }
+                }
+            });
+        }
+
+        #endregion
+
+        #region mobile and bridge settings
+
+        public void RequestMobileSettings()
+        {
+        }
+
+        public void SendMobileSettings(string phoneNumber, string manufacturer, string model, string smsAddress, string countryCode)
+        {
+            Post(new MobileTelephonyResourceChangeEvent { phoneNumber = phoneNumber, manufacturer = manufacturer, model = model, SMSAddress = smsAddress });
+        }
+
+        public void RequestMobileApplications(string language)
+        {
+        }
+
+        public void RequestMobileCountryCodes()
+        {
+        }
+
+        public void RequestSMSDomainList(string countryCode)
+        {
+        }
+
+        public void RequestResendSMSLink(string manufacturer, string model, string language, string smsAddress)
+        {
+        }
+
+        public void RequestBridgeConferencingSettings(string displayName, string primaryBridgeNumber, string alternateBridgeNumber, string moderatorCode, string participantCode, string pinCode)
+        {
+            Post(new ConferenceResourceChangeEvent
+            {
+                displayName = displayName,
+                primaryBridgeNumber = primaryBridgeNumber,
+                secondaryBridgeNumber = alternateBridgeNumber,
+                moderatorCode = moderatorCode,
+                participantCode = participantCode,
+                pinCode = pinCode
+            });
+        }
+
+        #endregion
+
+        #region helpers
+
+        private int NextRequestId()
+        {
+            return Interlocked.Increment(ref nextRequestId);
+        }
+
+        private bool HasSession(int connectionId)
+        {
+            lock (stateLock)
+            {
+                return sessions.ContainsKey(connectionId);
+            }
+        }
+
+        private bool RemoveSession(int connectionId)
+        {
+            lock (stateLock)
+            {
+                return sessions.Remove(connectionId);
+            }
+        }
+
+        private bool HasConference(int conferenceId)
+        {
+            lock (stateLock)
+            {
+                return conferences.ContainsKey(conferenceId);
+            }
+        }
+
+        private Contact FindContact(Func<Contact, bool> match)
+        {
+            lock (stateLock)
+            {
+                return contacts.FirstOrDefault(match);
+            }
+        }
+
+        private Contact[] FindContacts(Func<Contact, bool> match)
+        {
+            lock (stateLock)
+            {
+                return contacts.Where(match).ToArray();
+            }
+        }
+
+        private static bool Matches(Contact contact, string text)
+        {
+            IEnumerable<string> values = new[] { contact.displayName, contact.firstName, contact.lastName, contact.userId, contact.sipUserId }
+                .Concat((contact.numberList ?? new ContactNumber[0]).Select(n => n.data));
+            return values.Any(v => v != null && v.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+        }
+
+        private void Post(object msg)
+        {
+            outgoing.Add(msg);
+            if (dispatcher == null)
+            {
+                dispatcher = new Thread(Dispatch) { IsBackground = true, Name = "SparkManager messages" };
+                dispatcher.Start();
+            }
+        }
+
+        private void Dispatch()
+        {
+            foreach (object msg in outgoing.GetConsumingEnumerable())
+            {
+                MessageReceived?.Invoke(this, new ReceivedEventArgs(msg));
+            }
+        }
+
+        #endregion
+    }
+}
