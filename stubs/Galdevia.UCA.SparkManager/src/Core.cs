@@ -18,7 +18,11 @@ namespace Galdevia.UCA.SparkManager
         public int Port { get; private set; }
     }
     public class BaseRequest { }
-    public class BaseResponse { public int statusCode; public string reason; }
+    public class BaseResponse
+    {
+        public ReturnCode statusCode;
+        public string reason;
+    }
     public class BaseEvent { }
     public class Contact {
         public ContactDataSource.TYPE dataSource;
@@ -35,7 +39,7 @@ namespace Galdevia.UCA.SparkManager
         public string stringId;
         public string userId;
         public string vip;
-        public string vipSpecified;
+        public bool vipSpecified;
     }
     public class ACLEntry {
         public string accessLevel;

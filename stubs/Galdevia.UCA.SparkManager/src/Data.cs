@@ -339,7 +339,7 @@ namespace Galdevia.UCA.SparkManager
 
     public class ContactsGroup
     {
-        public int id;
+        public string id;
         public string name;
         public int order;
 

@@ -72,7 +72,7 @@ namespace Galdevia.UCA.SparkManager.Helpers
         public string Server { get; set; }
         public string ServerDirectory { get; set; }
         public string ServerFile { get; set; }
-        public string Group { get; set; }
+        public int? Group { get; set; }
         public bool AllowUpdating { get; set; }
         public etSignalProtocol SignalProtocol { get; set; }
         public string ModelType { get; set; }
