@@ -71,7 +71,7 @@ namespace AVCPanel
             // the inset back.
             if (LocalWindow.Visibility != System.Windows.Visibility.Visible)
             {
-                Configuration.Instance.VideoPIPVisibility = PIPWindowVisibility.NORMAL;
+                Configuration.Instance.VideoPIPVisibility = PIPWindowVisibility.startVisible;
                 LocalWindow.Visibility = System.Windows.Visibility.Visible;
             }
             

@@ -147,7 +147,7 @@ namespace AVCPanel
                 MelvaTo.Logger<etAVCLogCat>.LogFileInstance.ComponentTitle = componentName;
                 MelvaTo.Logger<etAVCLogCat>.LogFileInstance.IsHeaderLogged = true;
                 MelvaTo.Logger<etAVCLogCat>.LogFileInstance.IsThreadIdLogged = true;
-                MelvaTo.Logger<etAVCLogCat>.LogFileInstance.WriteStyle = MelvaTo.etLogWriteStyle.ltSynchronous;
+                MelvaTo.Logger<etAVCLogCat>.LogFileInstance.WriteStyle = MelvaTo.etLogWriteStyle.AppendToFile;
                 MelvaTo.Logger<etAVCLogCat>.LogFileInstance.UseLogRolling = true;
                 MelvaTo.Logger<etAVCLogCat>.LogFileInstance.LogRollMaximumFiles = 3;
                 // This size limit is set on the Spark API logger instance, not on the MelvaTo

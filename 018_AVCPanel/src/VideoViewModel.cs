@@ -5,8 +5,7 @@ using System.Windows.Input;
 using AVCPanel.ViewModel;
 using AVCPanel.AVCInterface;
 using System.Windows.Threading;
-using Microsoft.Practices.ServiceLocation;
-using AVCPanel.Info;
+using CommonServiceLocator;
 
 using Galdevia.UCA.SparkManager;
 using Galdevia.UCA.Logger;
@@ -201,13 +200,13 @@ namespace AVCPanel
 
                 switch (size)
                 {
-                    case PIPWindowSize.Large:
+                    case PIPWindowSize.large:
                         newHeight = height / PIP_LARGE_RATIO;
                         break;
-                    case PIPWindowSize.Medium:
+                    case PIPWindowSize.medium:
                         newHeight = height / PIP_MEDIUM_RATIO;
                         break;
-                    case PIPWindowSize.Small:
+                    case PIPWindowSize.small:
                         newHeight = height / PIP_SMALL_RATIO;
                         break;
                     default:
@@ -336,7 +335,7 @@ namespace AVCPanel
                 RemoteWindowHeight = Double.NaN;
 
                 PIPWindowVisibility visibility = Configuration.Instance.VideoPIPVisibility;
-                if (visibility == PIPWindowVisibility.Visible)
+                if (visibility == PIPWindowVisibility.startVisible)
                 {
                     IsPIPVisible = true;
 
@@ -351,8 +350,8 @@ namespace AVCPanel
 
                     SetPIPLocation(Configuration.Instance.VideoPIPLocation);
                 }
-                else if (visibility == PIPWindowVisibility.Hidden ||
-                         visibility == PIPWindowVisibility.Minimize)
+                else if (visibility == PIPWindowVisibility.alwaysInvisible ||
+                         visibility == PIPWindowVisibility.startInvisible)
                 {
                     IsPIPVisible = false;
                 }
@@ -663,7 +662,7 @@ namespace AVCPanel
         public void PIPMouseDblClick(object param)
         {
             Configuration.Instance.BeginTransaction();
-            Configuration.Instance.VideoPIPVisibility = PIPWindowVisibility.Minimize;
+            Configuration.Instance.VideoPIPVisibility = PIPWindowVisibility.startInvisible;
             Configuration.Instance.CommitTransaction();
             IsPIPVisible = false;
         }
@@ -671,7 +670,7 @@ namespace AVCPanel
         public void RemoteWindowDblClick(object param)
         {
             Configuration.Instance.BeginTransaction();
-            Configuration.Instance.VideoPIPVisibility = PIPWindowVisibility.Visible;
+            Configuration.Instance.VideoPIPVisibility = PIPWindowVisibility.startVisible;
             Configuration.Instance.CommitTransaction();
 
             IsPIPVisible = true;

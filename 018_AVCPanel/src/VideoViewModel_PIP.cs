@@ -16,7 +16,7 @@ namespace AVCPanel
         {
             if (IsVideoActive)
             {
-                if (Configuration.Instance.VideoPIPMobility == PIPWindowMobility.Fixed)
+                if (Configuration.Instance.VideoPIPMobility == PIPWindowMobility.fixedOnly)
                 {
                     SetPIPLocation(Configuration.Instance.VideoPIPLocation);
                 }
@@ -32,7 +32,7 @@ namespace AVCPanel
             if (IsVideoActive)
             {
 
-                if ( Configuration.Instance.VideoPIPMobility == PIPWindowMobility.Fixed )
+                if ( Configuration.Instance.VideoPIPMobility == PIPWindowMobility.fixedOnly )
                 {
                     NearPanelSnapToClosestCorner();
                 }
@@ -158,7 +158,7 @@ namespace AVCPanel
         /// </summary>
         private void NearPanelSnapToClosestCorner()
         {
-            if (Configuration.Instance.VideoPIPMobility != PIPWindowMobility.Fixed)
+            if (Configuration.Instance.VideoPIPMobility != PIPWindowMobility.fixedOnly)
                 return;
 
             PIPWindowLocation corner = NearPanelLocation();

@@ -115,6 +115,7 @@ namespace Galdevia.UCA.SparkManager
         public bool? VideoLicensed { get => Get<bool?>(); set => Set(value); }
         public VideoPerformanceMode VideoPerformanceMode { get => Get<VideoPerformanceMode>(); set => Set(value); }
         public int VideoPhb { get => Get<int>(); set => Set(value); }
+        public PIPWindowLocation VideoPIPLocation { get => Get<PIPWindowLocation>(); set => Set(value); }
         public PIPWindowMobility VideoPIPMobility { get => Get<PIPWindowMobility>(); set => Set(value); }
         public PIPWindowVisibility VideoPIPVisibility { get => Get<PIPWindowVisibility>(); set => Set(value); }
         public PIPWindowSize VideoPIPWindowSize { get => Get<PIPWindowSize>(); set => Set(value); }
