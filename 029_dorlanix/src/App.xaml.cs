@@ -250,7 +250,7 @@ namespace dorlanix
 
                 MelvaTo.Logger<etDorlaNixLogCat>.LogFileInstance.IsHeaderLogged = true;
                 MelvaTo.Logger<etDorlaNixLogCat>.LogFileInstance.IsThreadIdLogged = true;
-                MelvaTo.Logger<etDorlaNixLogCat>.LogFileInstance.WriteStyle = MelvaTo.etLogWriteStyle.ltAppend;
+                MelvaTo.Logger<etDorlaNixLogCat>.LogFileInstance.WriteStyle = MelvaTo.etLogWriteStyle.AppendToFile;
                 MelvaTo.Logger<etDorlaNixLogCat>.LogFileInstance.UseLogRolling = true;
 
                 MelvaTo.Logger<etDorlaNixLogCat>.LogFileInstance.LogRollMaximumFiles = 3;

@@ -41,7 +41,7 @@ namespace dorlanix
             }
             else
             {
-                viewModel.SignalProtocol = etSignalProtocol.etSignalProtocol_SIP;
+                viewModel.SignalProtocol = etSignalProtocol.SIP;
             }            
             
             InitializeComponent();
@@ -55,7 +55,7 @@ namespace dorlanix
         {
             get
             {
-                return viewModel.IsH323 ? etSignalProtocol.etSignalProtocol_H323 : etSignalProtocol.etSignalProtocol_SIP;
+                return viewModel.IsH323 ? etSignalProtocol.H323 : etSignalProtocol.SIP;
             }
         }
 

@@ -44,7 +44,7 @@ namespace dorlanix
 			bool isLoggedIn = WindowLaunchPad.IsLoggedIn;
 
 			TextBlockProductVersion.Text = MachineData.ProductVersion;
-			TextBlockProtocol.Text = EndpointManager.SignalProtocol == Galdevia.UCA.SparkManager.etSignalProtocol.SIGP_SIP ? "SIP" : "H.323";
+			TextBlockProtocol.Text = EndpointManager.SignalProtocol == Galdevia.UCA.SparkManager.etSignalProtocol.SIP ? "SIP" : "H.323";
 
 			if (String.IsNullOrEmpty(endpointManager.AudioLibraryVersion))
 			{
@@ -69,7 +69,7 @@ namespace dorlanix
 			StackPanelServerVersion.Visibility = (isLoggedIn ? Visibility.Visible : Visibility.Collapsed);
 			StackPanelVideoLicensed.Visibility = (isLoggedIn ? Visibility.Visible : Visibility.Collapsed);
 			// The phone type row applies only to H.323 logins.
-			bool visibility = (EndpointManager.SignalProtocol == Galdevia.UCA.SparkManager.etSignalProtocol.SIGP_H323 && isLoggedIn);
+			bool visibility = (EndpointManager.SignalProtocol == Galdevia.UCA.SparkManager.etSignalProtocol.H323 && isLoggedIn);
 			StackPanelPhoneType.Visibility = (visibility ? Visibility.Visible : Visibility.Collapsed);
 
 			TextBlockExtension.Text = WindowLaunchPad.SparkConfig.UserAccount;

@@ -1,4 +1,3 @@
-extern alias APIS;
 
 using System;
 using System.Collections.Generic;
@@ -541,7 +540,7 @@ namespace dorlanix
                 discovery.AllowUpdating = true;
                 discovery.SignalProtocol = dorlanix.Info.EndpointManager.SignalProtocol;
                 discovery.ModelType = "1XCSIP";
-                discovery.Category = APIS::Galdevia.UCA.SparkManager.Helpers.DiscoverCategory.Required | APIS::Galdevia.UCA.SparkManager.Helpers.DiscoverCategory.Media | APIS::Galdevia.UCA.SparkManager.Helpers.DiscoverCategory.Diagnostics | APIS::Galdevia.UCA.SparkManager.Helpers.DiscoverCategory.DefaultAdmin;
+                discovery.Category = Galdevia.UCA.SparkManager.Helpers.DiscoverCategory.Required | Galdevia.UCA.SparkManager.Helpers.DiscoverCategory.Media | Galdevia.UCA.SparkManager.Helpers.DiscoverCategory.Diagnostics | Galdevia.UCA.SparkManager.Helpers.DiscoverCategory.DefaultAdmin;
 
                 discovery.DiscoverStopped += new Galdevia.UCA.SparkManager.Helpers.Discovery.DiscoverStoppedEventHandler(discovery_DiscoverStopped);
             

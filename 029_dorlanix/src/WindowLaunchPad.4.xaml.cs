@@ -435,7 +435,7 @@ namespace dorlanix
 					{
 						windowId = 1,
 						sessionId = -1, // It's new sessioin so we should not give session id.
-						direction = MediaDirection.TYPE.SEND_RECEIVE,
+						direction = MediaDirection.TYPE.SENDRECV,
 						size = new VideoSize
 						{
 							width = 1280,//VideoSize default value if it is not reset by user reset video size.

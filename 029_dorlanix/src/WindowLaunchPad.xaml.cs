@@ -236,11 +236,11 @@ namespace dorlanix
 
         public static bool UsingSIP
         {
-            get { return (EndpointManager.SignalProtocol == etSignalProtocol.PROTOCOL_SIP); }
+            get { return (EndpointManager.SignalProtocol == etSignalProtocol.SIP); }
         }
         public static bool UsingH323
         {
-            get { return (EndpointManager.SignalProtocol == etSignalProtocol.PROTOCOL_H323); }
+            get { return (EndpointManager.SignalProtocol == etSignalProtocol.H323); }
         }
 
         #region Key Down for Dialpad

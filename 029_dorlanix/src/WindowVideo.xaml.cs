@@ -673,8 +673,8 @@ namespace dorlanix
                 String[] sCategories = Config.UserConfigManager.Diagnostics.AVCSelectedCategories.Split(',');
                 // Enum.Parse throws if the configured level is not a member name. By then videoMgr
                 // is set but videoViewModel is still null.
-                Galdevia.UCA.Logger.MelvaTo.LEVEL lg = (Galdevia.UCA.Logger.MelvaTo.LEVEL)
-                  Enum.Parse(typeof(Galdevia.UCA.Logger.MelvaTo.LEVEL), Config.UserConfigManager.Diagnostics.AVCLogLevel);
+                MelvaTo.LEVEL lg = (MelvaTo.LEVEL)
+                  Enum.Parse(typeof(MelvaTo.LEVEL), Config.UserConfigManager.Diagnostics.AVCLogLevel);
                 videoMgr.InitializeLogging("Galdevia.UCA.SparkManager", "onexcvideo", Utility.GetLogPath(),
                     Utility.GetLogBackupPath(), lg, sCategories);
 

@@ -25,7 +25,7 @@ namespace dorlanix.Log
             LogFileInstance.ComponentTitle = Application.Current.FindResource("String_ProgramName") + " System Log " + Application.ResourceAssembly.GetName().Version;
             LogFileInstance.IsHeaderLogged = true;
             LogFileInstance.IsThreadIdLogged = true;
-            LogFileInstance.WriteStyle = MelvaTo.etLogWriteStyle.WRITE_LOGFILE_ASYNC;
+            LogFileInstance.WriteStyle = MelvaTo.etLogWriteStyle.AppendToFile;
 
             // log Roll Disable
             LogFileInstance.UseLogRolling = false;

@@ -331,7 +331,7 @@ namespace dorlanix.ViewModel
             Galdevia.UCA.SparkManager.Configuration configuration = WindowLaunchPad.SparkConfig;
 
             // Emergency handling is offered only with H.323 signalling.
-            AllowEmergencyCallHandling = (Info.EndpointManager.SignalProtocol == Galdevia.UCA.SparkManager.etSignalProtocol.RMX_SIG_PROTOCOL_H_323);
+            AllowEmergencyCallHandling = (Info.EndpointManager.SignalProtocol == Galdevia.UCA.SparkManager.etSignalProtocol.H323);
             IsLoginMyComputer = callModeSettings.CallMode == Info.CallModeType.MyComputer;
             // Stored as "block" but shown as "enabled", so the value is inverted here and again
             // when saving.

@@ -52,7 +52,7 @@ namespace dorlanix.ViewModel
         /// <summary>
         /// The constructor always replaces this, either with the stored protocol or with SIP.
         /// </summary>
-        private etSignalProtocol signalProtocol = etSignalProtocol.NONE_PROTOCOL;
+        private etSignalProtocol signalProtocol = etSignalProtocol.Undefined;
         private CallModeSettings callModeSettings;
         private ObservableCollection<WindowControllerViewModel> controllers = new ObservableCollection<WindowControllerViewModel>();
 
@@ -93,13 +93,13 @@ namespace dorlanix.ViewModel
         {
             get
             {
-                return (SignalProtocol == etSignalProtocol.SIP_PROTOCOL);
+                return (SignalProtocol == etSignalProtocol.SIP);
             }
             set
             {
                 if (value)
                 {
-                    SignalProtocol = etSignalProtocol.SIP_PROTOCOL;
+                    SignalProtocol = etSignalProtocol.SIP;
                 }
                 OnPropertyChanged("IsSIP");
             }
@@ -109,13 +109,13 @@ namespace dorlanix.ViewModel
         {
             get
             {
-                return (SignalProtocol == etSignalProtocol.H323_PROTOCOL);
+                return (SignalProtocol == etSignalProtocol.H323);
             }
             set
             {
                 if (value)
                 {
-                    SignalProtocol = etSignalProtocol.H323_PROTOCOL;
+                    SignalProtocol = etSignalProtocol.H323;
                 }
                 OnPropertyChanged("IsH323");
             }
@@ -592,7 +592,7 @@ namespace dorlanix.ViewModel
             }
             else
             {
-                SignalProtocol = etSignalProtocol.SIP_PROTOCOL;
+                SignalProtocol = etSignalProtocol.SIP;
             }
 
             callModeSettings = CallModeSettings.GetInstance();

@@ -778,7 +778,7 @@ namespace dorlanix.ViewModel
 			if (contact != null)
 			{
 				Action = ActionType.Update;
-				if(EndpointManager.SignalProtocol == etSignalProtocol.SIGNAL_SIP && contact.HasHandle)
+				if(EndpointManager.SignalProtocol == etSignalProtocol.SIP && contact.HasHandle)
                     ShowHandle = true;
 
 				//Contacts from My contacts section can be updated

@@ -208,7 +208,7 @@ namespace dorlanix.ViewModel
                 //SIP and h.323                
                 if ((!string.IsNullOrEmpty(WindowLaunchPad.SparkConfig.SipControllerList) && !string.IsNullOrEmpty(WindowLaunchPad.SparkConfig.SipProxyServerList)) ||
                    (string.IsNullOrEmpty(WindowLaunchPad.SparkConfig.SipControllerList) && string.IsNullOrEmpty(WindowLaunchPad.SparkConfig.SipProxyServerList)) ||
-                   (!string.IsNullOrEmpty(WindowLaunchPad.SparkConfig.SipControllerList) && viewModelTelephony.SignalProtocol == etSignalProtocol.SIPPhone)  ||
+                   (!string.IsNullOrEmpty(WindowLaunchPad.SparkConfig.SipControllerList) && viewModelTelephony.SignalProtocol == etSignalProtocol.SIP)  ||
                    (!string.IsNullOrEmpty(WindowLaunchPad.SparkConfig.SipProxyServerList) && viewModelTelephony.SignalProtocol == etSignalProtocol.H323))
                 {
                     viewModelTelephony.ShowProtocolSettings = true;

@@ -461,7 +461,7 @@ namespace dorlanix.Info.Contacts
         {
             get
             {
-                return EndpointManager.SignalProtocol == etSignalProtocol.ET_SIGNAL_H323;
+                return EndpointManager.SignalProtocol == etSignalProtocol.H323;
             }
         }
 
