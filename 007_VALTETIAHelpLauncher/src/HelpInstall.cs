@@ -29,19 +29,20 @@ namespace VALTETIA.HelpLauncher {
 
         private static void UnzipFiles(string helpPath, string[] zipfiles) {
             foreach (var zipfile in zipfiles) {
-                var zip = ZipStorer.Open(zipfile, FileAccess.Read);
-                var zipcontent = zip.ReadCentralDir();
-                // Each archive unpacks into a folder named after it, so Help\de\default.zip goes
-                // to Help\de\default.
-                var outpath = Path.Combine(helpPath, Path.GetFileNameWithoutExtension(zipfile));
+                using (var zip = ZipStorer.Open(zipfile, FileAccess.Read)) {
+                    var zipcontent = zip.ReadCentralDir();
+                    // Each archive unpacks into a folder named after it, so Help\de\default.zip goes
+                    // to Help\de\default.
+                    var outpath = Path.Combine(helpPath, Path.GetFileNameWithoutExtension(zipfile));
 
-                foreach (ZipStorer.ZipFileEntry item in zipcontent) {
-                    // Only the file name is kept, so entries from nested folders land flat in one
-                    // folder and same-named files overwrite each other.
-                    zip.ExtractFile(item, Path.Combine(outpath, Path.GetFileName(item.FilenameInZip)));
+                    foreach (ZipStorer.ZipFileEntry item in zipcontent) {
+                        // Entries keep their folders inside the zip, so the pages' relative links
+                        // to styles and images still resolve.
+                        zip.ExtractFile(item, Path.Combine(outpath, item.FilenameInZip));
+                    }
+
+                    zip.Close();
                 }
-
-                zip.Close();
             }
         }
 
@@ -55,11 +56,19 @@ namespace VALTETIA.HelpLauncher {
                 return;
             }
 
-            // Only subfolders are deleted; zip files directly in Help remain, so Install can
-            // unpack them again.
+            // Only the folders unpacked from a zip are deleted; the zips, also those in the
+            // language folders, remain, so Install can unpack them again.
             foreach (var directory in Directory.GetDirectories(installFolder)) {
+                DeleteUnzipped(directory);
+            }
+
+            DeleteUnzipped(installFolder);
+        }
+
+        private static void DeleteUnzipped(string helpPath) {
+            foreach (var zipfile in Directory.GetFiles(helpPath, ZipFilePattern)) {
                 try {
-                    Directory.Delete(directory, true);
+                    Directory.Delete(Path.Combine(helpPath, Path.GetFileNameWithoutExtension(zipfile)), true);
                 } catch {
                     // fail silently. best effort!
                 }
