@@ -29,7 +29,7 @@ namespace Galdevia.Collaboration.Framework
     }
 
     /// <summary>
-    /// Fills the [Import] members of parts from the components exported in this assembly.
+    /// Fills the [Import] members of parts from the components this assembly exports.
     /// </summary>
     public sealed class ComponentInjector
     {
@@ -37,7 +37,7 @@ namespace Galdevia.Collaboration.Framework
 
         private ComponentInjector()
         {
-            Container = new CompositionContainer(new AssemblyCatalog(typeof(ComponentInjector).Assembly));
+            Container = new CompositionContainer(new TypeCatalog(typeof(ComponentFactory), typeof(EmailMessage)));
         }
 
         public static ComponentInjector Instance
