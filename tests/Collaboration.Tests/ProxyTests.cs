@@ -7,11 +7,12 @@ using System.ServiceModel;
 using Galdevia.Collaboration.ApplicationConfiguration;
 using Galdevia.Collaboration.ApplicationInterface;
 using Galdevia.Collaboration.ClientProxy;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Collaboration.Tests
 {
-    public class ProxyTests
+    public class ProxyTests : IDisposable
     {
         /// <summary>
         /// The collaboration service as the client's contract states it, answering fixed values.
@@ -88,6 +89,18 @@ namespace Collaboration.Tests
             host.AddServiceEndpoint(typeof(Galdevia.Collaboration.ClientProxy.CollaborationProxy.Collaboration), new WSHttpBinding(SecurityMode.None), address + "/ws/");
             host.Open();
             return host;
+        }
+
+        /// <summary>
+        /// The port stays in this process's configuration; the record is removed so that other
+        /// programs started later read the configured port.
+        /// </summary>
+        public void Dispose()
+        {
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Galdevia\Collaboration", true))
+            {
+                key.DeleteValue("ServicePort", false);
+            }
         }
 
         [Fact]
