@@ -602,13 +602,12 @@ namespace VALTETIA.OutlookAddinCommon
 
         private void OnTestParticipantUrlClick( object sender, EventArgs e )
         {
-            // Passes the text as typed, not the CleanUrl form.
-            WebCollaboration.StartWebCollaborationAsync( this.tbParticipantUrl.Text );
+            WebCollaboration.StartWebCollaborationAsync( CleanUrl( this.tbParticipantUrl.Text ) );
         }
 
         private void OnTestModeratorUrlClick( object sender, EventArgs e )
         {
-            WebCollaboration.StartWebCollaborationAsync( this.tbModeratorUrl.Text );
+            WebCollaboration.StartWebCollaborationAsync( CleanUrl( this.tbModeratorUrl.Text ) );
         }
 
         private static log4net.ILog logger = log4net.LogManager.GetLogger( System.Reflection.MethodBase.GetCurrentMethod().DeclaringType );

@@ -149,12 +149,12 @@ namespace VALTETIA.OutlookAddinCommon
                 // through the shared format.
                 if (info != null && !string.IsNullOrEmpty(info.Extension))
                 {
-                    string tn = Extensions.ExtensionUtilities.DisplayTelephoneNumber(Normalise(info.PhoneNumber, country), false);
+                    string tn = global::VALTETIA.Extensions.ExtensionUtilities.DisplayTelephoneNumber(Normalise(info.PhoneNumber, country), false);
                     normalisedphoneNo = string.Format(PhoneUtilities.PhoneNoWithExtensionFormat, tn, info.Extension);
                 }
                 else if (phoneNo.StartsWith(uriLabel))
                 {
-                    normalisedphoneNo = Extensions.ExtensionUtilities.DisplayTelephoneNumber(Normalise(phoneNo, country), false);
+                    normalisedphoneNo = global::VALTETIA.Extensions.ExtensionUtilities.DisplayTelephoneNumber(Normalise(phoneNo, country), false);
                 }
                 else
                 {
@@ -275,7 +275,7 @@ namespace VALTETIA.OutlookAddinCommon
 
                     // An OK response with empty number lists still skips the directory fallback,
                     // leaving the party with a name and no numbers.
-                    if (response != null && response.Status == Galdevia.Collaboration.ApplicationInterface.ResponseCode.OK)
+                    if (response != null && response.Status == Galdevia.Collaboration.ApplicationInterface.ResponseCode.Success)
                     {
                         logger.InfoFormat("Contact # for {0} - Count: {1}, {2}",
                             user.Name, response.BusinessNumbers.Count, response.MobileNumbers.Count);

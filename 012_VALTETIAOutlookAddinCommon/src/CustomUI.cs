@@ -15,17 +15,12 @@ using VALTETIA.UserControls;
 using VALTETIA.Common;
 using VALTETIA.OfficeAddinCommon;
 using Galdevia.Collaboration.SystemWrappers;
-using VALTETIA.Contracts;
 using Galdevia.Collaboration.ApplicationInterface;
-using VALTETIA.OutlookAddinCommon.Classes;
 using Galdevia.Collaboration.CustomMatching;
-using Galdevia.Collaboration.ClientProxy.ResponseMessages;
-using VALTETIA.Contracts.Data;
 using Galdevia.Collaboration.ApplicationConfiguration;
 using Microsoft.Office.Interop.Outlook;
 using Galdevia.Collaboration.ConferenceBridgeConfiguration;
 using VALTETIA.OutlookAddinCommon.Extensions;
-using identifiers = Galdevia.Collaboration.CustomMatching.CollaborationIdentifiers;
 
 namespace VALTETIA.OutlookAddinCommon
 {

@@ -1,5 +1,4 @@
 using Microsoft.Office.Interop.Outlook;
-using Utility;
 
 namespace VALTETIA.OutlookAddinCommon
 {
@@ -11,7 +10,7 @@ namespace VALTETIA.OutlookAddinCommon
 		/// </summary>
 		void UpdateReminderWindow(Reminders reminderCollection, ReminderCollectionChangeType changeType = ReminderCollectionChangeType.None);
 
-		FormCloseEventHandler CloseHandler { get; set; }
+		Utility.FormCloseEventHandler CloseHandler { get; set; }
 
 		void CloseForm();
 	}

@@ -28,4 +28,38 @@ namespace VALTETIA.OutlookAddinCommon
 		JoinConference,
 		HostConference
 	}
+
+	/// <summary>
+	/// Finds the address entry behind the contact card of the Office 2013+ ribbon: an Outlook card
+	/// carries the entry ID, any other card an address the session resolves.
+	/// </summary>
+	public class OutlookHelper : IOutlookHelper
+	{
+		public bool IsIMsoContactCard(IRibbonControl control)
+		{
+			return control != null && control.Context is IMsoContactCard;
+		}
+
+		public AddressEntry GetAddressEntry(IRibbonControl control, OutlookAddinCommon outlookAddinCommo)
+		{
+			IMsoContactCard card = control != null ? control.Context as IMsoContactCard : null;
+			if (card == null)
+			{
+				return null;
+			}
+
+			if (card.AddressType == MsoContactCardAddressType.msoContactCardAddressTypeOutlook)
+			{
+				return outlookAddinCommo.Application.Session.GetAddressEntryFromID(card.Address);
+			}
+
+			return outlookAddinCommo.Application.Session.CreateRecipient(card.Address).AddressEntry;
+		}
+
+		public string GetAddressEntryID(IRibbonControl control, OutlookAddinCommon addIn)
+		{
+			AddressEntry addressEntry = this.GetAddressEntry(control, addIn);
+			return addressEntry != null ? addressEntry.ID : null;
+		}
+	}
 }

@@ -1,80 +1,62 @@
-using System;
 using System.Collections.Generic;
+using Galdevia.Collaboration.ApplicationConfiguration;
+using Galdevia.Collaboration.CustomMatching;
 
-namespace VALTETIA.OutlookAddinCommon
+namespace VALTETIA.OutlookAddinCommon;
+
+/// <summary>
+/// Locale for phone-number matching. The country comes from the desktop unless one is given;
+/// pattern rules, range rules and built-in passcode tokens are always empty.
+/// </summary>
+public class OutlookLocale : ILocale
 {
-    using Galdevia.Collaboration.ApplicationConfiguration;
-    using Galdevia.Collaboration.CustomMatching;
+    private CountryRule defaultCountryRule;
+
+    public OutlookLocale()
+        : this(IsoUtilities.DesktopCountryCode)
+    {
+    }
+
+    public OutlookLocale(string countryCode)
+    {
+        // Null and empty are both rejected with ArgumentNullException.
+        if (string.IsNullOrEmpty(countryCode))
+        {
+            throw new System.ArgumentNullException(nameof(countryCode));
+        }
+
+        CountryCode = countryCode;
+    }
+
+    public string CountryCode { get; private set; }
+
+    public CountryRule DefaultCountryRule
+    {
+        get
+        {
+            // Built once, on first read. CountryCode is set only in the constructor, so the cached
+            // rule never goes stale.
+            if (defaultCountryRule == null)
+            {
+                defaultCountryRule = new CountryRule(CountryCode);
+            }
+
+            return defaultCountryRule;
+        }
+    }
 
     /// <summary>
-    /// Supplies phone-number locale rules from one country code, with no pattern or range rules.
+    /// Gets the pattern rules.
     /// </summary>
-    public class OutlookLocale : ILocale
-    {
-        #region Fields
+    /// <value>The pattern rules.</value>
+    public List<Pattern> PatternRules => [];
 
-        private CountryRule defaultCountryRule;
+    /// <summary>
+    /// Each read returns a new empty list, so items a caller adds are not kept.
+    /// </summary>
+    public List<Galdevia.Collaboration.ApplicationConfiguration.Range> RangeRules => [];
 
-        #endregion
+    public string CustomPasscodeTokens => Utility.CustomPasscodeTokens;
 
-        #region Construction
-
-        public OutlookLocale() : this(IsoUtilities.DesktopCountryCode)
-            { }
-
-
-        /// <summary>
-        /// An empty string is rejected the same way as null.
-        /// </summary>
-        public OutlookLocale(string countryCode)
-        {
-            if (String.IsNullOrEmpty(countryCode))
-            {
-                throw new ArgumentNullException("countryCode");
-            }
-            this.CountryCode = countryCode;
-        }
-
-        #endregion
-
-        #region Properties
-
-        public string CountryCode { get; private set; }
-
-        public CountryRule DefaultCountryRule
-        {
-            get
-            {
-                if (this.defaultCountryRule == null)
-                {
-                    // Built once per instance and cached.
-                    this.defaultCountryRule = new CountryRule(CountryCode);
-                }
-                return this.defaultCountryRule;
-            }
-        }
-
-        public List<Pattern> PatternRules
-        {
-            // A new empty list is made on every read, so items a caller adds are not kept.
-            get { return new List<Pattern>(); }
-        }
-
-        public List<Range> RangeRules
-        {
-            get { return new List<Range>(); }
-        }
-
-        public string CustomPasscodeTokens
-        {
-            get { return Utility.CustomPasscodeTokens; }
-        }
-
-        public string PasscodeTokens
-        {
-            get { return String.Empty; }
-        }
-
-        #endregion
-    }
+    public string PasscodeTokens => string.Empty;
 }

@@ -13,6 +13,7 @@ namespace VALTETIA.OutlookAddinCommon
     public class ReminderListItem:ListViewItem
     {
         private Image _image;
+        private Image largeImage;
         /// <summary>
         /// Gets the reminder item associated with this list item.
         /// </summary>
@@ -62,22 +63,28 @@ namespace VALTETIA.OutlookAddinCommon
         /// </value>
         public ReminderAction ReminderAction { get; private set; }
         /// <summary>
-        /// Gets the default image source.
+        /// Gets the default image source, made from <see cref="Image"/> when it is read.
         /// </summary>
         /// <value>
         /// The default image source.
         /// </value>
-        public System.Windows.Media.ImageSource ImageSource { get; set; }
+        public System.Windows.Media.ImageSource ImageSource
+        {
+            get { return Utility.ConvertImageToImageSource(this.Image); }
+        }
         /// <summary>
-        /// Gets the default large image source.
+        /// Gets the default large image source, made when it is read.
         /// </summary>
         /// <value>
         /// The default large image source.
         /// </value>
-        public System.Windows.Media.ImageSource ImageSourceLarge { get; set; }
+        public System.Windows.Media.ImageSource ImageSourceLarge
+        {
+            get { return Utility.ConvertImageToImageSource(this.largeImage); }
+        }
 
         /// <summary>
-        /// Gets the item image; setting it also updates <see cref="ImageSource"/>.
+        /// Gets the item image.
         /// </summary>
         /// <value>
         /// The item image.
@@ -91,7 +98,6 @@ namespace VALTETIA.OutlookAddinCommon
             private set
             {
                 _image = value;
-                ImageSource = Utility.ConvertImageToImageSource(value);
             }
         }
 
@@ -399,7 +405,7 @@ namespace VALTETIA.OutlookAddinCommon
             // each branch.
             ImageIndex = 3;
             this.Image = Properties.Resources.contactNew;
-            this.ImageSourceLarge = Utility.ConvertBitmapToImageSource(Properties.Resources.contact_lrg);
+            this.largeImage = Properties.Resources.contact_lrg;
 
             var contactItem = this.ReminderItem.Item as Outlook.ContactItem;
             EntryID = contactItem.EntryID;
@@ -437,7 +443,7 @@ namespace VALTETIA.OutlookAddinCommon
         {
             ImageIndex = 2;
             this.Image = Properties.Resources.mailNew;
-            this.ImageSourceLarge = Utility.ConvertBitmapToImageSource(Properties.Resources.mail_lrg);
+            this.largeImage = Properties.Resources.mail_lrg;
 
             var mailItem = this.ReminderItem.Item as Outlook.MailItem;
             EntryID = mailItem.EntryID;
@@ -473,7 +479,7 @@ namespace VALTETIA.OutlookAddinCommon
         {
             ImageIndex = 1;
             this.Image = Properties.Resources.taskNew;
-            this.ImageSourceLarge = Utility.ConvertBitmapToImageSource(Properties.Resources.task_lrg);
+            this.largeImage = Properties.Resources.task_lrg;
 
             var taskItem = this.ReminderItem.Item as Outlook.TaskItem;
             EntryID = taskItem.EntryID;
@@ -498,7 +504,7 @@ namespace VALTETIA.OutlookAddinCommon
             this.EntryID = appointment.EntryID;
             ImageIndex = 0;
             this.Image = Properties.Resources.meetingNew;
-            this.ImageSourceLarge = Utility.ConvertBitmapToImageSource(Properties.Resources.meeting_lrg);
+            this.largeImage = Properties.Resources.meeting_lrg;
             Subject = appointment.Subject;
             // Appointments use the start time as it is, not pinned to 17:00, and have no null-date
             // fallback.
@@ -511,12 +517,12 @@ namespace VALTETIA.OutlookAddinCommon
 
             // find web collaboration
             var details = CollaborationItem.FindCollaborationDetails(appointment, true);
-            // A host is offered to edit the collaboration, anyone else to start it; the called
-            // party comes from the collaboration, not the add-in.
+            // A host is offered to host the conference, anyone else to join it; the called party
+            // comes from the collaboration, not the add-in.
             if (details != null)
             {
                 CalledParty = details.ConferenceParty;
-                ReminderAction = (details.IsHost) ? VALTETIA.OutlookAddinCommon.ReminderAction.EditCollaboration : VALTETIA.OutlookAddinCommon.ReminderAction.StartCollaboration;
+                ReminderAction = (details.IsHost) ? VALTETIA.OutlookAddinCommon.ReminderAction.HostConference : VALTETIA.OutlookAddinCommon.ReminderAction.JoinConference;
                 WebCollaborationUrl = details.WebCollaborationUrl;
             }
             Due = appointment.Start;

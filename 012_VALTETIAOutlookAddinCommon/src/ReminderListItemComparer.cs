@@ -1,30 +1,34 @@
-using System.Collections;
+using System;
+using System.Collections.Generic;
 
 namespace VALTETIA.OutlookAddinCommon
 {
     /// <summary>
-    /// Provides the comparer function for Collection Sort() method
+    /// Comparer Class for Reminder List Items
     /// </summary>
-    public class ReminderListItemComparer : IComparer
+    public class ReminderListItemComparer : System.Collections.IComparer
     {
         /// <summary>
-        /// Construction
+        /// Constructor
         /// </summary>
         public ReminderListItemComparer()
         {
         }
 
         /// <summary>
-        /// provides comparision logic
+        /// Compare two reminder list items to see which one is due first
+        /// If x is earlier than y return 1, potentially unintuitive, but easier for when we are adding in decending order
         /// </summary>
-        /// <param name="x">first object to compare</param>
-        /// <param name="y">second object to compare</param>
-        /// <returns>sort order</returns>
+        /// <param name="x">A date to compare to y</param>
+        /// <param name="y">A date to compare to x</param>
+        /// <returns></returns>
         public int Compare(object x, object y)
         {
-            // Arguments are swapped so later Due dates sort first: 10:00 comes before 09:00.
-            // Objects other than ReminderListItem throw on the cast.
-            return System.DateTime.Compare(((ReminderListItem)y).Due, ((ReminderListItem)x).Due);
+            // Arguments are swapped so a later Due sorts first. For example, x due 10:00 and y due
+            // 11:00 gives 1, placing y ahead. Both objects must be ReminderListItem or the cast
+            // throws.
+            int returnValue = DateTime.Compare(((ReminderListItem)y).Due, ((ReminderListItem)x).Due);
+            return returnValue;
         }
     }
 }

@@ -3,222 +3,268 @@ using System.Reflection;
 using Galdevia.Collaboration.SystemWrappers;
 using log4net;
 
-namespace VALTETIA.OutlookAddinCommon
+namespace VALTETIA.OutlookAddinCommon;
+
+/// <summary>
+/// Replaces the client's reminder popup with the add-in's own window. The window lives in a static
+/// field, so all instances share one.
+/// </summary>
+public class ReminderManager
 {
     /// <summary>
-    /// Shows the add-in's own reminder window in place of the built-in one, choosing the window
-    /// type from the host major version and rebuilding it after it closes.
+    /// The logging engine
     /// </summary>
-    public class ReminderManager
+    private static readonly ILog logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+    /// <summary>Window reminder form</summary>
+    private static IReminderWindow reminderWindow;
+
+    private OutlookAddinCommon outlookAddIn;
+
+    private Microsoft.Office.Interop.Outlook.Reminders reminderCollection;
+
+    private static IRegistry registry;
+
+    /// <summary>
+    /// Takes over Outlook's reminders: the window follows them as they show, come, change, go and
+    /// are snoozed.
+    /// </summary>
+    public ReminderManager(OutlookAddinCommon addin)
     {
-        #region Private Members
+        outlookAddIn = addin;
+        reminderCollection = addin.Application.Reminders;
+        reminderCollection.BeforeReminderShow += OnBeforeReminderShow;
+        reminderCollection.ReminderAdd += OnReminderAdd;
+        reminderCollection.ReminderChange += OnReminderChange;
+        reminderCollection.ReminderRemove += OnReminderRemove;
+        reminderCollection.Snooze += OnReminderSnooze;
+    }
 
-        private static IReminderWindow reminderWindow;
-        private OutlookAddinCommon outlookAddIn;
-        private Microsoft.Office.Interop.Outlook.Reminders reminderCollection;
-        private static Galdevia.Collaboration.SystemWrappers.IRegistry registry;
-
-        private static ILog logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-        #endregion
-
-        /// <summary>
-        /// Created lazily on first use; setting null makes the next read create a new RegistryWrap.
-        /// </summary>
-        internal static Galdevia.Collaboration.SystemWrappers.IRegistry Registry
+    /// <summary>
+    /// Created on first use. The setter swaps in another IRegistry for every instance, because the
+    /// field is static.
+    /// </summary>
+    internal static IRegistry Registry
+    {
+        get
         {
-            get
+            if (registry == null)
             {
-                if (registry == null)
-                {
-                    registry = new Galdevia.Collaboration.SystemWrappers.RegistryWrap();
-                }
-
-                return registry;
+                registry = new RegistryWrap();
             }
 
-            set
-            {
-                registry = value;
-            }
+            return registry;
         }
 
-        #region Public Methods
-
-        /// <summary>
-        /// Versions up to 14 get the Windows Forms window, 15 and 16 the WPF one, and any later
-        /// version gets null. A constructor failure is logged and also yields null. The window is
-        /// returned, not stored; SetupReminderForm keeps it in the static field.
-        /// </summary>
-        public IReminderWindow InitializeReminderWindow()
+        set
         {
-            int outlookMajorVersion = outlookAddIn.MajorVersion;
-            IReminderWindow reminderWindow = null;
-
-            try
-            {
-                if (outlookMajorVersion <= 14)
-                {
-                    reminderWindow = new ReminderWindowForm(outlookAddIn);
-                }
-                else if (outlookAddIn.MajorVersion == 15 || outlookAddIn.MajorVersion == 16)
-                {
-                    reminderWindow = new ReminderWpfForm(outlookAddIn);
-                }
-                else
-                {
-                    reminderWindow = null;
-                }
-
-                if (reminderWindow != null)
-                {
-                    // Closing clears the static field, so the next reminder builds a fresh window.
-                    reminderWindow.CloseHandler += ResetReminderWindow;
-                }
-            }
-            catch (Exception ex)
-            {
-                logger.Error("Failed to initialize reminder form.", ex);
-            }
-
-            return reminderWindow;
+            registry = value;
         }
-        public void ResetReminderWindow(object o, EventArgs e)
-        {
-            reminderWindow = null;
-        }
-        #endregion
+    }
 
-        #region Private Methods
+    public IReminderWindow InitializeReminderWindow()
+    {
+        int officeVersion = outlookAddIn.MajorVersion;
 
-        private void SetupReminderForm()
+        IReminderWindow newReminderWindow = null;
+
+        try
         {
-            if (reminderWindow == null)
+            // Version 14 and below get the Windows Forms window, 15 and 16 get the WPF window, and
+            // any other version gets null.
+            if (officeVersion <= 14)
             {
-                reminderWindow = InitializeReminderWindow();
+                newReminderWindow = new ReminderWindowForm(outlookAddIn);
             }
-        }
-
-        /// <summary>
-        /// Returns true when no window exists, and false only when the window's own update returns
-        /// false.
-        /// </summary>
-        private Boolean UpdateReminderWindow(ReminderCollectionChangeType changeType = ReminderCollectionChangeType.None, Boolean showReminderWindowOnTop = false)
-        {
-            if (reminderWindow == null ||
-                reminderWindow.UpdateReminderWindow(reminderCollection, changeType, showReminderWindowOnTop))
-                return true;
+            else if (outlookAddIn.MajorVersion == 15 || outlookAddIn.MajorVersion == 16)
+            {
+                newReminderWindow = CreateWpfReminderWindow();
+            }
             else
-               return false;
+            {
+                newReminderWindow = null;
+            }
+
+            // setup reset event handler
+            if (newReminderWindow != null)
+            {
+                // When the window closes, the shared field is cleared so the next reminder builds
+                // a new window.
+                newReminderWindow.CloseHandler += ResetReminderWindow;
+            }
+        }
+        catch (Exception ex)
+        {
+            // A construction failure is logged and null is returned. The shared field stays null,
+            // so the next reminder tries again.
+            logger.Error("Failed to initialize reminder form.", ex);
         }
 
-        /// <summary>
-        /// Any failure, whether a missing value, unparsable text, a non-string value or a registry
-        /// error, yields false. CreateSubKey also creates the key if it is absent.
-        /// </summary>
-        private static Boolean ShowOriginalReminderWindow
-        {
-            get
-            {
-                Boolean showOriginal = false;
+        return newReminderWindow;
+    }
 
-                try
+    /// <summary>
+    /// Kept apart so that the Windows Forms path never loads the WPF window's types.
+    /// </summary>
+    private IReminderWindow CreateWpfReminderWindow()
+    {
+        return new ReminderWpfForm(outlookAddIn);
+    }
+
+    public void ResetReminderWindow(object o, EventArgs e)
+    {
+        reminderWindow = null;
+    }
+
+    /// <summary>
+    /// Creates <see cref="IReminderWindow"/> and subscribes to the events.
+    /// </summary>
+    private void SetupReminderForm()
+    {
+        // An open window is reused; a new one is built only on the first reminder or after a
+        // close.
+        if (reminderWindow == null)
+        {
+            reminderWindow = InitializeReminderWindow();
+        }
+    }
+
+    /// <summary>
+    /// Determines from the Registry if the ReminderWindow should be shown.
+    /// </summary>
+    private static bool ShowOriginalReminderWindow
+    {
+        get
+        {
+            // A missing value, an unparsable value or a registry error all leave this false.
+            // CreateSubKey also creates the key if it is absent.
+            bool show = false;
+
+            try
+            {
+                using (IRegistryKey userRegistryKey = Registry.CurrentUser.CreateSubKey(Common.ApplicationData.Collaboration.UserRegistry))
                 {
-                    using (IRegistryKey regKey = Registry.CurrentUser.CreateSubKey(Common.ApplicationData.Collaboration.UserRegistry))
-                    {
-                        Boolean.TryParse((string)regKey.GetValue("ShowOriginalReminderWindow", Boolean.FalseString), out showOriginal);
-                    }
+                    // set default to false to be safe
+                    bool.TryParse((string)userRegistryKey.GetValue("ShowOriginalReminderWindow", bool.FalseString), out show);
                 }
-                catch
-                {
-
-                }
-
-                return showOriginal;
             }
-        }
+            catch
+            {
+                // this will be false
+            }
 
-        /// <summary>
-        /// Setting cancel to true suppresses the built-in reminder. If an exception is thrown,
-        /// cancel keeps whatever value it had reached.
-        /// </summary>
-        private void OnBeforeReminderShow(ref Boolean cancel)
+            return show;
+        }
+    }
+
+    /// <summary>
+    /// Refreshes the reminder window.
+    /// </summary>
+    /// <param name="changeType">Type of the change.</param>
+    private void UpdateReminderWindow(ReminderCollectionChangeType changeType = ReminderCollectionChangeType.None)
+    {
+        // Change events that arrive while no window exists are ignored.
+        if (reminderWindow != null)
         {
-            try
-            {
-                // If the VALTETIA Reminder is not disabled, show ours, otherwise show the OL reminder
-                cancel = !Common.ApplicationData.DisableCCEReminderWindow;
-                Boolean showReminderWindowOnTop = Common.ApplicationData.ShowReminderWindowOnTop;
-
-                if (cancel) // If ours is supposed to be shown, open and update the contents
-                {
-                    SetupReminderForm();
-
-                    if (!UpdateReminderWindow(ReminderCollectionChangeType.None, showReminderWindowOnTop))
-                        cancel = false; // if no reminders open, show the built-in empty reminder
-                }
-
-                // Checked last so this registry setting overrides both the disable flag and the
-                // update result.
-                if (ShowOriginalReminderWindow)
-                    cancel = false;
-            }
-            catch (Exception exception)
-            {
-                logger.Error("OnBeforeReminderShow exception.", exception);
-            }
+            reminderWindow.UpdateReminderWindow(reminderCollection, changeType);
         }
-        /// <summary>
-        /// Each handler passes its change type to the window and logs failures so none escape to
-        /// the host.
-        /// </summary>
-        private void OnReminderRemove()
+    }
+
+    /// <summary>
+    /// Handles the BeforeReminderShow event of the reminderCollection.
+    /// </summary>
+    /// <param name="cancel">To cancel or not to cancel.</param>
+    private void OnBeforeReminderShow(ref bool cancel)
+    {
+        try
         {
-            try
+            if (!VALTETIA.Common.ApplicationData.DisableCCEReminderWindow)
             {
-                UpdateReminderWindow(ReminderCollectionChangeType.Removed);
+                // Setting cancel suppresses the client's own popup.
+                cancel = true;
+                SetupReminderForm();
+                UpdateReminderWindow();
             }
-            catch (Exception exception)
+            else
             {
-                logger.Error("OnReminderRemove exception.", exception);
+                cancel = false;
             }
-        }
 
-        private void OnReminderChange(Microsoft.Office.Interop.Outlook.Reminder reminderObject)
-        {
-            try
+            // Checked last so the user setting overrides the choice above and the client popup
+            // shows, even when the add-in window was also opened.
+            if (ShowOriginalReminderWindow)
             {
-                UpdateReminderWindow(ReminderCollectionChangeType.Modified);
-            }
-            catch (Exception exception)
-            {
-                logger.Error("OnReminderChange exception.", exception);
+                cancel = false;
             }
         }
+        catch (Exception ex)
+        {
+            // Exceptions are swallowed so the handler never throws into the client. cancel keeps
+            // whatever value it had reached.
+            logger.Error("OnBeforeReminderShow exception.", ex);
+        }
+    }
 
-        private void OnReminderAdd(Microsoft.Office.Interop.Outlook.Reminder reminderObject)
+    /// <summary>
+    /// Handles the ReminderRemove event of the reminderCollection.
+    /// </summary>
+    private void OnReminderRemove()
+    {
+        try
         {
-            try
-            {
-                UpdateReminderWindow(ReminderCollectionChangeType.Added);
-            }
-            catch (Exception exception)
-            {
-                logger.Error("OnReminderAdd exception.", exception);
-            }
+            UpdateReminderWindow(ReminderCollectionChangeType.Removed);
         }
+        catch (Exception ex)
+        {
+            logger.Error("OnReminderRemove exception.", ex);
+        }
+    }
 
-        private void OnReminderSnooze(Microsoft.Office.Interop.Outlook.Reminder ReminderObject)
+    /// <summary>
+    /// Handles the ReminderChange event of the reminderCollection.
+    /// </summary>
+    /// <param name="reminderObject">The reminder object.</param>
+    private void OnReminderChange(Microsoft.Office.Interop.Outlook.Reminder reminderObject)
+    {
+        try
         {
-            try
-            {
-                UpdateReminderWindow(ReminderCollectionChangeType.Snoozed);
-            }
-            catch (Exception exception)
-            {
-                logger.Error("OnReminderSnooze exception.", exception);
-            }
+            UpdateReminderWindow(ReminderCollectionChangeType.Modified);
         }
-        
-        #endregion
+        catch (Exception ex)
+        {
+            logger.Error("OnReminderChange exception.", ex);
+        }
+    }
+
+    /// <summary>
+    /// Handles the ReminderAdd event of the reminderCollection.
+    /// </summary>
+    /// <param name="reminderObject">The reminder object.</param>
+    private void OnReminderAdd(Microsoft.Office.Interop.Outlook.Reminder reminderObject)
+    {
+        try
+        {
+            UpdateReminderWindow(ReminderCollectionChangeType.Added);
+        }
+        catch (Exception ex)
+        {
+            logger.Error("OnReminderAdd exception.", ex);
+        }
+    }
+
+    /// <summary>
+    /// Handles the ReminderSnooze event of the reminderCollection.
+    /// </summary>
+    /// <param name="ReminderObject">The reminder object.</param>
+    private void OnReminderSnooze(Microsoft.Office.Interop.Outlook.Reminder ReminderObject)
+    {
+        try
+        {
+            UpdateReminderWindow(ReminderCollectionChangeType.Snoozed);
+        }
+        catch (Exception ex)
+        {
+            logger.Error("OnReminderSnooze exception.", ex);
+        }
     }
 }

@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Windows.Threading;
 using System.Text.RegularExpressions;
 using System.Windows.Markup;
+using VALTETIA.OfficeAddinCommon;
 
 namespace VALTETIA.OutlookAddinCommon
 {
@@ -268,7 +269,7 @@ namespace VALTETIA.OutlookAddinCommon
                     // offset is used as a plain snooze time instead.
                     if (!selectedItem.IsOverdue && selectedItem.DueMinutes >= se.SnoozeTime && se.Display.Contains(strBeforeStart))
                     {
-                        int tmpSnoozeTime = selectedItem.DueMinutes - se.SnoozeTime;
+                        int tmpSnoozeTime = selectedItem.DueMinutes - (int)se.SnoozeTime;
                         selectedItem.Snooze(tmpSnoozeTime);
                     }
                     else
@@ -549,7 +550,7 @@ namespace VALTETIA.OutlookAddinCommon
 
             // In menu mode each menu item carries its own tag, so the control tag is cleared.
             ucSBJoinConf.Tag = String.Empty;
-            ucSBJoinConf.Mode = VALTETIA.UserControls.SplitButtonWpfMode.MenuMode;
+            ucSBJoinConf.Mode = VALTETIA.UserControls.SplitButtonWpfMode.Dropdown;
         }
         
         /// <summary>
@@ -563,7 +564,7 @@ namespace VALTETIA.OutlookAddinCommon
             // shows several reminders in turn.
             ucSBJoinConf.Click -= new RoutedEventHandler(OnActionMenuItemClick);
             ucSBJoinConf.Click += new RoutedEventHandler(OnActionMenuItemClick);
-            ucSBJoinConf.Mode = VALTETIA.UserControls.SplitButtonWpfMode.ButtonMode;
+            ucSBJoinConf.Mode = VALTETIA.UserControls.SplitButtonWpfMode.Button;
         }
 
         /// <summary>
@@ -713,43 +714,6 @@ namespace VALTETIA.OutlookAddinCommon
                     }
                 }                
             }), reminders);
-        }
-    }
-
-    /// <summary>
-    /// Adapter class that wraps the Windows Forms reminder form.
-    /// </summary>
-    public class ReminderWindowForm : IReminderWindow
-    {
-        public Utility.FormCloseEventHandler CloseHandler { get; set; }
-        private ReminderForm reminderForm;
-        public ReminderWindowForm(OutlookAddinCommon addin)
-        {
-            reminderForm = new ReminderForm(addin);
-            // Closing the form notifies the owner and drops the reference. Updates after that are
-            // ignored.
-            reminderForm.FormClosed += (s, e) => { this.CloseForm(); };
-        }
-
-        public void UpdateReminderWindow(Reminders reminderCollection, ReminderCollectionChangeType changeType = ReminderCollectionChangeType.None)
-        {
-            if (reminderForm != null)
-            {
-                reminderForm.UpdateReminderWindow(reminderCollection, changeType);
-            }
-        }
-
-        /// <summary>
-        /// The close handler runs before the form reference is cleared, so it sees the form still
-        /// set.
-        /// </summary>
-        public void CloseForm()
-        {
-            if(CloseHandler != null)
-            {
-                CloseHandler(this, null);
-            }
-            reminderForm = null;
         }
     }
 }

@@ -1,40 +1,40 @@
-using System.Windows.Forms;
 using Microsoft.Office.Interop.Outlook;
 
 namespace VALTETIA.OutlookAddinCommon
 {
+    /// <summary>
+    /// Adapter class that wraps the Windows Forms reminder form.
+    /// </summary>
     public class ReminderWindowForm : IReminderWindow
     {
-        private ReminderForm reminderForm;
-
         public Utility.FormCloseEventHandler CloseHandler { get; set; }
-
+        private ReminderForm reminderForm;
         public ReminderWindowForm(OutlookAddinCommon addin)
         {
             reminderForm = new ReminderForm(addin);
-            // Closing the window notifies CloseHandler and drops the form. Later updates then do
-            // nothing.
-            reminderForm.FormClosed += (s, e) => CloseForm();
+            // Closing the form notifies the owner and drops the reference. Updates after that are
+            // ignored.
+            reminderForm.FormClosed += (s, e) => { this.CloseForm(); };
         }
 
-        public bool UpdateReminderWindow(Microsoft.Office.Interop.Outlook.Reminders reminderCollection, ReminderCollectionChangeType changeType = ReminderCollectionChangeType.None, bool showReminderWindowOnTop = false)
+        public void UpdateReminderWindow(Reminders reminderCollection, ReminderCollectionChangeType changeType = ReminderCollectionChangeType.None)
         {
             if (reminderForm != null)
             {
-                reminderForm.UpdateReminderWindow(reminderCollection,changeType);
+                reminderForm.UpdateReminderWindow(reminderCollection, changeType);
             }
-            
-            // Reports true even when the form is already closed.
-            return true;
         }
 
+        /// <summary>
+        /// The close handler runs before the form reference is cleared, so it sees the form still
+        /// set.
+        /// </summary>
         public void CloseForm()
         {
-            if (CloseHandler != null)
+            if(CloseHandler != null)
             {
                 CloseHandler(this, null);
             }
-
             reminderForm = null;
         }
     }

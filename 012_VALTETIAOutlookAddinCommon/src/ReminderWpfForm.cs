@@ -1,67 +1,67 @@
-using System.Windows.Interop;
+using System.Windows;
 using Microsoft.Office.Interop.Outlook;
-using System.Windows.Forms;
-using Utility;
 
 namespace VALTETIA.OutlookAddinCommon
 {
+    /// <summary>
+    /// Reminder window to show thta we have something due for the user that had been snoozed
+    /// 
+    /// This is a wrapper form for the WPF control, so that a Windows form can call the WPF control
+    /// </summary>
     public class ReminderWpfForm : IReminderWindow
     {
-        /// <summary>
-        /// Invoked by CloseForm with this wrapper as sender and null event arguments.
-        /// </summary>
-        public FormCloseEventHandler CloseHandler { get; set; }
+        #region Members and Properties
 
-        /// <summary>
-        /// The Wpf Reminder Window shown by this wrapper.
-        /// </summary>
         private ReminderWindow reminderForm;
 
         /// <summary>
-        /// Constructor. Creates a Wpf Window.
+        /// Handler that we can call when we close this form
         /// </summary>
-        /// <param name="addin">Reference to the parent object</param>
+        public Utility.FormCloseEventHandler CloseHandler
+        {
+            get;
+            set;
+        }
+        #endregion
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="addin"></param>
         public ReminderWpfForm(OutlookAddinCommon addin)
         {
-            // Create the Wpf form.
             reminderForm = new ReminderWindow(addin);
-            // Any close of the WPF window runs CloseForm, so CloseHandler fires and later updates
-            // see a null form.
-            reminderForm.Closed += (s, e) => CloseForm();
+            // Closing the WPF window, whether by the user or otherwise, runs CloseForm so the
+            // owner's CloseHandler is told.
+            reminderForm.Closed += (s, e) => { CloseForm(); };
         }
 
         /// <summary>
-        /// Updates Reminder Window
+        /// Update the reminder window
         /// </summary>
-        /// <param name="reminderCollection">Reminders Collection</param>
-        /// <param name="changeType">whether item were added, removed or none (initial instantiation)</param>
-        public bool UpdateReminderWindow(Reminders reminderCollection, ReminderCollectionChangeType changeType = ReminderCollectionChangeType.None, bool showReminderWindowOnTop = false)
+        /// <param name="reminderCollection">The Outlook Reminder Collection</param>
+        /// <param name="changeType"></param>
+        public void UpdateReminderWindow(Reminders reminderCollection, ReminderCollectionChangeType changeType = ReminderCollectionChangeType.None)
         {
-            // After the window has closed, updates are skipped and the reminder still counts as
-            // consumed.
+            // The window is null after it has closed, so updates are skipped rather than sent to a
+            // closed window.
             if (reminderForm != null)
             {
-                //Update the form
-                reminderForm.UpdateReminderWindow(reminderCollection, changeType, showReminderWindowOnTop);
-
-                //Don't consume the Outlook Reminder if it is being shown by another application.
-                if (reminderForm.ReminderTypeNotDefined)
-                    return false;
+                reminderForm.UpdateReminderWindow(reminderCollection, changeType);
             }
-            // True means this add-in consumed the Outlook reminder.
-            return true;
         }
 
         /// <summary>
-        /// Close the form
+        /// Close the reminder form
         /// </summary>
         public void CloseForm()
         {
-            //Additional Processing for the form.
+            // CloseHandler is optional; with none set, closing only clears the window reference.
             if (CloseHandler != null)
                 CloseHandler(this, null);
 
-            //Destroy the Form.
+            // Dropping the reference makes later UpdateReminderWindow calls do nothing once the
+            // window has closed.
             reminderForm = null;
         }
     }

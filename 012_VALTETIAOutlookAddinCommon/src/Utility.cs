@@ -104,7 +104,7 @@ public static class Utility
         }
         else
         {
-            MessageBox.Show(Resources.serviceNotRunning);
+            System.Windows.Forms.MessageBox.Show(Resources.serviceNotRunning);
         }
     }
 }

@@ -30,8 +30,12 @@ namespace VALTETIA.OutlookAddinProxy
                         {
                             // Releases the runtime callable wrapper now rather than waiting for
                             // finalization, so the add-in object is not held alive by this proxy
-                            // after the call; it runs even if the delegate throws.
-                            Marshal.ReleaseComObject(addinUtilities);
+                            // after the call; it runs even if the delegate throws. An add-in
+                            // object reached without COM has no wrapper to release.
+                            if (Marshal.IsComObject(addinUtilities))
+                            {
+                                Marshal.ReleaseComObject(addinUtilities);
+                            }
                         }
                     }
                     coMAddIn = null;

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
+using Galdevia.Collaboration.ConferenceBridgeConfiguration;
+using Microsoft.Office.Interop.Outlook;
+using Microsoft.Office.Interop.Word;
+using VALTETIA.OutlookAddinCommon;
+using Xunit;
+
+namespace Office.Tests
+{
+    public class RibbonTests
+    {
+        private const string IsSent = "http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/8229000B";
+
+        private static ConferenceBridge Bridge()
+        {
+            var numbers = new List<AccessNumber> { new AccessNumber("+442079460000", "London", true), new AccessNumber("+13125550100", "Chicago", false) };
+            return new ConferenceBridge("Team", "123456", numbers, "http://meet.example.com/team", "987654", null);
+        }
+
+        private static Document Body(AppointmentItem appointment)
+        {
+            return (Document)appointment.GetInspector.WordEditor;
+        }
+
+        [Fact]
+        public void CallContactMenuOfAContactCallsItsNumberThroughTheClient()
+        {
+            CollaborationService service = CollaborationService.Running;
+            OutlookHost host = OutlookHost.Running;
+            var contact = new ContactItem { FullName = "Ann Smith", BusinessTelephoneNumber = "+44 20 7946 0000" };
+            Inspector inspector = host.Outlook.Inspectors.Add(contact);
+
+            // Office asks whether the group shows, which starts the contact's lookup in the
+            // background, then, when the menu opens, for its buttons, and runs the chosen one.
+            Assert.True(host.Ribbon.IsCommunicateGroupVisible(new RibbonControl(inspector)));
+            XElement button = null;
+            for (int i = 0; i < 50 && (button == null || button.Attribute("tag") == null); i++)
+            {
+                Thread.Sleep(100);
+                button = XElement.Parse(host.Ribbon.GetCallContactContent(new RibbonControl(inspector))).Elements().Single();
+            }
+
+            Assert.Equal("Ann Smith", (string)button.Attribute("screentip"));
+            int before = service.CallCount;
+            host.Ribbon.OnButtonAction(new RibbonControl(inspector, (string)button.Attribute("tag")));
+
+            Assert.Equal("tel:+44 20 7946 0000", service.CallAfter(before));
+            inspector.Close();
+        }
+
+        [Fact]
+        public void ConferenceDetailsAreWrittenIntoAnAppointmentAndCleanedOut()
+        {
+            OutlookHost host = OutlookHost.Running;
+            ConferenceBridge bridge = Bridge();
+            ConferenceConfiguration.Configuration = new ConferenceConfiguration(new List<ConferenceBridge> { bridge });
+            // A new meeting of the current user, not sent yet.
+            var appointment = new AppointmentItem { Subject = "Weekly", Start = DateTime.Now.AddDays(1) };
+            appointment.PropertyAccessor.SetProperty(IsSent, false);
+            Body(appointment).Content.Text = "Agenda: budget\r";
+            Inspector inspector = host.Outlook.Inspectors.Add(appointment);
+            var control = new RibbonControl(inspector);
+
+            Assert.True(host.Ribbon.IsAddConferenceDetailsEnabled(control));
+            host.Ribbon.OnAddConferenceDetailsButtonAction(control);
+
+            string text = Body(appointment).Content.Text;
+            Assert.StartsWith("Agenda: budget\r", text);
+            Assert.Contains("123456", text);
+            Assert.Contains("+13125550100\tChicago", text);
+            Assert.Contains("meet.example.com", text);
+            Assert.Contains("+442079460000", appointment.Location);
+            Assert.Contains("123456", appointment.Location);
+            CollaborationItem item = CollaborationItem.FindCollaborationDetails(appointment, true);
+            Assert.True(item.IsHost && item.IsTaggedInvitation);
+            Assert.Equal("tel:+442079460000,987654", item.ConferenceParty.Contacts[0].Uri);
+
+            Assert.True(host.Ribbon.IsRemoveConferenceDetailsEnabled(control));
+            host.Ribbon.OnRemoveConferenceDetailsButtonAction(control);
+
+            Assert.Equal("Agenda: budget\r", Body(appointment).Content.Text);
+            Assert.Equal(string.Empty, appointment.Location);
+            Assert.Equal(0, appointment.UserProperties.Count);
+            Assert.Null(CollaborationItem.FindCollaborationDetails(appointment, true));
+            inspector.Close();
+        }
+
+        [Fact]
+        public void AReceivedInvitationIsFoundInTheBodyAndTakenOut()
+        {
+            var appointment = new AppointmentItem { Subject = "Weekly", Start = DateTime.Now.AddDays(1) };
+            CollaborationItem.AddCollaborationDetails(appointment, Bridge(), 14);
+            // A received copy carries the text and the tags, not the writer's bookmark.
+            object name = CollaborationItem.Bookmark;
+            Body(appointment).Bookmarks.Item(ref name).Delete();
+
+            CollaborationItem.RemoveCollaborationInvitation(appointment, 14);
+
+            string text = Body(appointment).Content.Text;
+            Assert.DoesNotContain("123456", text);
+            Assert.DoesNotContain("meet.example.com", text);
+            Assert.DoesNotContain("Chicago", text);
+            Assert.Equal(string.Empty, appointment.Location);
+        }
+    }
+}
