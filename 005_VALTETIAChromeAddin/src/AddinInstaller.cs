@@ -55,6 +55,7 @@ namespace VALTETIA.ChromeAddin
             var workingDirectory = IO.Path.GetDirectoryName(Context.Parameters["targ"]);
 
             logger.InfoFormat("the working directory is {0}", workingDirectory);
+            InstallChromeAddin.AddRegistryAndCreateInstallFiles(workingDirectory);
 
             logger.Info("Chrome add-in installation completed");
         }
@@ -63,12 +64,14 @@ namespace VALTETIA.ChromeAddin
         {
             LoggingConfiguration.ConfigureLogging(Context);
 
-            string workingDirectory = Context.Parameters["targ"];
+            // As in Commit, the directory of "targ" holds the installed files.
+            string workingDirectory = IO.Path.GetDirectoryName(Context.Parameters["targ"]);
             logger.InfoFormat("Install directory is {0}", workingDirectory);
 
             // The check runs before base.Uninstall, so a running conflicting program stops the
             // uninstall before any base work happens.
             RunningProcess.CheckConflictingProcessNotRunning(Context);
+            EnterpriseExtension.RemoveNativeManifest(workingDirectory);
             base.Uninstall(savedState);
             logger.Info("Chrome add-in uninstallation completed");
         }

@@ -30,7 +30,7 @@ namespace VALTETIA.ChromeAddin
             logger.Info("Chrome add-in installation completed");
         }
 
-        private static void AddRegistryAndCreateInstallFiles(string workingDirectory)
+        internal static void AddRegistryAndCreateInstallFiles(string workingDirectory)
         {
             // The update XML is rewritten first. If that file is missing or malformed, the method
             // throws before the native manifest or registry is touched.
@@ -48,8 +48,8 @@ namespace VALTETIA.ChromeAddin
 
         public void UnInstallAddin(string targetLocation, string acainstallLog, string srcdir, string uiLevel, string silentShowOpenApps)
         {
-            // Unlike install, targetLocation is used directly as the directory, not its parent.
-            string workingDirectory = targetLocation;
+            // As on install, the directory of targetLocation holds the installed files.
+            string workingDirectory = Path.GetDirectoryName(targetLocation);
             EnterpriseExtension.RemoveNativeManifest(workingDirectory);
         }
     }

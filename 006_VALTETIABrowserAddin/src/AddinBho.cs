@@ -324,7 +324,7 @@ namespace VALTETIA.BrowserAddin
                     // The context may be a frame's browser, while webBrowser is always the
                     // top-level one; both are handed to DOM.
                     DOM dom = new DOM(this.page, (SHDocVw.WebBrowser)context, this.webBrowser);
-                    dom.TraverseDocument();
+                    dom.TraverseDocumentWithStateComplete();
 
                     logger.DebugFormat("----- OnDocumentComplete TraverseDocument passed for {0}", url);
 
@@ -460,7 +460,7 @@ namespace VALTETIA.BrowserAddin
                 if (this.page.Status == MarkingStatus.Success)
                 {
                     DOM dom = new DOM(this.page, this.webBrowser, this.webBrowser);
-                    dom.TraverseDocument();
+                    dom.TraverseDocumentWithStateComplete();
                 }
             }
         }

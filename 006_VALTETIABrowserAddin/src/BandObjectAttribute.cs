@@ -63,5 +63,10 @@ namespace VALTETIA.BrowserAddin
         /// As a Browser Helper Object.
         /// </summary>
         BHO = 0x8,
+
+        /// <summary>
+        /// As a band of the taskbar.
+        /// </summary>
+        TaskbarToolBar = 0x10,
     }
 }

@@ -73,7 +73,7 @@ namespace VALTETIA.BrowserAddin
     /// <summary>
     /// Traverses a complete document if the state of the document is Complete.
     /// </summary>
-    private void TraverseDocumentWithStateComplete()
+    public void TraverseDocumentWithStateComplete()
     {
       IHTMLDOMNode body = (IHTMLDOMNode)(document).body;
       // The id must match the one LockDom writes. Once the marker exists, later calls do not

@@ -111,7 +111,8 @@ namespace VALTETIA.BrowserAddin
 			PasscodeTokens = String.Empty;
 			if (urlData != null)
 			{
-				IsoCode = urlData.CountryCode;
+				// Upper case, as the toolbar's flag images and country names are keyed ("FR").
+				IsoCode = (urlData.CountryCode ?? String.Empty).ToUpperInvariant();
 				RangeRules = urlData.Ranges;
 				PatternRules = urlData.Patterns;
 				CustomPasscodeTokens = String.Empty;
@@ -144,7 +145,7 @@ namespace VALTETIA.BrowserAddin
 					return;
 				}
 
-				Status = urlData.Blocked ? MarkingStatus.Blocked : MarkingStatus.NotBlocked;
+				Status = urlData.Blocked ? MarkingStatus.Blocked : MarkingStatus.Success;
 			}
 		}
 		#endregion
