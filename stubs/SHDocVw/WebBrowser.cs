@@ -67,7 +67,12 @@ namespace SHDocVw
 
         public event DWebBrowserEvents2_DownloadCompleteEventHandler DownloadComplete;
 
+        /// <summary>
+        /// Never raised: the stand-in's one window keeps its state.
+        /// </summary>
+#pragma warning disable 0067
         public event DWebBrowserEvents2_WindowStateChangedEventHandler WindowStateChanged;
+#pragma warning restore 0067
 
         public int HWND { get; }
 

@@ -145,12 +145,6 @@ namespace mshtml
             return oldChild;
         }
 
-        public IHTMLDOMNode replaceChild(IHTMLDOMNode newChild, IHTMLDOMNode oldChild)
-        {
-            this.Node.ReplaceChild(Detach(newChild), ((HTMLDOMNode)oldChild).Node);
-            return oldChild;
-        }
-
         private static HtmlNode Detach(IHTMLDOMNode child)
         {
             HtmlNode node = ((HTMLDOMNode)child).Node;

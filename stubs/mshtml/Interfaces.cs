@@ -25,8 +25,6 @@ namespace mshtml
         IHTMLDOMNode appendChild(IHTMLDOMNode newChild);
 
         IHTMLDOMNode removeChild(IHTMLDOMNode oldChild);
-
-        IHTMLDOMNode replaceChild(IHTMLDOMNode newChild, IHTMLDOMNode oldChild);
     }
 
     public interface IHTMLDOMChildrenCollection : IEnumerable
