@@ -7,6 +7,7 @@ using System.ServiceModel;
 using System.Threading;
 using Galdevia.Collaboration.ApplicationConfiguration;
 using Galdevia.Collaboration.ApplicationInterface;
+using Microsoft.Win32;
 using Contract = Galdevia.Collaboration.ClientProxy.CollaborationProxy.Collaboration;
 
 namespace Browser.Tests
@@ -41,6 +42,14 @@ namespace Browser.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             ApplicationConfigurationManager.Instance.UpdateHttpServerPort(port);
+
+            // The port stays in this process's configuration; its record is removed so that
+            // programs started later read the configured port.
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Galdevia\Collaboration", true))
+            {
+                key.DeleteValue("ServicePort", false);
+            }
+
             var service = new CollaborationService();
             string address = ApplicationConfigurationManager.Instance.WCFServerLocalURL;
             var host = new ServiceHost(service, new Uri(address));
