@@ -6,6 +6,7 @@ using System.IO.Compression;
 using Galdevia.Collaboration.ApplicationConfiguration;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
+using VALTETIA.BrowserAddin;
 using VALTETIA.ChromeAddin;
 using VALTETIA.FirefoxAddin;
 using Xunit;
@@ -13,11 +14,13 @@ using Xunit;
 namespace Browser.Tests
 {
     /// <summary>
-    /// The Chrome and Firefox installers, run as setup runs them: silently, on a folder holding
+    /// The browser add-ins' installers, run as setup runs them: silently, on a folder holding
     /// the installed files.
     /// </summary>
     public class InstallerTests
     {
+        private const string InternetExplorerHelpersKey = @"Software\Microsoft\Windows\CurrentVersion\Explorer\Browser Helper Objects\";
+        private const string InternetExplorerToolbarsKey = @"SOFTWARE\Microsoft\Internet Explorer\Toolbar";
         private const string ChromeHostKey = @"SOFTWARE\Google\Chrome\NativeMessagingHosts\com.galdevia.cce";
         private const string FirefoxExtensionsKey = @"SOFTWARE\Mozilla\Firefox\Extensions";
         private const string FirefoxExtensionId = "valtetia.firefox.addin@galdevia.com";
@@ -57,6 +60,31 @@ namespace Browser.Tests
             string folder = NewFolder("chrome");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "accs_crx_update_manifest.xml"), Path.Combine(folder, "accs_crx_update_manifest.xml"));
             return folder;
+        }
+
+        /// <summary>
+        /// Through the COM registration functions, which RegAsm calls as setup registers the
+        /// assembly (the Mono runtime has no RegAsm of its own).
+        /// </summary>
+        [Fact]
+        public void InternetExplorerRegistrationWritesTheHelperAndToolbarKeysAndRemovesThem()
+        {
+            string helper = typeof(AddinBho).GUID.ToString("B");
+            string toolbar = typeof(AddinToolbar).GUID.ToString("B");
+
+            AddinBho.Register(typeof(AddinBho));
+            AddinToolbar.Register(typeof(AddinToolbar));
+            Assert.Equal(typeof(AddinBho).FullName, Registry.ClassesRoot.OpenSubKey(@"CLSID\" + helper + @"\InprocServer32").GetValue("Class"));
+            Assert.NotNull(Registry.ClassesRoot.OpenSubKey(@"CLSID\" + toolbar + @"\Implemented Categories\{59fb2056-d625-48d0-a944-1a85b5ab2640}"));
+            Assert.Equal(1, Value(InternetExplorerHelpersKey + helper, "NoExplorer"));
+            Assert.NotNull(Value(InternetExplorerToolbarsKey, toolbar));
+
+            AddinBho.Unregister(typeof(AddinBho));
+            AddinToolbar.Unregister(typeof(AddinToolbar));
+            Assert.Null(Registry.ClassesRoot.OpenSubKey(@"CLSID\" + helper));
+            Assert.Null(Registry.ClassesRoot.OpenSubKey(@"CLSID\" + toolbar));
+            Assert.Null(Registry.LocalMachine.OpenSubKey(InternetExplorerHelpersKey + helper));
+            Assert.Null(Value(InternetExplorerToolbarsKey, toolbar));
         }
 
         [Fact]
