@@ -13,6 +13,7 @@ namespace dorlanix
     using dorlanix.Info.Contacts;
     using dorlanix.Info.Presence;
     using dorlanix.Log;
+    using Contact = dorlanix.Info.Contacts.Contact;
 
     /// <summary>
     /// Provides presence status information of contact during a communication session
@@ -22,7 +23,7 @@ namespace dorlanix
         /// <summary>
         /// The notification engine
         /// </summary>
-        private IEngine engine = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IEngine>();
+        private IEngine engine = CommonServiceLocator.ServiceLocator.Current.GetInstance<IEngine>();
 
         /// <summary>
         /// The service instance

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
-using Microsoft.Practices.Unity;
-using Microsoft.Practices.ServiceLocation;
+using Unity;
+using CommonServiceLocator;
 
 using Galdevia.UCA.SparkManager;
 using dorlanix.Info;

@@ -17,7 +17,7 @@ namespace dorlanix
         /// Resolved once per toast through the service locator, so the locator must be configured
         /// before any toast is created.
         /// </summary>
-        private IEngine engine = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IEngine>();
+        private IEngine engine = CommonServiceLocator.ServiceLocator.Current.GetInstance<IEngine>();
 
         private dorlanix.Session.CallSessionData sessionData = null;
 

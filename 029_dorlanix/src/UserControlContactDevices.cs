@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Galdevia.UCA.SparkManager;
-using dorlanix.Config.AdminConfig;
+using static dorlanix.Config.AdminConfig;
 using dorlanix.Controls;
 using dorlanix.Info;
 using dorlanix.Info.Contacts;

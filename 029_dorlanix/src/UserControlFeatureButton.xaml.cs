@@ -7,7 +7,6 @@ using System.Timers;
 
 using Galdevia.UCA.SparkManager;
 
-using dorlanix.Utilities;
 using dorlanix.Log;
 using dorlanix.Config;
 using dorlanix.Info;
@@ -556,7 +555,7 @@ namespace dorlanix
 
         private void SendInvocationRequest()
         {
-			IEngine sparkEngine = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IEngine>();
+			IEngine sparkEngine = CommonServiceLocator.ServiceLocator.Current.GetInstance<IEngine>();
             sparkEngine.RequestFeatureInvocation(featureData);
         }
 

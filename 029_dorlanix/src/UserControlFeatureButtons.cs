@@ -8,7 +8,6 @@ using System.Windows.Automation;
 using System.Windows.Resources;
 using System.Windows.Threading;
 using Galdevia.UCA.SparkManager;
-using dorlanix.Utilities;
 using dorlanix.Config;
 using dorlanix.Log;
 

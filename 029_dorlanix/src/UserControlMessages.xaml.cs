@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.ComponentModel;
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using dorlanix.Info.Contacts;
 using System.Windows.Data;
 using System.Globalization;

@@ -1,5 +1,5 @@
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using dorlanix.Config;
 using dorlanix.Info;
 using dorlanix.Session;

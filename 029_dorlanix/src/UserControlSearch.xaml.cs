@@ -7,21 +7,14 @@ using System.Windows.Media.Animation;
 
 namespace dorlanix
 {
-    using Microsoft.Practices.ServiceLocation;
-    using dorlanix.Dialpad.Functionality;
+    using CommonServiceLocator;
     using dorlanix.Controls;
     using dorlanix.Info.Contacts;
-    using dorlanix.Notifications;
-    using dorlanix.UI;
-    using dorlanix.Info.Configuration;
     using System.Windows.Interop;
     using System.Threading;
     using Galdevia.UCA.SparkManager;
-    using dorlanix.Utilities;
-    using dorlanix.Info.General;
     using dorlanix.Log;
     using System.Timers;
-    using dorlanix.UI.MessageBoxCustomization;
     using dorlanix.Config;
 
     /// <summary>

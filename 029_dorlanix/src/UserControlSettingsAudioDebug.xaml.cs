@@ -5,7 +5,7 @@ namespace dorlanix
     using System.Windows.Controls;
     using System.Windows.Threading;
     using Galdevia.UCA.SparkManager;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using dorlanix.Config;
 
     /// <summary>

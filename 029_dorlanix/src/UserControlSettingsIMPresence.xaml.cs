@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using dorlanix.Config;
-using Galdevia.UCA.SparkManager.PresenceNotificationsProviderImpl;
 
 namespace dorlanix
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using dorlanix.Log;
 using dorlanix.Config;
-using Galdevia.SparkCore;
 using dorlanix.ViewModel;
 
 namespace dorlanix

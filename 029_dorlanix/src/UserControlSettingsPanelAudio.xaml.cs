@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Galdevia.UCA.SparkManager;
-using Galdevia.UCA.SparkManager.Configuration;
 using dorlanix.Info.Contacts;
 
 namespace dorlanix

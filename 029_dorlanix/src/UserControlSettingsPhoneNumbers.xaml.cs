@@ -10,7 +10,7 @@ namespace dorlanix
     using dorlanix.ViewModel;
     using dorlanix;
     using Galdevia.UCA.SparkManager;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Application = System.Windows.Application;
     using MessageBox = System.Windows.MessageBox;
     using MessageBoxButton = System.Windows.MessageBoxButton;
@@ -18,7 +18,6 @@ namespace dorlanix
     using MessageBoxResult = System.Windows.MessageBoxResult;
     using Button = System.Windows.Controls.Button;
     using ValueType = dorlanix.Info.Transition.ValueType;
-    using dorlanix.enums;
 
     using dorlanix.Info;
 

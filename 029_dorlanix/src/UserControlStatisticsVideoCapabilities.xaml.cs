@@ -1,6 +1,6 @@
 using System.Windows;
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace dorlanix
 {

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using dorlanix.Log;
 
 namespace dorlanix

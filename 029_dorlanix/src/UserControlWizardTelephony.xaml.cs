@@ -7,14 +7,10 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using dorlanix.ViewModel;
 using System.Security;
-using Microsoft.Practices.ServiceLocation;
-using dorlanix.Info.Phone;
+using CommonServiceLocator;
 using System.Windows.Input;
-using dorlanix.Utilities;
 using System.Net.NetworkInformation;
 using System.Management;
-using dorlanix.Info.Logger;
-using dorlanix.Info.General;
 using System.Linq.Expressions;
 using dorlanix.Config;
 

@@ -23,6 +23,8 @@ using System.Text;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using Contact = dorlanix.Info.Contacts.Contact;
+using Button = System.Windows.Controls.Button;
 
 namespace dorlanix
 {

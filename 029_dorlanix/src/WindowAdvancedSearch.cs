@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -12,9 +12,8 @@ using System.Windows;
 using dorlanix.Controls;
 using Microsoft.Win32;
 using System.IO;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Galdevia.UCA.SparkManager;
-using Galdevia.One.SparkClient.SharedLogger;
 
 namespace dorlanix
 {

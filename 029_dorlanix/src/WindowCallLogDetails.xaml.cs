@@ -7,7 +7,7 @@ using System.Windows.Input;
 using dorlanix.Controls;
 using dorlanix.Info;
 using dorlanix.Help;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Galdevia.UCA.SparkManager;
 
 namespace dorlanix

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
 using System.ComponentModel;
-using dorlanix.CommonControls;
 using dorlanix.Session;
 using dorlanix.Controls;
 

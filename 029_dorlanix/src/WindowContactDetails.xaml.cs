@@ -68,7 +68,7 @@ namespace dorlanix
             }
 
             // Obtain a reference to the contacts manager
-            contactsManager = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IContactsManager>();
+            contactsManager = CommonServiceLocator.ServiceLocator.Current.GetInstance<IContactsManager>();
 
             // Instantiate a ViewModel
             this.viewModel = new dorlanix.ViewModel.WindowContactDetailsViewModel(contactsManager);

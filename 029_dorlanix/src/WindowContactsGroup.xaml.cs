@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace dorlanix
 {
@@ -65,7 +65,7 @@ namespace dorlanix
             }
 
             // Status starts as Success, so any other non-null message type closes the window.
-            ReturnCode status = ReturnCode.Success;
+            ReturnCode status = ReturnCode.SUCCESS;
             string messageDetail = String.Empty;
             if (msg is AddContactsGroupResponse)
             {
@@ -82,7 +82,7 @@ namespace dorlanix
 
             switch (status)
             {
-                case ReturnCode.Success:
+                case ReturnCode.SUCCESS:
                     Close();
                     break;
 

@@ -5,11 +5,9 @@ using System.Windows.Input;
 using Galdevia.UCA.SparkManager;
 using Galdevia.UCA.Logger;
 using dorlanix.ViewModel;
-using dorlanix.Util;
 using System.Resources;
 using dorlanix.Log;
 using System.Windows.Media.Effects;
-using dorlanix.SparkBase;
 
 namespace dorlanix
 {

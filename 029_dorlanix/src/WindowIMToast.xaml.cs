@@ -5,8 +5,6 @@ using System.Windows.Input;
 using dorlanix.Info;
 using dorlanix.ViewModel;
 using dorlanix.Controls;
-using dorlanix.Utilities;
-using dorlanix.Enums;
 
 namespace dorlanix
 {

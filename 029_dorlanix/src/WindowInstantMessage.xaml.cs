@@ -12,7 +12,7 @@ using dorlanix.Info.Contacts;
 using dorlanix.Log;
 using dorlanix.ViewModel;
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace dorlanix
 {

@@ -14,14 +14,13 @@ using Galdevia.UCA.SparkManager;
 using System.Drawing;
 using System.Runtime.InteropServices.ComTypes;
 using System.Windows.Markup;
-using dorlanix.Windows;
 using dorlanix.HotKeys;
 using dorlanix.Config;
 using dorlanix.Info;
 using dorlanix.Info.Presence;
 using dorlanix.ViewModel;
-using Microsoft.Practices.Unity;
-using Microsoft.Practices.ServiceLocation;
+using Unity;
+using CommonServiceLocator;
 
 using Galdevia.UCA.Logger;
 using System.Media;
@@ -34,7 +33,6 @@ using System.Net;
 using System.Net.Sockets;
 
 using Microsoft.Win32;
-using dorlanix.Subscriptions;
 using dorlanix.Info.Contacts;
 
 namespace dorlanix

@@ -16,15 +16,11 @@ using System.Threading;
 using System.Windows.Forms;
 
 using Galdevia.UCA.SparkManager;
-using Galdevia.UCA.SparkManager.Common;
-using Galdevia.UCA.Engineering.Mediation;
-using dorlanix.Extensions;
 using dorlanix.Session;
 using dorlanix.Log;
 using dorlanix.Config;
 using dorlanix.Controls;
 using dorlanix.ViewModel;
-using dorlanix.Windows;
 using AdminConfigManager = dorlanix.Config.AdminConfig;
 
 namespace dorlanix

@@ -18,20 +18,11 @@ using System.Xml.XPath;
 using Galdevia.UCA.SparkManager;
 using Galdevia.UCA.URIHandler;
 using dorlanix.Config;
-using dorlanix.Json;
-using dorlanix.LDAP;
-using dorlanix.WCF;
 using dorlanix.Info;
 
 using dorlanix.Docking;
-using dorlanix.Presence;
 using dorlanix.ViewModel;
-using dorlanix.ViewModel.InboxContacts;
 using dorlanix.Log;
-using dorlanix.Int.LDAP;
-using dorlanix.Int.UrlHandler;
-using dorlanix.Int.PresenceService;
-using dorlanix.Int.DialPlan;
 
 namespace dorlanix
 {
@@ -851,7 +842,7 @@ namespace dorlanix
         public static void Transfer(Session.CallSessionData source, Session.CallSessionData target)
         {
             // Neither call is checked for null here, so callers must pass both.
-            Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IEngine>().RequestSessionTransfer(source.connectionId, target.connectionId);
+            CommonServiceLocator.ServiceLocator.Current.GetInstance<IEngine>().RequestSessionTransfer(source.connectionId, target.connectionId);
         }
 
         public static void Conference(Session.CallSessionData source, Session.CallSessionData target)
@@ -869,11 +860,11 @@ namespace dorlanix
             // the source's conference.
             if (target.conferenceId > -1)
             {
-                Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IEngine>().RequestMovingSessionToConference(source.connectionId, target.conferenceId);
+                CommonServiceLocator.ServiceLocator.Current.GetInstance<IEngine>().RequestMovingSessionToConference(source.connectionId, target.conferenceId);
             }
             else if (source.conferenceId > -1)
             {
-                Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IEngine>().RequestMovingSessionToConference(target.connectionId, source.conferenceId);
+                CommonServiceLocator.ServiceLocator.Current.GetInstance<IEngine>().RequestMovingSessionToConference(target.connectionId, source.conferenceId);
             }
             else
             {
@@ -883,7 +874,7 @@ namespace dorlanix
                 m_PendingConferenceConnectionIds.Clear();
                 m_PendingConferenceConnectionIds.Add(source.connectionId);
                 m_PendingConferenceConnectionIds.Add(target.connectionId);
-                Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IEngine>().RequestCreateConference(target.lineAppearanceId);
+                CommonServiceLocator.ServiceLocator.Current.GetInstance<IEngine>().RequestCreateConference(target.lineAppearanceId);
             }
         }
 
@@ -910,7 +901,7 @@ namespace dorlanix
                 callSessionDataPendingConference = source;
                 if (SparkConfig.ConfirmDialStringEnabled && otherNumber != "")
                 {    
-                    Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IEngine>().RequestApplyDialingRules(
+                    CommonServiceLocator.ServiceLocator.Current.GetInstance<IEngine>().RequestApplyDialingRules(
                         otherNumber, false, "");                    
                 } 
                 else 

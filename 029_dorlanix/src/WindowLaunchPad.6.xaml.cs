@@ -4,20 +4,14 @@ using System.Windows.Controls;
 using System.Resources;
 using System.Windows.Interop;
 using dorlanix.Log;
-using dorlanix.Util;
 using System.Security.Principal;
 using dorlanix.Config;
 using Galdevia.UCA.SparkManager;
-using dorlanix.Domain;
 using System.Windows.Threading;
 using System.Windows.Automation;
 using Galdevia.UCA.Logger;
-using dorlanix.Launch;
 using System.Media;
 using dorlanix.Info;
-using dorlanix.Util.ServiceLocator;
-using dorlanix.Launch.CAMD;
-using dorlanix.Util.Activity;
 
 namespace dorlanix
 {

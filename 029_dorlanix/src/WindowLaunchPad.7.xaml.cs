@@ -12,17 +12,15 @@ using Galdevia.UCA.PresenceNotificationService.Contract;
 using Galdevia.UCA.PresenceNotificationService.Server;
 
 using AVCPanel;
-using dorlanix.Config.AdminConfig;
+using dorlanix.Config;
 using dorlanix.Info;
 using dorlanix.Log;
 using dorlanix.ViewModel;
 using dorlanix.Session;
 using System.IO;
-using Windows7.DesktopIntegration;
 using Microsoft.Win32;
-using Microsoft.Practices.Unity;
+using Unity;
 using Ionic.Zip;
-using dorlanix.Utilities;
 
 namespace dorlanix
 {

@@ -13,14 +13,11 @@ using System.Windows.Media;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using Galdevia.UCA.SparkManager;
-using IBSparkManaged;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 using dorlanix.Config;
 using dorlanix.Log;
 using dorlanix.Session;
-using dorlanix.SparkAPI;
-using dorlanix.Utils;
 using dorlanix.ViewModel;
 using Button = Galdevia.UCA.SparkManager.Button;
 

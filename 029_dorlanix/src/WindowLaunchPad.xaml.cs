@@ -16,17 +16,14 @@ using dorlanix.Info;
 using dorlanix.Info.Services;
 using dorlanix.Config;
 using dorlanix.Info.Contacts;
-using dorlanix.Info.Converters;
 using dorlanix.Docking;
 using dorlanix.Media;
-using dorlanix.Display;
-using dorlanix.Utilities;
 using Galdevia.UCA.URIHandler;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
+using Unity.Lifetime;
 using Microsoft.Win32;
 using Galdevia.UCA.SparkManager;
-using Galdevia.UCA.SparkManager.Notifications;
 using PresenceNotificationService;
 
 
@@ -99,7 +96,7 @@ namespace dorlanix
 		private bool initialized = false;
         private bool isBSMinUse;
         private bool isSparkApiInitialized;
-        private IEngine engine = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IEngine>();
+        private IEngine engine = CommonServiceLocator.ServiceLocator.Current.GetInstance<IEngine>();
         public bool dragHasLeftScope = false;
         private bool isPreferredDeviceSelected = false;
         private RegistryMonitor registryMonitor = new RegistryMonitor(Microsoft.Win32.RegistryHive.CurrentUser, @"AppEvents\Schemes\Apps\Galdevia one-X Communicator");

@@ -8,12 +8,11 @@ using System.Windows.Input;
 using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 
-using dorlanix.Utilities;
 using dorlanix.Media;
 using System.Diagnostics;
 
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using dorlanix.Log;
 
 namespace dorlanix

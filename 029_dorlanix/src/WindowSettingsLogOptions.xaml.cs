@@ -1,5 +1,5 @@
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using dorlanix.Info;
 using System;
 using System.Collections.Generic;

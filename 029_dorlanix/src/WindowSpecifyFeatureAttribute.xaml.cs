@@ -3,7 +3,7 @@ namespace dorlanix
 	using System;
 	using System.Windows;
 	using System.Windows.Controls;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Galdevia.UCA.SparkManager;
 
 	/// <summary>

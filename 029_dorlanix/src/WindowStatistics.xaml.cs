@@ -5,14 +5,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Galdevia.UCA.Logger;
 using dorlanix.Config;
 using dorlanix.Session;
 using dorlanix.Help;
 using dorlanix.ViewModel;
 using dorlanix.Log;
-using dorlanix.SparkBase;
 
 namespace dorlanix
 {
@@ -48,7 +47,7 @@ namespace dorlanix
         /// Resolved when the window is constructed, so the service locator must be configured
         /// before the first Create.
         /// </summary>
-        Galdevia.UCA.SparkManager.IEngine engine = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<Galdevia.UCA.SparkManager.IEngine>();
+        Galdevia.UCA.SparkManager.IEngine engine = CommonServiceLocator.ServiceLocator.Current.GetInstance<Galdevia.UCA.SparkManager.IEngine>();
 
         private VideoStatisticsViewModel videoStatsViewModel;
 

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using dorlanix.Presence;
-using dorlanix.Util;
 using dorlanix.ViewModel;
 
 using Galdevia.UCA.SparkManager;

@@ -10,7 +10,7 @@ using dorlanix.Controls;
 
 using AVCPanel;
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Windows.Forms;
 using System.Windows.Threading;
 

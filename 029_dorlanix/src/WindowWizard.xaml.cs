@@ -7,7 +7,6 @@ using dorlanix.ViewModel;
 using System.Threading;
 using dorlanix.Log;
 using dorlanix.Config;
-using dorlanix.Common;
 
 namespace dorlanix
 {

@@ -4,11 +4,11 @@ using System.ComponentModel;
 using dorlanix.Help;
 using System.Collections.Generic;
 using dorlanix.Info;
-using Microsoft.Practices.Unity;
+using Unity;
 using Galdevia.UCA.SparkManager;
 using System.Windows;
 using dorlanix.Info.Contacts;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Windows.Input;
 using System.Windows.Media;
 using dorlanix.Session;
@@ -56,7 +56,7 @@ namespace dorlanix
 
 		private List<string> _sortProperties = new List<string>();
 
-		private IEngine engine = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<IEngine>();
+		private IEngine engine = CommonServiceLocator.ServiceLocator.Current.GetInstance<IEngine>();
 
 		private void UserControl_Loaded( object sender, System.Windows.RoutedEventArgs e )
 		{

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using Galdevia.UCA.SparkManager;
 using dorlanix.Info;
 using System.Management;
-using Microsoft.Practices.Unity;
-using Microsoft.Practices.ServiceLocation;
+using Unity;
+using CommonServiceLocator;
 using dorlanix.ViewModel;
 
 namespace dorlanix.Config

@@ -1,5 +1,4 @@
 using System;
-using dorlanix.Utilities;
 using dorlanix.Log;
 
 namespace dorlanix.Config

@@ -4,6 +4,8 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 
+using dorlanix.Log;
+
 namespace dorlanix.Config
 {
     /// <summary>

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Galdevia.UCA.SparkManager;
 using dorlanix.Info.Contacts;
+using Contact = dorlanix.Info.Contacts.Contact;
 
 namespace dorlanix.Controls {
     /// <summary>

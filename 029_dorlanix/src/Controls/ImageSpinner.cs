@@ -3,7 +3,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows;
 using System.Windows.Controls;
-using dorlanix.Util;
 
 namespace dorlanix.Controls
 {

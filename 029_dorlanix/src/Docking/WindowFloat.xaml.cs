@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using dorlanix.Info;
 using System.ComponentModel;
-using dorlanix.Utilities;
 
 namespace dorlanix.Docking
 {

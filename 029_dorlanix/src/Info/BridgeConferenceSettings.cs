@@ -1,7 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using dorlanix.Registry;
-using dorlanix.Utilities;
 
 namespace dorlanix.Info
 {

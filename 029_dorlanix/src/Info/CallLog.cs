@@ -7,6 +7,7 @@ using System.Linq;
 using Galdevia.UCA.SparkManager;
 using dorlanix.Info.Contacts;
 using dorlanix.Log;
+using Contact = dorlanix.Info.Contacts.Contact;
 
 namespace dorlanix.Info
 {

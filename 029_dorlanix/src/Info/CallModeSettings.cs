@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using Galdevia.UCA.SparkManager;
 using dorlanix.Config;
 using dorlanix.Info;
-using Microsoft.Practices.Unity;
-using Microsoft.Practices.ServiceLocation;
+using Unity;
+using CommonServiceLocator;
 
 namespace dorlanix.Info
 {

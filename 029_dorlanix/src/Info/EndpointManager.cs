@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Threading;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Galdevia.UCA.SparkManager;
 using dorlanix.Config;
 using dorlanix.Log;
@@ -547,13 +547,13 @@ namespace dorlanix.Info
 		private void NotifyLoginStarted()
 		{
 			DorlaNixLogger.LoggerInstance.LogDebug("Login started");
-			NotifyLoginStatusUpdated(LoginState.LoginStarted, ReturnCode.OK, string.Empty);
+			NotifyLoginStatusUpdated(LoginState.LoginStarted, ReturnCode.SUCCESS, string.Empty);
 		}
 
 		private void NotifyLoginInProgress(String serverAddress)
 		{
 			DorlaNixLogger.LoggerInstance.LogDebug("Login in progress, serverAddress[{0}]", serverAddress);
-			NotifyLoginStatusUpdated(LoginState.LoginInProgress, ReturnCode.OK, serverAddress);
+			NotifyLoginStatusUpdated(LoginState.LoginInProgress, ReturnCode.SUCCESS, serverAddress);
 		}
 
 		private void NotifyLoginFailed(ReturnCode statusCode)
@@ -565,7 +565,7 @@ namespace dorlanix.Info
 		private void NotifyLoginSuccesful()
 		{
 			DorlaNixLogger.LoggerInstance.LogDebug("Login successful");
-			NotifyLoginStatusUpdated(LoginState.LoginSuccessful, ReturnCode.OK, string.Empty);
+			NotifyLoginStatusUpdated(LoginState.LoginSuccessful, ReturnCode.SUCCESS, string.Empty);
 		}
 
 		private void NotifyLoginCanceled()
@@ -577,7 +577,7 @@ namespace dorlanix.Info
 		private void NotifyPairedEndpointLoginStarted()
 		{
 			DorlaNixLogger.LoggerInstance.LogDebug("Paired Endpoint login started");
-			NotifyLoginStatusUpdated(LoginState.PairedEndpointLoginStarted, ReturnCode.OK, string.Empty);
+			NotifyLoginStatusUpdated(LoginState.PairedEndpointLoginStarted, ReturnCode.SUCCESS, string.Empty);
 		}
 
 		private void NotifyPairedEndpointLoginFailed(ReturnCode statusCode)
@@ -589,13 +589,13 @@ namespace dorlanix.Info
 		private void NotifyLogoffStarted()
 		{
 			DorlaNixLogger.LoggerInstance.LogDebug("Logoff started");
-			NotifyLogoffStatusUpdated(LogoffState.LogoffStarted, ReturnCode.OK);
+			NotifyLogoffStatusUpdated(LogoffState.LogoffStarted, ReturnCode.SUCCESS);
 		}
 
 		private void NotifyLogoffInProgress()
 		{
 			DorlaNixLogger.LoggerInstance.LogDebug("Logoff in progress");
-			NotifyLogoffStatusUpdated(LogoffState.LogoffInProgress, ReturnCode.OK);
+			NotifyLogoffStatusUpdated(LogoffState.LogoffInProgress, ReturnCode.SUCCESS);
 		}
 
 		private void NotifyLogoffFailed(ReturnCode statusCode)
@@ -607,7 +607,7 @@ namespace dorlanix.Info
 		private void NotifyLogoffSuccessful()
 		{
 			DorlaNixLogger.LoggerInstance.LogDebug("Logoff successful");
-			NotifyLogoffStatusUpdated(LogoffState.LogoffSuccessful, ReturnCode.OK);
+			NotifyLogoffStatusUpdated(LogoffState.LogoffSuccessful, ReturnCode.SUCCESS);
 		}
 
 		private void NotifyLoginStatusUpdated(LoginState loginState, ReturnCode statusCode, String serverAddress)
@@ -712,7 +712,7 @@ namespace dorlanix.Info
 
 					if (regState == RegistrationState.LoginStarted)
 					{
-						if (statusCode == ReturnCode.OK ||
+						if (statusCode == ReturnCode.SUCCESS ||
 						    statusCode == ReturnCode.LOGIN_SYNTAX_IN_PROGRESS)
 						{
 							DorlaNixLogger.LoggerInstance.LogDebug("LoginRequest successful, waiting for LoginStatusEvent.");
@@ -761,7 +761,7 @@ namespace dorlanix.Info
 					// login.
 					switch (statusCode)
 					{
-						case ReturnCode.OK:
+						case ReturnCode.SUCCESS:
 							StartLogin();
 							break;
 						case ReturnCode.PAIRED_SIGNON_UNLOCK_REQUIRED:
@@ -780,7 +780,7 @@ namespace dorlanix.Info
 
 					if (regState == RegistrationState.LogoffStarted)
 					{
-						if (statusCode == ReturnCode.OK)
+						if (statusCode == ReturnCode.SUCCESS)
 						{
 							SetRegState(RegistrationState.LogoffPending);
 							NotifyLogoffInProgress();
@@ -793,7 +793,7 @@ namespace dorlanix.Info
 					}
 					else if (IsLoginInProgress)
 					{
-						if (statusCode == ReturnCode.OK)
+						if (statusCode == ReturnCode.SUCCESS)
 						{
 							SetRegState(RegistrationState.LogoffPending);
 							NotifyLoginCanceled();
@@ -820,7 +820,7 @@ namespace dorlanix.Info
 					// asks for the call modes, whose UserModeListEvent finishes initialization.
 					if (isInitialized == false)
 					{
-						if (statusCode == ReturnCode.OK)
+						if (statusCode == ReturnCode.SUCCESS)
 						{
 							if (response.data != null && response.data.registered == true)
 							{
@@ -840,7 +840,7 @@ namespace dorlanix.Info
 						// After initialization only a pending login reacts to this response. It is
 						// the final step that turns LoginPending into LoggedIn, once the
 						// LoginStatusEvent has requested endpoint info.
-						if (statusCode == ReturnCode.OK)
+						if (statusCode == ReturnCode.SUCCESS)
 						{
 							switch (regState)
 							{
@@ -996,7 +996,7 @@ namespace dorlanix.Info
 					{
 						switch (statusCode)
 						{
-							case ReturnCode.OK:
+							case ReturnCode.SUCCESS:
 								break;
 							case ReturnCode.LINK_RECOVERY_PROGRESS:
 							case ReturnCode.SERVER_UNREACHABLE:
@@ -1174,7 +1174,7 @@ namespace dorlanix.Info
 
 					switch ((ReturnCode) message.errorCode)
 					{
-						case ReturnCode.OK:
+						case ReturnCode.SUCCESS:
 							callModeSettings.UserAddressAdded(message.userAddress);
 							break;
 						case ReturnCode.AGENT_PHONENUMER_ALREADY_EXISTS:
@@ -1208,7 +1208,7 @@ namespace dorlanix.Info
 
 					switch ((ReturnCode) message.errorCode)
 					{
-						case ReturnCode.OK:
+						case ReturnCode.SUCCESS:
 							callModeSettings.UserAddressUpdated(message.userAddress);
 							break;
 						case ReturnCode.AGENT_IPO_VERIFYING_PHONENUMBER:
@@ -1234,7 +1234,7 @@ namespace dorlanix.Info
 
 					switch ((ReturnCode) message.errorCode)
 					{
-						case ReturnCode.OK:
+						case ReturnCode.SUCCESS:
 							callModeSettings.UserAddressRemoved(message.userAddressId);
 							break;
 						case ReturnCode.AGENT_IPO_VERIFYING_LOGGED_IN_PHONENUMBER:
@@ -1283,7 +1283,7 @@ namespace dorlanix.Info
 					BaseResponse response = e.msg as BaseResponse;
 					ReturnCode statusCode = (ReturnCode) response.statusCode;
 
-					if (statusCode != ReturnCode.OK)
+					if (statusCode != ReturnCode.SUCCESS)
 					{
 						DorlaNixLogger.LoggerInstance.LogError("FAILED: message[{0}], satus[{1}], reason[{2}]", e.msg, statusCode, response.reason);
 					}

@@ -7,7 +7,7 @@ using System.Xml.Linq;
 using System.Linq;
 using Galdevia.UCA.SparkManager;
 using Galdevia.UCA.PresenceNotificationService.Contract;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Collections.Concurrent;
 
 namespace dorlanix.Info

@@ -1,6 +1,6 @@
 using System.Security;
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using dorlanix.Log;
 
 namespace dorlanix.Info

@@ -3,6 +3,14 @@ using System;
 namespace dorlanix.Info
 {
     /// <summary>
+    /// The kind of a media device.
+    /// </summary>
+    public enum MediaDeviceType
+    {
+        Audio
+    }
+
+    /// <summary>
     /// Plain data holder for one media device. Every property can be changed after construction.
     /// </summary>
     public class MediaDevice

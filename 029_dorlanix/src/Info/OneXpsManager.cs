@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using dorlanix.Log;
 using dorlanix.ViewModel;
 using System.Web;
@@ -673,7 +673,7 @@ namespace dorlanix.Info
                     // OneXPortalLoginStatusEvent instead.
                     if (regState == RegistrationState.LoginStarted)
                     {
-                        if (statusCode != ReturnCode.OK)
+                        if (statusCode != ReturnCode.SUCCESS)
                         {
                             DorlaNixLogger.LoggerInstance.LogDebug("OneXPortalLoginResponse failed.");
                             LoginTimeout.Enabled = false;
@@ -687,7 +687,7 @@ namespace dorlanix.Info
                 {
                     TelephonyGetSettingsResponse msg = (TelephonyGetSettingsResponse)e.msg;
                     ReturnCode statusCode = (ReturnCode)msg.statusCode;
-                    if (statusCode != ReturnCode.OK)
+                    if (statusCode != ReturnCode.SUCCESS)
                     {
                         DorlaNixLogger.LoggerInstance.LogError("FAILED: message[{0}], status[{1}], reason[{2}]", e.msg, statusCode, msg.reason);
                         // A failed telephony-settings response only fails the login while it is
@@ -761,7 +761,7 @@ namespace dorlanix.Info
                         // timeout. On failure the portal session is still logged off, and the
                         // state waits in LogoffRequested for that to be confirmed.
                         case RegistrationState.LoginStarted:
-                            if (statusCode == ReturnCode.OK)
+                            if (statusCode == ReturnCode.SUCCESS)
                             {
                                 LoginTimeout.Enabled = false;
 
@@ -849,7 +849,7 @@ namespace dorlanix.Info
                     MobileTelephonyGetApplicationsResponse msg = (MobileTelephonyGetApplicationsResponse)e.msg;
                     ReturnCode statusCode = (ReturnCode)(msg.statusCode);
                     // Any other status leaves allowBlockCalls at its previous value.
-                    if (statusCode == ReturnCode.OK)
+                    if (statusCode == ReturnCode.SUCCESS)
                     {
                         DorlaNixLogger.LoggerInstance.LogDebug("Setting the AllowBlockCalls to true since Mobile Telephony resource is configured for the user.");
                         allowBlockCalls = true;
@@ -992,7 +992,7 @@ namespace dorlanix.Info
                     BaseResponse msg = (BaseResponse)e.msg;
                     ReturnCode statusCode = (ReturnCode)msg.statusCode;
 
-                    if (statusCode != ReturnCode.OK)
+                    if (statusCode != ReturnCode.SUCCESS)
                     {
                         DorlaNixLogger.LoggerInstance.LogError("FAILED: message[{0}], status[{1}], reason[{2}]", e.msg, statusCode, msg.reason);
 

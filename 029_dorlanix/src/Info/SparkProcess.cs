@@ -11,7 +11,7 @@ using dorlanix.Log;
 
 using Galdevia.UCA.SparkManager;
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using Microsoft.Win32.SafeHandles;
 

@@ -5,7 +5,7 @@ using System.Windows;
 using Galdevia.UCA.Logger;
 using Galdevia.UCA.SparkManager;
 using AVCPanel;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using dorlanix.Config;
 using dorlanix.Log;
 

@@ -69,7 +69,7 @@ namespace dorlanix.Log
                     // Apply the new log level
                     DorlaNixLogger.LogFileInstance.LogLevel = (MelvaTo.LEVEL)System.Enum.Parse(typeof(MelvaTo.LEVEL), loggerSetting.selectedLogLevel.ToString());
                     // The level is also saved to the diagnostics config as its enum name.
-                    DiagnosticsConfigData diag = UserConfigManager.Diagnostics;
+                    DiagnosticsData diag = UserConfigManager.Diagnostics;
                     diag.LogLevel = (loggerSetting.selectedLogLevel.ToString());
 
                     // Apply the new connectedLogCategories

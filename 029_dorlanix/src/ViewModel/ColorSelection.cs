@@ -1,16 +1,13 @@
 using System.Windows.Media;
-using dorlanix.Util;
 using Galdevia.UCA.Logger;
 using System.Windows;
 using Galdevia.UCA.SparkManager;
 using System.Windows.Threading;
 using dorlanix.Log;
-using dorlanix.Util.Stats;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using dorlanix.Session;
 using dorlanix.Config;
-using dorlanix.SparkBase;
 
 namespace dorlanix.ViewModel
 {

@@ -1,6 +1,7 @@
 using System;
 using dorlanix.Info.Contacts;
 using Galdevia.UCA.SparkManager;
+using Contact = dorlanix.Info.Contacts.Contact;
 
 namespace dorlanix.ViewModel
 {

@@ -4,6 +4,7 @@ using dorlanix.Session;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using Contact = dorlanix.Info.Contacts.Contact;
 
 namespace dorlanix.ViewModel
 {

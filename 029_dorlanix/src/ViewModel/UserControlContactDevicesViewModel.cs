@@ -5,7 +5,6 @@ namespace dorlanix.ViewModel
     using dorlanix.Info;
     using System.Windows.Controls;
     using Conf = dorlanix.Config;
-    using dorlanix.enums;
     using dorlanix.Log;
 
     /// <summary>

@@ -6,8 +6,7 @@ namespace dorlanix.ViewModel
     using dorlanix.Info;
     using dorlanix.Config;
     using Galdevia.UCA.SparkManager;
-    using Cti;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// EventArgs for the NotificationClosedEvent.
     public class NotificationClosedEventArgs : EventArgs
@@ -21,6 +20,8 @@ namespace dorlanix.ViewModel
             this.Sender = sender;
         }
     }
+
+    public delegate void NotificationClosedEvent(NotificationClosedEventArgs args);
 
     /// <summary>
     /// Represent the notification

@@ -4,7 +4,6 @@ namespace dorlanix.ViewModel
     using dorlanix.Info;
     using System.Collections.Generic;
     using Galdevia.UCA.SparkManager;
-    using dorlanix.Cti;
 
     internal class UserControlSettingsAdvancedViewModel : ViewModelBase
     {
@@ -203,7 +202,7 @@ namespace dorlanix.ViewModel
             int specification = UserConfigManager.QualityOfService.UserSpecifiedDSCPValueForAudio;
 
             // QoS is editable except under the CS1000 signalling protocol.
-            this.IsQoSEnabled = (EndpointManager.SignalProtocol == etSignalProtocol.eUCMSignalProtocol_CS1000) ? false : true;
+            this.IsQoSEnabled = (EndpointManager.SignalProtocol == etSignalProtocol.CS1000) ? false : true;
             
             // A value of -1 means no configured PHB, so the user-specified DSCP is shown with its
             // checkbox off.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Galdevia.UCA.SparkManager;
-using ServiceLocation = Microsoft.Practices.ServiceLocation;
+using ServiceLocation = CommonServiceLocator;
 using dorlanix.Info;
 using System.Linq;
 using Galdevia.UCA.Logger;

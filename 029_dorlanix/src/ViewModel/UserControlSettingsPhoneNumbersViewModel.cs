@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Collections.Generic;
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace dorlanix.ViewModel
 {

@@ -52,23 +52,23 @@ namespace dorlanix.ViewModel
 
 		public ObservableCollection<WindowControllerViewModel> Controllers { get { return this.controllers; } set { this.controllers = value; this.OnPropertyChanged("Controllers"); } }
 
-        public string Extension { get { return this.WindowLaunchPad.SparkConfig.UserAccount; } set { this.WindowLaunchPad.SparkConfig.SipUserAccount = this.IsActiveSIP ? (value.Trim() + '@' + this.Domain) : value.Trim(); this.OnPropertyChanged("Extension"); } }
-		public string Password { get { return this.WindowLaunchPad.SparkConfig.SipUserPassword; } set { this.WindowLaunchPad.SparkConfig.SipUserPassword = value; this.OnPropertyChanged("Password"); } }
-		public string Domain { get { return this.WindowLaunchPad.SparkConfig.SipDomain; } set { this.WindowLaunchPad.SparkConfig.SipDomain = value; this.OnPropertyChanged("Domain"); } }
-		public bool Mode { get { return this.WindowLaunchPad.SparkConfig.SipMode ; } set { this.WindowLaunchPad.SparkConfig.SipMode = value; this.OnPropertyChanged("Mode"); } }
-		public bool DiscoverGaldeviaEnvironment { get { return this.WindowLaunchPad.SparkConfig.DiscoverGaldeviaEnvironment; } set { this.WindowLaunchPad.SparkConfig.DiscoverGaldeviaEnvironment = value; this.OnPropertyChanged("DiscoverGaldeviaEnvironment"); } }
-        public string FailbackPolicy { get { return this.WindowLaunchPad.SparkConfig.FailbackPolicy; } set { this.WindowLaunchPad.SparkConfig.FailbackPolicy = value; this.OnPropertyChanged("FailbackPolicy"); } }
-		public string RegistrationPolicy { get { return this.WindowLaunchPad.SparkConfig.SipRegProxyPolicy; } set { this.WindowLaunchPad.SparkConfig.SipRegProxyPolicy = value; this.OnPropertyChanged("RegistrationPolicy"); } }
+        public string Extension { get { return WindowLaunchPad.SparkConfig.UserAccount; } set { WindowLaunchPad.SparkConfig.SipUserAccount = this.IsActiveSIP ? (value.Trim() + '@' + this.Domain) : value.Trim(); this.OnPropertyChanged("Extension"); } }
+		public string Password { get { return WindowLaunchPad.SparkConfig.SipUserPassword; } set { WindowLaunchPad.SparkConfig.SipUserPassword = value; this.OnPropertyChanged("Password"); } }
+		public string Domain { get { return WindowLaunchPad.SparkConfig.SipDomain; } set { WindowLaunchPad.SparkConfig.SipDomain = value; this.OnPropertyChanged("Domain"); } }
+		public bool Mode { get { return WindowLaunchPad.SparkConfig.SipMode ; } set { WindowLaunchPad.SparkConfig.SipMode = value; this.OnPropertyChanged("Mode"); } }
+		public bool DiscoverGaldeviaEnvironment { get { return WindowLaunchPad.SparkConfig.DiscoverGaldeviaEnvironment; } set { WindowLaunchPad.SparkConfig.DiscoverGaldeviaEnvironment = value; this.OnPropertyChanged("DiscoverGaldeviaEnvironment"); } }
+        public string FailbackPolicy { get { return WindowLaunchPad.SparkConfig.FailbackPolicy; } set { WindowLaunchPad.SparkConfig.FailbackPolicy = value; this.OnPropertyChanged("FailbackPolicy"); } }
+		public string RegistrationPolicy { get { return WindowLaunchPad.SparkConfig.SipRegProxyPolicy; } set { WindowLaunchPad.SparkConfig.SipRegProxyPolicy = value; this.OnPropertyChanged("RegistrationPolicy"); } }
 
         public bool NotCS1000Environment { get { return true; } }
 
 		public bool AllowAdvancedOptions { get { bool result = IsActiveSIP; return result; } }
 
-        public bool AllowVideoOptions { get { bool result = this.WindowLaunchPad.SparkConfig.EnableVideo; return result; } }
-		public bool AllowVideoLicenseOverride { get { bool result = MachineData.EnableVideoDebug && !this.WindowLaunchPad.SparkConfig.IsVideoLicenseOverrideExpired; return result; } }
+        public bool AllowVideoOptions { get { bool result = WindowLaunchPad.SparkConfig.EnableVideo; return result; } }
+		public bool AllowVideoLicenseOverride { get { bool result = MachineData.EnableVideoDebug && !WindowLaunchPad.SparkConfig.IsVideoLicenseOverrideExpired; return result; } }
 
-		public bool EnableVideo { get { return this.WindowLaunchPad.SparkConfig.UserEnableVideo; } set { this.WindowLaunchPad.SparkConfig.UserEnableVideo = value; this.OnPropertyChanged("EnableVideo"); } }
-        public bool EnabledVideoLicenseOverride { get { bool result = this.WindowLaunchPad.SparkConfig.EnableVideoLicenseOverride; return result; } set { this.WindowLaunchPad.SparkConfig.EnableVideoLicenseOverride = value; this.OnPropertyChanged("EnabledVideoLicenseOverride"); } }
+		public bool EnableVideo { get { return WindowLaunchPad.SparkConfig.UserEnableVideo; } set { WindowLaunchPad.SparkConfig.UserEnableVideo = value; this.OnPropertyChanged("EnableVideo"); } }
+        public bool EnabledVideoLicenseOverride { get { bool result = WindowLaunchPad.SparkConfig.EnableVideoLicenseOverride; return result; } set { WindowLaunchPad.SparkConfig.EnableVideoLicenseOverride = value; this.OnPropertyChanged("EnabledVideoLicenseOverride"); } }
 
         public bool AllowEditing { 
             get {
@@ -118,11 +118,11 @@ namespace dorlanix.ViewModel
 			string controllerlist = string.Empty;
 			if (this.IsActiveSIP)
 			{
-				controllerlist = this.WindowLaunchPad.SparkConfig.SipControllerList;
+				controllerlist = WindowLaunchPad.SparkConfig.SipControllerList;
 			}
 			else
 			{
-				controllerlist = this.WindowLaunchPad.SparkConfig.SipProxyServerList;
+				controllerlist = WindowLaunchPad.SparkConfig.SipProxyServerList;
 			}
 			
 			this.controllers.Clear();
@@ -147,11 +147,11 @@ namespace dorlanix.ViewModel
 			string listString = Configuration.ListToString(list, ",");
 			if (this.IsActiveSIP)
 			{
-				this.WindowLaunchPad.SparkConfig.SipControllerList = listString;
+				WindowLaunchPad.SparkConfig.SipControllerList = listString;
 			}
 			else
 			{
-				this.WindowLaunchPad.SparkConfig.SipProxyServerList = listString;
+				WindowLaunchPad.SparkConfig.SipProxyServerList = listString;
 			}
 		}
 

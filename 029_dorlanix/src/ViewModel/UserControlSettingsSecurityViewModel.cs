@@ -6,7 +6,7 @@ namespace dorlanix.ViewModel
     using System.Linq;
     using System.Windows.Input;
     using System.ComponentModel;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using System.Configuration;
     using System.Security.Cryptography.X509Certificates;
     using System.Security.Cryptography;

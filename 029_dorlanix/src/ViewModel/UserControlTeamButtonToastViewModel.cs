@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using dorlanix.Config;
 using dorlanix.Log;
 

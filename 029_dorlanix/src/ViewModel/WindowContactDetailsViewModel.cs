@@ -4,11 +4,11 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using dorlanix.Info;
 using dorlanix.Info.Contacts;
-using dorlanix.Utilities;
 using Galdevia.UCA.Logger;
 using Galdevia.UCA.SparkManager;
 using dorlanix.Config;
 using System.Windows;
+using Contact = dorlanix.Info.Contacts.Contact;
 
 namespace dorlanix.ViewModel
 {

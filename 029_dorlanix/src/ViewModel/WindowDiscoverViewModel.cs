@@ -192,7 +192,7 @@ namespace dorlanix.ViewModel
         {
             switch(rc)
             {
-                case ReturnCode.ERR_SUCCESS:
+                case ReturnCode.SUCCESS:
                     return GetString("String_LabelDiscoverySuccessful");
                 case ReturnCode.ERR_SYS_SERVER_NO_SVC:
                     return string.Empty;

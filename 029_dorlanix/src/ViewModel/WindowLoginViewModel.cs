@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Galdevia.UCA.SparkManager;
 using dorlanix.Help;
 using dorlanix.Config;
@@ -849,8 +849,8 @@ namespace dorlanix.ViewModel
             // The two retry-style login errors become a confirm box. All other errors become a
             // plain error box.
             WindowMessageBox.MessageType messageType = confirmLoginPending
-                                                       ? WindowMessageBox.MessageType.CONFIRM
-                                                       : WindowMessageBox.MessageType.ERROR;
+                                                       ? WindowMessageBox.MessageType.CONFIRMATION
+                                                       : WindowMessageBox.MessageType.STOP;
 
             return WindowMessageBox.Create(window, title, message, messageType); 
         }
@@ -1036,7 +1036,7 @@ namespace dorlanix.ViewModel
                     }
                     else
                     {
-                        message = Utility.GetResourceString((EndpointManager.SignalProtocol == etSignalProtocol.SP_ACM) ? "String_MessageInvalidExtensionOrPassword" : "String_MessageInvalidUsernameOrPassword");
+                        message = Utility.GetResourceString((EndpointManager.SignalProtocol == etSignalProtocol.H323) ? "String_MessageInvalidExtensionOrPassword" : "String_MessageInvalidUsernameOrPassword");
                     }
                     break;
                 // SUCCESS returns false without notifying anyone.

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Input;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Galdevia.UCA.SparkManager;
 using dorlanix.Info;
 using dorlanix.Log;

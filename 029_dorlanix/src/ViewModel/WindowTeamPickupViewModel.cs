@@ -7,7 +7,7 @@ using dorlanix.Info;
 using System.Collections.ObjectModel;
 
 using Galdevia.UCA.SparkManager;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace dorlanix.ViewModel
 {

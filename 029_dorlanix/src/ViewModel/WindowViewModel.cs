@@ -1,7 +1,5 @@
 using System.Windows;
 using Galdevia.UCA.SparkManager;
-using dorlanix.Util;
-using dorlanix.SparkBase;
 
 namespace dorlanix.ViewModel
 {

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 
 namespace Galdevia.UCA.SparkManager
@@ -27,6 +28,7 @@ namespace Galdevia.UCA.SparkManager
         private int nextId = 1;
         private int nextRequestId = 1;
         private string account;
+        private UserMode activeMode;
         private bool registered;
         private bool audioMuted;
         private Thread dispatcher;
@@ -90,7 +92,7 @@ namespace Galdevia.UCA.SparkManager
             }
             else if (msg is VerifyCertRequest verify)
             {
-                Post(new VerifyCertResponse { statusCode = ReturnCode.SUCCESS, thumbprint = verify.thumbprint });
+                Post(VerifyCertificate(verify.thumbprint));
             }
             else if (msg is SessionMediaActionRequest action)
             {
@@ -252,18 +254,19 @@ namespace Galdevia.UCA.SparkManager
         }
 
         /// <summary>
-        /// One user mode: this computer or the phone chosen at login, as Configuration holds it.
+        /// One user mode: the one last set, else this computer or the phone chosen at login
+        /// (login modes 1, 2 and 3), as Configuration holds it.
         /// </summary>
         public void RequestUserModes()
         {
-            StationMode.TYPE station = (StationMode.TYPE)Configuration.Instance.LoginMode;
-            Post(new UserModeListEvent
+            UserMode mode;
+            lock (stateLock)
             {
-                userModes = new[]
-                {
-                    new UserMode { id = 1, active = true, primaryStationMode = station, primaryStationAddress = Configuration.Instance.TelecommuteNumber }
-                }
-            });
+                int loginMode = Configuration.Instance.LoginMode;
+                StationMode.TYPE station = loginMode == 2 ? StationMode.TYPE.DeskPhone : loginMode == 3 ? StationMode.TYPE.OtherPhone : StationMode.TYPE.MyComputer;
+                mode = activeMode ?? new UserMode { id = 1, active = true, primaryStationMode = station, primaryStationAddress = Configuration.Instance.TelecommuteNumber };
+            }
+            Post(new UserModeListEvent { userModes = new[] { mode } });
         }
 
         public void RequestAddUserAddress(UserAddress address, bool onexPortal)
@@ -295,8 +298,21 @@ namespace Galdevia.UCA.SparkManager
             Post(new UserAddressDeletedEvent { errorCode = 0, userAddressId = addressId });
         }
 
-        public void RequestSetOutgoingCallSettings(string address, bool onexPortal)
+        /// <summary>
+        /// The active user mode becomes the station asked for, with the address of the user's
+        /// phone number chosen for the other-phone mode.
+        /// </summary>
+        public void RequestSetOutgoingCallSettings(StationMode.TYPE primaryStationMode, string userAddressId)
         {
+            UserMode mode;
+            lock (stateLock)
+            {
+                UserAddress address = userAddresses.FirstOrDefault(a => a.id == userAddressId);
+                activeMode = new UserMode { id = 1, active = true, primaryStationMode = primaryStationMode, primaryStationAddress = address != null ? address.addressString : string.Empty };
+                mode = activeMode;
+            }
+            Post(new SetOutgoingCallSettingsResponse { statusCode = ReturnCode.SUCCESS });
+            Post(new UserModeListEvent { userModes = new[] { mode } });
         }
 
         public void RequestSetUserIdleState(UserIdleState.TYPE state)
@@ -554,9 +570,9 @@ namespace Galdevia.UCA.SparkManager
         /// <summary>
         /// No dialing rules are configured in the stand-in: the number is dialled as given.
         /// </summary>
-        public void RequestApplyDialingRules(string number, bool privateCall, int lineAppearanceId)
+        public void RequestApplyDialingRules(string number, bool privateCall, string displayName)
         {
-            Post(new ApplyDialingRulesResponse { statusCode = ReturnCode.SUCCESS, originalNumber = number, formattedNumber = number, displayName = number, privateCall = privateCall });
+            Post(new ApplyDialingRulesResponse { statusCode = ReturnCode.SUCCESS, originalNumber = number, formattedNumber = DialPlan.Apply(number, Configuration.Instance), displayName = displayName, privateCall = privateCall });
         }
 
         public void RequestSessionData()
@@ -970,7 +986,7 @@ namespace Galdevia.UCA.SparkManager
         {
         }
 
-        public void SetAudioPreferenceLists(DeviceStatus[] playbackList, DeviceStatus[] microphoneList, DeviceStatus[] ringerList)
+        public void SetAudioPreferenceLists(string[] playbackList, string[] microphoneList, string[] ringerList)
         {
         }
 
@@ -1197,6 +1213,33 @@ namespace Galdevia.UCA.SparkManager
             {
                 return contacts.Where(match).ToArray();
             }
+        }
+
+        /// <summary>
+        /// A certificate the client may use is one of the user's own that holds its private key.
+        /// </summary>
+        private static VerifyCertResponse VerifyCertificate(string thumbprint)
+        {
+            X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            try
+            {
+                store.Open(OpenFlags.ReadOnly);
+                X509Certificate2Collection found = store.Certificates.Find(X509FindType.FindByThumbprint, thumbprint ?? string.Empty, false);
+                if (found.Count > 0 && found[0].HasPrivateKey)
+                {
+                    return new VerifyCertResponse { statusCode = StatusCode.eStatusOK, thumbprint = thumbprint };
+                }
+            }
+            finally
+            {
+                store.Close();
+            }
+            return new VerifyCertResponse
+            {
+                statusCode = StatusCode.eStatusFailed,
+                thumbprint = thumbprint,
+                errors = new[] { new CertError { category = CertError.CERT_CATEGORY_CUSTOM, errorCode = CertError.CUSTOM_PRIVATE_KEY_IS_NOT_AVAILABLE } }
+            };
         }
 
         private static bool Matches(Contact contact, string text)

@@ -12,6 +12,7 @@ namespace Galdevia.UCA.SparkManager
         public int Audio802Priority { get => Get<int>(); set => Set(value); }
         public int AudioPhb { get => Get<int>(); set => Set(value); }
         public string AutoDiscoveredPresenceDomain { get => Get<string>(); set => Set(value); }
+        public string CertThumbprint { get => Get<string>(); set => Set(value); }
         public string BackupServerUri { get => Get<string>(); set => Set(value); }
         public string BackupServerUserName { get => Get<string>(); set => Set(value); }
         public string BackupServerUserPassword { get => Get<string>(); set => Set(value); }
@@ -19,6 +20,7 @@ namespace Galdevia.UCA.SparkManager
         public bool CESContacts { get => Get<bool>(); set => Set(value); }
         public bool ConfirmDialStringEnabled { get => Get<bool>(); set => Set(value); }
         public string CustomFieldForLdap { get => Get<string>(); set => Set(value); }
+        public bool DiscoverGaldeviaEnvironment { get => Get<bool>(); set => Set(value); }
         public string DialPlanAreaCode { get => Get<string>(); set => Set(value); }
         public string DialPlanCountryCode { get => Get<string>(); set => Set(value); }
         public string DialPlanExtensionLengthList { get => Get<string>(); set => Set(value); }

@@ -26,7 +26,7 @@ namespace Galdevia.UCA.SparkManager
     public class BaseEvent { }
     public class Contact {
         public ContactDataSource.TYPE dataSource;
-        public string details;
+        public ContactDetails details;
         public string displayName;
         public string firstName;
         public string group;
@@ -38,12 +38,38 @@ namespace Galdevia.UCA.SparkManager
         public string sipUserId;
         public string stringId;
         public string userId;
-        public string vip;
+        public string URI;
+        public bool vip;
         public bool vipSpecified;
     }
+    public class ContactDetails {
+        public string city;
+        public string company;
+        public string country;
+        public string department;
+        public string middleInitials;
+        public string nickName;
+        public string state;
+        public string street;
+        public string zipCode;
+    }
     public class ACLEntry {
-        public string accessLevel;
+        public AccessLevel.TYPE accessLevel;
         public string userDisplayName;
         public string userId;
+
+        public object DeepClone()
+        {
+            return new ACLEntry { accessLevel = accessLevel, userDisplayName = userDisplayName, userId = userId };
+        }
+    }
+    public class AccessLevel
+    {
+        public enum TYPE
+        {
+            none,
+            ALLOW,
+            DENY
+        }
     }
 }

@@ -91,13 +91,13 @@ namespace Galdevia.UCA.SparkManager
     {
         public CommonRxMediaMetrics commonRx;
         public CommonRxTxMediaMetrics commonRxTx;
-        public string recvNetworkQuality;
+        public int recvNetworkQuality;
     }
 
     public class AudioTxMediaMetrics
     {
         public CommonRxTxMediaMetrics commonRxTx;
-        public string commonTx;
+        public CommonTxMediaMetrics commonTx;
     }
 
     public class BridgeConference
@@ -220,7 +220,19 @@ namespace Galdevia.UCA.SparkManager
     public class CommonRxMediaMetrics
     {
         public int oneWayNetworkDelay;
-        public string maxJitterMs;
+        public int maxJitterMs;
+    }
+
+    public class CommonTxMediaMetrics
+    {
+        public int rtp8021pTag;
+        public int rtpDSCPVal;
+    }
+
+    public class AudioFormat
+    {
+        public int packetSize;
+        public int sampleRate;
     }
 
     public class CommonRxTxMediaMetrics
@@ -229,7 +241,7 @@ namespace Galdevia.UCA.SparkManager
         public int destAddrPort;
         public EncryptionConfig.TYPE encryption;
         public int jitter;
-        public string mediaFormat;
+        public MediaFormat mediaFormat;
         public MediaStates.TYPE mediaState;
         public int packetCount;
         public int packetLossFraction;
@@ -451,7 +463,8 @@ namespace Galdevia.UCA.SparkManager
     {
         Undefined = 0,
         SIP = 1,
-        H323 = 2
+        H323 = 2,
+        CS1000 = 3
     }
 
     public class FeatureAction
@@ -639,6 +652,15 @@ namespace Galdevia.UCA.SparkManager
             TRAVELING,
             UNKOWN
         }
+
+        /// <summary>
+        /// The location of that name, UNKNOWN for a name that is none.
+        /// </summary>
+        public static TYPE GetTypeFromName(string name)
+        {
+            TYPE type;
+            return System.Enum.TryParse(name, true, out type) ? type : TYPE.UNKNOWN;
+        }
     }
 
     public class LoggerSettings
@@ -681,6 +703,7 @@ namespace Galdevia.UCA.SparkManager
     {
         public string codecString;
         public int maxBitRate;
+        public AudioFormat audioFormat;
         public VideoFormat videoFormat;
     }
 
@@ -782,10 +805,10 @@ namespace Galdevia.UCA.SparkManager
 
     public class PresenceData
     {
-        public string channelData;
+        public PresenceElement[] channelData;
         public int contactId;
         public bool contactIdSpecified;
-        public string personData;
+        public PresenceElement personData;
         public string presentity;
         public string userId;
         public bool isCalculated;
@@ -799,7 +822,7 @@ namespace Galdevia.UCA.SparkManager
         public string mode;
         public int priority;
         public PresenceState.TYPE state;
-        public string vClass;
+        public VendorClass.TYPE vClass;
     }
 
     public class PresenceState
@@ -845,6 +868,7 @@ namespace Galdevia.UCA.SparkManager
     public class PresenceWatcher
     {
         public string userId;
+        public string userDisplayName;
     }
 
     public class Property
@@ -913,7 +937,6 @@ namespace Galdevia.UCA.SparkManager
         ERR_DISC_SYS_RESPONSET_ZERO,
         ERR_LOGIN_TIMEOUT,
         ERR_NOT_LOGIN,
-        ERR_SUCCESS,
         ERR_SYS_FAILURE,
         ERR_SYS_SERVER_NO_SVC,
         FAIL,
@@ -947,7 +970,6 @@ namespace Galdevia.UCA.SparkManager
         NODATAMCPTRUE,
         NORETURNCODE,
         NOT_ENOUGH_APPEARANCE_AVAILABLE,
-        OK,
         OPERATION_NOT_ALLOWED,
         PAIRED_SIGNON_UNLOCK_REQUIRED,
         SCM_GATEWAY_ERROR,
@@ -1015,7 +1037,6 @@ namespace Galdevia.UCA.SparkManager
         SPARK_MANAGER_LOGIN_NEW_LOGIN_REJECTED,
         SPARK_MANAGER_LOGIN_OUT_OF_SERVICE,
         SPARK_MANAGER_TELECOMMUTER_NUMBER_SAME_AS_EXTENSION,
-        Success,
         UNDEFINED_ERROR,
         XMPP_CERT_CHAIN_TOO_LONG,
         XMPP_CERT_EXPIRED,
@@ -1078,13 +1099,15 @@ namespace Galdevia.UCA.SparkManager
         public string userPassword;
     }
 
-    public enum ServiceAvailabilityStatus
+    public class ServiceAvailabilityStatus
     {
-        Available,
-        TYPE,
-        Partially_Restored,
-        Restored,
-        Unavailable
+        public enum TYPE
+        {
+            Available,
+            Partially_Restored,
+            Restored,
+            Unavailable
+        }
     }
 
     public class SmsDomain
@@ -1103,9 +1126,44 @@ namespace Galdevia.UCA.SparkManager
         }
     }
 
-    public class StatusCode
+    public enum StatusCode
     {
-        public string eStatusFailed;
+        eStatusOK,
+        eStatusFailed
+    }
+
+    /// <summary>
+    /// One fault found in a certificate: its category and the code within it.
+    /// </summary>
+    public class CertError
+    {
+        public const int CERT_CATEGORY_CUSTOM = 1;
+        public const int CERT_CATEGORY_CRYPTOAPI = 2;
+
+        public const int CUSTOM_PRIVATE_KEY_IS_NOT_APPLICABLE = 1;
+        public const int CUSTOM_PRIVATE_KEY_IS_NOT_EXPORTABLE = 2;
+        public const int CUSTOM_PRIVATE_KEY_IS_NOT_AVAILABLE = 3;
+
+        public const int CRYPTO_CP_CRYPT_E_REVOKED = 1;
+        public const int CRYPTO_CP_TRUST_E_CERT_SIGNATURE = 2;
+        public const int CRYPTO_CP_CERT_E_CHAINING = 3;
+        public const int CRYPTO_CP_CERT_E_UNTRUSTEDROOT = 4;
+        public const int CRYPTO_CP_CERT_E_UNTRUSTEDTESTROOT = 5;
+        public const int CRYPTO_CP_CERT_E_ROLE = 6;
+        public const int CRYPTO_CP_CERT_E_PURPOSE = 7;
+        public const int CRYPTO_CP_CERT_E_CN_NO_MATCH = 8;
+        public const int CRYPTO_CP_CERT_E_WRONG_USAGE = 9;
+        public const int CRYPTO_CP_CERT_E_EXPIRED = 10;
+        public const int CRYPTO_CP_CERT_E_VALIDITYPERIODNESTING = 11;
+        public const int CRYPTO_CP_CERT_E_INVALID_POLICY = 12;
+        public const int CRYPTO_CP_CERT_E_INVALID_NAME = 13;
+        public const int CRYPTO_CP_CERT_E_CRITICAL = 14;
+        public const int CRYPTO_CP_TRUST_E_BASIC_CONSTRAINTS = 15;
+        public const int CRYPTO_CP_CRYPT_E_NO_REVOCATION_CHECK = 16;
+        public const int CRYPTO_CP_CRYPT_E_REVOCATION_OFFLINE = 17;
+
+        public int category;
+        public int errorCode;
     }
 
     public class SubscriptionType
@@ -1161,6 +1219,9 @@ namespace Galdevia.UCA.SparkManager
         public string note;
         public string primaryStationAddress;
         public StationMode.TYPE primaryStationMode;
+        public CallBlock.TYPE block;
+        public bool ringOffPbxExt;
+        public string[] ringPhones;
     }
 
     public class VendorClass
@@ -1183,10 +1244,52 @@ namespace Galdevia.UCA.SparkManager
 
     public class VideoFormat
     {
-        public string h261;
-        public string h263;
-        public string h264;
+        public H261Format h261;
+        public H263Format h263;
+        public H264Format h264;
         public string subType;
+    }
+
+    public class H261Format
+    {
+        public int cifMPI;
+        public int qcifMPI;
+        public bool stillImageTransmission;
+        public bool temporalSpatialTradeOffCapability;
+        public bool videoBadMBsCap;
+    }
+
+    public class H263Format
+    {
+        public int cifMPI;
+        public int cif4MPI;
+        public int cif16MPI;
+        public int qcifMPI;
+        public int sqcifMPI;
+        public H263CustomMPI customMPI;
+        public H263Annexes.TYPE[] annexes;
+        public H263RTPRFC.TYPE[] RFC;
+        public bool temporalSpatialTradeOffCapability;
+        public bool errorCompensation;
+    }
+
+    public class H263CustomMPI
+    {
+        public int mpi;
+        public int xMax;
+        public int yMax;
+    }
+
+    public class H264Format
+    {
+        public int profile;
+        public int profile_iop;
+        public int level;
+        public int customMaxBR;
+        public int customMaxCPB;
+        public int customMaxDPB;
+        public int customMaxFS;
+        public int customMaxMBPS;
     }
 
     public class VideoInformation
@@ -1202,7 +1305,7 @@ namespace Galdevia.UCA.SparkManager
     public class VideoMediaMetrics
     {
         public VideoRxMediaMetrics rxMetrics;
-        public string sessionMetrics;
+        public VideoSessionMetrics sessionMetrics;
         public VideoTxMediaMetrics txMetrics;
     }
 
@@ -1211,10 +1314,24 @@ namespace Galdevia.UCA.SparkManager
         UNDEFINED
     }
 
+    public class VideoSessionMetrics
+    {
+        public int RTT;
+    }
+
+    public class VideoOnlyRxTxMediaMetrics
+    {
+        public uint resolutionWidth;
+        public uint resolutionHeight;
+        public int actualFrameRate;
+        public int targetFrameRate;
+        public int fastUpdateCount;
+    }
+
     public class VideoRxMediaMetrics
     {
         public CommonRxTxMediaMetrics commonRxTx;
-        public string videoOnlyRxTx;
+        public VideoOnlyRxTxMediaMetrics videoOnlyRxTx;
     }
 
     public class VideoSize
@@ -1226,7 +1343,7 @@ namespace Galdevia.UCA.SparkManager
     public class VideoTxMediaMetrics
     {
         public CommonRxTxMediaMetrics commonRxTx;
-        public string videoOnlyRxTx;
+        public VideoOnlyRxTxMediaMetrics videoOnlyRxTx;
     }
 
     public class VMMMessageFlagType

@@ -40,7 +40,7 @@ namespace Galdevia.UCA.SparkManager
         void RequestAddUserAddress(UserAddress address, bool onexPortal);
         void RequestUpdateUserAddress(UserAddress address, bool onexPortal);
         void RequestRemoveUserAddress(string addressId);
-        void RequestSetOutgoingCallSettings(string address, bool onexPortal);
+        void RequestSetOutgoingCallSettings(StationMode.TYPE primaryStationMode, string userAddressId);
         void RequestSetUserIdleState(UserIdleState.TYPE state);
         void SendSetApplicationDisplayName(string displayName);
 
@@ -66,7 +66,7 @@ namespace Galdevia.UCA.SparkManager
         void RequestAudioUnmute();
         void RequestMuteSparkRinging();
         void RequestButtonPress(int connectionId, Button.TYPE button, bool pressed, int duration);
-        void RequestApplyDialingRules(string number, bool privateCall, int lineAppearanceId);
+        void RequestApplyDialingRules(string number, bool privateCall, string displayName);
         void RequestSessionData();
         void RequestFeatureButtonData();
         void RequestFeatureInvocation(ASTFeature feature);
@@ -122,7 +122,7 @@ namespace Galdevia.UCA.SparkManager
         void RequestChangedAudioDevices();
         void SetAudioDevices(string playbackGuid, string playbackName, string microphoneGuid, string microphoneName, string ringerGuid, string ringerName, bool enableRingerDevice, bool ringSecondDevice, bool save);
         void SetNewAudioDevices(string microphoneGuid, string microphoneName, string playbackGuid, string playbackName);
-        void SetAudioPreferenceLists(DeviceStatus[] playbackList, DeviceStatus[] microphoneList, DeviceStatus[] ringerList);
+        void SetAudioPreferenceLists(string[] playbackList, string[] microphoneList, string[] ringerList);
         void RequestSetVolume(string guid, string name, AudioDeviceType.TYPE type, int volume, bool save, string applicationName);
         void RequestDeviceMuteStatus();
         void RequestStartPlaybackTest();

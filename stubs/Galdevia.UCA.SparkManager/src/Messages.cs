@@ -17,8 +17,10 @@ namespace Galdevia.UCA.SparkManager
         public string token;
     }
 
-    public class AcceptFileResponse : BaseResponse
+    public class AcceptFileResponse
     {
+        public int statusCode;
+        public string reason;
         public string token;
     }
 
@@ -220,8 +222,8 @@ namespace Galdevia.UCA.SparkManager
 
     public class GetCurrentSessionMediaMetricsResponse : BaseResponse
     {
-        public string audioMediaMetrics;
-        public string videoMediaMetrics;
+        public AudioMediaMetrics audioMediaMetrics;
+        public VideoMediaMetrics videoMediaMetrics;
     }
 
     public class GetEndpointInfoResponse : BaseResponse
@@ -367,8 +369,9 @@ namespace Galdevia.UCA.SparkManager
         public string token;
     }
 
-    public class PublishFileResponse : BaseResponse
+    public class PublishFileResponse
     {
+        public int statusCode;
         public int checksumAlgorithm;
         public int encryptionAlgorithm;
         public string encryptionKey;
@@ -580,9 +583,10 @@ namespace Galdevia.UCA.SparkManager
         public string thumbprint;
     }
 
-    public class VerifyCertResponse : BaseResponse
+    public class VerifyCertResponse
     {
-        public string errors;
+        public StatusCode statusCode;
+        public CertError[] errors;
         public string thumbprint;
     }
 
@@ -606,7 +610,7 @@ namespace Galdevia.UCA.SparkManager
     public class ACLEvent : BaseEvent
     {
         public ACLEntry[] acl;
-        public string defaultAccessLevel;
+        public AccessLevel.TYPE defaultAccessLevel;
     }
 
     public class ApplicationSettingsChangeEvent : BaseEvent
@@ -815,7 +819,7 @@ namespace Galdevia.UCA.SparkManager
 
     public class FeatureActionRemoteErrorEvent : BaseEvent
     {
-        public string feature;
+        public ASTFeature feature;
         public string reason;
         public int statusCode;
     }
@@ -843,7 +847,14 @@ namespace Galdevia.UCA.SparkManager
 
     public class FileTransferStatEvent : BaseEvent
     {
-        public string fileTransferStat;
+        public FileTransferStat[] fileTransferStat;
+    }
+
+    public class FileTransferStat
+    {
+        public string token;
+        public int id;
+        public ulong bytesTransferred;
     }
 
     public class HeldEvent : BaseEvent
@@ -1100,7 +1111,7 @@ namespace Galdevia.UCA.SparkManager
         public int ActiveSignalManagerId;
         public bool BSM;
         public bool primary;
-        public ServiceAvailabilityStatus status;
+        public ServiceAvailabilityStatus.TYPE status;
     }
 
     public class TelephonyResourceChangeEvent : BaseEvent
@@ -1160,7 +1171,7 @@ namespace Galdevia.UCA.SparkManager
 
     public class UserModeUpdatedEvent : BaseEvent
     {
-        public UserMode[] userMode;
+        public UserMode userMode;
     }
 
     public class VMMMessageDeletedEvent : BaseEvent

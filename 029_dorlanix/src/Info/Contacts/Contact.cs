@@ -4,7 +4,6 @@ using System.Windows;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using dorlanix.Config;
-using dorlanix.Utils;
 using dorlanix.Info.Presence;
 
 namespace dorlanix.Info.Contacts
@@ -124,7 +123,7 @@ namespace dorlanix.Info.Contacts
                                 // This rewrites the entry in the caller's list in place, so the
                                 // source contact keeps the formatted number.
                                 if (number.data.StartsWith("+"))
-                                    number.data = Utils.Utility.Format164Number(number.data);
+                                    number.data = Utility.Format164Number(number.data);
 
                                 urlresult = number.data;
                             }
@@ -595,7 +594,7 @@ namespace dorlanix.Info.Contacts
             Handle = FindHandle(contact);
             if (!string.IsNullOrEmpty(Handle))
             {
-                if (Utils.Utility.IsPPMHandle(Handle))
+                if (Utility.IsPPMHandle(Handle))
                 {
                     // The IMAddress setter writes the handle field, so this clears Handle for a
                     // PPM handle, and HasHandle below becomes false.

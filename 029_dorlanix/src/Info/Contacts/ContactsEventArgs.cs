@@ -57,6 +57,17 @@ namespace dorlanix.Info.Contacts
     }
 
     /// <summary>
+    /// What happened to a directory search.
+    /// </summary>
+    public enum SearchAction
+    {
+        RequestSent,
+        ResponseReceived,
+        ResultCleared,
+        ResultUpdated
+    }
+
+    /// <summary>
     /// Search result event data: the search action, together with the contacts it returned.
     /// </summary>
     public class SearchResultEventArgs : EventArgs

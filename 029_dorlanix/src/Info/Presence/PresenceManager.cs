@@ -447,7 +447,7 @@ namespace dorlanix.Info.Presence
 			string normalUri = Utility.GetNormalizedIMAddress(uri);
 			if (!normalUri.Contains("@"))
 			{
-				normalUri += "@" + Info.Presence.Utility.GetPresenceDomain();
+				normalUri += "@" + Utility.GetPresenceDomain();
 			}
 			data.userId = normalUri;
 			

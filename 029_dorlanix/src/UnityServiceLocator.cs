@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+
+using CommonServiceLocator;
+using Unity;
+
+namespace dorlanix
+{
+    /// <summary>
+    /// The service locator over the program's Unity container.
+    /// </summary>
+    public class UnityServiceLocator : ServiceLocatorImplBase
+    {
+        private readonly IUnityContainer container;
+
+        public UnityServiceLocator(IUnityContainer container)
+        {
+            this.container = container;
+        }
+
+        protected override object DoGetInstance(Type serviceType, string key)
+        {
+            return container.Resolve(serviceType, key);
+        }
+
+        protected override IEnumerable<object> DoGetAllInstances(Type serviceType)
+        {
+            return container.ResolveAll(serviceType);
+        }
+    }
+}
