@@ -23,8 +23,6 @@ namespace Microsoft.Office.Core
     /// <summary>The control a ribbon callback is called for.</summary>
     public interface IRibbonControl
     {
-        string Id { get; }
-
         object Context { get; }
 
         string Tag { get; }
@@ -33,9 +31,7 @@ namespace Microsoft.Office.Core
     public enum MsoContactCardAddressType
     {
         msoContactCardAddressTypeUnknown = 0,
-        msoContactCardAddressTypeOutlook = 1,
-        msoContactCardAddressTypeSMTP = 2,
-        msoContactCardAddressTypeIM = 3
+        msoContactCardAddressTypeOutlook = 1
     }
 
     /// <summary>The contact card a ribbon control sits on (Office 2013 and later).</summary>
@@ -67,11 +63,6 @@ namespace Microsoft.Office.Core
     public class CommandBarControls : IEnumerable
     {
         private readonly List<CommandBarControl> controls = new List<CommandBarControl>();
-
-        public int Count
-        {
-            get { return this.controls.Count; }
-        }
 
         /// <summary>Adds a control; a button for msoControlButton, a plain control otherwise.</summary>
         public CommandBarControl Add(object Type, object Id, object Parameter, object Before, object Temporary)
@@ -139,25 +130,13 @@ namespace Microsoft.Office.Core
     /// <summary>A COM add-in known to the host, and the automation object it exposes.</summary>
     public class COMAddIn
     {
-        public COMAddIn(string progId)
-        {
-            this.ProgId = progId;
-        }
-
-        public string ProgId { get; private set; }
-
         public object Object { get; set; }
     }
 
     /// <summary>The host's add-ins, looked up by ProgId.</summary>
-    public class COMAddIns : IEnumerable
+    public class COMAddIns
     {
         private readonly Dictionary<string, COMAddIn> addIns = new Dictionary<string, COMAddIn>(StringComparer.OrdinalIgnoreCase);
-
-        public int Count
-        {
-            get { return this.addIns.Count; }
-        }
 
         /// <summary>The add-in of that ProgId; an add-in the host has not loaded has no Object.</summary>
         public COMAddIn Item(ref object Index)
@@ -168,17 +147,12 @@ namespace Microsoft.Office.Core
                 COMAddIn addIn;
                 if (!this.addIns.TryGetValue(progId, out addIn))
                 {
-                    addIn = new COMAddIn(progId);
+                    addIn = new COMAddIn();
                     this.addIns.Add(progId, addIn);
                 }
 
                 return addIn;
             }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return this.addIns.Values.GetEnumerator();
         }
     }
 }

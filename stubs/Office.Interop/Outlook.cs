@@ -23,7 +23,6 @@ namespace Microsoft.Office.Interop.Outlook
     public enum OlMeetingStatus
     {
         olNonMeeting = 0,
-        olMeeting = 1,
         olMeetingCanceled = 5,
         olMeetingReceivedAndCanceled = 7
     }
@@ -37,7 +36,6 @@ namespace Microsoft.Office.Interop.Outlook
     public enum OlAddressEntryUserType
     {
         olExchangeUserAddressEntry = 0,
-        olOutlookContactAddressEntry = 10,
         olSmtpAddressEntry = 30
     }
 
@@ -138,18 +136,6 @@ namespace Microsoft.Office.Interop.Outlook
         {
             return inspectors.Last;
         }
-
-        /// <summary>Opens the legacy context menu for the selection, as a right click does.</summary>
-        public CommandBar ShowItemContextMenu(Selection selection)
-        {
-            CommandBar commandBar = new CommandBar();
-            if (itemContextMenuDisplay != null)
-            {
-                itemContextMenuDisplay(commandBar, selection);
-            }
-
-            return commandBar;
-        }
     }
 
     /// <summary>The MAPI session: the current user, the address book and the default folders.</summary>
@@ -229,11 +215,6 @@ namespace Microsoft.Office.Interop.Outlook
         private static readonly Regex Condition = new Regex(@"\[(\w+)\]\s*(<=|>=|<>|=|<|>)\s*'([^']*)'");
         private readonly List<object> items = new List<object>();
 
-        public int Count
-        {
-            get { return this.items.Count; }
-        }
-
         public void Add(object item)
         {
             this.items.Add(item);
@@ -299,11 +280,6 @@ namespace Microsoft.Office.Interop.Outlook
         private readonly List<Inspector> inspectors = new List<Inspector>();
 
         public event InspectorsEvents_NewInspectorEventHandler NewInspector;
-
-        public int Count
-        {
-            get { return this.inspectors.Count; }
-        }
 
         internal Inspector Last
         {
@@ -377,33 +353,21 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    /// <summary>The main windows; Add opens one.</summary>
+    /// <summary>The main windows; none is open here.</summary>
     public class Explorers : IEnumerable
     {
         private readonly List<Explorer> explorers = new List<Explorer>();
 
-        public event ExplorersEvents_NewExplorerEventHandler NewExplorer;
-
-        public int Count
+        /// <summary>No main window opens here.</summary>
+        public event ExplorersEvents_NewExplorerEventHandler NewExplorer
         {
-            get { return this.explorers.Count; }
+            add { }
+            remove { }
         }
 
         internal Explorer Last
         {
             get { return this.explorers.Count > 0 ? this.explorers[this.explorers.Count - 1] : null; }
-        }
-
-        public Explorer Add(Explorer explorer)
-        {
-            this.explorers.Add(explorer);
-            explorer.Closed += () => this.explorers.Remove(explorer);
-            if (this.NewExplorer != null)
-            {
-                this.NewExplorer(explorer);
-            }
-
-            return explorer;
         }
 
         public IEnumerator GetEnumerator()
@@ -415,35 +379,18 @@ namespace Microsoft.Office.Interop.Outlook
     /// <summary>A main window and the items selected in it.</summary>
     public class Explorer : ExplorerEvents_10_Event
     {
-        private ExplorerEvents_10_CloseEventHandler close;
-
         public Explorer()
         {
             this.Selection = new Selection();
         }
 
-        event ExplorerEvents_10_CloseEventHandler ExplorerEvents_10_Event.Close
+        public event ExplorerEvents_10_CloseEventHandler Close
         {
-            add { this.close += value; }
-            remove { this.close -= value; }
+            add { }
+            remove { }
         }
 
-        internal event ExplorerEvents_10_CloseEventHandler Closed;
-
-        public Selection Selection { get; set; }
-
-        public void Close()
-        {
-            if (this.close != null)
-            {
-                this.close();
-            }
-
-            if (this.Closed != null)
-            {
-                this.Closed();
-            }
-        }
+        public Selection Selection { get; private set; }
     }
 
     /// <summary>Selected items, counted from 1.</summary>
@@ -476,11 +423,8 @@ namespace Microsoft.Office.Interop.Outlook
     {
         public Recipient(string name)
         {
-            this.Name = name;
             this.Address = name;
         }
-
-        public string Name { get; set; }
 
         public string Address { get; set; }
 
@@ -570,16 +514,13 @@ namespace Microsoft.Office.Interop.Outlook
     {
         private readonly UserProperties parent;
 
-        internal UserProperty(UserProperties parent, string name, OlUserPropertyType type)
+        internal UserProperty(UserProperties parent, string name)
         {
             this.parent = parent;
             this.Name = name;
-            this.Type = type;
         }
 
         public string Name { get; private set; }
-
-        public OlUserPropertyType Type { get; private set; }
 
         public object Value { get; set; }
 
@@ -590,14 +531,9 @@ namespace Microsoft.Office.Interop.Outlook
     }
 
     /// <summary>The named fields added to an item; an unknown name gives null.</summary>
-    public class UserProperties : IEnumerable
+    public class UserProperties
     {
         private readonly List<UserProperty> properties = new List<UserProperty>();
-
-        public int Count
-        {
-            get { return this.properties.Count; }
-        }
 
         public UserProperty this[object Index]
         {
@@ -610,16 +546,11 @@ namespace Microsoft.Office.Interop.Outlook
             UserProperty property = this[Name];
             if (property == null)
             {
-                property = new UserProperty(this, Name, Type);
+                property = new UserProperty(this, Name);
                 this.properties.Add(property);
             }
 
             return property;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return this.properties.GetEnumerator();
         }
 
         internal void Remove(UserProperty property)
@@ -725,11 +656,9 @@ namespace Microsoft.Office.Interop.Outlook
 
         public bool ReminderSet { get; set; }
 
-        public bool Saved { get; private set; }
-
+        /// <summary>Items live in memory here; there is nothing more to store.</summary>
         public void Save()
         {
-            this.Saved = true;
         }
 
         public void ClearTaskFlag()
@@ -795,11 +724,10 @@ namespace Microsoft.Office.Interop.Outlook
 
         public DateTime ReminderTime { get; set; }
 
-        public bool Complete { get; private set; }
-
+        /// <summary>A completed task has no reminder left.</summary>
         public void MarkComplete()
         {
-            this.Complete = true;
+            new Application().Reminders.RemoveFor(this);
         }
 
         /// <summary>Removes the task and its reminder.</summary>
@@ -823,11 +751,6 @@ namespace Microsoft.Office.Interop.Outlook
         public event ReminderCollectionEvents_ReminderRemoveEventHandler ReminderRemove;
 
         public event ReminderCollectionEvents_SnoozeEventHandler Snooze;
-
-        public int Count
-        {
-            get { return this.reminders.Count; }
-        }
 
         public Reminder Add(object item, DateTime nextReminderDate)
         {

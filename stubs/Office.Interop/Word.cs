@@ -2,7 +2,7 @@
 // add-in writes and removes the conference invitation in an appointment's body. Word is not on
 // these machines. A Document here is the body's plain text: ranges follow the edits made before
 // them as Word's do, Find searches the text, tables are written as tab-separated rows and
-// hyperlinks show their display text. Formatting (bold, shading, borders) is kept but not drawn.
+// hyperlinks show their display text. Formatting (bold, shading, borders, fitting) is not drawn.
 namespace Microsoft.Office.Interop.Word
 {
     using System;
@@ -19,7 +19,6 @@ namespace Microsoft.Office.Interop.Word
 
     public enum WdFindWrap
     {
-        wdFindStop = 0,
         wdFindContinue = 1
     }
 
@@ -30,13 +29,11 @@ namespace Microsoft.Office.Interop.Word
 
     public enum WdLineStyle
     {
-        wdLineStyleNone = 0,
-        wdLineStyleSingle = 1
+        wdLineStyleNone = 0
     }
 
     public enum WdAutoFitBehavior
     {
-        wdAutoFitFixed = 0,
         wdAutoFitContent = 1
     }
 
@@ -48,7 +45,7 @@ namespace Microsoft.Office.Interop.Word
 
         public Document()
         {
-            this.Hyperlinks = new Hyperlinks(this);
+            this.Hyperlinks = new Hyperlinks();
             this.Tables = new Tables(this);
             this.Bookmarks = new Bookmarks(this);
         }
@@ -268,28 +265,18 @@ namespace Microsoft.Office.Interop.Word
 
     public class Hyperlink
     {
-        internal Hyperlink(Range range, string address)
+        internal Hyperlink(string address)
         {
-            this.Range = range;
             this.Address = address;
         }
-
-        public Range Range { get; private set; }
 
         public string Address { get; private set; }
     }
 
-    public class Hyperlinks : IEnumerable
+    public class Hyperlinks
     {
-        private readonly List<Hyperlink> links = new List<Hyperlink>();
-
-        internal Hyperlinks(Document document)
+        internal Hyperlinks()
         {
-        }
-
-        public int Count
-        {
-            get { return this.links.Count; }
         }
 
         /// <summary>Links the anchor to the address; a text to display replaces the anchor's text.</summary>
@@ -301,14 +288,7 @@ namespace Microsoft.Office.Interop.Word
                 anchor.Text = (string)TextToDisplay;
             }
 
-            Hyperlink link = new Hyperlink(anchor, Convert.ToString(Address));
-            this.links.Add(link);
-            return link;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return this.links.GetEnumerator();
+            return new Hyperlink(Convert.ToString(Address));
         }
     }
 
@@ -349,11 +329,6 @@ namespace Microsoft.Office.Interop.Word
         }
 
         public Shading Shading { get; private set; }
-
-        public int Count
-        {
-            get { return this.rows.Count; }
-        }
 
         public Row this[int Index]
         {
@@ -407,8 +382,6 @@ namespace Microsoft.Office.Interop.Word
 
         public float BottomPadding { get; set; }
 
-        public WdAutoFitBehavior AutoFit { get; private set; }
-
         /// <summary>The text of the whole table, its last paragraph mark included.</summary>
         public Range Range
         {
@@ -422,7 +395,6 @@ namespace Microsoft.Office.Interop.Word
 
         public void AutoFitBehavior(WdAutoFitBehavior Behavior)
         {
-            this.AutoFit = Behavior;
         }
 
         public Cell Cell(int Row, int Column)
@@ -447,11 +419,6 @@ namespace Microsoft.Office.Interop.Word
         internal Tables(Document document)
         {
             this.document = document;
-        }
-
-        public int Count
-        {
-            get { return this.tables.Count; }
         }
 
         public Table Add(Range Range, int NumRows, int NumColumns, object DefaultTableBehavior = null, object AutoFitBehavior = null)
@@ -494,7 +461,7 @@ namespace Microsoft.Office.Interop.Word
     }
 
     /// <summary>Named ranges; "\startofdoc" and "\endofdoc" always stand at the ends of the text.</summary>
-    public class Bookmarks : IEnumerable
+    public class Bookmarks
     {
         private readonly Document document;
         private readonly List<Bookmark> bookmarks = new List<Bookmark>();
@@ -502,11 +469,6 @@ namespace Microsoft.Office.Interop.Word
         internal Bookmarks(Document document)
         {
             this.document = document;
-        }
-
-        public int Count
-        {
-            get { return this.bookmarks.Count; }
         }
 
         public Bookmark Add(string Name, ref object Range)
@@ -543,11 +505,6 @@ namespace Microsoft.Office.Interop.Word
             }
 
             return bookmark;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return this.bookmarks.GetEnumerator();
         }
 
         internal void Remove(Bookmark bookmark)

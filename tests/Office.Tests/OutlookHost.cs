@@ -57,8 +57,6 @@ namespace Office.Tests
             this.Tag = tag;
         }
 
-        public string Id { get; set; }
-
         public object Context { get; private set; }
 
         public string Tag { get; private set; }

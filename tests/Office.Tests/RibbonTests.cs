@@ -84,7 +84,8 @@ namespace Office.Tests
 
             Assert.Equal("Agenda: budget\r", Body(appointment).Content.Text);
             Assert.Equal(string.Empty, appointment.Location);
-            Assert.Equal(0, appointment.UserProperties.Count);
+            Assert.Null(appointment.UserProperties["GaldeviaCollaborationServicesInvitation"]);
+            Assert.Null(appointment.UserProperties["GaldeviaCollaborationServicesAccessNumber1"]);
             Assert.Null(CollaborationItem.FindCollaborationDetails(appointment, true));
             inspector.Close();
         }
