@@ -125,6 +125,23 @@ namespace Microsoft.Office.Interop.Outlook
             return session;
         }
 
+        /// <summary>
+        /// Opens the item context menu of Outlook 2010 and earlier for the selection, as a right
+        /// click does: Outlook's own entries (its call entry, control 568), then those the add-ins
+        /// add when told of the menu.
+        /// </summary>
+        public CommandBar ShowItemContextMenu(Selection selection)
+        {
+            CommandBar commandBar = new CommandBar();
+            commandBar.Controls.Add(MsoControlType.msoControlButton, 568, Type.Missing, Type.Missing, true);
+            if (itemContextMenuDisplay != null)
+            {
+                itemContextMenuDisplay(commandBar, selection);
+            }
+
+            return commandBar;
+        }
+
         /// <summary>The main window opened last, or null when none is open.</summary>
         public Explorer ActiveExplorer()
         {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
 using Galdevia.Collaboration.ConferenceBridgeConfiguration;
+using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Outlook;
 using Microsoft.Office.Interop.Word;
 using VALTETIA.OutlookAddinCommon;
@@ -50,6 +51,31 @@ namespace Office.Tests
 
             Assert.Equal("tel:+44 20 7946 0000", service.CallAfter(before));
             inspector.Close();
+        }
+
+        [Fact]
+        public void TheItemContextMenuOfOutlook2010CallsAContactsNumber()
+        {
+            CollaborationService service = CollaborationService.Running;
+            OutlookHost host = OutlookHost.Running;
+            var contact = new ContactItem { FullName = "Carl Brown", MobileTelephoneNumber = "+1 312 555 0142" };
+
+            // The add-in joins the menu once its startup work has run.
+            CommandBar menu = null;
+            for (int i = 0; i < 50 && (menu == null || menu.Controls.OfType<CommandBarButton>().Count() < 2); i++)
+            {
+                Thread.Sleep(100);
+                menu = host.Outlook.ShowItemContextMenu(new Selection(contact));
+            }
+
+            CommandBarButton outlooksOwn = menu.Controls.OfType<CommandBarButton>().Single(b => b.Id == 568);
+            Assert.False(outlooksOwn.Visible || outlooksOwn.Enabled);
+            CommandBarButton call = menu.Controls.OfType<CommandBarButton>().Single(b => b.Id != 568);
+            Assert.Contains("312", call.Caption);
+            int before = service.CallCount;
+            call.Execute();
+
+            Assert.Equal("tel:+1 312 555 0142", service.CallAfter(before));
         }
 
         [Fact]
