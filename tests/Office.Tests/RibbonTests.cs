@@ -54,6 +54,18 @@ namespace Office.Tests
         }
 
         [Fact]
+        public void EachRibbonTheAddInHandsOutlookNamesOnlyCallbacksItHas()
+        {
+            foreach (string ribbonId in new[] { "Microsoft.Outlook.Mail.Read", "Microsoft.Outlook.Appointment", "Microsoft.Outlook.Contact", "Microsoft.Outlook.Explorer", "Microsoft.Mso.IMLayerUI" })
+            {
+                XElement ui = XElement.Parse(OutlookHost.Running.Ribbon.GetCustomUI(ribbonId));
+                var callbacks = ui.DescendantsAndSelf().Attributes().Where(a => a.Name.LocalName.StartsWith("get") || a.Name.LocalName.StartsWith("on")).ToList();
+                Assert.NotEmpty(callbacks);
+                Assert.All(callbacks, a => Assert.NotNull(typeof(CustomUI).GetMethod(a.Value)));
+            }
+        }
+
+        [Fact]
         public void TheItemContextMenuOfOutlook2010CallsAContactsNumber()
         {
             CollaborationService service = CollaborationService.Running;
