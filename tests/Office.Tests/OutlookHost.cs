@@ -16,6 +16,8 @@ namespace Office.Tests
 
         private OutlookHost()
         {
+            // The local collaboration service runs before Outlook starts and the add-in calls it.
+            this.Service = CollaborationService.Running;
             // A first start would open the first-run wizard; these tests are past it.
             ConferenceDetailsConfigWizard.HasWizardRun = true;
             this.Outlook = new Application { Version = "14.0.4760.1000" };
@@ -36,6 +38,8 @@ namespace Office.Tests
         {
             get { return running.Value; }
         }
+
+        public CollaborationService Service { get; private set; }
 
         public Application Outlook { get; private set; }
 
