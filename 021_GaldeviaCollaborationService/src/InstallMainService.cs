@@ -180,9 +180,11 @@ namespace Galdevia.Collaboration.Service
             Dictionary<string, string> stateSaver = new Dictionary<string, string>();
             InstallerUtilities.ConfigureLogging(acaInstallLog);
             // This must run before Uninstall so that URL reservations are removed in the same mode
-            // they were created. Nothing in this method sets EnableCustomIMProviders on
-            // installUtils.
+            // they were created.
             CheckMultiUserEnv(IsMultiUserEnv);
+            // The IM provider is removed when Commit registered it. No earlier provider is
+            // restored, as the install's saved state was not kept.
+            installUtils.EnableCustomIMProviders = ApplicationData.EnableCustomIMProviders;
             installUtils.Uninstall(stateSaver);
         }
 

@@ -46,9 +46,12 @@ namespace Galdevia.Collaboration.Service
                 if (options.Install)
                 {
                     startApp = false;
-                    // No installer parameters exist here, so both flags are false. Commit writes
-                    // false for both and registers no IM provider.
-                    new InstallUtils().Commit();
+                    // The installer's steps: Install reserves the service's URL, then Commit
+                    // registers. No installer parameters exist here, so both flags are false:
+                    // Commit writes false for both and registers no IM provider.
+                    InstallUtils installUtils = new InstallUtils();
+                    installUtils.Install(new System.Collections.Hashtable());
+                    installUtils.Commit();
                 }
                 else if (options.Uninstall)
                 {

@@ -139,6 +139,8 @@ namespace Galdevia.Collaboration.Service
             // Sets IsMultiUserEnv before the URL deletion, so uninstall removes the same port set
             // that install reserved.
             CheckMultiUserEnv();
+            // The IM provider is removed, and the earlier one restored, when Commit registered it.
+            installUtils.EnableCustomIMProviders = ApplicationData.EnableCustomIMProviders;
             installUtils.Uninstall(savedState);
         }
 

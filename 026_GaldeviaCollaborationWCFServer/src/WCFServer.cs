@@ -22,7 +22,7 @@ namespace Galdevia.Collaboration.WCF.Server
         private static ILog logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         private readonly ApplicationConfigurationManager AppConfig = ApplicationConfigurationManager.Instance;
 
-        private WebServiceHost serviceHost;
+        private ServiceHost serviceHost;
         private Type serviceType;
         private Type implementedContract;
         private string address;
@@ -94,8 +94,10 @@ namespace Galdevia.Collaboration.WCF.Server
             {
                 // Ensure address is valid.
                 Uri uri = new Uri(address);                               
-                // Create a service host to listen.
-                serviceHost = new WebServiceHost(serviceType, new[] { uri });             
+                // Create a service host to listen. A plain host: the REST endpoint gets its web
+                // behaviour below, which a web service host would also give the SOAP and MEX
+                // endpoints under Mono, where they then fail to open.
+                serviceHost = new ServiceHost(serviceType, new[] { uri });             
 
                 // The SOAP endpoint lives under "/ws/", so its relative path does not clash with
                 // the REST endpoint at the base address.

@@ -32,9 +32,10 @@ namespace Galdevia.Collaboration.SettingsView
 
         private void OnButtonOkClick(object sender, RoutedEventArgs e)
         {
-            // Only OK saves. Cancel and the X button close and discard edits.
+            // Only OK saves, and closes the window with a true result. Cancel and the X button
+            // close and discard edits.
             settings.Save();
-            Close();
+            DialogResult = true;
         }
     }
 }

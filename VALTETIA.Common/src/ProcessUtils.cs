@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Diagnostics;
 
 namespace VALTETIA.Common
@@ -5,7 +6,8 @@ namespace VALTETIA.Common
     public class ProcessUtils
     {
         /// <summary>
-        /// Runs a command without a window, waits for it and returns its exit code.
+        /// Runs a command without a window, waits for it and returns its exit code; a command that
+        /// cannot be started, such as a Windows tool on another system, gives -1.
         /// </summary>
         public int RunCommand(string cmd, string args)
         {
@@ -15,10 +17,17 @@ namespace VALTETIA.Common
                 CreateNoWindow = true
             };
 
-            using (var process = Process.Start(startInfo))
+            try
             {
-                process.WaitForExit();
-                return process.ExitCode;
+                using (var process = Process.Start(startInfo))
+                {
+                    process.WaitForExit();
+                    return process.ExitCode;
+                }
+            }
+            catch (Win32Exception)
+            {
+                return -1;
             }
         }
     }

@@ -446,6 +446,10 @@ namespace VALTETIA.Languages.Properties {
             get { return ResourceManager.GetString("menuDeleteTask", resourceCulture); }
         }
 
+        public static string menuExit {
+            get { return ResourceManager.GetString("menuExit", resourceCulture); }
+        }
+
         public static string menuMarkComplete {
             get { return ResourceManager.GetString("menuMarkComplete", resourceCulture); }
         }
