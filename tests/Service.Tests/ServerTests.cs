@@ -48,17 +48,19 @@ namespace Service.Tests
         /// <summary>
         /// The softphone client's end of the pipe the call provider writes its links to, with two
         /// instances, so the link written right after the provider's probe finds one listening.
+        /// They listen until the tests end.
         /// </summary>
-        private sealed class ClientPipe : IDisposable
+        private sealed class ClientPipe
         {
             private readonly string name = "galdevia.urlhandler." + Environment.UserName;
-            private readonly Thread[] listeners;
-            private volatile bool stopped;
 
             public ClientPipe()
             {
-                listeners = new[] { new Thread(Listen), new Thread(Listen) };
-                Array.ForEach(listeners, listener => listener.Start());
+                for (int i = 0; i < 2; i++)
+                {
+                    new Thread(Listen) { IsBackground = true }.Start();
+                }
+
                 for (int probe = 0; probe < 50 && !PipeIO.IsPipeOpen(name); probe++)
                 {
                 }
@@ -68,7 +70,7 @@ namespace Service.Tests
 
             private void Listen()
             {
-                while (!stopped)
+                while (true)
                 {
                     using (var server = new NamedPipeServerStream(name, PipeDirection.In, 2))
                     {
@@ -79,20 +81,6 @@ namespace Service.Tests
                             Links.Add(line);
                         }
                     }
-                }
-            }
-
-            public void Dispose()
-            {
-                stopped = true;
-                foreach (Thread listener in listeners)
-                {
-                    using (var wake = new NamedPipeClientStream(".", name, PipeDirection.Out))
-                    {
-                        wake.Connect(1000);
-                    }
-
-                    listener.Join(5000);
                 }
             }
         }
@@ -124,17 +112,15 @@ namespace Service.Tests
         [Fact]
         public void CallsAndConferenceCallsReachTheClientThroughTheCallProvider()
         {
-            using (var client = new ClientPipe())
-            {
-                string link;
-                Proxy.MakeCall("tel:+442079460000");
-                Assert.True(client.Links.TryTake(out link, 15000));
-                Assert.Equal("galdevia-flare:call?tel:+442079460000", link);
+            var client = new ClientPipe();
+            string link;
+            Proxy.MakeCall("tel:+442079460000");
+            Assert.True(client.Links.TryTake(out link, 15000));
+            Assert.Equal("galdevia-flare:call?tel:+442079460000", link);
 
-                Proxy.MakeCall("tel:+15550100100,1234");
-                Assert.True(client.Links.TryTake(out link, 15000));
-                Assert.Equal("galdevia-flare:call?tel:+15550100100,1234", link);
-            }
+            Proxy.MakeCall("tel:+15550100100,1234");
+            Assert.True(client.Links.TryTake(out link, 15000));
+            Assert.Equal("galdevia-flare:call?tel:+15550100100,1234", link);
         }
 
         [Fact]
