@@ -247,19 +247,19 @@ namespace dorlanix
             // back to "mail".
             switch (directory.imHandle)
             {
-                case ContactNumberType.TYPE.PHONE_HOME:
+                case ContactNumberType.TYPE.HomeHandle:
                     dirData.DirCustomFieldName = "homephone";
                     break;
-                case ContactNumberType.TYPE.PHONE_CELL:
+                case ContactNumberType.TYPE.MOBILE:
                     dirData.DirCustomFieldName = "mobile";
                     break;
-                case ContactNumberType.TYPE.PHONE_PAGER:
+                case ContactNumberType.TYPE.PAGER:
                     dirData.DirCustomFieldName = "pager";
                     break;
-                case ContactNumberType.TYPE.PHONE_WORK:
+                case ContactNumberType.TYPE.PHONE:
                     dirData.DirCustomFieldName = "telephonenumber";
                     break;
-                case ContactNumberType.TYPE.VALUE_DONT_KNOW:
+                case ContactNumberType.TYPE.UNKNOWN:
                     dirData.DirCustomFieldName = directory.imHandleAttributeName;
                     break;
                 default:
@@ -287,7 +287,7 @@ namespace dorlanix
                 && directory.bindOption == newDirectory.bindOption
                 && directory.userPassword == newDirectory.userPassword
                 && directory.imHandle == newDirectory.imHandle
-                && (directory.imHandleAttributeName == newDirectory.imHandleAttributeName || (directory.imHandle != ContactNumberType.TYPE.VALUE_DONT_KNOW)));
+                && (directory.imHandleAttributeName == newDirectory.imHandleAttributeName || (directory.imHandle != ContactNumberType.TYPE.UNKNOWN)));
         }
 
         /// <summary>
@@ -606,7 +606,7 @@ namespace dorlanix
 
             // The contact lookup uses the SIP number form of the substituted uri, so contacts
             // stored under another domain will not match when substitution is on.
-            var contact = this.contactsManager.Contacts.GetByNumber(uri, ContactNumberType.TYPE.VALUE_SIP);
+            var contact = this.contactsManager.Contacts.GetByNumber(uri, ContactNumberType.TYPE.SIP);
 
             if (this.subscriptions.ContainsKey(imAddress))
             {

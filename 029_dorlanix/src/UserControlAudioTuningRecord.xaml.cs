@@ -58,7 +58,7 @@ namespace dorlanix
 
                 // Change record volume
                 SparkManager.APIInterface.RequestSetVolume(recordDevice.name,
-                    SparkManager.AudioDeviceType.TYPE.e_record_device, (int)SliderVolume.Value, "dorlanix");
+                    SparkManager.AudioDeviceType.TYPE.AUDIO_MICROPHONE, (int)SliderVolume.Value, "dorlanix");
             }
         }
 
@@ -125,7 +125,7 @@ namespace dorlanix
 
 				// Change record volume
 				SparkManager.APIInterface.RequestSetVolume(recordDevice.name,
-								SparkManager.AudioDeviceType.TYPE.e_record_device, (int)SliderVolume.Value, "dorlanix");
+								SparkManager.AudioDeviceType.TYPE.AUDIO_MICROPHONE, (int)SliderVolume.Value, "dorlanix");
 			}
 		}
 

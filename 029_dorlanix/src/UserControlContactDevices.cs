@@ -561,7 +561,7 @@ namespace dorlanix
                                 prefix = this.FindResource("String_LabelOffice").ToString();
                                 break;
 
-                            case ContactNumberType.TYPE.BUSINESS:
+                            case ContactNumberType.TYPE.PHONE:
                                 prefix = this.FindResource("String_LabelWork").ToString();
                                 break;
 
@@ -569,7 +569,7 @@ namespace dorlanix
                                 prefix = this.FindResource("String_LabelMobile").ToString();
                                 break;
 
-                            case ContactNumberType.TYPE.HOME:
+                            case ContactNumberType.TYPE.HomeHandle:
                                 prefix = this.FindResource("String_LabelHome").ToString();
                                 break;
 
@@ -636,7 +636,7 @@ namespace dorlanix
                             case ContactNumberType.TYPE.SIP:
                                 // Don't support this type of dial out.
                                 continue;
-                            case ContactNumberType.TYPE.EMAIL:
+                            case ContactNumberType.TYPE.EMailAddress:
                                 if (!emailList.Contains(value))
                                 {
                                     emailList.Add(value);
@@ -750,7 +750,7 @@ namespace dorlanix
                                 imWebUrl = number;
                             }
                             break;
-                        case ContactNumberType.TYPE.IM_X:
+                        case ContactNumberType.TYPE.IMHandle:
                             if (Contact.IsDataValid(number.data))
                             {
                                 var subMenu = new MenuItem { Header = number.data };

@@ -543,7 +543,7 @@ namespace dorlanix
                 {
                     // For a result with a non-positive Id, Favorite is offered only for a
                     // full-detail entry that has a handle or a work number.
-                    if (contact.DataSource == ContactDataSource.TYPE.FULLDETAIL && (contact.HasHandle || !String.IsNullOrEmpty(contact.GetPrimaryNumber(ContactNumberType.TYPE.WORK))))
+                    if (contact.DataSource == ContactDataSource.TYPE.FULLDETAIL && (contact.HasHandle || !String.IsNullOrEmpty(contact.GetPrimaryNumber(ContactNumberType.TYPE.PHONE))))
                     {
                             MenuItem selectedMenu = new MenuItem();
                             selectedMenu.Name = "MenuItemAddFavorite";
@@ -1388,7 +1388,7 @@ namespace dorlanix
                     label = source.FindResource(Utility.String_LabelOffice).ToString();
                     break;
                 }
-                case ContactNumberType.TYPE.WORK:
+                case ContactNumberType.TYPE.PHONE:
                 {
                     label = source.FindResource(Utility.String_LabelWork).ToString();
                     break;
@@ -1403,7 +1403,7 @@ namespace dorlanix
                     label = source.FindResource(Utility.String_LabelMobile).ToString();
                     break;
                 }
-                case ContactNumberType.TYPE.HOME:
+                case ContactNumberType.TYPE.HomeHandle:
                 {
                     label = source.FindResource(Utility.String_LabelHome).ToString();
                     break;

@@ -1885,7 +1885,7 @@ namespace dorlanix
 
 				if (cleanedNumbers.Any(x => CleanNumber(x.data, new string[] { "+" }) == clean && (x.type == ContactNumberType.TYPE.PHONE
 					|| x.type == ContactNumberType.TYPE.MOBILE
-					|| (cleanHandles && EndpointManager.UsingSIP && x.type == ContactNumberType.TYPE.HANDLE && !Contact.IsImHandle(x))
+					|| (cleanHandles && EndpointManager.UsingSIP && x.type == ContactNumberType.TYPE.IMHandle && !Contact.IsImHandle(x))
 					)))
 				{
 					// E164 comparison: CleanNumber with an empty symbol list strips only the
@@ -1894,7 +1894,7 @@ namespace dorlanix
 					{
 						if (cleanHandles)
 							cleanedNumbers.RemoveAll(x => CleanNumber(x.data, new string[] { "+" }) == clean && (x.type == ContactNumberType.TYPE.PHONE
-									|| x.type == ContactNumberType.TYPE.MOBILE || x.type == ContactNumberType.TYPE.HANDLE));
+									|| x.type == ContactNumberType.TYPE.MOBILE || x.type == ContactNumberType.TYPE.IMHandle));
 						else
 							cleanedNumbers.RemoveAll(x => CleanNumber(x.data, new string[] { "+" }) == clean && (x.type == ContactNumberType.TYPE.PHONE
 									|| x.type == ContactNumberType.TYPE.MOBILE));

@@ -505,13 +505,13 @@ namespace dorlanix
 
             if (evt.activePlaybackChanged)
             {
-                MediaDevice notificationObject = new MediaDevice(MediaDeviceType.Audio, evt.selectedPlaybackDevice, string.Empty, AudioDeviceType.TYPE.AUDIO_PLAYBACK);
+                MediaDevice notificationObject = new MediaDevice(MediaDeviceType.Audio, evt.selectedPlaybackDevice, string.Empty, AudioDeviceType.TYPE.AUDIO_DEVICE_TYPE_PLAYBACK);
                 viewModel.AddMediaDeviceNotification(notificationObject, this.FindResource("String_MessagePlaybackChanged").ToString(), UserControlNotificationViewModel.NotificationTypes.CHANGED_PLAYBACK);
             }
 
             if (evt.activeRingerChanged)
             {
-                MediaDevice notificationObject = new MediaDevice(MediaDeviceType.Audio, evt.selectedRingerDevice, string.Empty, AudioDeviceType.TYPE.AUDIO_RINGER);
+                MediaDevice notificationObject = new MediaDevice(MediaDeviceType.Audio, evt.selectedRingerDevice, string.Empty, AudioDeviceType.TYPE.AUDIO_DEVICE_TYPE_RING);
                 viewModel.AddMediaDeviceNotification(notificationObject, this.FindResource("String_MessageRingerChanged").ToString(), UserControlNotificationViewModel.NotificationTypes.CHANGED_RINGER);
             }
         }
@@ -529,7 +529,7 @@ namespace dorlanix
 
             if (evt.playbackDevice)
             {
-                MediaDevice notificationObject = new MediaDevice(MediaDeviceType.Audio, evt.deviceName, evt.deviceGUID, AudioDeviceType.TYPE.AUDIO_PLAYBACK);
+                MediaDevice notificationObject = new MediaDevice(MediaDeviceType.Audio, evt.deviceName, evt.deviceGUID, AudioDeviceType.TYPE.AUDIO_DEVICE_TYPE_PLAYBACK);
                 viewModel.AddMediaDeviceNotification(notificationObject, this.FindResource("String_NewPlaybackDevice").ToString(), UserControlNotificationViewModel.NotificationTypes.NEW_PLAYBACK);
             }
         }

@@ -626,8 +626,8 @@ namespace dorlanix
                     if (SparkConfig.LoginMode == 2)
                     {
                         // this mode can not display a call that is neither audio nor video
-                        if (call.mediaType != MediaType.TYPE.MEDIA_AUDIO &&
-                            call.mediaType != MediaType.TYPE.MEDIA_VIDEO)
+                        if (call.mediaType != MediaType.TYPE.AUDIO &&
+                            call.mediaType != MediaType.TYPE.VIDEO)
                         {
                             continue;
                         }
@@ -635,7 +635,7 @@ namespace dorlanix
                     else
                     {
                         // other modes can not display a call that is not audio
-                        if (call.mediaType != MediaType.TYPE.MEDIA_AUDIO)
+                        if (call.mediaType != MediaType.TYPE.AUDIO)
                         {
                             continue;
                         }

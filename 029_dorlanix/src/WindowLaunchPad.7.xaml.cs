@@ -277,8 +277,8 @@ namespace dorlanix
 
 					// Only audio and video sessions get a call appearance. Other media types are
 					// ignored here.
-					if (msg.mediaType == (MediaType.MEDIA_TYPE_AUDIO)
-						|| msg.mediaType == (MediaType.MEDIA_TYPE_VIDEO))
+					if (msg.mediaType == (MediaType.TYPE.AUDIO)
+						|| msg.mediaType == (MediaType.TYPE.VIDEO))
 					{
 						CallSessionData data = new CallSessionData();
 						data.connectionId = msg.connectionId;

@@ -1,10 +1,43 @@
-// Stand-in, for the tests under Mono only: the collaboration service's program (025) names its WPF
-// application class, App, in a field of its single-instance manager, so its Main cannot load without
-// a System.Windows.Application to derive from. The tests start the program only with its /Install
-// and /Uninstall switches, which never create the application; without a switch it stops at App.
+// Stand-in, for the tests under Mono only, for WPF's System.Windows.Application and
+// ResourceDictionary (PresentationFramework): the client's code below the windows takes its strings
+// from the running application's resources, and its log names from the application's assembly.
+// A test creates the application and puts in the resources its paths read.
+using System.Collections;
+using System.Reflection;
+
 namespace System.Windows
 {
-    public class Application
+    public class ResourceDictionary : Hashtable
     {
+    }
+
+    public class Application : System.Windows.Threading.DispatcherObject
+    {
+        public Application()
+        {
+            Current = this;
+            Resources = new ResourceDictionary();
+        }
+
+        public static Application Current { get; private set; }
+
+        public static Assembly ResourceAssembly { get; set; }
+
+        public ResourceDictionary Resources { get; set; }
+
+        public object FindResource(object resourceKey)
+        {
+            object value = TryFindResource(resourceKey);
+            if (value == null)
+            {
+                throw new ResourceReferenceKeyNotFoundException("'" + resourceKey + "' resource not found.", resourceKey);
+            }
+            return value;
+        }
+
+        public object TryFindResource(object resourceKey)
+        {
+            return Resources[resourceKey];
+        }
     }
 }

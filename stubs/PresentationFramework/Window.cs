@@ -1,10 +1,36 @@
-// Stand-in, for the tests under Mono only: Mono has no WPF, and sydelor's IConfigDoc names
-// System.Windows.Window in its signatures, so neither ConfigDoc nor any view model can load without
-// a type of that name. The tests pass null wherever a window is asked for; nothing else of WPF is
-// reached below the window.
+// Stand-in, for the tests under Mono only, for WPF's System.Windows.Window and FrameworkElement
+// (PresentationFramework): Mono has no WPF, and classes below the windows name Window in their
+// signatures and fields (the admin tool's IConfigDoc, the client's managers), so they cannot load
+// without types of these names. The tests pass null wherever a window is asked for.
 namespace System.Windows
 {
-    public class Window
+    public class FrameworkElement : UIElement
     {
+        public object FindResource(object resourceKey)
+        {
+            throw new ResourceReferenceKeyNotFoundException("'" + resourceKey + "' resource not found.", resourceKey);
+        }
+    }
+
+    public class ResourceReferenceKeyNotFoundException : InvalidOperationException
+    {
+        public ResourceReferenceKeyNotFoundException(string message, object resourceKey)
+            : base(message)
+        {
+            Key = resourceKey;
+        }
+
+        public object Key { get; private set; }
+    }
+
+    public class Style
+    {
+    }
+
+    public class Window : System.Windows.Controls.ContentControl
+    {
+        public void Close()
+        {
+        }
     }
 }

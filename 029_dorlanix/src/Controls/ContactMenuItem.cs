@@ -63,7 +63,7 @@ namespace dorlanix.Controls {
                 String numberStr = number.data;
 
                 // strip the @domain part from anything that is not an e-mail address
-                if (number.type != ContactNumberType.TYPE.EMAIL_ADDRESS && (numberStr.IndexOf("@") > 0)) {
+                if (number.type != ContactNumberType.TYPE.EMailAddress && (numberStr.IndexOf("@") > 0)) {
                     numberStr = numberStr.Substring(0, numberStr.IndexOf("@")); ;
                 }
 
@@ -83,8 +83,7 @@ namespace dorlanix.Controls {
                         }
                         break;
 
-                    case ContactNumberType.TYPE.TELEPHONE_NUMBER: // Work
-                    case ContactNumberType.TYPE.TELEPHONE: // Work     
+                    case ContactNumberType.TYPE.PHONE: // Work
                         strHeader = this.FindResource("String_LabelWork").ToString();
                         strHeader = String.Format("{0}:  {1}", strHeader, numberStr);
                         // Work numbers are also dropped when they do not clean to a pure number,
@@ -95,7 +94,7 @@ namespace dorlanix.Controls {
                         lPhones.Add(strHeader);
                         break;
 
-                    case ContactNumberType.TYPE.MOBILE_NUMBER: // Mobile
+                    case ContactNumberType.TYPE.MOBILE: // Mobile
                         strHeader = this.FindResource("String_LabelMobile").ToString();
                         strHeader = String.Format("{0}:  {1}", strHeader, numberStr);
                         if (lPhones.Contains(strHeader)) {
@@ -104,7 +103,7 @@ namespace dorlanix.Controls {
                         lPhones.Add(strHeader);
                         break;
 
-                    case ContactNumberType.TYPE.HOME_NUMBER: // Home
+                    case ContactNumberType.TYPE.HomeHandle: // Home
                         strHeader = this.FindResource("String_LabelHome").ToString();
                         strHeader = String.Format("{0}:  {1}", strHeader, numberStr);
                         if (lPhones.Contains(strHeader)) {
@@ -122,7 +121,7 @@ namespace dorlanix.Controls {
                         lPhones.Add(strHeader);
                         break;
 
-                    case ContactNumberType.TYPE.IM_HANDLE: // IM handle
+                    case ContactNumberType.TYPE.IMHandle: // IM handle
                         if (lChat.Contains(number) || !Contact.IsImHandle(number)) {
                             continue;
                         }
@@ -135,7 +134,7 @@ namespace dorlanix.Controls {
                         }
                         break;
 
-                    case ContactNumberType.TYPE.EMAIL_ADDRESS: // Email
+                    case ContactNumberType.TYPE.EMailAddress: // Email
                         String strData = "";
                         int iTmp = numberStr.IndexOf(":");
 

@@ -51,7 +51,7 @@ namespace dorlanix.Info
 
         public void SetVolume(AudioDeviceType.TYPE deviceType, int volume)
         {
-            if (deviceType == AudioDeviceType.TYPE.AUDIO_PLAYBACK)
+            if (deviceType == AudioDeviceType.TYPE.AUDIO_DEVICE_TYPE_PLAYBACK)
             {
                 PlaybackVolume = volume;
             }

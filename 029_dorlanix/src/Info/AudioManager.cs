@@ -130,11 +130,11 @@ namespace dorlanix.Info
         /// </summary>
         public void SendSetAudioDevicesRequest(MediaDevice device, UserControlNotificationViewModel viewModel)
         {
-            if (device.AudioDevType == AudioDeviceType.TYPE.PLAYBACK_TYPE)
+            if (device.AudioDevType == AudioDeviceType.TYPE.AUDIO_DEVICE_TYPE_PLAYBACK)
             {
                 engine.SetNewAudioDevices("", "", device.Guid, device.Name);
             }
-            else if (device.AudioDevType == AudioDeviceType.TYPE.RECORD_TYPE)
+            else if (device.AudioDevType == AudioDeviceType.TYPE.AUDIO_MICROPHONE)
             {
                 engine.SetNewAudioDevices(device.Guid, device.Name, "", "");
             }

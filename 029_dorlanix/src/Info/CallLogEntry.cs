@@ -227,7 +227,7 @@ namespace dorlanix.Info
                 Contact.Numbers.Clear();
                 Galdevia.UCA.SparkManager.ContactNumber number = new Galdevia.UCA.SparkManager.ContactNumber();
                 number.data = farendaddress;
-                number.type = Galdevia.UCA.SparkManager.ContactNumberType.TYPE.WORK; //default type
+                number.type = Galdevia.UCA.SparkManager.ContactNumberType.TYPE.PHONE; //default type
                 number.favorite = "";
                 number.fnKey = "";
                 number.speedDial = false;

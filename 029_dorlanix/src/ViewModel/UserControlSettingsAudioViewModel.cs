@@ -957,7 +957,7 @@ namespace dorlanix.ViewModel
             // are ignored.
             Galdevia.UCA.SparkManager.USBDeviceChangeEvent evt = (Galdevia.UCA.SparkManager.USBDeviceChangeEvent)msg;
 
-            if (evt.mediaTypesChanged.Contains(Galdevia.UCA.SparkManager.MediaType.TYPE.MEDIA_TYPE_AUDIO))
+            if (evt.mediaTypesChanged.Contains(Galdevia.UCA.SparkManager.MediaType.TYPE.AUDIO))
             {
                 engine.RequestAudioDevices();
             }

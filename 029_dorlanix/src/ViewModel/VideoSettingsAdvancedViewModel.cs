@@ -303,7 +303,7 @@ namespace dorlanix.ViewModel
 
                     // Only USB changes that touch video devices trigger a fresh camera list
                     // request.
-                    if (ev.mediaTypesChanged.Contains(MediaType.TYPE.MEDIA_VIDEO))
+                    if (ev.mediaTypesChanged.Contains(MediaType.TYPE.VIDEO))
                     {
                         engine.RequestGetVideoCameraInfo();
                     }

@@ -393,10 +393,10 @@ namespace dorlanix.ViewModel
 			{
 				// A work number is preferred. A generic number is used only when it still reads as
 				// a number after cleaning, so a generic entry holding text is never shown as work.
-				string result = GetPrimaryNumber(ContactNumberType.TYPE.TYPE_WORK);
+				string result = GetPrimaryNumber(ContactNumberType.TYPE.PHONE);
 				if (string.IsNullOrEmpty(result))
 				{
-					string data = GetPrimaryNumber(ContactNumberType.TYPE.TYPE_GENERIC);
+					string data = GetPrimaryNumber(ContactNumberType.TYPE.OTHER);
 					if (Utility.IsNumber(Utility.CleanNumber(data)))
 					{
 						result = data;
@@ -421,7 +421,7 @@ namespace dorlanix.ViewModel
 		{
 			get
 			{
-				return GetPrimaryNumber(ContactNumberType.TYPE.TYPE_MOBILE);
+				return GetPrimaryNumber(ContactNumberType.TYPE.MOBILE);
 			}
 
 			set
@@ -437,7 +437,7 @@ namespace dorlanix.ViewModel
 		{
 			get
 			{
-				return GetPrimaryNumber(ContactNumberType.TYPE.TYPE_HOME);
+				return GetPrimaryNumber(ContactNumberType.TYPE.HomeHandle);
 			}
 
 			set
@@ -453,7 +453,7 @@ namespace dorlanix.ViewModel
 		{
 			get
 			{
-				return GetPrimaryNumber(ContactNumberType.TYPE.TYPE_EMAIL);
+				return GetPrimaryNumber(ContactNumberType.TYPE.EMailAddress);
 			}
 
 			set
@@ -1006,7 +1006,7 @@ namespace dorlanix.ViewModel
 			Handle = Contact.Handle;
 			if (string.IsNullOrEmpty(Handle))
 			{
-				Handle = Contact.GetPrimaryNumber(ContactNumberType.TYPE.TYPE_SCREENNAME);
+				Handle = Contact.GetPrimaryNumber(ContactNumberType.TYPE.IMHandle);
 			}
 
 			// A PPM handle is not shown as an IM address, so IMAddress stays empty for it. Setting
@@ -1133,7 +1133,7 @@ namespace dorlanix.ViewModel
 				{
 					switch (number.type)
 					{
-						case ContactNumberType.TYPE.TYPE_SCREENNAME:
+						case ContactNumberType.TYPE.IMHandle:
 							handleUpdated = true;
 							if (Contact.IsImHandle(number)
 								&& !Handle.Contains<char>('@')
@@ -1150,28 +1150,28 @@ namespace dorlanix.ViewModel
 
 							break;
 
-						case ContactNumberType.TYPE.TYPE_WORK:
+						case ContactNumberType.TYPE.PHONE:
 							workUpdated = true;
 							number.data = Format(Work);
 							break;
 
-						case ContactNumberType.TYPE.TYPE_MOBILE:
+						case ContactNumberType.TYPE.MOBILE:
 							mobileUpdated = true;
 							number.data = Format(Mobile);
 							break;
 
-						case ContactNumberType.TYPE.TYPE_HOME:
+						case ContactNumberType.TYPE.HomeHandle:
 							homeUpdated = true;
 							number.data = Format(Home);
 							break;
 
-						case ContactNumberType.TYPE.TYPE_EMAIL:
+						case ContactNumberType.TYPE.EMailAddress:
 							emailUpdated = true;
 							number.data = Format(Email);
 							break;
 						// TYPE_NONE entries are dropped from the rebuilt list because continue
 						// skips the add below.
-						case ContactNumberType.TYPE.TYPE_NONE:
+						case ContactNumberType.TYPE.UNKNOWN:
 							continue;
 					}
 
@@ -1189,7 +1189,7 @@ namespace dorlanix.ViewModel
 			if (!workUpdated && Work != "")
 			{
 				ContactNumber number = new ContactNumber();
-				number.type = ContactNumberType.TYPE.TYPE_WORK;
+				number.type = ContactNumberType.TYPE.PHONE;
 				number.data = Format(Work);
 				if (number.data != "")
 				{
@@ -1200,7 +1200,7 @@ namespace dorlanix.ViewModel
 			if (!mobileUpdated && Mobile != "")
 			{
 				ContactNumber number = new ContactNumber();
-				number.type = ContactNumberType.TYPE.TYPE_MOBILE;
+				number.type = ContactNumberType.TYPE.MOBILE;
 				number.data = Format(Mobile);
 				if (number.data != "")
 				{
@@ -1211,7 +1211,7 @@ namespace dorlanix.ViewModel
 			if (!homeUpdated && Home != "")
 			{
 				ContactNumber number = new ContactNumber();
-				number.type = ContactNumberType.TYPE.TYPE_HOME;
+				number.type = ContactNumberType.TYPE.HomeHandle;
 				number.data = Format(Home);
 				if (number.data != "")
 				{
@@ -1222,7 +1222,7 @@ namespace dorlanix.ViewModel
 			if (!emailUpdated && Email != "")
 			{
 				ContactNumber number = new ContactNumber();
-				number.type = ContactNumberType.TYPE.TYPE_EMAIL;
+				number.type = ContactNumberType.TYPE.EMailAddress;
 				number.data = Format(Email);
 				if (number.data != "")
 				{
@@ -1233,7 +1233,7 @@ namespace dorlanix.ViewModel
 			if (!handleUpdated && Handle != "")
 			{
 				ContactNumber number = new ContactNumber();
-				number.type = ContactNumberType.TYPE.TYPE_SCREENNAME;
+				number.type = ContactNumberType.TYPE.IMHandle;
 				number.data = Format(Handle);
 				if (number.data != "")
 				{

@@ -29,6 +29,10 @@ namespace Galdevia.UCA.SparkManager
         private int nextRequestId = 1;
         private string account;
         private UserMode activeMode;
+        private PresenceState.TYPE ownState = PresenceState.TYPE.AVAILABLE;
+        private string ownNote = string.Empty;
+        private LocationMode.TYPE ownLocation = LocationMode.TYPE.UNKNOWN;
+        private bool ownCalculated = true;
         private bool registered;
         private bool audioMuted;
         private Thread dispatcher;
@@ -188,8 +192,8 @@ namespace Galdevia.UCA.SparkManager
         /// </summary>
         public void RequestLogin(string user, string password, bool forced, int? networkRegion)
         {
-            Post(new LoginResponse { statusCode = ReturnCode.SUCCESS, reason = user });
             Post(new LoginStartedEvent());
+            Post(new LoginResponse { statusCode = ReturnCode.SUCCESS, reason = user });
             bool accepted = !string.IsNullOrEmpty(user) && !string.IsNullOrEmpty(password);
             lock (stateLock)
             {
@@ -201,8 +205,8 @@ namespace Galdevia.UCA.SparkManager
 
         public void RequestLogoff(bool unregister, bool forced)
         {
-            Post(new LogoffResponse { statusCode = ReturnCode.SUCCESS });
             Post(new LogoffStartedEvent());
+            Post(new LogoffResponse { statusCode = ReturnCode.SUCCESS });
             lock (stateLock)
             {
                 registered = false;
@@ -675,6 +679,7 @@ namespace Galdevia.UCA.SparkManager
             lock (stateLock)
             {
                 contact.id = nextId++;
+                Identify(contact);
                 contacts.Add(contact);
             }
             Post(new AddContactResponse { statusCode = ReturnCode.SUCCESS });
@@ -689,6 +694,7 @@ namespace Galdevia.UCA.SparkManager
                 known = contacts.RemoveAll(c => c.id == contact.id) > 0;
                 if (known)
                 {
+                    Identify(contact);
                     contacts.Add(contact);
                 }
             }
@@ -817,9 +823,29 @@ namespace Galdevia.UCA.SparkManager
             Post(new AbortContactsImportResponse { statusCode = ReturnCode.CONTACTS_IMPORT_ABORTED });
         }
 
+        /// <summary>
+        /// Each address asked for is answered with the presence known of it: the user's own for
+        /// the user's address; with no presence server, offline for anyone else.
+        /// </summary>
         public void RequestSearchPresenceSubscribe(List<string> addresses)
         {
             Post(new SubscribeSearchResultPresenceResponse { statusCode = ReturnCode.SUCCESS });
+            List<PresenceData> presence = new List<PresenceData>();
+            lock (stateLock)
+            {
+                foreach (string address in addresses)
+                {
+                    string uri = address.Split(';')[0];
+                    presence.Add(registered && string.Equals(uri, OwnUri(), StringComparison.OrdinalIgnoreCase) ? OwnPresence() : new PresenceData
+                    {
+                        userId = uri,
+                        presentity = uri,
+                        personData = new PresenceElement { state = PresenceState.TYPE.OFFLINE, contact = uri },
+                        channelData = new[] { new PresenceElement { channel = PresenceChannel.TYPE.IM, contact = uri, state = PresenceState.TYPE.OFFLINE } }
+                    });
+                }
+            }
+            Post(new PresenceEvent { presData = presence.ToArray() });
         }
 
         public void RequestSearchPresenceUnsubscribe(List<string> addresses)
@@ -830,17 +856,73 @@ namespace Galdevia.UCA.SparkManager
 
         #region presence
 
+        /// <summary>
+        /// The user's own presence changes and is reported back; with automatic management the
+        /// engine shows the user available.
+        /// </summary>
         public void RequestSetAvailability(bool autoManage, PresenceState.TYPE state)
         {
-            Post(new LocalUserPresenceEvent { presence = new PresenceData { userId = account, presentity = state.ToString() } });
+            lock (stateLock)
+            {
+                ownCalculated = autoManage;
+                ownState = autoManage ? PresenceState.TYPE.AVAILABLE : state;
+            }
+            PostOwnPresence();
         }
 
         public void RequestSetPresenceLocationMode(LocationMode.TYPE location)
         {
+            lock (stateLock)
+            {
+                ownLocation = location;
+            }
+            PostOwnPresence();
         }
 
         public void RequestSetPresenceNote(string note)
         {
+            lock (stateLock)
+            {
+                ownNote = note ?? string.Empty;
+            }
+            PostOwnPresence();
+        }
+
+        private void PostOwnPresence()
+        {
+            lock (stateLock)
+            {
+                if (registered)
+                {
+                    Post(new LocalUserPresenceEvent { presence = OwnPresence() });
+                }
+            }
+        }
+
+        /// <summary>
+        /// The presence this engine knows of the user logged in: the state and note last
+        /// published and the location mode.
+        /// </summary>
+        private PresenceData OwnPresence()
+        {
+            string uri = OwnUri();
+            return new PresenceData
+            {
+                userId = uri,
+                presentity = uri,
+                isCalculated = ownCalculated,
+                personData = new PresenceElement { state = ownState, contact = uri, message = ownNote },
+                channelData = new[]
+                {
+                    new PresenceElement { channel = PresenceChannel.TYPE.IM, contact = uri, state = ownState, message = ownNote },
+                    new PresenceElement { channel = PresenceChannel.TYPE.APPLICATION, contact = "Mode", mode = ownLocation.ToString() }
+                }
+            };
+        }
+
+        private string OwnUri()
+        {
+            return account == null || account.Contains("@") ? account : account + "@" + Configuration.Instance.SipDomain;
         }
 
         public void RequestUpdateACL(ACLEntry[] acl)
@@ -1242,6 +1324,42 @@ namespace Galdevia.UCA.SparkManager
             };
         }
 
+        /// <summary>
+        /// A contact as the engine stores and reports it: every text field filled, empty when not
+        /// given, and its presence identity its instant-messaging address, if it has one.
+        /// </summary>
+        private static void Identify(Contact contact)
+        {
+            contact.userId = contact.userId ?? contact.URI ?? string.Empty;
+            contact.URI = contact.URI ?? string.Empty;
+            contact.sipUserId = contact.sipUserId ?? string.Empty;
+            contact.stringId = contact.stringId ?? string.Empty;
+            contact.displayName = contact.displayName ?? string.Empty;
+            contact.firstName = contact.firstName ?? string.Empty;
+            contact.lastName = contact.lastName ?? string.Empty;
+            contact.shortForm = contact.shortForm ?? string.Empty;
+            contact.group = contact.group ?? string.Empty;
+            ContactDetails details = contact.details ?? new ContactDetails();
+            details.city = details.city ?? string.Empty;
+            details.company = details.company ?? string.Empty;
+            details.country = details.country ?? string.Empty;
+            details.department = details.department ?? string.Empty;
+            details.middleInitials = details.middleInitials ?? string.Empty;
+            details.nickName = details.nickName ?? string.Empty;
+            details.state = details.state ?? string.Empty;
+            details.street = details.street ?? string.Empty;
+            details.zipCode = details.zipCode ?? string.Empty;
+            contact.details = details;
+            foreach (ContactNumber number in contact.numberList ?? new ContactNumber[0])
+            {
+                number.data = number.data ?? string.Empty;
+                number.favorite = number.favorite ?? string.Empty;
+                number.favPos = number.favPos ?? string.Empty;
+                number.fnKey = number.fnKey ?? string.Empty;
+                number.shortForm = number.shortForm ?? string.Empty;
+            }
+        }
+
         private static bool Matches(Contact contact, string text)
         {
             IEnumerable<string> values = new[] { contact.displayName, contact.firstName, contact.lastName, contact.userId, contact.sipUserId }
@@ -1263,7 +1381,15 @@ namespace Galdevia.UCA.SparkManager
         {
             foreach (object msg in outgoing.GetConsumingEnumerable())
             {
-                MessageReceived?.Invoke(this, new ReceivedEventArgs(msg));
+                // A handler that fails is logged; the messages after it still reach the client.
+                try
+                {
+                    MessageReceived?.Invoke(this, new ReceivedEventArgs(msg));
+                }
+                catch (Exception ex)
+                {
+                    APILogger.LoggerInstance.LogException(ex);
+                }
             }
         }
 

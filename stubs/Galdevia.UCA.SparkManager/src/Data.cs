@@ -58,13 +58,7 @@ namespace Galdevia.UCA.SparkManager
             AUDIO_DEVICE_TYPE_PLAYBACK,
             AUDIO_DEVICE_TYPE_RING,
             AUDIO_MICROPHONE,
-            AUDIO_PLAYBACK,
-            AUDIO_RINGER,
             NONE,
-            PLAYBACK,
-            PLAYBACK_TYPE,
-            RECORD,
-            RECORD_TYPE
         }
     }
 
@@ -302,50 +296,19 @@ namespace Galdevia.UCA.SparkManager
     {
         public enum TYPE
         {
-            BUSINESS,
-            EMAIL,
-            EMAIL_ADDRESS,
             EMailAddress,
             EVENTPHONE,
             FAX,
-            HANDLE,
-            HOME,
-            HOME_NUMBER,
             HomeHandle,
-            IM,
-            IM_HANDLE,
-            IM_X,
             IMHandle,
             IPOFFICE,
             MOBILE,
-            MOBILE_NUMBER,
-            MobileHandle,
             OFFICE,
-            OfficeHandle,
             OTHER,
             PAGER,
             PHONE,
             SIP,
-            TELEPHONE,
-            TELEPHONE_NUMBER,
-            TYPE_EMAIL,
-            TYPE_GENERIC,
-            TYPE_HOME,
-            TYPE_IMADDRESS,
-            TYPE_MOBILE,
-            TYPE_NONE,
-            TYPE_SCREENNAME,
-            TYPE_WORK,
             UNKNOWN,
-            WORK,
-            CELL,
-            IMHANDLE,
-            PHONE_CELL,
-            PHONE_HOME,
-            PHONE_PAGER,
-            PHONE_WORK,
-            VALUE_DONT_KNOW,
-            VALUE_SIP
         }
     }
 
@@ -740,10 +703,7 @@ namespace Galdevia.UCA.SparkManager
         {
             AUDIO,
             DEFAULT,
-            MEDIA_AUDIO,
-            MEDIA_VIDEO,
             VIDEO,
-            MEDIA_TYPE_AUDIO,
             UNDEFINED
         }
     }

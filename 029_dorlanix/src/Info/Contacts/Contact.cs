@@ -56,7 +56,7 @@ namespace dorlanix.Info.Contacts
         public static bool IsImHandle(Galdevia.UCA.SparkManager.ContactNumber number)
         {
             bool result = false;
-            if (number.type == Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHANDLE)
+            if (number.type == Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHandle)
             {
                 switch (number.handleSubtype)
                 {
@@ -93,7 +93,7 @@ namespace dorlanix.Info.Contacts
             {
                 foreach (var number in contact.numberList)
                 {
-                    if (number != null && number.type == Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHANDLE && number.data.Length > 0)
+                    if (number != null && number.type == Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHandle && number.data.Length > 0)
                     {
                         // We only interested in XMPP presence
                         if (number.handleSubtype == Galdevia.UCA.SparkManager.HandleSubtype.TYPE.XMPP)
@@ -365,7 +365,7 @@ namespace dorlanix.Info.Contacts
         {
             get
             {
-                return GetPrimaryNumber(Galdevia.UCA.SparkManager.ContactNumberType.TYPE.HOME);
+                return GetPrimaryNumber(Galdevia.UCA.SparkManager.ContactNumberType.TYPE.HomeHandle);
             }
         }
 
@@ -373,7 +373,7 @@ namespace dorlanix.Info.Contacts
         {
             get
             {
-                return GetPrimaryNumber(Galdevia.UCA.SparkManager.ContactNumberType.TYPE.CELL);
+                return GetPrimaryNumber(Galdevia.UCA.SparkManager.ContactNumberType.TYPE.MOBILE);
             }
         }
 
@@ -381,7 +381,7 @@ namespace dorlanix.Info.Contacts
         {
             get
             {
-                return GetPrimaryNumber(Galdevia.UCA.SparkManager.ContactNumberType.TYPE.EMAIL);
+                return GetPrimaryNumber(Galdevia.UCA.SparkManager.ContactNumberType.TYPE.EMailAddress);
             }
         }
         #endregion
@@ -466,7 +466,7 @@ namespace dorlanix.Info.Contacts
         {
             get
             {
-                return GetPrimaryNumber(Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHANDLE);
+                return GetPrimaryNumber(Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHandle);
             }
             // Reading returns the first valid IM-handle entry in Numbers, but writing stores into
             // the handle field and raises only "IMAddress", so Handle changes without its own
@@ -613,7 +613,7 @@ namespace dorlanix.Info.Contacts
             var number = new Galdevia.UCA.SparkManager.ContactNumber();
             if (HasHandle)
             {
-                number.type = Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHANDLE;
+                number.type = Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHandle;
                 number.data = Handle;
                 number.shortForm = contact.shortForm;
                 number.favorite = "";
@@ -631,12 +631,12 @@ namespace dorlanix.Info.Contacts
                     {
                         // SIP-subtype IM handles are kept out of Numbers but are still read below
                         // for E164Number. If several are present, the last one wins.
-                        if (item.type != Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHANDLE || IsImHandle(item))
+                        if (item.type != Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHandle || IsImHandle(item))
                         {
                             numberCollection.Add(item);
                         }
 
-                        if (item.type == Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHANDLE && item.handleSubtype == Galdevia.UCA.SparkManager.HandleSubtype.TYPE.SIP)
+                        if (item.type == Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHandle && item.handleSubtype == Galdevia.UCA.SparkManager.HandleSubtype.TYPE.SIP)
                         {
                             E164Number = item.data;
                         }
@@ -759,7 +759,7 @@ namespace dorlanix.Info.Contacts
             {
                 foreach (var number in numbers)
                 {
-                    if (number.type == Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHANDLE && IsImHandle(number) && IsDataValid(number.data))
+                    if (number.type == Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHandle && IsImHandle(number) && IsDataValid(number.data))
                     {
                         return FormatData(number.data);
                     }
@@ -893,7 +893,7 @@ namespace dorlanix.Info.Contacts
                 {
                     // This matches on handleType rather than handleSubtype, and the data must
                     // equal the handle exactly, with no trimming or case folding.
-                    if (number.type == Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHANDLE
+                    if (number.type == Galdevia.UCA.SparkManager.ContactNumberType.TYPE.IMHandle
                         && number.handleType == Galdevia.UCA.SparkManager.HandleType.TYPE.XMPP
                         && number.data == handle
                         && IsDataValid(number.data))

@@ -259,8 +259,8 @@ namespace dorlanix.Info.Contacts
                 isVip == contactOriginal.IsVIP &&
                 isFavorite == contactOriginal.IsFavorite &&
                 contact.GetPrimaryNumber(ContactNumberType.TYPE.IMHandle) == contactOriginal.GetPrimaryNumber(ContactNumberType.TYPE.IMHandle) &&
-                contact.GetPrimaryNumber(ContactNumberType.TYPE.OfficeHandle) == contactOriginal.GetPrimaryNumber(ContactNumberType.TYPE.OfficeHandle) &&
-                contact.GetPrimaryNumber(ContactNumberType.TYPE.MobileHandle) == contactOriginal.GetPrimaryNumber(ContactNumberType.TYPE.MobileHandle) &&
+                contact.GetPrimaryNumber(ContactNumberType.TYPE.PHONE) == contactOriginal.GetPrimaryNumber(ContactNumberType.TYPE.PHONE) &&
+                contact.GetPrimaryNumber(ContactNumberType.TYPE.MOBILE) == contactOriginal.GetPrimaryNumber(ContactNumberType.TYPE.MOBILE) &&
                 contact.GetPrimaryNumber(ContactNumberType.TYPE.HomeHandle) == contactOriginal.GetPrimaryNumber(ContactNumberType.TYPE.HomeHandle) &&
                 contact.GetPrimaryNumber(ContactNumberType.TYPE.EMailAddress) == contactOriginal.GetPrimaryNumber(ContactNumberType.TYPE.EMailAddress) &&
                 contact.GetPrimaryIMHandle() == contactOriginal.GetPrimaryIMHandle())
@@ -1177,16 +1177,16 @@ namespace dorlanix.Info.Contacts
                 }
             }
 
-            if (work != contact.GetPrimaryNumber(ContactNumberType.TYPE.OfficeHandle))
+            if (work != contact.GetPrimaryNumber(ContactNumberType.TYPE.PHONE))
             {
-                var number = list.FirstOrDefault(item => item.type == ContactNumberType.TYPE.OfficeHandle);
-                Contact.UpdateNumber(contact, ContactNumberType.TYPE.OfficeHandle, work, number, false);
+                var number = list.FirstOrDefault(item => item.type == ContactNumberType.TYPE.PHONE);
+                Contact.UpdateNumber(contact, ContactNumberType.TYPE.PHONE, work, number, false);
             }
 
-            if (mobile != contact.GetPrimaryNumber(ContactNumberType.TYPE.MobileHandle))
+            if (mobile != contact.GetPrimaryNumber(ContactNumberType.TYPE.MOBILE))
             {
-                var number = list.FirstOrDefault(item => item.type == ContactNumberType.TYPE.MobileHandle);
-                Contact.UpdateNumber(contact, ContactNumberType.TYPE.MobileHandle, mobile, number, false);
+                var number = list.FirstOrDefault(item => item.type == ContactNumberType.TYPE.MOBILE);
+                Contact.UpdateNumber(contact, ContactNumberType.TYPE.MOBILE, mobile, number, false);
             }
 
             if (home != contact.GetPrimaryNumber(ContactNumberType.TYPE.HomeHandle))
