@@ -68,6 +68,10 @@ namespace Dorlanix.Tests
             Configuration.Instance.SettingsInitialized += e => initialized.Enqueue(e.ReturnCode);
             Configuration.Instance.Initialize();
             Wait(() => initialized.Count > 0, "settings initialised");
+            // The telephony and presence settings the first-run set-up leaves.
+            Configuration.Instance.SipDomain = "example.com";
+            Configuration.Instance.InstantMsgDomain = "example.com";
+            Configuration.Instance.EnablePresence = true;
 
             Endpoint = EndpointManager.Create();
             Endpoint.EndpointInitialized += (sender, e) => EndpointReady = true;
@@ -140,6 +144,11 @@ namespace Dorlanix.Tests
         /// </summary>
         public void LogIn()
         {
+            object old;
+            while (Messages.TryTake(out old))
+            {
+            }
+
             if (!Endpoint.IsLoggedIn)
             {
                 Assert.True(Endpoint.Login("3001", "secret"));

@@ -365,7 +365,7 @@ namespace Galdevia.UCA.SparkManager
                     lineAppearanceOwner = parameters.lineAppearanceOwner,
                     mediaType = mediaType,
                     outgoing = true,
-                    remoteAddress = target,
+                    remoteAddress = parameters.applyDialingRules ? DialPlan.Apply(target, Configuration.Instance) : target,
                     remoteUserName = string.IsNullOrEmpty(parameters.remoteUserDisplayName) ? target : parameters.remoteUserDisplayName
                 };
                 sessions[session.connectionId] = session;

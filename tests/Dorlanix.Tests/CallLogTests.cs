@@ -1,0 +1,47 @@
+using System.Linq;
+
+using Galdevia.UCA.SparkManager;
+using Xunit;
+
+using dorlanix.Info;
+
+namespace Dorlanix.Tests
+{
+    [Collection("client")]
+    public class CallLogTests
+    {
+        private readonly ClientSession client;
+
+        public CallLogTests(ClientSession client)
+        {
+            this.client = client;
+            client.LogIn();
+        }
+
+        [Fact]
+        public void ACallPlacedAndEndedIsInTheLoadedCallLogUntilItIsDeleted()
+        {
+            CallLog callLog = new CallLog(client.Contacts);
+
+            // Dialled as the launch pad places a call, then ended.
+            client.Engine.CreateAudioSession("5550100", new CreateSessionParameters { applyDialingRules = false, remoteUserDisplayName = "Carol" });
+            SessionCreatedEvent created = client.Expect<SessionCreatedEvent>();
+            Assert.Equal("5550100", created.remoteAddress);
+            client.Expect<EstablishedEvent>();
+            client.Engine.RequestEndSession(created.connectionId);
+            Assert.Equal(created.connectionId, client.Expect<SessionEndedEvent>().connectionId);
+
+            client.Engine.RequestCallLogData();
+            callLog.Load(client.Expect<GetCallHistoryEntriesResponse>().callHistoryList);
+            CallLogEntry entry = callLog.Outgoing.Single(e => e.Number == "5550100");
+            Assert.Equal("Carol", entry.Name);
+            Assert.Contains(entry, callLog.All);
+            Assert.DoesNotContain(entry, callLog.Missed);
+
+            client.Engine.RequestDeleteCallLogEntry(entry.Id);
+            callLog.RemoveEntry(client.Expect<CallHistoryEntriesDeletedEvent>().historyId);
+            Assert.Null(callLog.GetEntry(entry.Id));
+            Assert.DoesNotContain(entry, callLog.Outgoing);
+        }
+    }
+}

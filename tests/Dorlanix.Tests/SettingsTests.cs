@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using System.Reflection;
+
+using Galdevia.UCA.SparkManager;
+using Xunit;
+
+using dorlanix.Config;
+using dorlanix.Info;
+using dorlanix.ViewModel;
+
+namespace Dorlanix.Tests
+{
+    [Collection("client")]
+    public class SettingsTests
+    {
+        private readonly ClientSession client;
+
+        public SettingsTests(ClientSession client)
+        {
+            this.client = client;
+        }
+
+        [Fact]
+        public void UserSettingsSavedAreTheOnesLoadedAtTheNextStart()
+        {
+            UserConfigManager.Display.InboxDisplayMode = InboxDisplayMode.CallLog;
+            UserConfigManager.Dialpad.FloatLocation_x = 412;
+            UserConfigManager.Messaging.MessageAccessNumber = "5558000";
+            UserConfigManager.Save();
+            Assert.True(File.Exists(Path.Combine(client.DataFolder, "dorlanixconfig.xml")));
+
+            UserConfigManager.Display.InboxDisplayMode = InboxDisplayMode.Contacts;
+            UserConfigManager.Messaging.MessageAccessNumber = "";
+            UserConfigManager.Terminate();
+            UserConfigManager.Initialize();
+
+            Assert.Equal(InboxDisplayMode.CallLog, UserConfigManager.Display.InboxDisplayMode);
+            Assert.Equal(412, UserConfigManager.Dialpad.FloatLocation_x);
+            Assert.Equal("5558000", UserConfigManager.Messaging.MessageAccessNumber);
+        }
+
+        [Fact]
+        public void TheAdministratorsPoliciesAreReadFromTheirFiles()
+        {
+            Type adminConfig = typeof(UserConfigManager).Assembly.GetType("dorlanix.Config.AdminConfig");
+            Func<string, object> section = name => adminConfig.GetProperty(name, BindingFlags.Public | BindingFlags.Static).GetValue(null);
+
+            Assert.Equal(1, ((DialingData)section("Dialing")).EnableDialingRules);
+            Assert.False(((UISettingsData)section("UISettings")).ShowVideoTab);
+            Assert.True(((UISettingsData)section("UISettings")).ShowAdvancedTab);
+            Assert.Equal((int)EnableOrDisableProperty.DisableProperty, ((UISettingsData)section("UISettings")).EnableTelephonySettings);
+            Assert.Equal("department", ((DirectoryData)section("ADirectory")).CustomField);
+            Assert.False(((InstallConfigData)section("InstallConfig")).CitrixMode.Value);
+
+            // login.xml keeps the user name but not the password.
+            object[] credentials = { "3001", "secret" };
+            bool kept = (bool)adminConfig.GetMethod("ValidateLoginCredentials").Invoke(null, credentials);
+            Assert.False(kept);
+            Assert.Equal("3001", credentials[0]);
+            Assert.Equal("", credentials[1]);
+        }
+
+        [Fact]
+        public void ThePhoneNumbersPageShowsANumberWithTheDialingRulesApplied()
+        {
+            client.LogIn();
+            Configuration dialPlan = Configuration.Instance;
+            dialPlan.EnableDialingRules = 1;
+            dialPlan.DialPlanOutsideLineAccessCode = "9";
+            dialPlan.DialPlanCountryCode = "1";
+            dialPlan.DialPlanAreaCode = "303";
+            dialPlan.DialPlanLongDistanceAccessCode = "1";
+            dialPlan.DialPlanInternationalAccessCode = "011";
+            dialPlan.DialPlanExtensionLengthList = "4";
+            dialPlan.DialPlanNationalPhoneNumbLengthList = "10";
+            dialPlan.DialPlanPBXPrefix = "538";
+
+            UserControlSettingsPhoneNumbersViewModel page = UserControlSettingsPhoneNumbersViewModel.Create();
+            Assert.True(CallModeSettings.GetInstance().AddPhoneNumber(new PhoneNumber { Name = "Home", Number = "+1 720 555 0147" }));
+            ClientSession.Wait(() => page.SelectedPhoneNumber != null && page.SelectedPhoneNumber.Number == "+1 720 555 0147", "number listed");
+
+            page.ApplyDialingRulesToNumber();
+            // The engine's answer, handed to the page as the launch pad hands it on.
+            ApplyDialingRulesResponse rules = client.Expect<ApplyDialingRulesResponse>();
+            Assert.True(page.LoadNumberWithDialingRulesApplied(rules.originalNumber, rules.formattedNumber));
+            Assert.Equal("917205550147", page.NumberWithDialingRulesApplied);
+
+            // A late answer for a number no longer waited for is dropped.
+            Assert.False(page.LoadNumberWithDialingRulesApplied(rules.originalNumber, "0"));
+        }
+    }
+}
