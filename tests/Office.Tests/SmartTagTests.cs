@@ -44,20 +44,6 @@ namespace Office.Tests
             }
         }
 
-        /// <summary>
-        /// The smart tag sets up logging from the configuration that setup puts in the install
-        /// folder; without it the smart tag stays inactive.
-        /// </summary>
-        public SmartTagTests()
-        {
-            string logs = Path.Combine(ApplicationData.InstallDirectory, "Logs");
-            Directory.CreateDirectory(logs);
-            if (!File.Exists(Path.Combine(logs, "log4net.config")))
-            {
-                File.WriteAllText(Path.Combine(logs, "log4net.config"), "<log4net><root><level value=\"INFO\" /></root></log4net>");
-            }
-        }
-
         [Fact]
         public void ANumberInTheTextIsTaggedAndItsActionPlacesTheCall()
         {
