@@ -13,6 +13,7 @@ using CommonServiceLocator;
 using dorlanix.Config;
 using dorlanix.Controls;
 using dorlanix.Info.Contacts;
+using Contact = dorlanix.Info.Contacts.Contact;
 
 namespace dorlanix
 {

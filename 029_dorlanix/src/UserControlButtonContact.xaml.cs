@@ -6,6 +6,7 @@ using CommonServiceLocator;
 using Galdevia.UCA.SparkManager;
 using dorlanix.Info;
 using dorlanix.Info.Contacts;
+using Contact = dorlanix.Info.Contacts.Contact;
 using dorlanix.Log;
 
 namespace dorlanix

@@ -12,6 +12,7 @@ using dorlanix.Controls;
 using dorlanix.Info;
 using dorlanix.Info.Contacts;
 using dorlanix.Info.Presence;
+using Contact = dorlanix.Info.Contacts.Contact;
 
 namespace dorlanix
 {

@@ -17,6 +17,7 @@ using CommonServiceLocator;
 using System.Windows.Threading;
 using dorlanix.Controls;
 using dorlanix.ViewModel;
+using Contact = dorlanix.Info.Contacts.Contact;
 
 namespace dorlanix
 {

@@ -3,6 +3,7 @@ using CommonServiceLocator;
 using dorlanix.Config;
 using dorlanix.Info;
 using dorlanix.Session;
+using Button = Galdevia.UCA.SparkManager.Button;
 
 namespace dorlanix
 {

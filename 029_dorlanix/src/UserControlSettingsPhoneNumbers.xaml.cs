@@ -17,7 +17,6 @@ namespace dorlanix
     using MessageBoxImage = System.Windows.MessageBoxImage;
     using MessageBoxResult = System.Windows.MessageBoxResult;
     using Button = System.Windows.Controls.Button;
-    using ValueType = dorlanix.Info.Transition.ValueType;
 
     using dorlanix.Info;
 

@@ -13,6 +13,7 @@ using dorlanix.Log;
 using dorlanix.ViewModel;
 using Galdevia.UCA.SparkManager;
 using CommonServiceLocator;
+using Contact = dorlanix.Info.Contacts.Contact;
 
 namespace dorlanix
 {
