@@ -22,6 +22,7 @@ namespace Galdevia.UCA.SparkManager
         private readonly List<Contact> contacts = new List<Contact>();
         private readonly List<ContactsGroup> groups = new List<ContactsGroup>();
         private readonly List<UserAddress> userAddresses = new List<UserAddress>();
+        private readonly List<ACLEntry> accessList = new List<ACLEntry>();
         private readonly List<CallHistoryData> callHistory = new List<CallHistoryData>();
         private readonly List<LoggerSettings> registeredLoggers = new List<LoggerSettings>();
         private SearchDirectory searchDirectory;
@@ -110,6 +111,10 @@ namespace Galdevia.UCA.SparkManager
             else if (msg is GetVideoCameraInfoRequest)
             {
                 RequestGetVideoCameraInfo();
+            }
+            else if (msg is SetAudioDevicesRequest devices)
+            {
+                SetAudioDevices(null, devices.playbackDevice, null, devices.recordDevice, null, null, devices.enableRingerDevice, false, true);
             }
         }
 
@@ -271,6 +276,77 @@ namespace Galdevia.UCA.SparkManager
                 mode = activeMode ?? new UserMode { id = 1, active = true, primaryStationMode = station, primaryStationAddress = Configuration.Instance.TelecommuteNumber };
             }
             Post(new UserModeListEvent { userModes = new[] { mode } });
+        }
+
+        /// <summary>
+        /// The user's one mode (id 1) is the only one that can be made active.
+        /// </summary>
+        public void RequestActivateUserMode(int modeId)
+        {
+            UserMode mode = UserModeToChange(modeId);
+            Post(new ActivateUserModeResponse { statusCode = mode != null ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (mode != null)
+            {
+                Post(new UserModeListEvent { userModes = new[] { mode } });
+            }
+        }
+
+        /// <summary>
+        /// The mode keeps the type and note the client sends for it.
+        /// </summary>
+        public void RequestUpdateUserMode(UserMode mode, bool onexPortal)
+        {
+            UserMode stored = UserModeToChange(mode.id);
+            if (stored != null)
+            {
+                lock (stateLock)
+                {
+                    stored.modeType = mode.modeType;
+                    stored.note = mode.note;
+                }
+            }
+            Post(new UpdateUserModeResponse { statusCode = stored != null ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (stored != null)
+            {
+                Post(new UserModeUpdatedEvent { userMode = stored });
+            }
+        }
+
+        /// <summary>
+        /// Calls of the mode go to the device chosen, by the client's state codes: "v" this computer,
+        /// "s" the desk phone, "t" the user's phone number with the id given.
+        /// </summary>
+        public void RequestConfigureDeviceForUserMode(int modeId, string deviceState, string addressId)
+        {
+            UserMode mode = UserModeToChange(modeId);
+            if (mode == null)
+            {
+                return;
+            }
+            lock (stateLock)
+            {
+                UserAddress address = userAddresses.FirstOrDefault(a => a.id == addressId);
+                mode.primaryStationMode = deviceState == "s" ? StationMode.TYPE.DeskPhone : deviceState == "t" && address != null ? StationMode.TYPE.OtherPhone : StationMode.TYPE.MyComputer;
+                mode.primaryStationAddress = mode.primaryStationMode == StationMode.TYPE.OtherPhone ? addressId : string.Empty;
+                mode.devices = new[] { new UserDevice { type = "t", state = deviceState, addresses = address != null ? new[] { address } : new UserAddress[0] } };
+            }
+            Post(new UserModeUpdatedEvent { userMode = mode });
+        }
+
+        /// <summary>
+        /// The stored user mode with the id given, made from the login settings the first time.
+        /// </summary>
+        private UserMode UserModeToChange(int modeId)
+        {
+            lock (stateLock)
+            {
+                if (activeMode == null && modeId == 1)
+                {
+                    int loginMode = Configuration.Instance.LoginMode;
+                    activeMode = new UserMode { id = 1, active = true, primaryStationMode = loginMode == 2 ? StationMode.TYPE.DeskPhone : loginMode == 3 ? StationMode.TYPE.OtherPhone : StationMode.TYPE.MyComputer, primaryStationAddress = Configuration.Instance.TelecommuteNumber };
+                }
+                return activeMode != null && activeMode.id == modeId ? activeMode : null;
+            }
         }
 
         public void RequestAddUserAddress(UserAddress address, bool onexPortal)
@@ -927,7 +1003,37 @@ namespace Galdevia.UCA.SparkManager
 
         public void RequestUpdateACL(ACLEntry[] acl)
         {
+            lock (stateLock)
+            {
+                accessList.Clear();
+                accessList.AddRange(acl ?? new ACLEntry[0]);
+            }
             Post(new ACLEvent { acl = acl });
+        }
+
+        public void RequestACL()
+        {
+            lock (stateLock)
+            {
+                Post(new ACLEvent { acl = accessList.ToArray() });
+            }
+        }
+
+        /// <summary>
+        /// One watcher's answer: BLOCK denies, ALLOW grants, and a request still PENDING has no
+        /// entry in the access list yet.
+        /// </summary>
+        public void RequestUpdateACLEntry(UserACLEntry entry)
+        {
+            lock (stateLock)
+            {
+                accessList.RemoveAll(a => a.userId == entry.watcherUserId);
+                if (entry.accessName != "PENDING")
+                {
+                    accessList.Add(new ACLEntry { userId = entry.watcherUserId, userDisplayName = entry.watcherDisplayName, accessLevel = entry.accessName == "BLOCK" ? AccessLevel.TYPE.DENY : AccessLevel.TYPE.ALLOW });
+                }
+            }
+            Post(new UserACLUpdatedEvent { action = "aclupdated", acl = entry });
         }
 
         #endregion
@@ -1090,6 +1196,38 @@ namespace Galdevia.UCA.SparkManager
         public void RequestEndPlaybackTest()
         {
             Post(new EndPlaybackTestResponse { statusCode = ReturnCode.SUCCESS });
+        }
+
+        /// <summary>
+        /// The stand-in has no microphone: the level it measures is silence.
+        /// </summary>
+        public void RequestStartMonitorMicrophoneLevel()
+        {
+            Post(new StartMonitorMicrophoneLevelResponse { statusCode = ReturnCode.SUCCESS });
+            Post(new MicrophoneLevelEvent { level = 0 });
+        }
+
+        public void RequestEndMonitorMicrophoneLevel()
+        {
+            Post(new EndMonitorMicrophoneLevelResponse { statusCode = ReturnCode.SUCCESS });
+        }
+
+        public void RequestStartBackgroundNoiseTest()
+        {
+            Post(new StartBackgroundNoiseTestResponse { statusCode = ReturnCode.SUCCESS });
+            Post(new BackgroundNoiseTestEndedEvent());
+        }
+
+        public void RequestStartReceiveClarityTest()
+        {
+            Post(new ReceiveClarityTestEndedEvent());
+        }
+
+        /// <summary>
+        /// The engine sends no answer to the end of the tuning wizard.
+        /// </summary>
+        public void RequestAudioTuningWizardCompleted()
+        {
         }
 
         public void RequestStartRingerTest()

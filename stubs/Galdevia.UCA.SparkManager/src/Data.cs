@@ -1142,8 +1142,8 @@ namespace Galdevia.UCA.SparkManager
     {
         public string accessLevel;
         public string accessName;
-        public int id;
-        public int rowVersion;
+        public string id;
+        public string rowVersion;
         public string watcherDisplayName;
         public string watcherUserId;
         public string watcherUserURI;
@@ -1156,7 +1156,7 @@ namespace Galdevia.UCA.SparkManager
         public string id;
         public string label;
         public string qualifier;
-        public int rowVersion;
+        public string rowVersion;
         public string type;
     }
 
@@ -1170,10 +1170,17 @@ namespace Galdevia.UCA.SparkManager
         }
     }
 
+    public class UserDevice
+    {
+        public UserAddress[] addresses;
+        public string state;
+        public string type;
+    }
+
     public class UserMode
     {
         public bool active;
-        public string devices;
+        public UserDevice[] devices;
         public int id;
         public string modeType;
         public string note;

@@ -41,6 +41,9 @@ namespace Galdevia.UCA.SparkManager
         void RequestUpdateUserAddress(UserAddress address, bool onexPortal);
         void RequestRemoveUserAddress(string addressId);
         void RequestSetOutgoingCallSettings(StationMode.TYPE primaryStationMode, string userAddressId);
+        void RequestActivateUserMode(int modeId);
+        void RequestUpdateUserMode(UserMode mode, bool onexPortal);
+        void RequestConfigureDeviceForUserMode(int modeId, string deviceState, string addressId);
         void RequestSetUserIdleState(UserIdleState.TYPE state);
         void SendSetApplicationDisplayName(string displayName);
 
@@ -104,6 +107,8 @@ namespace Galdevia.UCA.SparkManager
         void RequestSetPresenceLocationMode(LocationMode.TYPE location);
         void RequestSetPresenceNote(string note);
         void RequestUpdateACL(ACLEntry[] acl);
+        void RequestACL();
+        void RequestUpdateACLEntry(UserACLEntry entry);
 
         void RequestCallLogData();
         void RequestDeleteCallLogEntry(int id);
@@ -127,6 +132,11 @@ namespace Galdevia.UCA.SparkManager
         void RequestDeviceMuteStatus();
         void RequestStartPlaybackTest();
         void RequestEndPlaybackTest();
+        void RequestStartMonitorMicrophoneLevel();
+        void RequestEndMonitorMicrophoneLevel();
+        void RequestStartBackgroundNoiseTest();
+        void RequestStartReceiveClarityTest();
+        void RequestAudioTuningWizardCompleted();
         void RequestStartRingerTest();
         void RequestEndRingerTest();
         void RequestUpdateRingtones();

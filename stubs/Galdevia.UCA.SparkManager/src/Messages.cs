@@ -458,6 +458,14 @@ namespace Galdevia.UCA.SparkManager
     {
     }
 
+    public class SetAudioDevicesRequest : BaseRequest
+    {
+        public string playbackDevice;
+        public string recordDevice;
+        public bool enableRingerDevice;
+        public bool enableRingerDeviceSpecified;
+    }
+
     public class SetAudioDevicesResponse : BaseResponse
     {
     }
@@ -504,6 +512,10 @@ namespace Galdevia.UCA.SparkManager
     }
 
     public class ShutdownResponse : BaseResponse
+    {
+    }
+
+    public class StartBackgroundNoiseTestResponse : BaseResponse
     {
     }
 
@@ -937,6 +949,11 @@ namespace Galdevia.UCA.SparkManager
         public bool messagewaiting;
     }
 
+    public class MicrophoneLevelEvent : BaseEvent
+    {
+        public int level;
+    }
+
     public class MobileResourceEnableEvent : BaseEvent
     {
         public bool statusCode;
@@ -1137,7 +1154,7 @@ namespace Galdevia.UCA.SparkManager
 
     public class UserACLUpdatedEvent : BaseEvent
     {
-        public string acl;
+        public UserACLEntry acl;
         public string action;
     }
 
