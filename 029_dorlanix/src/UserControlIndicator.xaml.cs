@@ -6,11 +6,11 @@ namespace dorlanix
     /// <summary>
     /// Badge with a count, such as the missed calls or the unread messages; hidden at zero.
     /// </summary>
-    public partial class UserControlCounterIndicator : UserControl
+    public partial class UserControlIndicator : UserControl
     {
         private int count;
 
-        public UserControlCounterIndicator()
+        public UserControlIndicator()
         {
             InitializeComponent();
         }
