@@ -766,14 +766,14 @@ namespace dorlanix
             // when the last call goes.
             allowvideosettingchanges = false;
 
-            if (IsVideoConfigured() && videoSettingsAllowedChange != null)
+            if (IsVideoConfigured() && AllowVideoSettingChangesEvent != null)
             {
-                videoSettingsAllowedChange(allowvideosettingchanges, IsVideoLicensed().GetValueOrDefault());
+                AllowVideoSettingChangesEvent(allowvideosettingchanges, IsVideoLicensed().GetValueOrDefault());
             }
 
-            if (OnCallsCount != null)
+            if (IncomingOrOutgoingCallEvent != null)
             {
-                OnCallsCount();
+                IncomingOrOutgoingCallEvent();
             }
             
             return ucCallAppearance;
@@ -812,9 +812,9 @@ namespace dorlanix
 
                     allowvideosettingchanges = true;
 
-                    if (IsVideoConfigured() && videoSettingsAllowedChange != null)
+                    if (IsVideoConfigured() && AllowVideoSettingChangesEvent != null)
                     {
-                        videoSettingsAllowedChange(allowvideosettingchanges, IsVideoLicensed().GetValueOrDefault());
+                        AllowVideoSettingChangesEvent(allowvideosettingchanges, IsVideoLicensed().GetValueOrDefault());
                     }
                 }
 
@@ -887,9 +887,9 @@ namespace dorlanix
             {
                 allowaudiosettingchanges = allowed;
 
-                if (audioSettingsAllowedChange != null)
+                if (AllowAudioSettingChangesEvent != null)
                 {
-                    audioSettingsAllowedChange(allowaudiosettingchanges);
+                    AllowAudioSettingChangesEvent(allowaudiosettingchanges);
                 }
             }
         }

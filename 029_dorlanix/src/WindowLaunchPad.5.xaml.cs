@@ -21,7 +21,6 @@ using Galdevia.UCA.Logger;
 using ContactData = Galdevia.UCA.SparkManager.Contact;
 using Galdevia.UCA.PresenceNotificationService.Contract;
 using Galdevia.UCA.URIHandler;
-using Dialpad = dorlanix.Dialpad;
 using System.Windows.Threading;
 using AVCPanel;
 using Unity;
@@ -31,20 +30,16 @@ using dorlanix.Info;
 using dorlanix.Log;
 using dorlanix.Config;
 using dorlanix.Session;
-using Diagnostic = dorlanix.Diagnostic;
-using LinePickerWindow = dorlanix.LinePickerWindow;
 using dorlanix.HotKeys;
 using Ionic.Zip;
 using Point = System.Drawing.Point;
 using MessageBox = System.Windows.MessageBox;
-using UriHandler = dorlanix.UriRegister.UriHandler;
 using dorlanix.ViewModel;
 using Application = System.Windows.Application;
 using dorlanix.Docking;
 
 namespace dorlanix
 {
-	using IDockableContent = Docking.IDockableContent;
 	using DockContent = Docking.DockContent;
     using UserControl = System.Windows.Controls.UserControl;
     using dorlanix.Config;

@@ -24,7 +24,6 @@ using Unity;
 using Unity.Lifetime;
 using Microsoft.Win32;
 using Galdevia.UCA.SparkManager;
-using PresenceNotificationService;
 
 
 namespace dorlanix
@@ -34,11 +33,8 @@ namespace dorlanix
     /// </summary>
     public partial class WindowLaunchPad : Window
     {
-        public delegate void AllowAudioSettingsChangesEventManager(object sender, PrivilegeManager.EventArgsAllowConfigAudioSettingsChange e);
         public static event AllowAudioSettingsChangesEventManager AllowAudioSettingChangesEvent;
-        public delegate void AllowVideoSettingsChangesEventManager(object sender, PrivilegeManager.EventArgsAllowConfigVideoSettingsChange e);
         public static event AllowVideoSettingsChangesEventManager AllowVideoSettingChangesEvent;
-        public delegate void IncomingOrOutgoingCallEventManager(object sender, CallManager.IncomingOrOutgoingCallEventArgs e);
         public static event IncomingOrOutgoingCallEventManager IncomingOrOutgoingCallEvent;
 
         #region Delegates
@@ -62,13 +58,6 @@ namespace dorlanix
         public const ulong LDAP_INVALID_CREDENTIALS = 49;
         public const ulong LDAP_SERVER_DOWN = 81;
         public const double ContactSize = 22;
-        /// <summary>
-        /// These flags are static, so every instance shares them and they keep their values for the
-        /// life of the process.
-        /// </summary>
-        static bool allowaudiosettingchanges = false;
-        static bool allowvideosettingchanges = false;
-        static bool shiftKeyIsDown = false;
         private System.Timers.Timer m_sparkAppReadyRetryTimer = new System.Timers.Timer();
         System.Timers.Timer shutdownTimer = new System.Timers.Timer();
         public bool isContactsStatisticShow = true;
@@ -78,9 +67,6 @@ namespace dorlanix
         private System.Windows.Forms.MenuItem menuItemResetPosition = null;
         private System.Windows.Forms.MenuItem menuItemOpen = null;
 
-        public static string conferenceCallOtherNumber = string.Empty;
-        static ToastWindowsManager toastWindowsManager;
-        static InstantMessageManager instantMesssageManager;
         private int ActiveSignalManagerId = -1;
         private string m_clipText = "";
         private List<WindowInstantMessage> instantMessageWindows = new List<WindowInstantMessage>();
@@ -118,7 +104,7 @@ namespace dorlanix
         private IContactsManager contactsManager = null;
         private dorlanix.Docking.DockManager dockManager = null;
         private URIHandler uriHandler = null;
-        private PresenceNotificationService.PresenceNotificationService presenceNotificationService;
+        private PresenceNotificationService presenceNotificationService;
         private UserControlDialpad dialpad = null;
         private UserControlBridgeConference bridgeConference = null;
         private static AudioManager audioManager = null;

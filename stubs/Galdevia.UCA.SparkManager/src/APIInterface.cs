@@ -29,6 +29,7 @@ namespace Galdevia.UCA.SparkManager
         private int nextId = 1;
         private int nextRequestId = 1;
         private string account;
+        private string imUser;
         private UserMode activeMode;
         private PresenceState.TYPE ownState = PresenceState.TYPE.AVAILABLE;
         private string ownNote = string.Empty;
@@ -206,18 +207,32 @@ namespace Galdevia.UCA.SparkManager
                 account = accepted ? user : null;
             }
             Post(new LoginStatusEvent { registered = accepted, inactive = false, statusCode = accepted ? ReturnCode.SUCCESS : ReturnCode.INVALID_CREDENTIALS });
+            // With instant messaging on, the engine signs in to its service as the configured
+            // user (else the account at the messaging domain).
+            if (accepted && Configuration.Instance.InstantMsgEnabled)
+            {
+                string imName = Configuration.Instance.InstantMsgUserName;
+                RequestInstantMessagingLogin(string.IsNullOrEmpty(imName) ? user + "@" + Configuration.Instance.InstantMsgDomain : imName, Configuration.Instance.InstantMsgPassword);
+            }
         }
 
         public void RequestLogoff(bool unregister, bool forced)
         {
             Post(new LogoffStartedEvent());
             Post(new LogoffResponse { statusCode = ReturnCode.SUCCESS });
+            string signedIn;
             lock (stateLock)
             {
                 registered = false;
                 account = null;
+                signedIn = imUser;
+                imUser = null;
             }
             Post(new LoginStatusEvent { registered = false, inactive = false, statusCode = ReturnCode.SUCCESS });
+            if (signedIn != null)
+            {
+                Post(new InstantMessagingLoginEvent { userName = signedIn, loggedIn = false, statusCode = ReturnCode.SUCCESS });
+            }
         }
 
         public void RequestPairedEndpointLogin(string user, string password, bool forced)
@@ -715,9 +730,47 @@ namespace Galdevia.UCA.SparkManager
             Post(new TelephonyGetSettingsResponse { statusCode = ReturnCode.SUCCESS });
         }
 
+        /// <summary>
+        /// A conversation with the address is opened (an empty address is refused), under a
+        /// session id of the engine's; the answer carries the request's id.
+        /// </summary>
         public int RequestCreateInstantMessageSession(string address, HandleSubtype.TYPE handleSubtype)
         {
-            return NextRequestId();
+            int requestId = NextRequestId();
+            bool accepted = !string.IsNullOrEmpty(address) && imUser != null;
+            Post(new CreateInstantMessageSessionResponse
+            {
+                statusCode = accepted ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER,
+                requestId = requestId,
+                sessionId = accepted ? "im" + Interlocked.Increment(ref nextId) : null,
+                remoteAddress = address
+            });
+            return requestId;
+        }
+
+        /// <summary>
+        /// Signs in to the instant messaging service: a password is needed.
+        /// </summary>
+        public void RequestInstantMessagingLogin(string userName, string password)
+        {
+            bool accepted = !string.IsNullOrEmpty(password);
+            lock (stateLock)
+            {
+                imUser = accepted ? userName : null;
+            }
+            Post(new InstantMessagingLoginEvent { userName = userName, loggedIn = accepted, statusCode = accepted ? ReturnCode.SUCCESS : ReturnCode.AUTHENTICATION_NEEDED });
+        }
+
+        /// <summary>
+        /// The message goes out on the conversation and is reported delivered.
+        /// </summary>
+        public void RequestSendInstantMessage(string sessionId, string content)
+        {
+            Post(new InstantMessageDeliveredEvent { sessionId = sessionId, content = content });
+        }
+
+        public void RequestEndInstantMessageSession(string sessionId)
+        {
         }
 
         #endregion

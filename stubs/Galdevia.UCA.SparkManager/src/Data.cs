@@ -1324,7 +1324,20 @@ namespace Galdevia.UCA.SparkManager
 
     public class VMMMessageHeader
     {
-        public int uid;
+        public string uid;
+        public string from;
+        public string fromAddress;
+        public System.DateTime date;
+        public bool read;
+        public bool urgent;
+        public bool textMessage;
+        public MessagePartsList messagePartsList;
+    }
+
+    public class MessagePartsList
+    {
+        public string location;
+        public MessagePart[] messageParts;
     }
 
 }

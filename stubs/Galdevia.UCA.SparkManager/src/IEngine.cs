@@ -82,6 +82,9 @@ namespace Galdevia.UCA.SparkManager
         void SendTelephonySetSettingsRequest(string userName, string password);
         void GetTelephonySettingsRequest();
         int RequestCreateInstantMessageSession(string address, HandleSubtype.TYPE handleSubtype);
+        void RequestInstantMessagingLogin(string userName, string password);
+        void RequestSendInstantMessage(string sessionId, string content);
+        void RequestEndInstantMessageSession(string sessionId);
 
         void RequestContactsData();
         void RequestGetContact(string id, bool fullDetail);

@@ -612,7 +612,7 @@ namespace Galdevia.UCA.SparkManager
 
     public class VMMMessageListResponse : BaseResponse
     {
-        public string list;
+        public VMMMessageHeader[] list;
     }
 
     public class VMMMessageSetFlagResponse : BaseResponse
@@ -1193,12 +1193,32 @@ namespace Galdevia.UCA.SparkManager
 
     public class VMMMessageDeletedEvent : BaseEvent
     {
-        public int VMMMessageId;
+        public string[] VMMMessageId;
+    }
+
+    public class InstantMessagingLoginEvent : BaseEvent
+    {
+        public bool loggedIn;
+        public ReturnCode statusCode;
+        public string userName;
+    }
+
+    public class CreateInstantMessageSessionResponse : BaseResponse
+    {
+        public string remoteAddress;
+        public int requestId;
+        public string sessionId;
+    }
+
+    public class InstantMessageDeliveredEvent : BaseEvent
+    {
+        public string content;
+        public string sessionId;
     }
 
     public class VMMMessageEvent : BaseEvent
     {
-        public string header;
+        public VMMMessageHeader header;
     }
 
     public class VMMResourceChangeEvent : BaseEvent
