@@ -278,7 +278,7 @@ namespace dorlanix
 
 			MenuItem menuItemDetails = new MenuItem();
 			menuItemDetails.Name = "MenuItemDetails";
-			if (entry.Type == Info.MessageType.Voice)
+			if (entry.Type == Info.Message.TYPE.VOICE)
 			{
 				menuItemDetails.SetResourceReference(MenuItem.HeaderProperty, "String_LabelListen");
 			}

@@ -159,21 +159,21 @@ namespace dorlanix
             // Modes other than the three handled below leave the tooltip empty before any
             // block-call text is added.
             viewModel.PhonePanelToolTip = "";
-            if (SparkConfig.LoginMode == (int)Info.ConfigIDsSigilMode.CfgOnexPCOnlyMode)
+            if (SparkConfig.LoginMode == (int)Info.CallModeType.MyComputer)
             {
                 viewModel.PhonePanelToolTip = string.Format("{0} {1} : {2}",
         FindResource("String_LabelUsing").ToString(),
         FindResource("String_LabelMyComputer").ToString(),
         SparkConfig.SipUserAccount);
             }
-            else if (SparkConfig.LoginMode == (int)Info.ConfigIDsSigilMode.CfgOnexDeskPhoneMode)
+            else if (SparkConfig.LoginMode == (int)Info.CallModeType.DeskPhone)
             {
                 viewModel.PhonePanelToolTip = string.Format("{0} {1} : {2}",
                     FindResource("String_LabelUsing").ToString(),
                     FindResource("String_LabelDeskPhone").ToString(),
                     SparkConfig.SipUserAccount);
             }
-            else if (SparkConfig.LoginMode == (int)Info.ConfigIDsSigilMode.CfgOnexOtherPhoneMode)
+            else if (SparkConfig.LoginMode == (int)Info.CallModeType.OtherPhone)
             {
                 viewModel.PhonePanelToolTip = string.Format("{0} {1} : {2}",
                     FindResource("String_LabelUsing").ToString(),
@@ -438,13 +438,13 @@ namespace dorlanix
                 // The cast is safe here because the null check above has already returned.
                 if (IsVideoConfigured() && !(bool)IsVideoLicensed())
                 {
-                    if (SparkConfig.LoginMode == (int)Info.ConfigIDsSigilMode.CfgOnexOtherPhoneMode)
+                    if (SparkConfig.LoginMode == (int)Info.CallModeType.OtherPhone)
                     {
                         DorlaNixLogger.LoggerInstance.LogDebug("InitializeVideo: Video Not Initializing as it's not supported for Other phone mode");
                         return;
                     }
 
-                    if (SparkConfig.LoginMode == (int)Info.ConfigIDsSigilMode.CfgOnexDeskPhoneMode
+                    if (SparkConfig.LoginMode == (int)Info.CallModeType.DeskPhone
                         && EndpointManager.SignalProtocol == etSignalProtocol.H323
                         && EndpointManager.IsVDICVideoSupported == false)
                     {
@@ -1036,8 +1036,8 @@ namespace dorlanix
         public bool IsVideoSupported()
         {
             bool isCitrix = AdminConfig.InstallConfig.CitrixMode ?? false;
-            return ( (SparkConfig.LoginMode == (int)Info.ConfigIDsSigilMode.CfgOnexDeskPhoneMode && EndpointManager.SignalProtocol == etSignalProtocol.SIP && !isCitrix )
-                || (SparkConfig.LoginMode == (int)Info.ConfigIDsSigilMode.CfgOnexPCOnlyMode ) );
+            return ( (SparkConfig.LoginMode == (int)Info.CallModeType.DeskPhone && EndpointManager.SignalProtocol == etSignalProtocol.SIP && !isCitrix )
+                || (SparkConfig.LoginMode == (int)Info.CallModeType.MyComputer ) );
         }
 
         public void ShowPhoneNumbersError(ReturnCode returnCode)

@@ -243,7 +243,7 @@ namespace dorlanix
 
                     // The active signalling manager is recorded only when it is available, under
                     // SIP, and with a LoginMode other than 2.
-                    if (msg.status == ServiceAvailabilityStatus.Available && UsingSIP && SparkConfig.LoginMode != 2)
+                    if (msg.status == ServiceAvailabilityStatus.TYPE.Available && UsingSIP && SparkConfig.LoginMode != 2)
                     {
 						ActiveSignalManagerId = msg.ActiveSignalManagerId;
 						isBSMinUse = msg.BSM;
@@ -2013,14 +2013,14 @@ namespace dorlanix
 
 							// Under H.323, HOME or OTHER IM handles become NAME. Under SIP, OTHER
 							// becomes HOME. Other combinations are kept.
-							if ((sd.imHandle == ContactNumberType.HOME || sd.imHandle == ContactNumberType.OTHER)
+							if ((sd.imHandle == ContactNumberType.TYPE.HomeHandle || sd.imHandle == ContactNumberType.TYPE.OTHER)
 								&& (EndpointManager.SignalProtocol == Galdevia.UCA.SparkManager.etSignalProtocol.H323))
 							{
-								sd.imHandle = ContactNumberType.NAME;
+								sd.imHandle = ContactNumberType.TYPE.NAME;
 							}
-							else if (sd.imHandle == ContactNumberType.OTHER && (EndpointManager.SignalProtocol == Galdevia.UCA.SparkManager.etSignalProtocol.SIP))
+							else if (sd.imHandle == ContactNumberType.TYPE.OTHER && (EndpointManager.SignalProtocol == Galdevia.UCA.SparkManager.etSignalProtocol.SIP))
 							{
-								sd.imHandle = ContactNumberType.HOME;
+								sd.imHandle = ContactNumberType.TYPE.HomeHandle;
 							}
 
 						}
@@ -2031,7 +2031,7 @@ namespace dorlanix
 							sd.imHandleDomainSubstitution = false;
 							m_bImHandleDomainSubstitution = sd.imHandleDomainSubstitution;
 							sd.imHandleDomainSubstitutionSpecified = true;
-							sd.imHandle = ContactNumberType.HOME;
+							sd.imHandle = ContactNumberType.TYPE.HomeHandle;
 							sd.imHandleAttributeName = AdminConfig.InstallConfig.AttributeName;
 						}
 

@@ -11,6 +11,7 @@ using Galdevia.UCA.URIHandler;
 
 using dorlanix.Info;
 using dorlanix.Info.Contacts;
+using Contact = dorlanix.Info.Contacts.Contact;
 
 namespace dorlanix
 {

@@ -8,6 +8,7 @@ using CommonServiceLocator;
 using Galdevia.UCA.SparkManager;
 using dorlanix.Info.Contacts;
 using dorlanix.Info.Presence;
+using Contact = dorlanix.Info.Contacts.Contact;
 
 namespace dorlanix.Info
 {

@@ -436,7 +436,7 @@ namespace Galdevia.UCA.SparkManager
         /// A call to the address asked for: created, delivered and, with no far end to wait for,
         /// established at once. Without a registered account the request is refused.
         /// </summary>
-        private void CreateSession(string target, CreateSessionParameters parameters, MediaType.TYPE mediaType)
+        private int CreateSession(string target, CreateSessionParameters parameters, MediaType.TYPE mediaType)
         {
             parameters = parameters ?? new CreateSessionParameters();
             CallSessionInformation session;
@@ -445,7 +445,7 @@ namespace Galdevia.UCA.SparkManager
                 if (!registered || string.IsNullOrEmpty(target))
                 {
                     Post(new CreateSessionResponse { statusCode = registered ? ReturnCode.BAD_PARAMETER : ReturnCode.ERR_NOT_LOGIN, reason = target });
-                    return;
+                    return -1;
                 }
                 session = new CallSessionInformation
                 {
@@ -474,6 +474,7 @@ namespace Galdevia.UCA.SparkManager
             Post(new DeliveredEvent { connectionId = session.connectionId, remoteUserName = session.remoteUserName });
             Post(new EstablishedEvent { connectionId = session.connectionId, conferenceId = -1 });
             AddHistory(session, false);
+            return session.connectionId;
         }
 
         public void RequestAcceptSession(int connectionId, int targetId, MediaType.TYPE mediaType)
@@ -544,6 +545,23 @@ namespace Galdevia.UCA.SparkManager
             }
         }
 
+        /// <summary>
+        /// Consultation transfer: the two parties are joined to each other, and both of the
+        /// user's calls end.
+        /// </summary>
+        public void RequestSessionTransfer(int connectionId, int targetConnectionId)
+        {
+            bool known = connectionId != targetConnectionId && HasSession(connectionId) && HasSession(targetConnectionId);
+            Post(new TransferSessionResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER, reason = targetConnectionId.ToString() });
+            if (known)
+            {
+                RemoveSession(connectionId);
+                RemoveSession(targetConnectionId);
+                Post(new SessionEndedEvent { connectionId = connectionId });
+                Post(new SessionEndedEvent { connectionId = targetConnectionId });
+            }
+        }
+
         public void RequestJoinSession(int connectionId, MediaType.TYPE mediaType)
         {
             Post(new JoinSessionResponse { statusCode = HasSession(connectionId) ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
@@ -561,7 +579,7 @@ namespace Galdevia.UCA.SparkManager
             Post(new ConferenceCreatedEvent { conferenceId = conferenceId, conference = new BridgeConference { bridgeConferenceId = conferenceId.ToString() } });
         }
 
-        public void RequestMovingSessionToConference(int conferenceId, int connectionId)
+        public void RequestMovingSessionToConference(int connectionId, int conferenceId)
         {
             bool known;
             lock (stateLock)
@@ -580,6 +598,19 @@ namespace Galdevia.UCA.SparkManager
             {
                 Post(new ConferenceUpdatedEvent { conference = new BridgeConference { bridgeConferenceId = conferenceId.ToString() } });
             }
+        }
+
+        /// <summary>
+        /// The number is called and its call joins the conference.
+        /// </summary>
+        public void RequestMovingSessionToConference(int conferenceId, string address)
+        {
+            if (!HasConference(conferenceId) || string.IsNullOrEmpty(address))
+            {
+                Post(new MoveSessionToConferenceResponse { statusCode = ReturnCode.INVALID_PARAMETER, reason = address });
+                return;
+            }
+            RequestMovingSessionToConference(CreateSession(address, null, MediaType.TYPE.AUDIO), conferenceId);
         }
 
         public void RequestConferenceHold(int conferenceId)

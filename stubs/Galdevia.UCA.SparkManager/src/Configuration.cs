@@ -200,5 +200,27 @@ namespace Galdevia.UCA.SparkManager
         {
             return list == null ? string.Empty : string.Join(separator, list);
         }
+
+        /// <summary>
+        /// A login needs a server to register with: under SIP a controller and the domain, under
+        /// H.323 a gatekeeper (kept in the proxy server list).
+        /// </summary>
+        public static bool AreRequiredLoginSettingsConfigured(Configuration configuration, etSignalProtocol protocol)
+        {
+            if (protocol == etSignalProtocol.SIP)
+            {
+                return !string.IsNullOrEmpty(configuration.SipControllerList) && !string.IsNullOrEmpty(configuration.SipDomain);
+            }
+            return !string.IsNullOrEmpty(configuration.SipProxyServerList);
+        }
+
+        /// <summary>
+        /// The controller list written from the proxy server list of older settings; both lists
+        /// take the same form.
+        /// </summary>
+        public string GenerateSipControllerList()
+        {
+            return SipProxyServerList;
+        }
     }
 }

@@ -76,7 +76,7 @@ namespace Galdevia.UCA.SparkManager
         public string PresenceServerList { get => Get<string>(); set => Set(value); }
         public string PrivateCallAccountCode { get => Get<string>(); set => Set(value); }
         public string PrivateCallFeatureCode { get => Get<string>(); set => Set(value); }
-        public string RevocationCheckingEnabled { get => Get<string>(); set => Set(value); }
+        public int RevocationCheckingEnabled { get => Get<int>(); set => Set(value); }
         public bool RingingDeviceAutoSelect { get => Get<bool>(); set => Set(value); }
         public int SessionMaxBitRate { get => Get<int>(); set => Set(value); }
         public int SignalProtocol { get => Get<int>(); set => Set(value); }

@@ -197,7 +197,7 @@ namespace Galdevia.UCA.SparkManager
         public int conferenceId;
         public bool conferenceIdSpecified;
         public int connectionId;
-        public string connectionState;
+        public etSessionState connectionState;
         public int lineAppearanceId;
         public bool lineAppearanceIdSpecified;
         public string lineAppearanceOwner;
@@ -303,6 +303,7 @@ namespace Galdevia.UCA.SparkManager
             IMHandle,
             IPOFFICE,
             MOBILE,
+            NAME,
             OFFICE,
             OTHER,
             PAGER,

@@ -56,9 +56,11 @@ namespace Galdevia.UCA.SparkManager
         void RequestSessionHold(int connectionId);
         void RequestSessionUnhold(int connectionId);
         void RequestSessionTransfer(int connectionId, string target, int lineAppearanceId);
+        void RequestSessionTransfer(int connectionId, int targetConnectionId);
         void RequestJoinSession(int connectionId, MediaType.TYPE mediaType);
         void RequestCreateConference(int lineAppearanceId);
-        void RequestMovingSessionToConference(int conferenceId, int connectionId);
+        void RequestMovingSessionToConference(int connectionId, int conferenceId);
+        void RequestMovingSessionToConference(int conferenceId, string address);
         void RequestConferenceHold(int conferenceId);
         void RequestConferenceUnhold(int conferenceId);
         void RequestEndConference(int conferenceId);

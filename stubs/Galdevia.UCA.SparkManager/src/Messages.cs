@@ -703,18 +703,18 @@ namespace Galdevia.UCA.SparkManager
 
     public class ConferenceParticipantEnteredEvent : BaseEvent
     {
-        public string conferenceParticipant;
+        public BridgeConferenceParticipant conferenceParticipant;
     }
 
     public class ConferenceParticipantExitedEvent : BaseEvent
     {
-        public int bridgeConferenceId;
-        public string participantIds;
+        public string bridgeConferenceId;
+        public string[] participantIds;
     }
 
     public class ConferenceParticipantUpdatedEvent : BaseEvent
     {
-        public string conferenceParticipant;
+        public BridgeConferenceParticipant conferenceParticipant;
     }
 
     public class ConferenceResourceChangeEvent : BaseEvent
