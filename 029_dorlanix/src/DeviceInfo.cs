@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows;
-using SparkManager;
+using Galdevia.UCA.SparkManager;
 
 namespace dorlanix
 {

@@ -241,4 +241,17 @@ namespace dorlanix
         }
 
     }
+
+    /// <summary>
+    /// Routed event data naming the entry whose access option was changed.
+    /// </summary>
+    public class ACLEntryEventArgs : RoutedEventArgs
+    {
+        public ACLEntryEventArgs(ACLEntry entry)
+        {
+            TheEntry = entry;
+        }
+
+        public ACLEntry TheEntry { get; private set; }
+    }
 }

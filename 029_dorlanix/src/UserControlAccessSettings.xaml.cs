@@ -4,7 +4,8 @@ namespace dorlanix
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Documents;
-    using SparkManager;
+    using CommonServiceLocator;
+    using SparkManager = Galdevia.UCA.SparkManager;
     using dorlanix.Info;
 
     /// <summary>
@@ -117,7 +118,7 @@ namespace dorlanix
             if (WindowLaunchPad.ACLManager == null)
                 return;
             
-            APIInterface.RequestACL();
+            ServiceLocator.Current.GetInstance<SparkManager.IEngine>().RequestACL();
             NewACLRequests.DataContext = WindowLaunchPad.ACLManager.PendingACLList;
             CurrentACLSettings.DataContext = WindowLaunchPad.ACLManager.CurrentACLList;
         }

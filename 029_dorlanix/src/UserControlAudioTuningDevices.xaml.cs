@@ -3,7 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using SparkManager;
+using CommonServiceLocator;
+using Galdevia.UCA.SparkManager;
 
 namespace dorlanix
 {
@@ -11,6 +12,7 @@ namespace dorlanix
     {
         private DeviceStatus playback;
         private DeviceStatus record;
+        IEngine engine = ServiceLocator.Current.GetInstance<IEngine>();
 
         public UserControlAudioTuningDevices()
         {
@@ -140,7 +142,7 @@ namespace dorlanix
             sadr.enableRingerDeviceSpecified = true;
             sadr.enableRingerDevice = false;
 
-            APIInterface.SendMessage(sadr);
+            engine.SendMessage(sadr);
         }
 
         public void SetIntroNotice(string text)

@@ -4,13 +4,11 @@ using System.Windows.Input;
 using System.Resources;
 using System.Windows.Threading;
 
-using SparkManager;
-using avcPanels.Activities;
+using CommonServiceLocator;
+using Galdevia.UCA.SparkManager;
 using dorlanix.Config;
 using dorlanix.Info;
-using dorlanix.Managers;
 using dorlanix.Controls;
-using Logger;
 
 namespace dorlanix
 {
@@ -27,6 +25,7 @@ namespace dorlanix
         private bool testing = false;
 
         private DeviceStatus playbackDevice;
+        IEngine engine = ServiceLocator.Current.GetInstance<IEngine>();
 
         /// <summary>
         /// True while the left mouse button is held on the slider. Device updates then leave the
@@ -89,7 +88,7 @@ namespace dorlanix
             // A resource reference is used, so the label follows later changes to the string
             // resources.
             ButtonTest.SetResourceReference(ContentProperty, "String_ButtonStop");
-            APIInterface.RequestStartPlaybackTest();
+            engine.RequestStartPlaybackTest();
         }
 
         /// <summary>
@@ -100,7 +99,7 @@ namespace dorlanix
             testing = false;
 
             ButtonTest.SetResourceReference(ContentProperty, "String_ButtonTest");
-            APIInterface.RequestEndPlaybackTest();
+            engine.RequestEndPlaybackTest();
         }
 
         /// <summary>
@@ -122,7 +121,7 @@ namespace dorlanix
             // Every value change is sent, including moves made by UpdateDevice. Nothing is sent
             // until a device has been found.
             if (playbackDevice != null)
-                APIInterface.RequestSetVolume(playbackDevice.name, AudioDeviceType.TYPE.PLAYBACK, (int)SliderVolume.Value, "dorlanix");
+                engine.RequestSetVolume(playbackDevice.guid, playbackDevice.name, AudioDeviceType.TYPE.AUDIO_DEVICE_TYPE_PLAYBACK, (int)SliderVolume.Value, true, "dorlanix");
         }
 
 

@@ -4,6 +4,8 @@ namespace dorlanix
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
+    using CommonServiceLocator;
+    using SparkManager = Galdevia.UCA.SparkManager;
 
 
     public partial class UserControlAudioTuningRecord : UserControl
@@ -12,6 +14,7 @@ namespace dorlanix
 		readonly float DefaultTransmitGain = 0.4f;
 
         private SparkManager.DeviceStatus recordDevice = null;
+        SparkManager.IEngine engine = ServiceLocator.Current.GetInstance<SparkManager.IEngine>();
         /// <summary>
         /// This is set while either slider is dragged, so device updates in UpdateDevice don't move
         /// SliderVolume under the mouse.
@@ -57,8 +60,8 @@ namespace dorlanix
 					System.Globalization.CultureInfo.InvariantCulture);
 
                 // Change record volume
-                SparkManager.APIInterface.RequestSetVolume(recordDevice.name,
-                    SparkManager.AudioDeviceType.TYPE.AUDIO_MICROPHONE, (int)SliderVolume.Value, "dorlanix");
+                engine.RequestSetVolume(recordDevice.guid, recordDevice.name,
+                    SparkManager.AudioDeviceType.TYPE.AUDIO_MICROPHONE, (int)SliderVolume.Value, true, "dorlanix");
             }
         }
 
@@ -124,8 +127,8 @@ namespace dorlanix
 								System.Globalization.CultureInfo.InvariantCulture);
 
 				// Change record volume
-				SparkManager.APIInterface.RequestSetVolume(recordDevice.name,
-								SparkManager.AudioDeviceType.TYPE.AUDIO_MICROPHONE, (int)SliderVolume.Value, "dorlanix");
+				engine.RequestSetVolume(recordDevice.guid, recordDevice.name,
+								SparkManager.AudioDeviceType.TYPE.AUDIO_MICROPHONE, (int)SliderVolume.Value, true, "dorlanix");
 			}
 		}
 

@@ -3,7 +3,8 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using SparkManager;
+using CommonServiceLocator;
+using Galdevia.UCA.SparkManager;
 
 namespace dorlanix
 {
@@ -11,6 +12,7 @@ namespace dorlanix
     {
         private bool testing;
         private WindowMessageBox windowMessageBox;
+        IEngine engine = ServiceLocator.Current.GetInstance<IEngine>();
 
         public UserControlAudioTuningTest()
         {
@@ -67,7 +69,7 @@ namespace dorlanix
             windowMessageBox = WindowMessageBox.Create(WindowAudioTuning.GetInstance(), "", FindResource("String_LabelTestingInProgress").ToString(), WindowMessageBox.MessageType.NOTIFY_NO_INPUT);
             windowMessageBox.Show();
 
-            APIInterface.RequestStartBackgroundNoiseTest();
+            engine.RequestStartBackgroundNoiseTest();
         }
     }
 }

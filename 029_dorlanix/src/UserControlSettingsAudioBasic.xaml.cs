@@ -3,13 +3,11 @@ using System.Windows.Controls;
 using System.Resources;
 using System.Windows.Threading;
 
-using SparkManager;
-using avcPanels.Activities;
+using CommonServiceLocator;
+using Galdevia.UCA.SparkManager;
 using dorlanix.Config;
 using dorlanix.Info;
-using dorlanix.Managers;
 using dorlanix.Controls;
-using Logger;
 
 namespace dorlanix
 {
@@ -24,6 +22,7 @@ namespace dorlanix
         /// </summary>
         private bool bPlaybackSliderValueChanged = false;
         private bool bRecordSliderValueChanged = false;
+        IEngine engine = ServiceLocator.Current.GetInstance<IEngine>();
 
         #region Constructor
         public UserControlSettingsAudioBasic()
@@ -55,18 +54,18 @@ namespace dorlanix
         {
             // Both volumes go to the devices currently held in AudioData, not to the devices shown
             // when the panel loaded.
-            AudioData data = WindowLaunchPad.AudioManager.AudioData;
+            Info.AudioData data = WindowLaunchPad.AudioManager.AudioData;
 
             if (this.bPlaybackSliderValueChanged)
             {
                 // The cast truncates, so a slider value of 57.8 is sent as 57.
-                APIInterface.RequestSetVolume(data.PlaybackDevice, AudioDeviceType.TYPE.PLAYBACK, (int)SliderPlayBack.Value, "dorlanix");
+                engine.RequestSetVolume(null, data.PlaybackDevice, AudioDeviceType.TYPE.AUDIO_DEVICE_TYPE_PLAYBACK, (int)SliderPlayBack.Value, true, "dorlanix");
                 this.bPlaybackSliderValueChanged = false;
             }
 
             if (this.bRecordSliderValueChanged)
             {
-                APIInterface.RequestSetVolume(data.RecordDevice, AudioDeviceType.TYPE.RECORD, (int)SliderRecord.Value, "dorlanix");
+                engine.RequestSetVolume(null, data.RecordDevice, AudioDeviceType.TYPE.AUDIO_MICROPHONE, (int)SliderRecord.Value, true, "dorlanix");
                 this.bRecordSliderValueChanged = false;
             }
 
@@ -150,7 +149,7 @@ namespace dorlanix
             // Apply the current permission first, then follow later changes through the event.
             WindowLaunchPad.AllowAudioSettingChangesEvent += new WindowLaunchPad.AllowAudioSettingsChangesEventManager(WindowLaunchPad_AllowAudioSettingChangesEvent);
 
-            APIInterface.RequestAudioDevices();
+            engine.RequestAudioDevices();
 
             // Runs last so the flags are cleared after any slider moves made during loading.
             LoadSettings();

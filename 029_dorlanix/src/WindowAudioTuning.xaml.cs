@@ -3,7 +3,8 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using SparkManager;
+using CommonServiceLocator;
+using Galdevia.UCA.SparkManager;
 using dorlanix.Config;
 using dorlanix.Help;
 
@@ -49,6 +50,7 @@ namespace dorlanix
 
         WindowMessageBox windowMessageBox;
         bool tuningFinished;
+        IEngine engine = ServiceLocator.Current.GetInstance<IEngine>();
 
         public static WindowAudioTuning GetInstance()
         {
@@ -83,7 +85,7 @@ namespace dorlanix
             this.InitializeComponent();
 
             // Device lists arrive later through ProcessResponse as a GetAudioDevicesResponse.
-            APIInterface.RequestAudioDevices();
+            engine.RequestAudioDevices();
         }
 
         public void ProcessEvent(object msg)
@@ -91,7 +93,7 @@ namespace dorlanix
             if (msg is AudioDeviceSelectionEvent)
             {                
                 // Re-requests the lists so the pages show the new device selection.
-                APIInterface.RequestAudioDevices();
+                engine.RequestAudioDevices();
             }
             else if (msg is BackgroundNoiseTestEndedEvent)
             {
@@ -175,7 +177,7 @@ namespace dorlanix
                 {
                     // Only a successful response starts the receive clarity test; the Playback
                     // page appears only when that test ends.
-                    APIInterface.RequestStartReceiveClarityTest();
+                    engine.RequestStartReceiveClarityTest();
                 }
             }
             else if (msg is StartBackgroundNoiseTestResponse)
@@ -218,7 +220,7 @@ namespace dorlanix
 
             if (AudioTuningRecord.Visibility == Visibility.Visible)
             {
-                APIInterface.RequestEndMonitorMicrophoneLevel();
+                engine.RequestEndMonitorMicrophoneLevel();
             }
 
             Utility.ActivateOwner(this);
@@ -256,7 +258,7 @@ namespace dorlanix
                 AudioTuningDevices.Visibility = Visibility.Visible;
 
                 // Refreshes the lists shown on the Devices page.
-                APIInterface.RequestAudioDevices();
+                engine.RequestAudioDevices();
 
                 StopPlaybackTest();
             }
@@ -266,14 +268,14 @@ namespace dorlanix
                 AudioTuningPlayback.Visibility = Visibility.Visible;
 
                 // Microphone monitoring runs only while the Record page is visible.
-                APIInterface.RequestEndMonitorMicrophoneLevel();
+                engine.RequestEndMonitorMicrophoneLevel();
             }
             else if (AudioTuningTest.Visibility == Visibility.Visible)
             {
                 AudioTuningTest.Visibility = Visibility.Collapsed;
                 AudioTuningRecord.Visibility = Visibility.Visible;
 
-                APIInterface.RequestStartMonitorMicrophoneLevel();
+                engine.RequestStartMonitorMicrophoneLevel();
             }
             else if (AudioTuningFinish.Visibility == Visibility.Visible)
             {
@@ -306,14 +308,14 @@ namespace dorlanix
                 // The playback test must not keep running on the Record page.
                 StopPlaybackTest();
 
-                APIInterface.RequestStartMonitorMicrophoneLevel();
+                engine.RequestStartMonitorMicrophoneLevel();
             }
             else if (AudioTuningRecord.Visibility == Visibility.Visible)
             {                
                 AudioTuningRecord.Visibility = Visibility.Collapsed;
                 AudioTuningTest.Visibility = Visibility.Visible;
 
-                APIInterface.RequestEndMonitorMicrophoneLevel();
+                engine.RequestEndMonitorMicrophoneLevel();
             }
             else if (AudioTuningTest.Visibility == Visibility.Visible)
             {
@@ -331,7 +333,7 @@ namespace dorlanix
             // completion is requested only once.
             tuningFinished = true;
             ButtonFinish.IsEnabled = false;
-            APIInterface.RequestAudioTuningWizardCompleted();
+            engine.RequestAudioTuningWizardCompleted();
         }
 
         private void ButtonHelp_Click(object sender, RoutedEventArgs e)

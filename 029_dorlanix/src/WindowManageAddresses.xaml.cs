@@ -8,6 +8,8 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
+using CommonServiceLocator;
+using SparkManager = Galdevia.UCA.SparkManager;
 
 namespace dorlanix
 {
@@ -66,6 +68,7 @@ namespace dorlanix
         private StringBuilder selectedId;
         private myAddresses addresses = new myAddresses(); 
         public myAddresses Addresses { get { return addresses; } set { addresses = value; } }
+        private SparkManager.IEngine engine = ServiceLocator.Current.GetInstance<SparkManager.IEngine>();
 
         public WindowManageAddresses(ref StringBuilder id)
         {
@@ -206,11 +209,11 @@ namespace dorlanix
                 bool onexPortal = WindowLaunchPad.SparkConfig.UsingOneXPortal;
                 if (function == WindowSpecifyOtherAddress.AddressFunction.EDIT)
                 {
-                    SparkManager.APIInterface.RequestUpdateUserAddress(userAddress, onexPortal);
+                    engine.RequestUpdateUserAddress(userAddress, onexPortal);
                 }
                 else
                 {
-                    SparkManager.APIInterface.RequestAddUserAddress(userAddress, onexPortal);
+                    engine.RequestAddUserAddress(userAddress, onexPortal);
                 }
 
             }
@@ -248,7 +251,7 @@ namespace dorlanix
         {
             AddressInfo address = (AddressInfo)ListBoxAddresses.SelectedItem;
             if (address == null) return;
-            SparkManager.APIInterface.RequestRemoveUserAddress(address.Id);
+            engine.RequestRemoveUserAddress(address.Id);
             // The entry is removed locally without waiting for a reply, and a later RemoveAddress
             // for the same id does nothing.
             RemoveAddress(address.Id);

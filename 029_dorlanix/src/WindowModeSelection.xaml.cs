@@ -10,7 +10,9 @@ using dorlanix.Controls;
 using dorlanix.Info;
 using dorlanix.Config;
 using dorlanix.Help;
-using SparkManager;
+using CommonServiceLocator;
+using Galdevia.UCA.SparkManager;
+using dorlanix.Info.Presence;
 
 namespace dorlanix
 {
@@ -30,6 +32,7 @@ namespace dorlanix
 		private EndpointManager endpointManager;
 		private WindowManageAddresses windowManageAddresses = null;
 		private WindowMessageBox windowMessageBoxActiveCall = null;
+		private IEngine engine = ServiceLocator.Current.GetInstance<IEngine>();
 
 		public static WindowModeSelection GetInstance()
 		{
@@ -78,7 +81,7 @@ namespace dorlanix
 			ModeSettings.ModeChangeEvent += new UserControlPresenceSettings.ModeChangeEventManager(ModeSettings_ModeChangeEvent);
 			BuildDeviceList();
 
-			ModeSettings.TextBlockUserName.Text = WindowLaunchPad.SparkConfig.UsingOneXPortal ? WindowLaunchPad.m_sDisplayName : WindowLaunchPad.SparkConfig.UserAccount;
+			ModeSettings.TextBlockUserName.Text = WindowLaunchPad.SparkConfig.UsingOneXPortal ? OneXpsManager.GetInstance().DisplayName : WindowLaunchPad.SparkConfig.UserAccount;
 
 			if (!WindowLaunchPad.SparkConfig.UsingOneXPortal)
 			{
@@ -234,7 +237,7 @@ namespace dorlanix
 			}
 		}
 
-		public void UpdatePresence(PersonPresence personPresence, DevicePresence devicePresence)
+		public void UpdatePresence(PresenceInfo personPresence, DevicePresence devicePresence)
 		{
 			ModeSettings.UpdatePresence(personPresence, devicePresence);
 		}
@@ -379,7 +382,7 @@ namespace dorlanix
 				this.GridCustomDisclaimer.Visibility = Visibility.Visible;
 			}
 
-			string welcomeTitle = Utility.GetCustomWelcomeTitle();
+			string welcomeTitle = Utility.GetCustomLoginTitle();
 			if (welcomeTitle != "")
 			{
 				this.TextBlockTitle.Text = welcomeTitle;
@@ -525,7 +528,7 @@ namespace dorlanix
 					// no returns to the login window.
 					if (WindowMessageBox.Show(this, title, message, WindowMessageBox.MessageType.CONFIRMATION))
 					{
-						this.endpointManager.Login(true);
+						this.endpointManager.LoginConfirmed();
 					}
 
 					else
@@ -539,7 +542,7 @@ namespace dorlanix
 					message = FindResource("String_MessageActiveSession").ToString();
 					if (WindowMessageBox.Show(this, title, message, WindowMessageBox.MessageType.CONFIRMATION))
 					{
-						this.endpointManager.Login(true);
+						this.endpointManager.LoginConfirmed();
 					}
 
 					else
@@ -552,7 +555,7 @@ namespace dorlanix
 					// SIP sign-ins use an extension, so the message names an extension instead of
 					// a user name.
 					message = FindResource(
-						Config.MachineData.SignalProtocol == etSignalProtocol.ST_SIGNAL_PROTOCOL_SIP
+						EndpointManager.UsingSIP
 							? "String_MessageInvalidExtensionOrPassword"
 							: "String_MessageInvalidUsernameOrPassword").ToString();
 					// Only this error sends the user back to the login window; the others leave
@@ -726,8 +729,8 @@ namespace dorlanix
 			var cebp = WindowLaunchPad.SparkConfig.UsingOneXPortal;
 			this.activeUserMode.note = ModeSettings.GetNote();
 			// The mode is updated before it is activated, so activation uses the note just read.
-			APIInterface.RequestUpdateUserMode(this.activeUserMode, cebp);
-			APIInterface.RequestActivateUserMode(this.activeUserMode.id);
+			engine.RequestUpdateUserMode(this.activeUserMode, cebp);
+			engine.RequestActivateUserMode(this.activeUserMode.id);
 
 			if (WindowLaunchPad.SparkConfig.UsingOneXPortal
 				&& WindowLaunchPad.GetInstance() != null)
@@ -769,7 +772,7 @@ namespace dorlanix
 				return false;
 			}
 
-			APIInterface.RequestConfigureDeviceForUserMode(activeUserMode.id, deviceState, addressId);
+			engine.RequestConfigureDeviceForUserMode(activeUserMode.id, deviceState, addressId);
 			return true;
 		}
 
@@ -808,24 +811,26 @@ namespace dorlanix
 				return;
 			}
 
-			eLoginMode loginMode = eLoginMode.USER_PC;
+			CallModeType loginMode = CallModeType.MyComputer;
 			string address = string.Empty;
 			switch (deviceInfo.Type)
 			{
 				case DeviceInfo.DeviceType.MY_COMPUTER:
-					loginMode = eLoginMode.USER_PC;
+					loginMode = CallModeType.MyComputer;
 					break;
 				case DeviceInfo.DeviceType.DESK_PHONE:
-					loginMode = eLoginMode.USER_DESK_PHONE;
+					loginMode = CallModeType.DeskPhone;
 					break;
 				case DeviceInfo.DeviceType.OTHER:
-					loginMode = eLoginMode.USER_OTHER_PHONE;
+					loginMode = CallModeType.OtherPhone;
 
-					address = deviceInfo.Address != null ? deviceInfo.Address.addressString : string.Empty;
+					address = deviceInfo.Address != null ? deviceInfo.Address.id : string.Empty;
 					break;
 			}
 
-			endpointManager.Login(loginMode, address);
+			// The login takes its call mode from the call mode settings.
+			endpointManager.CallModeSettings.SaveCallMode(loginMode, address);
+			endpointManager.Login();
 		}
 
 		private void Login(bool saveDeviceChange)
@@ -952,7 +957,7 @@ namespace dorlanix
 			}
 
 			this.windowMessageBoxActiveCall = null;
-			APIInterface.RequestEndSession(-1);
+			engine.RequestEndSession(-1);
 			ButtonCancel.Visibility = Visibility.Visible;
 		}
 	}

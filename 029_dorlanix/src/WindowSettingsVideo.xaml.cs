@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using dorlanix.ViewModel;
 using System.ComponentModel;
-using SparkManager;
+using Galdevia.UCA.SparkManager;
 using dorlanix.Config;
 using dorlanix.Log;
 using dorlanix.Help;
@@ -50,13 +50,15 @@ namespace dorlanix
 
             // Each page gets its own view model, but all three work on the same Configuration and
             // UserConfigManager.Video objects, so OK and Cancel cover every page together.
-            generalViewModel = new VideoSettingsGeneralViewModel(Configuration.Instance, UserConfigManager.Video);
+            // Editing follows the launch pad's permission to change video settings.
+            bool allowEditing = WindowLaunchPad.AllowVideoSettingChanges;
+            generalViewModel = new VideoSettingsGeneralViewModel(Configuration.Instance, UserConfigManager.Video, allowEditing, true);
             SettingsVideoGeneral.DataContext = generalViewModel;
 
-            adminViewModel = new VideoSettingsAdminViewModel(Configuration.Instance, UserConfigManager.Video);
+            adminViewModel = new VideoSettingsAdminViewModel(Configuration.Instance, UserConfigManager.Video, allowEditing);
             SettingsVideoAdmin.DataContext = adminViewModel;
 
-            advancedViewModel = new VideoSettingsAdvancedViewModel(Configuration.Instance, UserConfigManager.Video);
+            advancedViewModel = new VideoSettingsAdvancedViewModel(Configuration.Instance, UserConfigManager.Video, allowEditing, true);
             SettingsVideoAdvanced.DataContext = advancedViewModel;
         }
 

@@ -100,7 +100,7 @@ namespace dorlanix
         private void ButtonFormat_Click(object sender, RoutedEventArgs e)
         {
             // No result is read here. The formatted text arrives through LoadFormattedNumber.
-            SparkManager.APIInterface.RequestApplyDialingRules(TextBoxAddress.Text);
+            CommonServiceLocator.ServiceLocator.Current.GetInstance<Galdevia.UCA.SparkManager.IEngine>().RequestApplyDialingRules(TextBoxAddress.Text, false, "");
         }
 
         private void ButtonOk_Click(object sender, RoutedEventArgs e)

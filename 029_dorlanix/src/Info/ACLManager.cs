@@ -1,7 +1,8 @@
 namespace dorlanix.Info
 {
     using System;
-    using SparkManager;
+    using CommonServiceLocator;
+    using SparkManager = Galdevia.UCA.SparkManager;
     using System.ComponentModel;
 
     /// <summary>
@@ -42,7 +43,7 @@ namespace dorlanix.Info
 
         public bool Initialize()
         {
-            SparkManager.APIInterface.RequestACL();
+            ServiceLocator.Current.GetInstance<SparkManager.IEngine>().RequestACL();
             return true;
         }
 
@@ -97,7 +98,7 @@ namespace dorlanix.Info
         /// </summary>
         public void CancelSettings()
         {
-            SparkManager.APIInterface.RequestACL();
+            ServiceLocator.Current.GetInstance<SparkManager.IEngine>().RequestACL();
         }
         #endregion
         public int PendingListCount

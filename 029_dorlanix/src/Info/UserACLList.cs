@@ -1,5 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
+using CommonServiceLocator;
+using SparkManager = Galdevia.UCA.SparkManager;
 
 namespace dorlanix.Info
 {
@@ -220,7 +222,7 @@ namespace dorlanix.Info
                 if (a.IsChanged)
                 {
                     t = a.Save();
-                    SparkManager.APIInterface.RequestUpdateACLEntry(t);
+                    ServiceLocator.Current.GetInstance<SparkManager.IEngine>().RequestUpdateACLEntry(t);
                 }
 
             }

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-using SparkManager;
+using Galdevia.UCA.SparkManager;
 
 namespace dorlanix.Info
 {

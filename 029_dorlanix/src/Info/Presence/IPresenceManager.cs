@@ -5,6 +5,8 @@ using Galdevia.UCA.SparkManager;
 
 namespace dorlanix.Info.Presence
 {
+    using ACLEntry = Galdevia.UCA.SparkManager.ACLEntry;
+
     /// <summary>
     /// The presence of the user and of the addresses the client watches, the watchers of the user
     /// and the access list.

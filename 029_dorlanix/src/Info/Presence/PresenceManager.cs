@@ -10,6 +10,8 @@ using dorlanix.Log;
 
 namespace dorlanix.Info.Presence
 {
+	using ACLEntry = Galdevia.UCA.SparkManager.ACLEntry;
+
 	public class PresenceManager : IPresenceManager {
 		private readonly ConcurrentDictionary<string, PresenceSubscription > presenceTable;
 		public event System.EventHandler<SelfPresenceUpdatedEventArgs> SelfPresenceUpdated;
