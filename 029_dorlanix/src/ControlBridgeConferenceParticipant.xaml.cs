@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using CommonServiceLocator;
 using Galdevia.UCA.SparkManager;
 using dorlanix.Info;
+using BridgeConferenceParticipant = dorlanix.Info.BridgeConferenceParticipant;
 
 
 namespace dorlanix

@@ -54,7 +54,7 @@ namespace dorlanix
             {
                 UpdateImage(CallType.VIDEO);
             }
-            else if (data.direction == Galdevia.UCA.CallServices.Direction.INCOMING)
+            else if (data.direction == Galdevia.UCA.SparkManager.CallDirection.INCOMING)
             {
                 UpdateImage(CallType.INCOMING);
             }
@@ -83,7 +83,7 @@ namespace dorlanix
                     animation.AutoReverse = true;
                     animation.RepeatBehavior = RepeatBehavior.Forever;
                     Timeline.SetDesiredFrameRate(animation, MAX_UI_FRAMERATE);
-                    this.BeginAnimation(UserControl.OpacityProperty, animation);
+                    this.BeginAnimation(UIElement.OpacityProperty, animation);
                     isFlashing = true;
                 }
                 else
@@ -91,7 +91,7 @@ namespace dorlanix
                     // Starting an animation with no From or To on the property replaces the
                     // running flash. Opacity is then set to 1 so the icon stays fully visible.
                     animation.RepeatBehavior = new RepeatBehavior(1);
-                    this.BeginAnimation(UserControl.OpacityProperty, animation);
+                    this.BeginAnimation(UIElement.OpacityProperty, animation);
                     this.Opacity = 1;
                     isFlashing = false;
                 }

@@ -410,7 +410,7 @@ namespace dorlanix
                     // Any availability not listed below, including ones added later, counts as
                     // Unavailable.
                     var newState = ChannelState.Unavailable;
-                    switch (channel.state.ToAvailability())
+                    switch (PresenceInfo.ToAvailability(channel.state))
                     {
                         case AvailabilityState.Available:
                             newState = ChannelState.Available;

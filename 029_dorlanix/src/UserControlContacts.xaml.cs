@@ -77,7 +77,7 @@ namespace dorlanix
         private double sourceColumnWidth = 100;
 
         private Dictionary<string, bool> expandedStates = new Dictionary<string, bool>();
-        private string groupNameOtherContacts = Utility.GetResourceString(Utility.String_LabelOtherContacts);
+        private string groupNameOtherContacts = Utility.GetResourceString("String_LabelOtherContacts");
 
         public UserControlContacts()
         {
@@ -397,24 +397,24 @@ namespace dorlanix
             if (EndpointManager.IsOneXpsUsed)
             {
                 ComboBoxShow.Items.Add(comboBoxItemAll);
-                comboBoxItemAll.SetResourceReference(ContentControl.ContentProperty, Utility.String_LabelAll);
+                comboBoxItemAll.SetResourceReference(ContentControl.ContentProperty, "String_LabelAll");
                 ComboBoxShow.Items.Add(comboBoxItemPersonal);
-                comboBoxItemPersonal.SetResourceReference(ContentControl.ContentProperty, Utility.String_LabelMyContacts);
+                comboBoxItemPersonal.SetResourceReference(ContentControl.ContentProperty, "String_LabelMyContacts");
                 ComboBoxShow.Items.Add(comboBoxItemVip);
-                comboBoxItemVip.SetResourceReference(ContentControl.ContentProperty, Utility.String_LabelVIP);
+                comboBoxItemVip.SetResourceReference(ContentControl.ContentProperty, "String_LabelVIP");
                 ComboBoxShow.Items.Add(comboBoxItemFavorites);
-                comboBoxItemFavorites.SetResourceReference(ContentControl.ContentProperty, Utility.String_LabelFavorites);
+                comboBoxItemFavorites.SetResourceReference(ContentControl.ContentProperty, "String_LabelFavorites");
             }
             else
             {
                 ComboBoxShow.Items.Add(comboBoxItemAll);
-                comboBoxItemAll.SetResourceReference(ContentControl.ContentProperty, Utility.String_LabelMyContacts);
+                comboBoxItemAll.SetResourceReference(ContentControl.ContentProperty, "String_LabelMyContacts");
                 ComboBoxShow.Items.Add(comboBoxItemFavorites);
-                comboBoxItemFavorites.SetResourceReference(ContentControl.ContentProperty, Utility.String_LabelFavorites);
+                comboBoxItemFavorites.SetResourceReference(ContentControl.ContentProperty, "String_LabelFavorites");
             }
             
             ComboBoxShow.Items.Add(comboBoxItemSearchResults);
-            comboBoxItemSearchResults.SetResourceReference(ContentControl.ContentProperty, Utility.String_LabelSearchResults);
+            comboBoxItemSearchResults.SetResourceReference(ContentControl.ContentProperty, "String_LabelSearchResults");
 
             // Selecting the item raises ComboBoxShow_SelectionChanged, which sets the list. The
             // ItemsSource assignment below replaces the filtered view that handler had set.
@@ -429,8 +429,8 @@ namespace dorlanix
 
             ComboBoxSort.Items.Add(comboBoxItemFirstName);
             ComboBoxSort.Items.Add(comboBoxItemLastName);
-            comboBoxItemFirstName.SetResourceReference(ContentControl.ContentProperty, Utility.String_LabelFirst);
-            comboBoxItemLastName.SetResourceReference(ContentControl.ContentProperty, Utility.String_LabelLast);
+            comboBoxItemFirstName.SetResourceReference(ContentControl.ContentProperty, "String_LabelFirst");
+            comboBoxItemLastName.SetResourceReference(ContentControl.ContentProperty, "String_LabelLast");
 
             comboBoxItemLastName.IsSelected = true;
         }
@@ -475,14 +475,14 @@ namespace dorlanix
                     if (contact.IsVIP)
                     {
                         MenuItem selectedMenu = new MenuItem();
-                        selectedMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelRemoveVIP);
+                        selectedMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelRemoveVIP");
                         selectedMenu.Click += new RoutedEventHandler(menuItemRemoveVIP_Click);
                         contextMenu.Items.Add(selectedMenu);
                     }
                     else
                     {
                         MenuItem selectedMenu = new MenuItem();
-                        selectedMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelAddVIP);
+                        selectedMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelAddVIP");
                         selectedMenu.Click += new RoutedEventHandler(menuItemAddVIP_Click);
                         contextMenu.Items.Add(selectedMenu);
                     }
@@ -490,14 +490,14 @@ namespace dorlanix
                     if (contact.IsFavorite)
                     {
                         MenuItem selectedMenu = new MenuItem();
-                        selectedMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelRemoveFavorite);
+                        selectedMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelRemoveFavorite");
                         selectedMenu.Click += new RoutedEventHandler(menuItemRemoveFavorite_Click);
                         contextMenu.Items.Add(selectedMenu);
                     }
                     else
                     {
                         MenuItem selectedMenu = new MenuItem();
-                        selectedMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelAddFavorite);
+                        selectedMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelAddFavorite");
                         selectedMenu.Click += new RoutedEventHandler(menuItemAddFavorite_Click);
                         contextMenu.Items.Add(selectedMenu);
                     }
@@ -505,7 +505,7 @@ namespace dorlanix
                 else
                 {
                     MenuItem selectedMenu = new MenuItem();
-                    selectedMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelDeleteFromContacts);
+                    selectedMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelDeleteFromContacts");
                     selectedMenu.Click += new RoutedEventHandler(menuItemDeleteSelected_Click);
                     contextMenu.Items.Add(selectedMenu);
                 }
@@ -518,7 +518,7 @@ namespace dorlanix
                     {
                         MenuItem selectedMenu = new MenuItem();
                         selectedMenu.Name = "MenuItemRemoveFavorite";
-                        selectedMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelRemoveFavorite);
+                        selectedMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelRemoveFavorite");
                         selectedMenu.Click += new RoutedEventHandler(menuItemRemoveFavorite_Click);
                         contextMenu.Items.Add(selectedMenu);
                     }
@@ -526,7 +526,7 @@ namespace dorlanix
                     {
                         MenuItem selectedMenu = new MenuItem();
                         selectedMenu.Name = "MenuItemAddFavorite";
-                        selectedMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelAddFavorite);
+                        selectedMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelAddFavorite");
                         selectedMenu.Click += new RoutedEventHandler(menuItemAddFavorite_Click);
                         contextMenu.Items.Add(selectedMenu);
                     }
@@ -535,7 +535,7 @@ namespace dorlanix
                     {
                         MenuItem selectedMenu = new MenuItem();
                         selectedMenu.Name = "MenuItemDeleteSelected";
-                        selectedMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelDeleteSelectedFromContacts);
+                        selectedMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelDeleteSelectedFromContacts");
                         selectedMenu.Click += new RoutedEventHandler(menuItemDeleteSelected_Click);
                         contextMenu.Items.Add(selectedMenu);
                     }
@@ -548,14 +548,14 @@ namespace dorlanix
                     {
                             MenuItem selectedMenu = new MenuItem();
                             selectedMenu.Name = "MenuItemAddFavorite";
-                            selectedMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelAddFavorite);
+                            selectedMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelAddFavorite");
                             selectedMenu.Click += new RoutedEventHandler(menuItemAddFavorite_Click);
                             contextMenu.Items.Add(selectedMenu);
                     }
 
                     MenuItem selectedMenuPersonal = new MenuItem();
                     selectedMenuPersonal.Name = "MenuItemAddPersonal";
-                    selectedMenuPersonal.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelAddToContacts);
+                    selectedMenuPersonal.SetResourceReference(MenuItem.HeaderProperty, "String_LabelAddToContacts");
                     selectedMenuPersonal.Click += new RoutedEventHandler(menuItemAddPersonal_Click);
                     contextMenu.Items.Add(selectedMenuPersonal);
                 }
@@ -564,7 +564,7 @@ namespace dorlanix
             contextMenu.Items.Add(new Separator());
 
             MenuItem detailsMenu = new MenuItem();
-            detailsMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelShowDetails);
+            detailsMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelShowDetails");
             detailsMenu.Click += new RoutedEventHandler(menuItemDetails_Click);
             contextMenu.Items.Add(detailsMenu);
 
@@ -580,7 +580,7 @@ namespace dorlanix
                     contextMenu.Items.Add(new Separator());
 
                     MenuItem newGroupMenu = new MenuItem();
-                    newGroupMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelNewGroup);
+                    newGroupMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelNewGroup");
                     newGroupMenu.Click += new RoutedEventHandler(menuItemNewGroup_Click);
                     contextMenu.Items.Add(newGroupMenu);
 
@@ -590,7 +590,7 @@ namespace dorlanix
                     if (contactGroups.Count > 1 || contactGroups.Count == 1 && contact.GroupId == String.Empty)
                     {
                         MenuItem moveContactIntoGroupMenu = new MenuItem();
-                        moveContactIntoGroupMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelMoveIntoGroup);
+                        moveContactIntoGroupMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelMoveIntoGroup");
                         contextMenu.Items.Add(moveContactIntoGroupMenu);
                         foreach (ContactsGroup group in contactGroups)
                         {
@@ -611,7 +611,7 @@ namespace dorlanix
                     if (contact.GroupId != String.Empty)
                     {
                         MenuItem removeFromGroupMenu = new MenuItem();
-                        removeFromGroupMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelRemoveFromGroup);
+                        removeFromGroupMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelRemoveFromGroup");
                         removeFromGroupMenu.Click += new RoutedEventHandler(menuItemRemoveFromGroup_Click);
                         contextMenu.Items.Add(removeFromGroupMenu);
                     }
@@ -642,7 +642,7 @@ namespace dorlanix
                         futherGroup.order = 0;
                         MenuItem moveToTopMenu = new MenuItem();
                         moveToTopMenu.Name = "MenuItemMoveGroupToTop";
-                        moveToTopMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelMoveGroupToTop);
+                        moveToTopMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelMoveGroupToTop");
                         moveToTopMenu.Tag = futherGroup;
                         moveToTopMenu.Click += new RoutedEventHandler(menuItemReorderGroup_Click);
                         contextMenu.Items.Add(moveToTopMenu);
@@ -653,7 +653,7 @@ namespace dorlanix
                     if (group.order == 0 || contactGroups.Count > 2)
                     {
                         MenuItem moveToTopMenu = new MenuItem();
-                        moveToTopMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelPlaceGroupAfter);
+                        moveToTopMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelPlaceGroupAfter");
                         contextMenu.Items.Add(moveToTopMenu);
                         foreach (ContactsGroup gr in contactGroups)
                         {
@@ -677,13 +677,13 @@ namespace dorlanix
                 }
                 MenuItem renameGroupMenu = new MenuItem();
                 renameGroupMenu.Name = "MenuItemRenameGroup";
-                renameGroupMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelRenameGroup);
+                renameGroupMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelRenameGroup");
                 renameGroupMenu.Tag = group;
                 renameGroupMenu.Click += new RoutedEventHandler(menuItemRenameGroup_Click);
                 contextMenu.Items.Add(renameGroupMenu);
                 MenuItem deleteGroupMenu = new MenuItem();
                 deleteGroupMenu.Name = "MenuItemDeleteGroup";
-                deleteGroupMenu.SetResourceReference(MenuItem.HeaderProperty, Utility.String_LabelDeleteGroup);
+                deleteGroupMenu.SetResourceReference(MenuItem.HeaderProperty, "String_LabelDeleteGroup");
                 deleteGroupMenu.Tag = group;
                 deleteGroupMenu.Click += new RoutedEventHandler(menuItemDeleteGroup_Click);
                 contextMenu.Items.Add(deleteGroupMenu);
@@ -744,7 +744,7 @@ namespace dorlanix
         {
             if (info != null)
             {
-                if (WindowMessageBox.Show(WindowLaunchPad.GetInstance(), "", this.FindResource(Utility.String_LabelConfirmContactDelete).ToString(), WindowMessageBox.MessageType.CONFIRMATION))
+                if (WindowMessageBox.Show(WindowLaunchPad.GetInstance(), "", this.FindResource("String_LabelConfirmContactDelete").ToString(), WindowMessageBox.MessageType.CONFIRMATION))
                 {
                     contactsManager.DeleteContact(info.Id);
                 }
@@ -776,7 +776,7 @@ namespace dorlanix
                 windowContactDetails = WindowContactDetails.Create(info, WindowLaunchPad.GetInstance());
             }
             windowContactDetails.LoadInfo(info);
-            windowContactDetails.SetTitle(Utility.GetResourceString(Utility.String_LabelContactDetails));
+            windowContactDetails.SetTitle(Utility.GetResourceString("String_LabelContactDetails"));
             windowContactDetails.Show();
 
             // Full details are requested only when one-X Portal is used: by Id when the Id is
@@ -814,7 +814,7 @@ namespace dorlanix
         {
             if (contactsGroup != null)
             {
-                if (WindowMessageBox.Show(WindowLaunchPad.GetInstance(), this.FindResource(Utility.String_LabelDeleteContactsGroup).ToString(), this.FindResource(Utility.String_LabelConfirmContactsGroupDelete).ToString(), WindowMessageBox.MessageType.CONFIRMATION))
+                if (WindowMessageBox.Show(WindowLaunchPad.GetInstance(), this.FindResource("String_LabelDeleteContactsGroup").ToString(), this.FindResource("String_LabelConfirmContactsGroupDelete").ToString(), WindowMessageBox.MessageType.CONFIRMATION))
                 {
                     engine.RequestDeleteContactsGroup(contactsGroup.id);
                 }
@@ -958,7 +958,7 @@ namespace dorlanix
             {
                 // Removing one of the favorite and VIP flags when only that one is set asks for
                 // confirmation first, using the delete-confirmation text.
-                if (info.IsEnterprise && info.IsVIP != info.IsFavorite && !WindowMessageBox.Show(WindowAdvancedSearch.GetInstance(), "", this.FindResource(Utility.String_LabelConfirmContactDelete).ToString(), WindowMessageBox.MessageType.CONFIRMATION))
+                if (info.IsEnterprise && info.IsVIP != info.IsFavorite && !WindowMessageBox.Show(WindowAdvancedSearch.GetInstance(), "", this.FindResource("String_LabelConfirmContactDelete").ToString(), WindowMessageBox.MessageType.CONFIRMATION))
                 {
                     return;
                 }
@@ -990,7 +990,7 @@ namespace dorlanix
             Contact info = (Contact)ListView.SelectedItem;
             if (info != null)
             {
-                if (info.IsEnterprise && info.IsVIP != info.IsFavorite && !WindowMessageBox.Show(WindowAdvancedSearch.GetInstance(), "", this.FindResource(Utility.String_LabelConfirmContactDelete).ToString(), WindowMessageBox.MessageType.CONFIRMATION))
+                if (info.IsEnterprise && info.IsVIP != info.IsFavorite && !WindowMessageBox.Show(WindowAdvancedSearch.GetInstance(), "", this.FindResource("String_LabelConfirmContactDelete").ToString(), WindowMessageBox.MessageType.CONFIRMATION))
                 {
                     return;
                 }
@@ -1011,7 +1011,7 @@ namespace dorlanix
                 // goes through Delete, which asks on its own.
                 if (selectedItems.Count > 1)
                 {
-                    if (WindowMessageBox.Show(WindowLaunchPad.GetInstance(), "", this.FindResource(Utility.String_LabelConfirmSelectedContactsDelete).ToString(), WindowMessageBox.MessageType.CONFIRMATION))
+                    if (WindowMessageBox.Show(WindowLaunchPad.GetInstance(), "", this.FindResource("String_LabelConfirmSelectedContactsDelete").ToString(), WindowMessageBox.MessageType.CONFIRMATION))
                     {
                         DeleteSelected();
                     }
@@ -1386,32 +1386,32 @@ namespace dorlanix
             {
                 case ContactNumberType.TYPE.OFFICE:
                 {
-                    label = source.FindResource(Utility.String_LabelOffice).ToString();
+                    label = source.FindResource("String_LabelOffice").ToString();
                     break;
                 }
                 case ContactNumberType.TYPE.PHONE:
                 {
-                    label = source.FindResource(Utility.String_LabelWork).ToString();
+                    label = source.FindResource("String_LabelWork").ToString();
                     break;
                 }
                 case ContactNumberType.TYPE.IPOFFICE:
                 {
-                    label = source.FindResource(Utility.String_LabelIMAddress).ToString();
+                    label = source.FindResource("String_LabelIMAddress").ToString();
                     break;
                 }
                 case ContactNumberType.TYPE.MOBILE:
                 {
-                    label = source.FindResource(Utility.String_LabelMobile).ToString();
+                    label = source.FindResource("String_LabelMobile").ToString();
                     break;
                 }
                 case ContactNumberType.TYPE.HomeHandle:
                 {
-                    label = source.FindResource(Utility.String_LabelHome).ToString();
+                    label = source.FindResource("String_LabelHome").ToString();
                     break;
                 }
                 case ContactNumberType.TYPE.PAGER:
                 {
-                    label = source.FindResource(Utility.String_LabelPager).ToString();
+                    label = source.FindResource("String_LabelPager").ToString();
                     break;
                 }
             }
@@ -1429,7 +1429,7 @@ namespace dorlanix
                     ICollectionView view = CollectionViewSource.GetDefaultView(contactsCollection);
                     view.Filter = null;
                     ListView.ItemsSource = view;
-                    TextBlockEmptyList.SetResourceReference(TextBlock.TextProperty, Utility.String_LabelNoContacts);
+                    TextBlockEmptyList.SetResourceReference(TextBlock.TextProperty, "String_LabelNoContacts");
                     ShowSourceColumn(false);
                 }
                 else if (selectedItem == comboBoxItemFavorites)
@@ -1441,7 +1441,7 @@ namespace dorlanix
                             return info.IsFavorite;
                         };
                     ListView.ItemsSource = view;
-                    TextBlockEmptyList.SetResourceReference(TextBlock.TextProperty, Utility.String_LabelNoFavoriteContacts);
+                    TextBlockEmptyList.SetResourceReference(TextBlock.TextProperty, "String_LabelNoFavoriteContacts");
                     ShowSourceColumn(false);
                 }
                 else if (selectedItem == comboBoxItemPersonal)
@@ -1453,7 +1453,7 @@ namespace dorlanix
                             return !info.IsEnterprise;
                         };
                     ListView.ItemsSource = view;
-                    TextBlockEmptyList.SetResourceReference(TextBlock.TextProperty, Utility.String_LabelNoContacts);
+                    TextBlockEmptyList.SetResourceReference(TextBlock.TextProperty, "String_LabelNoContacts");
                     ShowSourceColumn(false);
                 }
                 else if (selectedItem == comboBoxItemVip)
@@ -1465,7 +1465,7 @@ namespace dorlanix
                             return info.IsVIP;
                         };
                     ListView.ItemsSource = view;
-                    TextBlockEmptyList.SetResourceReference(TextBlock.TextProperty, Utility.String_LabelNoContacts);
+                    TextBlockEmptyList.SetResourceReference(TextBlock.TextProperty, "String_LabelNoContacts");
                     ShowSourceColumn(false);
                 }
                 else if (selectedItem == comboBoxItemSearchResults)
@@ -1473,7 +1473,7 @@ namespace dorlanix
                     // Search results use their own collection, so the contact filters do not apply
                     // to them.
                     ListView.ItemsSource = searchResultCollection;
-                    TextBlockEmptyList.SetResourceReference(TextBlock.TextProperty, Utility.String_LabelNoSearchResults);
+                    TextBlockEmptyList.SetResourceReference(TextBlock.TextProperty, "String_LabelNoSearchResults");
                     searchResultsVisible = true;
                     ShowSourceColumn(true);
                 }

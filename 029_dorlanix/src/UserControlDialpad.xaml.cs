@@ -415,19 +415,19 @@ namespace dorlanix
                 #region Numberpad
                 case Key.D0:
                 case Key.NumPad0:
-                    this.Numberpad.PressButton(Button.TYPE.BUTTON_KEYPAD_0);
+                    this.Numberpad.PressButton(Button.TYPE.NUM_0);
                     e.Handled = true;
                     break;
 
                 case Key.D1:
                 case Key.NumPad1:
-                    this.Numberpad.PressButton(Button.TYPE.BUTTON_KEYPAD_1);
+                    this.Numberpad.PressButton(Button.TYPE.NUM_1);
                     e.Handled = true;
                     break;
 
                 case Key.D2:
                 case Key.NumPad2:
-                    this.Numberpad.PressButton(Button.TYPE.BUTTON_KEYPAD_2);
+                    this.Numberpad.PressButton(Button.TYPE.NUM_2);
                     e.Handled = true;
                     break;
 
@@ -438,36 +438,36 @@ namespace dorlanix
                     // key.
                     if (WindowLaunchPad.ShiftKeyIsDown)
                     {
-                        this.Numberpad.PressButton(Button.TYPE.BUTTON_KEYPAD_HASH);
+                        this.Numberpad.PressButton(Button.TYPE.NUM_POUND);
                     }
                     else
                     {
-                        this.Numberpad.PressButton(Button.TYPE.BUTTON_KEYPAD_3);
+                        this.Numberpad.PressButton(Button.TYPE.NUM_3);
                     }
                     e.Handled = true;
                     break;
 
                 case Key.D4:
                 case Key.NumPad4:
-                    this.Numberpad.PressButton(Button.TYPE.BUTTON_KEYPAD_4);
+                    this.Numberpad.PressButton(Button.TYPE.NUM_4);
                     e.Handled = true;
                     break;
 
                 case Key.D5:
                 case Key.NumPad5:
-                    this.Numberpad.PressButton(Button.TYPE.BUTTON_KEYPAD_5);
+                    this.Numberpad.PressButton(Button.TYPE.NUM_5);
                     e.Handled = true;
                     break;
 
                 case Key.D6:
                 case Key.NumPad6:
-                    this.Numberpad.PressButton(Button.TYPE.BUTTON_KEYPAD_6);
+                    this.Numberpad.PressButton(Button.TYPE.NUM_6);
                     e.Handled = true;
                     break;
 
                 case Key.D7:
                 case Key.NumPad7:
-                    this.Numberpad.PressButton(Button.TYPE.BUTTON_KEYPAD_7);
+                    this.Numberpad.PressButton(Button.TYPE.NUM_7);
                     e.Handled = true;
                     break;
 
@@ -475,24 +475,24 @@ namespace dorlanix
                 case Key.NumPad8:
                     if (WindowLaunchPad.ShiftKeyIsDown)
                     {
-                        this.Numberpad.PressButton(Button.TYPE.BUTTON_KEYPAD_ASTERISK);
+                        this.Numberpad.PressButton(Button.TYPE.NUM_ASTERISK);
                     }
                     else
                     {
-                        this.Numberpad.PressButton(Button.TYPE.BUTTON_KEYPAD_8);
+                        this.Numberpad.PressButton(Button.TYPE.NUM_8);
                     }
                     e.Handled = true;
                     break;
 
                 case Key.D9:
                 case Key.NumPad9:
-                    this.Numberpad.PressButton(Button.TYPE.BUTTON_KEYPAD_9);
+                    this.Numberpad.PressButton(Button.TYPE.NUM_9);
                     e.Handled = true;
                     break;
 
                 // The keypad multiply key gives '*' without Shift.
                 case Key.Multiply:
-                    this.Numberpad.PressButton(Button.TYPE.BUTTON_KEYPAD_ASTERISK);
+                    this.Numberpad.PressButton(Button.TYPE.NUM_ASTERISK);
                     e.Handled = true;
                     break;
                 #endregion

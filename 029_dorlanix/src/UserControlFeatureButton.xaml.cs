@@ -637,7 +637,7 @@ namespace dorlanix
                     if (parent != null)
                     {
                         WindowSpecifyFeatureAttribute window =
-                            new WindowSpecifyFeatureAttribute(this.featureData, Utility.GetResourceString(Constants.String_InvokeFeatureApply));
+                            new WindowSpecifyFeatureAttribute(this.featureData, Utility.GetResourceString("String_InvokeFeatureApply"));
                         window.Owner = parent;
                         window.WindowStartupLocation = WindowStartupLocation.Manual;
                         // The dialog is placed just below this button and shifted 10 px left. It
@@ -838,7 +838,7 @@ namespace dorlanix
                                                                 this.FindResource("String_LabelOverrideSAC").ToString(),
                                                                 this.FindResource("String_DialogMessageOverrideSAC").ToString(),
                                                                 WindowMessageBox.MessageType.CONFIRMATION,
-                                                                overrideTimer);
+                                                                overrideTimer, false);
                             if (doOverride)
                             {
                                 Override = "on";

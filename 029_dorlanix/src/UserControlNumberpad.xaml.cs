@@ -76,62 +76,62 @@ namespace dorlanix
         {
             switch (type)
             {
-                case Button.TYPE.DIAL_1:
+                case Button.TYPE.NUM_1:
                     {
                         DialButtonOne.Focus();
                         break;
                     }
-                case Button.TYPE.DIAL_2:
+                case Button.TYPE.NUM_2:
                     {
                         DialButtonTwo.Focus();
                         break;
                     }
-                case Button.TYPE.DIAL_3:
+                case Button.TYPE.NUM_3:
                     {
                         DialButtonThree.Focus();
                         break;
                     }
-                case Button.TYPE.DIAL_4:
+                case Button.TYPE.NUM_4:
                     {
                         DialButtonFour.Focus();
                         break;
                     }
-                case Button.TYPE.DIAL_5:
+                case Button.TYPE.NUM_5:
                     {
                         DialButtonFive.Focus();
                         break;
                     }
-                case Button.TYPE.DIAL_6:
+                case Button.TYPE.NUM_6:
                     {
                         DialButtonSix.Focus();
                         break;
                     }
-                case Button.TYPE.DIAL_7:
+                case Button.TYPE.NUM_7:
                     {
                         DialButtonSeven.Focus();
                         break;
                     }
-                case Button.TYPE.DIAL_8:
+                case Button.TYPE.NUM_8:
                     {
                         DialButtonEight.Focus();
                         break;
                     }
-                case Button.TYPE.DIAL_9:
+                case Button.TYPE.NUM_9:
                     {
                         DialButtonNine.Focus();
                         break;
                     }
-                case Button.TYPE.DIAL_STAR:
+                case Button.TYPE.NUM_ASTERISK:
                     {
                         DialButtonStar.Focus();
                         break;
                     }
-                case Button.TYPE.DIAL_0:
+                case Button.TYPE.NUM_0:
                     {
                         DialButtonZero.Focus();
                         break;
                     }
-                case Button.TYPE.DIAL_POUND:
+                case Button.TYPE.NUM_POUND:
                     {
                         DialButtonPound.Focus();
                         break;
@@ -159,31 +159,31 @@ namespace dorlanix
             {
                 switch (type)
                 {
-                    case Button.TYPE.DIAL_0:
-                    case Button.TYPE.DIAL_1:
-                    case Button.TYPE.DIAL_2:
-                    case Button.TYPE.DIAL_3:
-                    case Button.TYPE.DIAL_4:
-                    case Button.TYPE.DIAL_5:
-                    case Button.TYPE.DIAL_6:
-                    case Button.TYPE.DIAL_7:
-                    case Button.TYPE.DIAL_8:
-                    case Button.TYPE.DIAL_9:
+                    case Button.TYPE.NUM_0:
+                    case Button.TYPE.NUM_1:
+                    case Button.TYPE.NUM_2:
+                    case Button.TYPE.NUM_3:
+                    case Button.TYPE.NUM_4:
+                    case Button.TYPE.NUM_5:
+                    case Button.TYPE.NUM_6:
+                    case Button.TYPE.NUM_7:
+                    case Button.TYPE.NUM_8:
+                    case Button.TYPE.NUM_9:
                         {
                             // Appends the digit's decimal text to the call's digit string. This
-                            // relies on DIAL_0 through DIAL_9 being consecutive enum values in
-                            // ascending order. For example, DIAL_7 minus DIAL_0 gives 7, which is
+                            // relies on NUM_0 through NUM_9 being consecutive enum values in
+                            // ascending order. For example, NUM_7 minus NUM_0 gives 7, which is
                             // appended as "7".
-                            currentCall.dialDigits += (int)type - (int)Button.TYPE.DIAL_0;
+                            currentCall.dialDigits += (int)type - (int)Button.TYPE.NUM_0;
                             break;
                         }
 
-                    case Button.TYPE.DIAL_STAR:
+                    case Button.TYPE.NUM_ASTERISK:
                         {
                             currentCall.dialDigits += "*";
                             break;
                         }
-                    case Button.TYPE.DIAL_POUND:
+                    case Button.TYPE.NUM_POUND:
                         {
                             currentCall.dialDigits += "#";
                             break;
@@ -201,59 +201,59 @@ namespace dorlanix
 
         private void DialButtonOne_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DialButtonClick(Button.TYPE.DIAL_1);
+            DialButtonClick(Button.TYPE.NUM_1);
         }
 
         private void DialButtonTwo_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DialButtonClick(Button.TYPE.DIAL_2);
+            DialButtonClick(Button.TYPE.NUM_2);
         }
 
         private void DialButtonThree_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DialButtonClick(Button.TYPE.DIAL_3);
+            DialButtonClick(Button.TYPE.NUM_3);
         }
 
         private void DialButtonFour_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DialButtonClick(Button.TYPE.DIAL_4);
+            DialButtonClick(Button.TYPE.NUM_4);
         }
 
         private void DialButtonFive_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DialButtonClick(Button.TYPE.DIAL_5);
+            DialButtonClick(Button.TYPE.NUM_5);
         }
 
         private void DialButtonSix_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DialButtonClick(Button.TYPE.DIAL_6);
+            DialButtonClick(Button.TYPE.NUM_6);
         }
 
         private void DialButtonSeven_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DialButtonClick(Button.TYPE.DIAL_7);
+            DialButtonClick(Button.TYPE.NUM_7);
         }
 
         private void DialButtonEight_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DialButtonClick(Button.TYPE.DIAL_8);
+            DialButtonClick(Button.TYPE.NUM_8);
         }
 
         private void DialButtonNine_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DialButtonClick(Button.TYPE.DIAL_9);
+            DialButtonClick(Button.TYPE.NUM_9);
         }
         private void DialButtonStar_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DialButtonClick(Button.TYPE.DIAL_STAR);
+            DialButtonClick(Button.TYPE.NUM_ASTERISK);
         }
         private void DialButtonZero_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DialButtonClick(Button.TYPE.DIAL_0);
+            DialButtonClick(Button.TYPE.NUM_0);
         }
         private void DialButtonPound_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            DialButtonClick(Button.TYPE.DIAL_POUND);
+            DialButtonClick(Button.TYPE.NUM_POUND);
         }
     }
 }

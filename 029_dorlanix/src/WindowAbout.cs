@@ -74,15 +74,15 @@ namespace dorlanix
 
 			TextBlockExtension.Text = WindowLaunchPad.SparkConfig.UserAccount;
 			// Any login mode not listed leaves the login mode text empty.
-			switch ((Galdevia.UCA.SparkManager.eLoginMode)WindowLaunchPad.SparkConfig.LoginMode)
+			switch ((Info.CallModeType)WindowLaunchPad.SparkConfig.LoginMode)
 			{
-				case Galdevia.UCA.SparkManager.eLoginMode.MODE_SOFTPHONE:
+				case Info.CallModeType.MyComputer:
 					TextBlockLoginMode.Text = FindResource("String_LabelMyComputer").ToString();
 					break;
-				case Galdevia.UCA.SparkManager.eLoginMode.MODE_SESSION:
+				case Info.CallModeType.DeskPhone:
 					TextBlockLoginMode.Text = FindResource("String_LabelDeskPhone").ToString();
 					break;
-				case Galdevia.UCA.SparkManager.eLoginMode.MODE_SOFTPHONEPLUS:
+				case Info.CallModeType.OtherPhone:
 					TextBlockLoginMode.Text = string.Format("{0} ({1})", FindResource("String_LabelOtherPhone").ToString(), WindowLaunchPad.SparkConfig.TelecommuteNumber);
 					break;
 			}

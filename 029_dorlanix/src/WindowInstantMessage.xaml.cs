@@ -14,6 +14,7 @@ using dorlanix.ViewModel;
 using Galdevia.UCA.SparkManager;
 using CommonServiceLocator;
 using Contact = dorlanix.Info.Contacts.Contact;
+using Button = System.Windows.Controls.Button;
 
 namespace dorlanix
 {

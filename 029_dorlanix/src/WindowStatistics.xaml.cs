@@ -197,7 +197,7 @@ namespace dorlanix
             StatisticsVideoCapabilities.Visibility = Visibility.Collapsed;
             StatisticsVideoSignaling.Visibility = Visibility.Collapsed;
 
-            if (WindowLaunchPad.IsLoggedIn && WindowLaunchPad.SparkConfig.LoginMode == LoginModeType.USE_CM)
+            if (WindowLaunchPad.IsLoggedIn && WindowLaunchPad.SparkConfig.LoginMode == (int)Info.CallModeType.MyComputer)
             {
                 StatisticsAudio.Visibility = Visibility.Collapsed;
             }
@@ -259,7 +259,7 @@ namespace dorlanix
 
             // Outside CM mode only video entries remain. Setting index 0 raises SelectionChanged,
             // which shows the matching panel instead of the default audio one.
-            if (WindowLaunchPad.SparkConfig.LoginMode != LoginModeType.USE_CM)
+            if (WindowLaunchPad.SparkConfig.LoginMode != (int)Info.CallModeType.MyComputer)
             {
                 ListBoxSettings.Items.Remove(AudioStatisticsLabel);
                 ListBoxSettings.Items.Remove(AdvancedAudioStatisticsLabel);
@@ -322,7 +322,7 @@ namespace dorlanix
 
                 curStatFreq = LookupFrequencyEnumFromTime(UserConfigManager.AppData.StatsUpdateFreq);
 
-                if (WindowLaunchPad.SparkConfig.LoginMode == LoginModeType.USE_CM)
+                if (WindowLaunchPad.SparkConfig.LoginMode == (int)Info.CallModeType.MyComputer)
                 {
                     engine.RequestStartMetricMonitor(curStatFreq, sAUDIO_VIDEO_METRICS);
                     engine.RequestStartMetricMonitor(MetricSubFrequency.TYPE.FREQ_2SR, sAUDIO_REALTIME_METRICS);

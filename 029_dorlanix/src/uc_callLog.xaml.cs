@@ -13,6 +13,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using dorlanix.Session;
 using dorlanix.Controls;
+using Contact = dorlanix.Info.Contacts.Contact;
 
 namespace dorlanix
 {
@@ -494,7 +495,7 @@ namespace dorlanix
 
 		private void ButtonHelp_Click(object sender, System.Windows.RoutedEventArgs e)
 		{
-			Content.Open(ID.Window_LaunchPad_CallLog);
+			Help.Content.Open(ID.Window_LaunchPad_CallLog);
 		}
 
 		private void UserControl_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)

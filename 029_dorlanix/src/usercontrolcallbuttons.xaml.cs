@@ -147,7 +147,7 @@ namespace dorlanix
                // E_SOFTPHONE remote client. In any other mode a click would do nothing. This same
                // condition appears again in LIMITED_SERVICE and in ButtonMute_Click, so all three
                // must change together.
-               if (WindowLaunchPad.SparkConfig.LoginMode == (int)Config.SparkConfig.LoginModeType.EWS || (WindowLaunchPad.SparkConfig.LoginMode == (int)Config.SparkConfig.LoginModeType.EC500 && Info.EndpointManager.RemoteClientType == Galdevia.UCA.SparkManager.RemoteClientType.TYPE.E_SOFTPHONE))
+               if (WindowLaunchPad.SparkConfig.LoginMode == (int)Info.CallModeType.MyComputer || (WindowLaunchPad.SparkConfig.LoginMode == (int)Info.CallModeType.OtherPhone && Info.EndpointManager.RemoteClientType == Galdevia.UCA.SparkManager.RemoteClientType.TYPE.E_SOFTPHONE))
                {
                   ButtonMute.Visibility = System.Windows.Visibility.Visible;
                }
@@ -198,7 +198,7 @@ namespace dorlanix
                break;
 
             case ButtonView.LIMITED_SERVICE:
-               if (WindowLaunchPad.SparkConfig.LoginMode == (int)Config.SparkConfig.LoginModeType.EWS || (WindowLaunchPad.SparkConfig.LoginMode == (int)Config.SparkConfig.LoginModeType.EC500 && Info.EndpointManager.RemoteClientType == Galdevia.UCA.SparkManager.RemoteClientType.TYPE.E_SOFTPHONE))
+               if (WindowLaunchPad.SparkConfig.LoginMode == (int)Info.CallModeType.MyComputer || (WindowLaunchPad.SparkConfig.LoginMode == (int)Info.CallModeType.OtherPhone && Info.EndpointManager.RemoteClientType == Galdevia.UCA.SparkManager.RemoteClientType.TYPE.E_SOFTPHONE))
                {
                   ButtonMute.Visibility = System.Windows.Visibility.Visible;
                }
@@ -379,7 +379,7 @@ namespace dorlanix
 
       private void ButtonMute_Click(object sender, RoutedEventArgs e)
       {
-         if (WindowLaunchPad.SparkConfig.LoginMode == (int)Config.SparkConfig.LoginModeType.EWS)
+         if (WindowLaunchPad.SparkConfig.LoginMode == (int)Info.CallModeType.MyComputer)
          {
             //for ews mute/unmute is audio control
             if (!mute)
@@ -391,7 +391,7 @@ namespace dorlanix
                engine.RequestAudioUnmute();
             }
          }
-         else if (WindowLaunchPad.SparkConfig.LoginMode == (int)Config.SparkConfig.LoginModeType.EC500 && Info.EndpointManager.RemoteClientType == Galdevia.UCA.SparkManager.RemoteClientType.TYPE.E_SOFTPHONE)
+         else if (WindowLaunchPad.SparkConfig.LoginMode == (int)Info.CallModeType.OtherPhone && Info.EndpointManager.RemoteClientType == Galdevia.UCA.SparkManager.RemoteClientType.TYPE.E_SOFTPHONE)
          {
             //only in case e-softphone we flip mpp mute(audio mute)
             if(!mute)

@@ -49,5 +49,39 @@ namespace dorlanix.Session
             return false;
             
         }
+
+        /// <summary>
+        /// Takes in a partial update of the same call, as the engine's session events give it:
+        /// ids and texts only when set (-1 or empty keeps the current value), the security flag
+        /// only when known, the priority and transfer-recall marks once raised. The contact and
+        /// conference ids, the focus and remote flags and the feature data always follow the
+        /// update, so -1 drops a stale contact or conference. The direction is never changed.
+        /// </summary>
+        public void Merge(CallSessionData update)
+        {
+            if (update.connectionId != -1)
+                connectionId = update.connectionId;
+            if (update.name != "")
+                name = update.name;
+            if (update.address != "")
+                address = update.address;
+            if (update.lineAppearanceId != -1)
+                lineAppearanceId = update.lineAppearanceId;
+            if (update.lineAppearanceOwner != "")
+                lineAppearanceOwner = update.lineAppearanceOwner;
+            if (update.lineAppearanceOwnerLabel != "")
+                lineAppearanceOwnerLabel = update.lineAppearanceOwnerLabel;
+            if (update.isSecureCall.HasValue)
+                isSecureCall = update.isSecureCall;
+
+            isPriorityCall = isPriorityCall || update.isPriorityCall;
+            isTransferRecall = isTransferRecall || update.isTransferRecall;
+
+            contactId = update.contactId;
+            conferenceId = update.conferenceId;
+            isFocus = update.isFocus;
+            remoteSession = update.remoteSession;
+            featureData = update.featureData;
+        }
     }
 }

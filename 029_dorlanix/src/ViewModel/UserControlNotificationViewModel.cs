@@ -63,6 +63,7 @@ namespace dorlanix.ViewModel
             SAC_ACTIVATED,
             LDAP_CONNECTION_FAILED,
             START_MEDIA_FAILED,
+            IM_CERT_ERROR,
             UNDEFINED
         }
 
@@ -133,6 +134,7 @@ namespace dorlanix.ViewModel
                     break;
 
                 case NotificationTypes.IM_DISCONNECTED:
+                case NotificationTypes.IM_CERT_ERROR:
                 case NotificationTypes.ROSTER_LIMIT_REACHED:
                     this.IsSmallSizedNotification = false;
                     this.IsShowAlertIcon = true;

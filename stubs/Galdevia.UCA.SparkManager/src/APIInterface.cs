@@ -688,9 +688,18 @@ namespace Galdevia.UCA.SparkManager
         {
         }
 
-        public void RequestButtonPress(int connectionId, Button.TYPE button, bool pressed, int duration)
+        /// <summary>
+        /// A key of the phone's keypad: sent as a tone into the calls there are; with no call it
+        /// has nothing to go to.
+        /// </summary>
+        public void RequestButtonPress(Button.TYPE button, CreateSessionParameters parameters, bool? isVideo, bool? isManualVideoStart)
         {
-            Post(new SendDTMFResponse { statusCode = HasSession(connectionId) ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER, reason = button.ToString() });
+            bool hasCall;
+            lock (stateLock)
+            {
+                hasCall = sessions.Count > 0;
+            }
+            Post(new SendDTMFResponse { statusCode = hasCall ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER, reason = button.ToString() });
         }
 
         /// <summary>
@@ -816,9 +825,9 @@ namespace Galdevia.UCA.SparkManager
             }
         }
 
-        public void RequestGetContact(string id, bool fullDetail)
+        public void RequestGetContact(int id, bool fullDetail)
         {
-            Contact contact = FindContact(c => c.stringId == id || c.id.ToString() == id);
+            Contact contact = FindContact(c => c.id == id);
             Post(new GetContactResponse { statusCode = contact != null ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER, contact = contact });
         }
 
@@ -920,12 +929,12 @@ namespace Galdevia.UCA.SparkManager
             PostGroups();
         }
 
-        public void RequestDeleteContactsGroup(int groupId)
+        public void RequestDeleteContactsGroup(string groupId)
         {
             bool known;
             lock (stateLock)
             {
-                known = groups.RemoveAll(g => g.id == groupId.ToString()) > 0;
+                known = groups.RemoveAll(g => g.id == groupId) > 0;
             }
             Post(new DeleteContactsGroupResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
             PostGroups();

@@ -30,11 +30,11 @@ namespace Galdevia.UCA.SparkManager
         public string label;
         public int location;
         public bool locationSpecified;
-        public bool Override;
-        public string requiredAttributeList;
+        public string Override;
+        public string[] requiredAttributeList;
         public string rerouteDest;
         public RingingState.TYPE ringState;
-        public bool SACCFOverride;
+        public string SACCFOverride;
         public string state;
         public string type;
     }
@@ -147,6 +147,16 @@ namespace Galdevia.UCA.SparkManager
             BUTTON_KEYPAD_9,
             BUTTON_KEYPAD_ASTERISK,
             BUTTON_KEYPAD_HASH,
+            NUM_0,
+            NUM_1,
+            NUM_2,
+            NUM_3,
+            NUM_4,
+            NUM_5,
+            NUM_6,
+            NUM_7,
+            NUM_8,
+            NUM_9,
             NUM_ASTERISK,
             NUM_POUND
         }

@@ -70,7 +70,7 @@ namespace Galdevia.UCA.SparkManager
         void RequestAudioMute();
         void RequestAudioUnmute();
         void RequestMuteSparkRinging();
-        void RequestButtonPress(int connectionId, Button.TYPE button, bool pressed, int duration);
+        void RequestButtonPress(Button.TYPE button, CreateSessionParameters parameters, bool? isVideo, bool? isManualVideoStart);
         void RequestApplyDialingRules(string number, bool privateCall, string displayName);
         void RequestSessionData();
         void RequestFeatureButtonData();
@@ -89,7 +89,7 @@ namespace Galdevia.UCA.SparkManager
         void RequestEndInstantMessageSession(string sessionId);
 
         void RequestContactsData();
-        void RequestGetContact(string id, bool fullDetail);
+        void RequestGetContact(int id, bool fullDetail);
         void RequestContactDetails(string id);
         void RequestAddContact(Contact contact);
         void RequestChangeContact(Contact contact);
@@ -97,7 +97,7 @@ namespace Galdevia.UCA.SparkManager
         void RequestGetContactGroups();
         void RequestAddContactsGroup(string name);
         void RequestChangeContactsGroup(ContactsGroup group);
-        void RequestDeleteContactsGroup(int groupId);
+        void RequestDeleteContactsGroup(string groupId);
         void RequestSearchContacts(int searchRequestId, string searchString, string phoneNumber, string directory);
         void RequestAdvancedSearchContacts(int searchRequestId, Dictionary<string, string> searchParams, string directory);
         void RequestSearchDirectory();

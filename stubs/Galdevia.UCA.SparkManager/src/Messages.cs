@@ -223,7 +223,7 @@ namespace Galdevia.UCA.SparkManager
     public class GetCurrentSessionMediaMetricsResponse : BaseResponse
     {
         public AudioMediaMetrics audioMediaMetrics;
-        public VideoMediaMetrics videoMediaMetrics;
+        public VideoMediaMetrics[] videoMediaMetrics;
     }
 
     public class GetEndpointInfoResponse : BaseResponse
@@ -238,7 +238,7 @@ namespace Galdevia.UCA.SparkManager
 
     public class GetMediaCapabilitiesResponse : BaseResponse
     {
-        public string mediaFormats;
+        public MediaFormat[] mediaFormats;
     }
 
     public class GetMessageWaitingIndicationResponse : BaseResponse
@@ -939,8 +939,8 @@ namespace Galdevia.UCA.SparkManager
 
     public class MediaMetricEvent : BaseEvent
     {
-        public string audioMediaMetrics;
-        public string videoMediaMetrics;
+        public AudioMediaMetrics audioMediaMetrics;
+        public VideoMediaMetrics[] videoMediaMetrics;
     }
 
     public class MessageWaitingIndicationEvent : BaseEvent

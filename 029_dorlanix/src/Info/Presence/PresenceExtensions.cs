@@ -48,6 +48,26 @@ namespace dorlanix.Info.Presence
         }
 
         /// <summary>
+        /// The voice channels of a presence; none when it has no channels.
+        /// </summary>
+        public static IEnumerable<PresenceElement> GetVoice(this IEnumerable<PresenceElement> channels)
+        {
+            return channels == null
+                ? Enumerable.Empty<PresenceElement>()
+                : channels.Where(c => c != null && (c.channel == PresenceChannel.TYPE.VOICE || c.channel == PresenceChannel.TYPE.CHANNEL_VOICE));
+        }
+
+        /// <summary>
+        /// The video channels of a presence; none when it has no channels.
+        /// </summary>
+        public static IEnumerable<PresenceElement> GetVideo(this IEnumerable<PresenceElement> channels)
+        {
+            return channels == null
+                ? Enumerable.Empty<PresenceElement>()
+                : channels.Where(c => c != null && (c.channel == PresenceChannel.TYPE.VIDEO || c.channel == PresenceChannel.TYPE.TWO_WAY_VIDEO));
+        }
+
+        /// <summary>
         /// The watchers that are not yet in the access list, so still wait for the user's answer.
         /// </summary>
         public static PresenceWatcher[] RemoveAclMatches(IPresenceManager presenceManager, PresenceWatcher[] watchers)

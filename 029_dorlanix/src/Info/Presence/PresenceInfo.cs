@@ -114,7 +114,7 @@ namespace dorlanix.Info.Presence
             Channels = null;
         }
 
-        private static AvailabilityState ToAvailability(PresenceState.TYPE state)
+        internal static AvailabilityState ToAvailability(PresenceState.TYPE state)
         {
             switch (state)
             {
