@@ -15,5 +15,59 @@ namespace System.Windows
         public bool IsVisible { get; private set; }
 
         public bool IsEnabled { get; set; }
+
+        public bool Focus()
+        {
+            return false;
+        }
     }
+}
+
+namespace System.Windows
+{
+    public class ContentElement : DependencyObject
+    {
+    }
+}
+
+namespace System.Windows.Media.Animation
+{
+    public abstract class Animatable : DependencyObject { }
+    public class DoubleAnimation : Animatable { }
+}
+
+namespace System.Windows.Media
+{
+    public abstract class Brush : System.Windows.Media.Animation.Animatable { }
+    public sealed class SolidColorBrush : Brush { }
+    public class FontFamily { }
+    public class Typeface { }
+    public abstract class Transform : System.Windows.Media.Animation.Animatable { }
+    public sealed class RotateTransform : Transform { }
+
+    public struct Color
+    {
+        public byte A { get; set; }
+        public byte R { get; set; }
+        public byte G { get; set; }
+        public byte B { get; set; }
+    }
+}
+
+namespace System.Windows.Media.Imaging
+{
+    public abstract class BitmapSource : System.Windows.Media.Animation.Animatable { }
+    public sealed class BitmapImage : BitmapSource { }
+}
+
+namespace System.Windows
+{
+    public sealed class DataObject { }
+
+    public class RoutedEventArgs : EventArgs { }
+}
+
+namespace System.Windows.Interop
+{
+    public class HwndSource { }
 }

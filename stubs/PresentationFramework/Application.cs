@@ -1,7 +1,8 @@
 // Stand-in, for the tests under Mono only, for WPF's System.Windows.Application and
 // ResourceDictionary (PresentationFramework): the client's code below the windows takes its strings
 // from the running application's resources, and its log names from the application's assembly.
-// A test creates the application and puts in the resources its paths read.
+// A test creates the application (the client's App, whose constructor handles its dispatcher's
+// exceptions) and puts in the resources its markup would merge.
 using System.Collections;
 using System.Reflection;
 
@@ -22,6 +23,8 @@ namespace System.Windows
         public static Application Current { get; private set; }
 
         public static Assembly ResourceAssembly { get; set; }
+
+        public event System.Windows.Threading.DispatcherUnhandledExceptionEventHandler DispatcherUnhandledException;
 
         public ResourceDictionary Resources { get; set; }
 

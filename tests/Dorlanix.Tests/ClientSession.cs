@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Reflection;
+using System.Xml.Linq;
 
 using CommonServiceLocator;
 using Galdevia.UCA.SparkManager;
@@ -14,14 +16,16 @@ using dorlanix.Info;
 using dorlanix.Info.Contacts;
 using dorlanix.Info.Presence;
 using dorlanix.Info.Services;
+using dorlanix.ViewModel;
 
 namespace Dorlanix.Tests
 {
     /// <summary>
-    /// One client against the engine stand-in, started as the program starts: the user settings
-    /// loaded, the services registered in the container, the engine started and its settings
-    /// initialised, then the endpoint manager created and initialised and the other managers
-    /// created from it and from the container. The administrator's policy files are in place
+    /// One client against the engine stand-in, started as the program starts: the application
+    /// created (the user settings loaded) with its resources and its own container set-up, the
+    /// engine started and its settings initialised, then the endpoint manager created and
+    /// initialised and the other managers and the login window's view model created from it and
+    /// from the container. The administrator's policy files are in place
     /// before anything reads them.
     /// </summary>
     public sealed class ClientSession : IDisposable
@@ -36,28 +40,25 @@ namespace Dorlanix.Tests
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
             Environment.SetEnvironmentVariable("APPDATA", Home);
 
-            // The running program: its assembly and the strings the tested paths show.
-            System.Windows.Application application = new System.Windows.Application();
-            System.Windows.Application.ResourceAssembly = typeof(UserConfigManager).Assembly;
-            application.Resources["String_ProgramName"] = "Softphone";
-            application.Resources["String_LabelOtherContacts"] = "Other Contacts";
-
             DataFolder = ((string)typeof(UserConfigManager).Assembly.GetType("dorlanix.Utility").GetMethod("GetDataPath").Invoke(null, null)).Replace('\\', '/');
             Directory.CreateDirectory(DataFolder);
             WritePolicies(DataFolder);
 
-            UserConfigManager.Initialize();
+            // The program as App.Main starts it: the application (its constructor loads the user
+            // settings) with the resources its markup merges, the texts and the view-model
+            // locator, then its own container set-up.
+            Application = new App();
+            System.Windows.Application.ResourceAssembly = typeof(App).Assembly;
+            XNamespace xaml = "http://schemas.microsoft.com/winfx/2006/xaml";
+            foreach (XElement text in XDocument.Load("Strings.xaml").Root.Elements())
+            {
+                Application.Resources[(string)text.Attribute(xaml + "Key")] = text.Value;
+            }
+            Application.Resources["ViewModelLocator"] = new ViewModelLocator();
+            typeof(App).GetMethod("InitializeContainer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Application, null);
             UserConfigManager.AppData.SignalProtocol = (int)etSignalProtocol.SIP;
-
-            IUnityContainer container = new UnityContainer();
-            container.RegisterType<IEngine, APIInterface>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IPresenceManager, PresenceManager>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IContactsManager, ContactsManager>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IInteractionService, InteractionService>(new ContainerControlledLifetimeManager());
-            container.RegisterInstance<IUnityContainer>(container, new ContainerControlledLifetimeManager());
-            IServiceLocator locator = new UnityServiceLocator(container);
-            ServiceLocator.SetLocatorProvider(() => locator);
-            container.RegisterInstance<Configuration>(Configuration.Instance, new ContainerControlledLifetimeManager());
+            // As the main window registers it when it is created.
+            ServiceLocator.Current.GetInstance<IUnityContainer>().RegisterInstance<Configuration>(Configuration.Instance, new ContainerControlledLifetimeManager());
 
             Engine = ServiceLocator.Current.GetInstance<IEngine>();
             Engine.MessageReceived += (sender, e) => Messages.Add(e.msg);
@@ -72,6 +73,8 @@ namespace Dorlanix.Tests
             Configuration.Instance.SipDomain = "example.com";
             Configuration.Instance.InstantMsgDomain = "example.com";
             Configuration.Instance.EnablePresence = true;
+            Configuration.Instance.InstantMsgEnabled = true;
+            Configuration.Instance.InstantMsgPassword = "secret";
 
             Endpoint = EndpointManager.Create();
             Endpoint.EndpointInitialized += (sender, e) => EndpointReady = true;
@@ -79,10 +82,24 @@ namespace Dorlanix.Tests
             Endpoint.Initialize();
             Wait(() => EndpointReady, "endpoint initialised");
 
+            // The managers and the login window's view model, as the main window creates them
+            // once the endpoint is initialised.
             OneXps = OneXpsManager.Create(Endpoint);
             Contacts = ServiceLocator.Current.GetInstance<IContactsManager>();
             Presence = ServiceLocator.Current.GetInstance<IPresenceManager>();
+            Toasts = new ToastWindowsManager(Presence);
+            InstantMessages = new InstantMessageManager();
+            InstantMessages.Initialize(Contacts, Presence);
+            LoginViewModel = new WindowLoginViewModel(Endpoint, OneXps);
         }
+
+        public App Application { get; private set; }
+
+        public ToastWindowsManager Toasts { get; private set; }
+
+        public InstantMessageManager InstantMessages { get; private set; }
+
+        public WindowLoginViewModel LoginViewModel { get; private set; }
 
         public string Home { get; private set; }
 
@@ -140,7 +157,7 @@ namespace Dorlanix.Tests
         }
 
         /// <summary>
-        /// Logged in as extension 3001, through the endpoint manager as the login window does.
+        /// Logged in as extension 3001, through the login window's view model.
         /// </summary>
         public void LogIn()
         {
@@ -151,7 +168,7 @@ namespace Dorlanix.Tests
 
             if (!Endpoint.IsLoggedIn)
             {
-                Assert.True(Endpoint.Login("3001", "secret"));
+                LoginViewModel.Login("3001", "secret");
                 NextLoginState(LoginState.LoginSuccessful);
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 
 using Galdevia.UCA.SparkManager;
@@ -38,6 +39,36 @@ namespace Dorlanix.Tests
             Assert.Equal(InboxDisplayMode.CallLog, UserConfigManager.Display.InboxDisplayMode);
             Assert.Equal(412, UserConfigManager.Dialpad.FloatLocation_x);
             Assert.Equal("5558000", UserConfigManager.Messaging.MessageAccessNumber);
+        }
+
+        [Fact]
+        public void AServerAddedOnThePhonePageReachesTheEngineOnlyWhenTheSettingsAreCommitted()
+        {
+            Configuration engineSettings = Configuration.Instance;
+            engineSettings.SignalProtocol = (int)etSignalProtocol.SIP;
+            engineSettings.SipControllerList = "sm1.example.com:5061;transport=tls";
+            string committed = null;
+            Configuration.SettingsCommittedEvent onCommitted = e => committed = engineSettings.SipControllerList;
+            engineSettings.SettingsCommitted += onCommitted;
+            try
+            {
+                // The settings window opens a transaction, each page saves into it, and OK commits.
+                engineSettings.BeginTransaction();
+                UserControlSettingsPhoneViewModel page = new UserControlSettingsPhoneViewModel();
+                page.ReadControllerList();
+                Assert.Equal(new[] { "sm1.example.com:5061;transport=tls" }, page.Controllers.Select(c => c.Value));
+                page.Controllers.Add(new WindowControllerViewModel("sm2.example.com:5060;transport=tcp"));
+                page.WriteControllerList();
+                Assert.Null(committed);
+
+                engineSettings.CommitTransactionAndWait();
+                Assert.Equal("sm1.example.com:5061;transport=tls,sm2.example.com:5060;transport=tcp", committed);
+                Assert.Equal(committed, engineSettings.SipControllerList);
+            }
+            finally
+            {
+                engineSettings.SettingsCommitted -= onCommitted;
+            }
         }
 
         [Fact]

@@ -472,9 +472,41 @@ namespace Galdevia.UCA.SparkManager
                 lineAppearanceOwner = session.lineAppearanceOwner
             });
             Post(new DeliveredEvent { connectionId = session.connectionId, remoteUserName = session.remoteUserName });
+            if (target == account)
+            {
+                // A call to the user's own account rings back here, as an incoming call to answer.
+                Ring(session);
+                return session.connectionId;
+            }
             Post(new EstablishedEvent { connectionId = session.connectionId, conferenceId = -1 });
             AddHistory(session, false);
             return session.connectionId;
+        }
+
+        private void Ring(CallSessionInformation caller)
+        {
+            CallSessionInformation incoming;
+            lock (stateLock)
+            {
+                incoming = new CallSessionInformation
+                {
+                    connectionId = nextId++,
+                    conferenceId = -1,
+                    mediaType = caller.mediaType,
+                    outgoing = false,
+                    remoteAddress = account,
+                    remoteUserName = account
+                };
+                sessions[incoming.connectionId] = incoming;
+            }
+            Post(new IncomingSessionEvent
+            {
+                connectionId = incoming.connectionId,
+                mediaType = incoming.mediaType,
+                remoteAddress = incoming.remoteAddress,
+                remoteUserName = incoming.remoteUserName,
+                lineAppearanceOwner = string.Empty
+            });
         }
 
         public void RequestAcceptSession(int connectionId, int targetId, MediaType.TYPE mediaType)
@@ -1619,7 +1651,16 @@ namespace Galdevia.UCA.SparkManager
                 }
                 catch (Exception ex)
                 {
-                    APILogger.LoggerInstance.LogException(ex);
+                    // Before the client sets up the engine's log, the failure goes to the error
+                    // output instead.
+                    try
+                    {
+                        APILogger.LoggerInstance.LogException(ex);
+                    }
+                    catch (NullReferenceException)
+                    {
+                        Console.Error.WriteLine(ex);
+                    }
                 }
             }
         }

@@ -121,7 +121,8 @@ namespace Galdevia.UCA.SparkManager
                 {
                     return (T)value;
                 }
-                return values.TryGetValue(name, out value) ? (T)value : default(T);
+                // A setting never set reads as the engine's empty value (an empty text for text).
+                return values.TryGetValue(name, out value) ? (T)value : typeof(T) == typeof(string) ? (T)(object)string.Empty : default(T);
             }
         }
 

@@ -1,0 +1,99 @@
+using Galdevia.UCA.SparkManager;
+using Xunit;
+
+using dorlanix;
+using dorlanix.Session;
+
+namespace Dorlanix.Tests
+{
+    [Collection("client")]
+    public class CallTests
+    {
+        private readonly ClientSession client;
+
+        public CallTests(ClientSession client)
+        {
+            this.client = client;
+            client.LogIn();
+        }
+
+        [Fact]
+        public void ADialStringIsShownWithTheDialingRulesBeforeItIsCalled()
+        {
+            Configuration settings = Configuration.Instance;
+            settings.EnableDialingRules = 1;
+            settings.DialPlanOutsideLineAccessCode = "9";
+            settings.DialPlanCountryCode = "1";
+            settings.DialPlanAreaCode = "303";
+            settings.DialPlanLongDistanceAccessCode = "1";
+            settings.DialPlanNationalPhoneNumbLengthList = "10";
+            settings.DialPlanExtensionLengthList = "4";
+            settings.ConfirmDialStringEnabled = true;
+            try
+            {
+                // With confirmation on, the launch pad asks the engine for the number to confirm.
+                WindowLaunchPad.MakeCall("(720) 555-0147", false, "Carol");
+                ApplyDialingRulesResponse rules = client.Expect<ApplyDialingRulesResponse>();
+                Assert.Equal("917205550147", rules.formattedNumber);
+                Assert.Equal("Carol", rules.displayName);
+
+                // The confirmed number is placed as given.
+                client.Engine.CreateAudioSession(rules.formattedNumber, new CreateSessionParameters { applyDialingRules = false, remoteUserDisplayName = rules.displayName });
+                SessionCreatedEvent call = client.Expect<SessionCreatedEvent>();
+                Assert.Equal("917205550147", call.remoteAddress);
+                client.Expect<EstablishedEvent>();
+                client.Engine.RequestEndSession(call.connectionId);
+                client.Expect<SessionEndedEvent>();
+            }
+            finally
+            {
+                settings.ConfirmDialStringEnabled = false;
+            }
+        }
+
+        [Fact]
+        public void AnAnsweredCallIsTransferredAndThreeCallsAreConferenced()
+        {
+            // A call to the user's own extension rings back; it is answered.
+            client.Engine.CreateAudioSession("3001", new CreateSessionParameters());
+            IncomingSessionEvent ringing = client.Expect<IncomingSessionEvent>();
+            client.Engine.RequestAcceptSession(ringing.connectionId, ringing.targetId, ringing.mediaType);
+            Assert.Equal(ringing.connectionId, client.Expect<EstablishedEvent>().connectionId);
+
+            CallSessionData answered = new CallSessionData { connectionId = ringing.connectionId, conferenceId = -1 };
+            CallSessionData other = Place("5550110");
+            WindowLaunchPad.Transfer(answered, other);
+            Assert.Equal(ReturnCode.SUCCESS, client.Expect<TransferSessionResponse>().statusCode);
+            Assert.Equal(answered.connectionId, client.Expect<SessionEndedEvent>().connectionId);
+            Assert.Equal(other.connectionId, client.Expect<SessionEndedEvent>().connectionId);
+
+            // Two calls make a new conference, which the launch pad moves them into once it is
+            // created; a third joins the conference of a call in it.
+            CallSessionData first = Place("5550101");
+            CallSessionData second = Place("5550102");
+            WindowLaunchPad.Conference(first, second);
+            int conferenceId = client.Expect<ConferenceCreatedEvent>().conferenceId;
+            client.Engine.RequestMovingSessionToConference(first.connectionId, conferenceId);
+            Assert.Equal(ReturnCode.SUCCESS, client.Expect<MoveSessionToConferenceResponse>().statusCode);
+            client.Engine.RequestMovingSessionToConference(second.connectionId, conferenceId);
+            Assert.Equal(ReturnCode.SUCCESS, client.Expect<MoveSessionToConferenceResponse>().statusCode);
+
+            second.conferenceId = conferenceId;
+            CallSessionData third = Place("5550103");
+            WindowLaunchPad.Conference(third, second);
+            Assert.Equal(ReturnCode.SUCCESS, client.Expect<MoveSessionToConferenceResponse>().statusCode);
+            Assert.Equal(conferenceId.ToString(), client.Expect<ConferenceUpdatedEvent>().conference.bridgeConferenceId);
+
+            client.Engine.RequestEndConference(conferenceId);
+            client.Expect<EndConferenceResponse>();
+        }
+
+        private CallSessionData Place(string number)
+        {
+            client.Engine.CreateAudioSession(number, new CreateSessionParameters());
+            SessionCreatedEvent created = client.Expect<SessionCreatedEvent>();
+            client.Expect<EstablishedEvent>();
+            return new CallSessionData { connectionId = created.connectionId, conferenceId = -1, lineAppearanceId = created.lineAppearanceId };
+        }
+    }
+}
