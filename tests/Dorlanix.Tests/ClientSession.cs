@@ -62,7 +62,10 @@ namespace Dorlanix.Tests
 
             Engine = ServiceLocator.Current.GetInstance<IEngine>();
             Engine.MessageReceived += (sender, e) => Messages.Add(e.msg);
-            Engine.Start(new SparkConfigurationArgs(6225, 2000, 150, false, true), new RegisterApplicationRequest { applicationName = "dorlanix" });
+            // As the main window starts it: the engine on a free port of its range, then the API
+            // on that port.
+            SparkDll.Instance.Start();
+            Engine.Start(new SparkConfigurationArgs(Engine.Port, 2000, 150, false, true), new RegisterApplicationRequest { applicationName = "dorlanix" });
             Expect<RegisterApplicationResponse>();
 
             ConcurrentQueue<ReturnCode> initialized = new ConcurrentQueue<ReturnCode>();
@@ -229,6 +232,7 @@ namespace Dorlanix.Tests
         public void Dispose()
         {
             Engine.Stop();
+            SparkDll.Instance.Stop();
         }
     }
 
