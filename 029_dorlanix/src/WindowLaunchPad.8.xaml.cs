@@ -643,71 +643,71 @@ namespace dorlanix
                 switch (e.Key)
                 {
                     case Key.D0: case Key.NumPad0:
-                        dialpad.Numberpad.PressButton(Button.TYPE.BT_DIGIT_0);
+                        dialpad.Numberpad.PressButton(Button.TYPE.NUM_0);
                         e.Handled = true;
                         break;
 
                     case Key.D1: case Key.NumPad1:
-                        dialpad.Numberpad.PressButton(Button.TYPE.BT_DIGIT_1);
+                        dialpad.Numberpad.PressButton(Button.TYPE.NUM_1);
                         e.Handled = true;
                         break;
 
                     case Key.D2: case Key.NumPad2:
-                        dialpad.Numberpad.PressButton(Button.TYPE.BT_DIGIT_2);
+                        dialpad.Numberpad.PressButton(Button.TYPE.NUM_2);
                         e.Handled = true;
                         break;
 
                     case Key.D3: case Key.NumPad3:
                         if (shiftKeyIsDown)
                         {
-                            dialpad.Numberpad.PressButton(Button.TYPE.BT_POUND);
+                            dialpad.Numberpad.PressButton(Button.TYPE.NUM_POUND);
                         }
                         else
                         {
-                            dialpad.Numberpad.PressButton(Button.TYPE.BT_DIGIT_3);
+                            dialpad.Numberpad.PressButton(Button.TYPE.NUM_3);
                         }
                         e.Handled = true;
                         break;
 
                     case Key.D4: case Key.NumPad4:
-                        dialpad.Numberpad.PressButton(Button.TYPE.BT_DIGIT_4);
+                        dialpad.Numberpad.PressButton(Button.TYPE.NUM_4);
                         e.Handled = true;
                         break;
 
                     case Key.D5: case Key.NumPad5:
-                        dialpad.Numberpad.PressButton(Button.TYPE.BT_DIGIT_5);
+                        dialpad.Numberpad.PressButton(Button.TYPE.NUM_5);
                         e.Handled = true;
                         break;
 
                     case Key.D6: case Key.NumPad6:
-                        dialpad.Numberpad.PressButton(Button.TYPE.BT_DIGIT_6);
+                        dialpad.Numberpad.PressButton(Button.TYPE.NUM_6);
                         e.Handled = true;
                         break;
 
                     case Key.D7: case Key.NumPad7:
-                        dialpad.Numberpad.PressButton(Button.TYPE.BT_DIGIT_7);
+                        dialpad.Numberpad.PressButton(Button.TYPE.NUM_7);
                         e.Handled = true;
                         break;
 
                     case Key.D8: case Key.NumPad8:
                         if (shiftKeyIsDown)
                         {
-                            dialpad.Numberpad.PressButton(Button.TYPE.BT_STAR);
+                            dialpad.Numberpad.PressButton(Button.TYPE.NUM_ASTERISK);
                         }
                         else
                         {
-                            dialpad.Numberpad.PressButton(Button.TYPE.BT_DIGIT_8);
+                            dialpad.Numberpad.PressButton(Button.TYPE.NUM_8);
                         }
                         e.Handled = true;
                         break;
 
                     case Key.D9: case Key.NumPad9:
-                        dialpad.Numberpad.PressButton(Button.TYPE.BT_DIGIT_9);
+                        dialpad.Numberpad.PressButton(Button.TYPE.NUM_9);
                         e.Handled = true;
                         break;
 
                     case Key.Multiply:
-                        dialpad.Numberpad.PressButton(Button.TYPE.BT_STAR);
+                        dialpad.Numberpad.PressButton(Button.TYPE.NUM_ASTERISK);
                         e.Handled = true;
                         break;
                     // Any other key is marked handled even when it maps to neither '#' nor '*', so
@@ -716,11 +716,11 @@ namespace dorlanix
                         char digit = KeyConverter.GetCharacterFromKeyPressed(e.Key);
                         if (digit.ToString().Contains("#"))
                         {
-                            dialpad.Numberpad.PressButton(Button.TYPE.BT_POUND);
+                            dialpad.Numberpad.PressButton(Button.TYPE.NUM_POUND);
                         }
                         else if (digit.ToString().Contains("*"))
                         {
-                            dialpad.Numberpad.PressButton(Button.TYPE.BT_STAR);
+                            dialpad.Numberpad.PressButton(Button.TYPE.NUM_ASTERISK);
                         }
                         e.Handled = true;
                         break;
