@@ -50,5 +50,38 @@ namespace Dorlanix.Tests
             Assert.Same(conversation, ClientSession.Next(ended));
             Assert.Equal(InstantMessageSessionState.TYPE.ENDED, conversation.LocalState);
         }
+
+        [Fact]
+        public void AMessageReceivedReachesItsConversation()
+        {
+            BlockingCollection<InstantMessageSession> created = new BlockingCollection<InstantMessageSession>();
+            BlockingCollection<InstantMessageEventArgs> received = new BlockingCollection<InstantMessageEventArgs>();
+            client.InstantMessages.InstantMessageSessionCreated += session =>
+            {
+                session.InstantMessageReceived += (s, e) => received.Add(e);
+                created.Add(session);
+            };
+
+            // A message to the user's own address comes back from that address, on an incoming
+            // conversation of its own.
+            client.InstantMessages.StartInstantMessageSession(new List<string> { "3001@example.com" });
+            InstantMessageSession outgoing = ClientSession.Next(created);
+            outgoing.SendMessage(new InstantMessage { Content = "note to self" });
+            InstantMessageSession incoming = ClientSession.Next(created);
+            Assert.True(incoming.Incoming);
+            Assert.Equal("3001@example.com", incoming.RemoteUser);
+            Assert.Equal(InstantMessageSessionState.TYPE.INCOMING, incoming.LocalState);
+            InstantMessageEventArgs message = ClientSession.Next(received);
+            Assert.True(message.Message.IsIncoming);
+            Assert.Equal("note to self", message.Message.Content);
+            Assert.Equal(incoming.SessionId, message.Message.SessionId);
+
+            // A reply on the incoming conversation reaches the one it came from.
+            incoming.SendMessage(new InstantMessage { Content = "noted" });
+            Assert.Equal(outgoing.SessionId, ClientSession.Next(received).Message.SessionId);
+            Assert.Empty(created);
+            outgoing.EndSession();
+            incoming.EndSession();
+        }
     }
 }

@@ -20,8 +20,8 @@ namespace dorlanix.Info
 
     /// <summary>
     /// The user's instant messaging through the engine: its sign-in to the messaging service, the
-    /// conversations opened, the messages sent on them and reported delivered, the files they
-    /// share, and the conversations ended. The engine's messages arrive on its own thread, and the
+    /// conversations opened by the user or the other party, the messages sent on them and reported
+    /// delivered and those received, the files they share, and the conversations ended. The engine's messages arrive on its own thread, and the
     /// events are raised there.
     /// </summary>
     public class InstantMessageManager
@@ -107,6 +107,10 @@ namespace dorlanix.Info
             {
                 ProcessSessionCreated((CreateInstantMessageSessionResponse)e.msg);
             }
+            else if (e.msg is InstantMessageReceivedEvent)
+            {
+                ProcessMessageReceived((InstantMessageReceivedEvent)e.msg);
+            }
             else if (e.msg is InstantMessageDeliveredEvent)
             {
                 InstantMessageDeliveredEvent msg = (InstantMessageDeliveredEvent)e.msg;
@@ -154,16 +158,47 @@ namespace dorlanix.Info
             }
 
             InstantMessageSession session = new InstantMessageSession(CurrentUser, msg.remoteAddress, msg.sessionId, false);
-            Contact contact = contactsManager.GetContactByImSessionRequestId(msg.requestId) ?? contactsManager.Contacts.GetByImHandle(session.RemoteUser);
+            AddSession(session, contactsManager.GetContactByImSessionRequestId(msg.requestId), InstantMessageSessionState.TYPE.INITIATED);
+        }
+
+        /// <summary>
+        /// A message from the other party goes to its conversation; a conversation the engine
+        /// names first here was opened by the other party, and is added as an incoming one. File
+        /// offers and transfer commands go to the file manager instead.
+        /// </summary>
+        private void ProcessMessageReceived(InstantMessageReceivedEvent msg)
+        {
+            InstantMessageSession session;
+            if (!sessions.TryGetValue(msg.sessionId, out session))
+            {
+                session = new InstantMessageSession(CurrentUser, msg.from, msg.sessionId, true);
+                AddSession(session, null, InstantMessageSessionState.TYPE.INCOMING);
+            }
+
+            InstantMessage message = new InstantMessage { Content = msg.content, From = msg.from, SessionId = msg.sessionId, Time = DateTime.Now, IsIncoming = true };
+            bool alertNeeded;
+            if (!fileManager.HandleInstantMessage(message, session, out alertNeeded))
+            {
+                session.AddMessage(message);
+            }
+        }
+
+        /// <summary>
+        /// The conversation is matched to the contact given, or else to the contact with its
+        /// address, and kept until it ends.
+        /// </summary>
+        private void AddSession(InstantMessageSession session, Contact contact, InstantMessageSessionState.TYPE state)
+        {
+            contact = contact ?? contactsManager.Contacts.GetByImHandle(session.RemoteUser);
             if (contact != null)
             {
                 session.Contact = contact;
             }
-            session.LocalState = InstantMessageSessionState.TYPE.INITIATED;
+            session.LocalState = state;
             session.InstantMessageSent += Session_InstantMessageSent;
             session.SessionEnded += Session_SessionEnded;
             session.FilePublishing += Session_FilePublishing;
-            sessions[msg.sessionId] = session;
+            sessions[session.SessionId] = session;
 
             InstantMessageSessionCreated?.Invoke(session);
         }

@@ -25,6 +25,7 @@ namespace Galdevia.UCA.SparkManager
         private readonly List<ACLEntry> accessList = new List<ACLEntry>();
         private readonly List<CallHistoryData> callHistory = new List<CallHistoryData>();
         private readonly List<LoggerSettings> registeredLoggers = new List<LoggerSettings>();
+        private readonly Dictionary<string, string> imSessions = new Dictionary<string, string>();
         private SearchDirectory searchDirectory;
         private int nextId = 1;
         private int nextRequestId = 1;
@@ -809,12 +810,20 @@ namespace Galdevia.UCA.SparkManager
         public int RequestCreateInstantMessageSession(string address, HandleSubtype.TYPE handleSubtype)
         {
             int requestId = NextRequestId();
-            bool accepted = !string.IsNullOrEmpty(address) && imUser != null;
+            string sessionId = null;
+            lock (stateLock)
+            {
+                if (!string.IsNullOrEmpty(address) && imUser != null)
+                {
+                    sessionId = "im" + Interlocked.Increment(ref nextId);
+                    imSessions[sessionId] = address;
+                }
+            }
             Post(new CreateInstantMessageSessionResponse
             {
-                statusCode = accepted ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER,
+                statusCode = sessionId != null ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER,
                 requestId = requestId,
-                sessionId = accepted ? "im" + Interlocked.Increment(ref nextId) : null,
+                sessionId = sessionId,
                 remoteAddress = address
             });
             return requestId;
@@ -834,15 +843,32 @@ namespace Galdevia.UCA.SparkManager
         }
 
         /// <summary>
-        /// The message goes out on the conversation and is reported delivered.
+        /// The message goes out on the conversation and is reported delivered. One addressed to
+        /// the user's own messaging address comes back to the user from that address, on the
+        /// other end's conversation: an incoming one paired with the conversation it was sent on.
         /// </summary>
         public void RequestSendInstantMessage(string sessionId, string content)
         {
             Post(new InstantMessageDeliveredEvent { sessionId = sessionId, content = content });
+            string from;
+            string pairedId = sessionId.StartsWith("in") ? sessionId.Substring(2) : "in" + sessionId;
+            lock (stateLock)
+            {
+                if (!imSessions.TryGetValue(sessionId, out from) || !string.Equals(from, imUser, StringComparison.OrdinalIgnoreCase))
+                {
+                    return;
+                }
+                imSessions[pairedId] = from;
+            }
+            Post(new InstantMessageReceivedEvent { sessionId = pairedId, from = from, content = content });
         }
 
         public void RequestEndInstantMessageSession(string sessionId)
         {
+            lock (stateLock)
+            {
+                imSessions.Remove(sessionId);
+            }
         }
 
         #endregion

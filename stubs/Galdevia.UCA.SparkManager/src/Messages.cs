@@ -1216,6 +1216,13 @@ namespace Galdevia.UCA.SparkManager
         public string sessionId;
     }
 
+    public class InstantMessageReceivedEvent : BaseEvent
+    {
+        public string content;
+        public string from;
+        public string sessionId;
+    }
+
     public class VMMMessageEvent : BaseEvent
     {
         public VMMMessageHeader header;
