@@ -279,17 +279,14 @@ namespace Galdevia.UCA.SparkManager
         }
 
         /// <summary>
-        /// One user mode: the one last set, else this computer or the phone chosen at login
-        /// (login modes 1, 2 and 3), as Configuration holds it.
+        /// One user mode: the one last set, else the one the login settings give.
         /// </summary>
         public void RequestUserModes()
         {
             UserMode mode;
             lock (stateLock)
             {
-                int loginMode = Configuration.Instance.LoginMode;
-                StationMode.TYPE station = loginMode == 2 ? StationMode.TYPE.DeskPhone : loginMode == 3 ? StationMode.TYPE.OtherPhone : StationMode.TYPE.MyComputer;
-                mode = activeMode ?? new UserMode { id = 1, active = true, primaryStationMode = station, primaryStationAddress = Configuration.Instance.TelecommuteNumber };
+                mode = activeMode ?? LoginUserMode();
             }
             Post(new UserModeListEvent { userModes = new[] { mode } });
         }
@@ -358,11 +355,22 @@ namespace Galdevia.UCA.SparkManager
             {
                 if (activeMode == null && modeId == 1)
                 {
-                    int loginMode = Configuration.Instance.LoginMode;
-                    activeMode = new UserMode { id = 1, active = true, primaryStationMode = loginMode == 2 ? StationMode.TYPE.DeskPhone : loginMode == 3 ? StationMode.TYPE.OtherPhone : StationMode.TYPE.MyComputer, primaryStationAddress = Configuration.Instance.TelecommuteNumber };
+                    activeMode = LoginUserMode();
                 }
                 return activeMode != null && activeMode.id == modeId ? activeMode : null;
             }
+        }
+
+        /// <summary>
+        /// This computer or the phone chosen at login (login modes 1, 2 and 3), as Configuration
+        /// holds it; another phone by the id of the user's phone number that is the telecommute
+        /// number.
+        /// </summary>
+        private UserMode LoginUserMode()
+        {
+            int loginMode = Configuration.Instance.LoginMode;
+            UserAddress address = userAddresses.FirstOrDefault(a => a.addressString == Configuration.Instance.TelecommuteNumber);
+            return new UserMode { id = 1, active = true, primaryStationMode = loginMode == 2 ? StationMode.TYPE.DeskPhone : loginMode == 3 ? StationMode.TYPE.OtherPhone : StationMode.TYPE.MyComputer, primaryStationAddress = address != null ? address.id : string.Empty };
         }
 
         public void RequestAddUserAddress(UserAddress address, bool onexPortal)
@@ -395,8 +403,8 @@ namespace Galdevia.UCA.SparkManager
         }
 
         /// <summary>
-        /// The active user mode becomes the station asked for, with the address of the user's
-        /// phone number chosen for the other-phone mode.
+        /// The active user mode becomes the station asked for, with the id of the user's phone
+        /// number chosen for the other-phone mode.
         /// </summary>
         public void RequestSetOutgoingCallSettings(StationMode.TYPE primaryStationMode, string userAddressId)
         {
@@ -404,7 +412,7 @@ namespace Galdevia.UCA.SparkManager
             lock (stateLock)
             {
                 UserAddress address = userAddresses.FirstOrDefault(a => a.id == userAddressId);
-                activeMode = new UserMode { id = 1, active = true, primaryStationMode = primaryStationMode, primaryStationAddress = address != null ? address.addressString : string.Empty };
+                activeMode = new UserMode { id = 1, active = true, primaryStationMode = primaryStationMode, primaryStationAddress = address != null ? address.id : string.Empty };
                 mode = activeMode;
             }
             Post(new SetOutgoingCallSettingsResponse { statusCode = ReturnCode.SUCCESS });
@@ -1152,14 +1160,28 @@ namespace Galdevia.UCA.SparkManager
             return account == null || account.Contains("@") ? account : account + "@" + Configuration.Instance.SipDomain;
         }
 
+        /// <summary>
+        /// The entries given replace the watchers' entries there are, or are added; the others
+        /// stay. The whole list is sent back.
+        /// </summary>
         public void RequestUpdateACL(ACLEntry[] acl)
         {
             lock (stateLock)
             {
-                accessList.Clear();
-                accessList.AddRange(acl ?? new ACLEntry[0]);
+                foreach (ACLEntry entry in acl ?? new ACLEntry[0])
+                {
+                    int index = accessList.FindIndex(a => a.userId == entry.userId);
+                    if (index < 0)
+                    {
+                        accessList.Add(entry);
+                    }
+                    else
+                    {
+                        accessList[index] = entry;
+                    }
+                }
+                Post(new ACLEvent { acl = accessList.ToArray() });
             }
-            Post(new ACLEvent { acl = acl });
         }
 
         public void RequestACL()
