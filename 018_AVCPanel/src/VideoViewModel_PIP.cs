@@ -180,7 +180,7 @@ namespace AVCPanel
             double newTop = WindowActualHeight - LocalWindowActualHeight - nPIP_OFFSET;
 
             LocalWindowMargin = new Thickness(newLeft, newTop, 0, 0);
-            Configuration.Instance.VideoPIPLocation = PIPWindowLocation.UpperRight;
+            Configuration.Instance.VideoPIPLocation = PIPWindowLocation.LowerRight;
         }
 
         private void NearSnapToUpperLeft()
