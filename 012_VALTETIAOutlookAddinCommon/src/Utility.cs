@@ -104,7 +104,7 @@ public static class Utility
         }
         else
         {
-            System.Windows.Forms.MessageBox.Show(Resources.serviceNotRunning);
+            MessageBox.Show(Resources.serviceNotRunning);
         }
     }
 }
