@@ -58,7 +58,9 @@ namespace Galdevia.UCA.SparkManager
         public string InstantMsgPassword { get => Get<string>(); set => Set(value); }
         public string InstantMsgUserName { get => Get<string>(); set => Set(value); }
         public bool IsHostNameValidationEnabled { get => Get<bool>(); set => Set(value); }
-        public bool IsVideoLicenseOverrideExpired { get => Get<bool>(); set => Set(value); }
+        // The engine's licence answers: with no licence server here, video is never licensed and
+        // the licence override is always expired.
+        public bool IsVideoLicenseOverrideExpired { get => true; set { } }
         public bool isVideoWindowClosed { get => Get<bool>(); set => Set(value); }
         public int LoginMode { get => Get<int>(); set => Set(value); }
         public bool LotusNotesContacts { get => Get<bool>(); set => Set(value); }
@@ -114,7 +116,7 @@ namespace Galdevia.UCA.SparkManager
         public int VideoH264Level { get => Get<int>(); set => Set(value); }
         public int VideoH264Profile { get => Get<int>(); set => Set(value); }
         public int VideoH264ProfileIOP { get => Get<int>(); set => Set(value); }
-        public bool? VideoLicensed { get => Get<bool?>(); set => Set(value); }
+        public bool? VideoLicensed { get => false; set { } }
         public VideoPerformanceMode VideoPerformanceMode { get => Get<VideoPerformanceMode>(); set => Set(value); }
         public int VideoPhb { get => Get<int>(); set => Set(value); }
         public PIPWindowLocation VideoPIPLocation { get => Get<PIPWindowLocation>(); set => Set(value); }
