@@ -7,6 +7,7 @@ using Galdevia.Collaboration.ApplicationConfiguration;
 using Galdevia.Collaboration.ApplicationInterface;
 using mshtml;
 using SHDocVw;
+using Shared.Tests;
 using VALTETIA.BrowserAddin;
 using Xunit;
 
@@ -48,7 +49,7 @@ namespace Browser.Tests
 
         private static WebBrowserClass Open(string site, AddinBho helper)
         {
-            CollaborationService.Instance.UrlDataAnswer = Rules;
+            CollaborationService.Running.UrlDataAnswer = Rules;
             string folder = Path.Combine(Path.GetTempPath(), "Browser.Tests", site);
             Directory.CreateDirectory(folder);
             string path = Path.Combine(folder, "page.html");
@@ -72,12 +73,12 @@ namespace Browser.Tests
         private static void WaitFor(string call)
         {
             DateTime end = DateTime.Now.AddSeconds(20);
-            while (!CollaborationService.Instance.Calls.Contains(call) && DateTime.Now < end)
+            while (!CollaborationService.Running.Calls.Contains(call) && DateTime.Now < end)
             {
-                CollaborationService.Instance.Called.WaitOne(500);
+                CollaborationService.Running.Called.WaitOne(500);
             }
 
-            Assert.Contains(call, CollaborationService.Instance.Calls);
+            Assert.Contains(call, CollaborationService.Running.Calls);
         }
 
         [Fact]
@@ -127,7 +128,7 @@ namespace Browser.Tests
         [InlineData(BrowserSettingsPanelStatus.HasDismissed, 0)]
         public void SettingsPanelPollStopsWhenThePanelCloses(BrowserSettingsPanelStatus closed, int reloads)
         {
-            CollaborationService service = CollaborationService.Instance;
+            CollaborationService service = CollaborationService.Running;
             int before = service.CallCount("GetBrowserSettingsPanelStatus");
             service.PanelStatusAnswer = polls => polls - before < 2 ? BrowserSettingsPanelStatus.Pending : closed;
             WebBrowserClass browser = Open("panel", null);

@@ -1,7 +1,11 @@
 using System;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Outlook;
+using Shared.Tests;
 using VALTETIA.OutlookAddinCommon;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Office.Tests
 {

@@ -7,6 +7,7 @@ using Galdevia.Collaboration.ConferenceBridgeConfiguration;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Outlook;
 using Microsoft.Office.Interop.Word;
+using Shared.Tests;
 using VALTETIA.OutlookAddinCommon;
 using Xunit;
 
@@ -46,10 +47,10 @@ namespace Office.Tests
             }
 
             Assert.Equal("Ann Smith", (string)button.Attribute("screentip"));
-            int before = service.CallCount;
+            int before = service.CallCount("MakeCall");
             host.Ribbon.OnButtonAction(new RibbonControl(inspector, (string)button.Attribute("tag")));
 
-            Assert.Equal("tel:+44 20 7946 0000", service.CallAfter(before));
+            Assert.Equal("MakeCall tel:+44 20 7946 0000", service.CallAfter("MakeCall", before));
             inspector.Close();
         }
 
@@ -84,10 +85,10 @@ namespace Office.Tests
             Assert.False(outlooksOwn.Visible || outlooksOwn.Enabled);
             CommandBarButton call = menu.Controls.OfType<CommandBarButton>().Single(b => b.Id != 568);
             Assert.Contains("312", call.Caption);
-            int before = service.CallCount;
+            int before = service.CallCount("MakeCall");
             call.Execute();
 
-            Assert.Equal("tel:+1 312 555 0142", service.CallAfter(before));
+            Assert.Equal("MakeCall tel:+1 312 555 0142", service.CallAfter("MakeCall", before));
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using Microsoft.Office.Interop.Outlook;
 using Microsoft.Office.Interop.SmartTag;
+using Shared.Tests;
 using VALTETIA.Common;
 using VALTETIA.OfficeSmartTag;
 using Xunit;
@@ -61,11 +62,11 @@ namespace Office.Tests
             action.SmartTagInitialize("Word");
             string tagged = text.Substring(tag.Value[0] - 1, tag.Value[1]);
             Assert.NotEmpty(action.get_VerbCaptionFromID2(1, "Word", 2057, site.Bags[0], tagged, null, null));
-            int before = service.CallCount;
+            int before = service.CallCount("MakeCall");
             action.InvokeVerb2(1, "Word", null, site.Bags[0], tagged, null, 2057);
 
             Assert.Equal("tel:+442079460000", site.Bags[0].get_Read("VALTETIA.OfficeSmartTag.CallElement"));
-            Assert.Equal("tel:+442079460000", service.CallAfter(before));
+            Assert.Equal("MakeCall tel:+442079460000", service.CallAfter("MakeCall", before));
         }
 
         [Fact]
@@ -86,10 +87,10 @@ namespace Office.Tests
             Assert.Contains("312", action.get_VerbCaptionFromID2(11, "Microsoft Office Outlook", 1033, null, "Bob Jones", null, null));
             Assert.Contains("312", action.get_VerbCaptionFromID2(12, "Microsoft Office Outlook", 1033, null, "Bob Jones", null, null));
             Assert.Equal(string.Empty, action.get_VerbCaptionFromID2(13, "Microsoft Office Outlook", 1033, null, "Bob Jones", null, null));
-            int before = service.CallCount;
+            int before = service.CallCount("MakeCall");
             action.InvokeVerb2(12, "Microsoft Office Outlook", null, null, "Bob Jones", null, 1033);
 
-            Assert.Equal("tel:+1 312 555 0199", service.CallAfter(before));
+            Assert.Equal("MakeCall tel:+1 312 555 0199", service.CallAfter("MakeCall", before));
         }
     }
 }

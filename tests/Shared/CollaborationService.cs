@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -7,26 +8,48 @@ using System.ServiceModel;
 using System.Threading;
 using Galdevia.Collaboration.ApplicationConfiguration;
 using Galdevia.Collaboration.ApplicationInterface;
-using Microsoft.Win32;
 using Contract = Galdevia.Collaboration.ClientProxy.CollaborationProxy.Collaboration;
 
-namespace Browser.Tests
+namespace Shared.Tests
 {
     /// <summary>
-    /// The local collaboration service as 001's contract states it, hosted once for the test run at
-    /// the address the configuration gives the client. Each test sets the answers it needs and reads
-    /// the calls the add-in made.
+    /// The local collaboration service as 001's contract states it, hosted at the address the
+    /// configuration gives the client, with its SOAP endpoint under "/ws/" as the collaboration WCF
+    /// server has it. Each test sets the answers it needs and reads the calls it was asked.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
-    internal class CollaborationService : Contract
+    public class CollaborationService : Contract
     {
-        private static readonly Lazy<CollaborationService> instance = new Lazy<CollaborationService>(Start);
+        private static readonly Lazy<CollaborationService> running = new Lazy<CollaborationService>(Start);
 
-        public static CollaborationService Instance => instance.Value;
+        private ServiceHost host;
+
+        /// <summary>
+        /// A free port of this machine becomes the service port of this process's configuration, as
+        /// the WCF server makes its port the service port at start. The user's record of the port is
+        /// left alone: other programs, and test runs beside this one, read their own.
+        /// </summary>
+        static CollaborationService()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            ApplicationConfigurationManager.Instance.Configuration.ServicePort = Port.ToString(CultureInfo.InvariantCulture);
+        }
+
+        public static int Port { get; private set; }
+
+        /// <summary>
+        /// The service hosted once for the test run.
+        /// </summary>
+        public static CollaborationService Running => running.Value;
 
         public Func<string, UrlDataResponse> UrlDataAnswer { get; set; }
 
         public Func<int, BrowserSettingsPanelStatus> PanelStatusAnswer { get; set; }
+
+        public Func<string, ContactResponse> ContactAnswer { get; set; }
 
         /// <summary>
         /// Each call as "Operation arg1 arg2 ...", in order.
@@ -35,35 +58,55 @@ namespace Browser.Tests
 
         public AutoResetEvent Called { get; } = new AutoResetEvent(false);
 
-        private static CollaborationService Start()
+        /// <summary>
+        /// Hosts a new service until it is closed.
+        /// </summary>
+        public static CollaborationService Start()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            ApplicationConfigurationManager.Instance.UpdateHttpServerPort(port);
-
-            // The port stays in this process's configuration; its record is removed so that
-            // programs started later read the configured port.
-            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Galdevia\Collaboration", true))
-            {
-                key.DeleteValue("ServicePort", false);
-            }
-
             var service = new CollaborationService();
             string address = ApplicationConfigurationManager.Instance.WCFServerLocalURL;
-            var host = new ServiceHost(service, new Uri(address));
-            host.AddServiceEndpoint(typeof(Contract), new WSHttpBinding(SecurityMode.None), address + "/ws/");
-            host.Open();
+            service.host = new ServiceHost(service, new Uri(address));
+            service.host.AddServiceEndpoint(typeof(Contract), new WSHttpBinding(SecurityMode.None), address + "/ws/");
+            service.host.Open();
             return service;
+        }
+
+        public void Close()
+        {
+            this.host.Close();
         }
 
         public int CallCount(string operation)
         {
             lock (this.Calls)
             {
-                return this.Calls.FindAll(c => c.StartsWith(operation + " ", StringComparison.Ordinal)).Count;
+                return this.Made(operation).Count;
             }
+        }
+
+        /// <summary>Waits up to ten seconds for the call of the operation made after `before` of them.</summary>
+        public string CallAfter(string operation, int before)
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                lock (this.Calls)
+                {
+                    List<string> made = this.Made(operation);
+                    if (made.Count > before)
+                    {
+                        return made[before];
+                    }
+                }
+
+                Thread.Sleep(100);
+            }
+
+            return null;
+        }
+
+        private List<string> Made(string operation)
+        {
+            return this.Calls.FindAll(c => c.StartsWith(operation + " ", StringComparison.Ordinal));
         }
 
         private void Record(string operation, params object[] args)
@@ -76,14 +119,16 @@ namespace Browser.Tests
             this.Called.Set();
         }
 
+        public ServerResponse ServerInfo() { return new ServerResponse { Status = ResponseCode.Success }; }
+        public ConfigurationResponse Configuration() { return new ConfigurationResponse { ApplicationConfiguration = ApplicationConfigurationManager.Instance.Configuration }; }
+        public void MakeCall(string uri) { this.Record("MakeCall", uri); }
+        public ContactResponse GetContactData(string email) { this.Record("GetContactData", email); return this.ContactAnswer(email); }
         public UrlDataResponse UrlData(string url) { this.Record("UrlData", url); return this.UrlDataAnswer(url); }
         public void ShowContactCard(string locationX, string locationY, string elementWidth, string elementHeight, string textDirection, string uri, string client, string originalNumber) { this.Record("ShowContactCard", uri, client, originalNumber); }
         public void HideContactCard(string uri) { this.Record("HideContactCard", uri); }
-        public ServerResponse ServerInfo() { return new ServerResponse { Status = ResponseCode.Success }; }
         public string ShowBrowserSettingsPanel(string url, int locationX, int locationY, string client) { this.Record("ShowBrowserSettingsPanel", url, client); return "panel-" + this.CallCount("ShowBrowserSettingsPanel"); }
         public SettingsPanelResponse GetBrowserSettingsPanelStatus(string pollingID) { this.Record("GetBrowserSettingsPanelStatus", pollingID); return new SettingsPanelResponse { Result = this.PanelStatusAnswer(this.CallCount("GetBrowserSettingsPanelStatus")) }; }
 
-        public ConfigurationResponse Configuration() { throw new NotSupportedException(); }
         public IAsyncResult BeginConfiguration(AsyncCallback callback, object asyncState) { throw new NotSupportedException(); }
         public ConfigurationResponse EndConfiguration(IAsyncResult result) { throw new NotSupportedException(); }
         public IAsyncResult BeginUrlData(string url, AsyncCallback callback, object asyncState) { throw new NotSupportedException(); }
@@ -95,7 +140,6 @@ namespace Browser.Tests
         public void HideAllContactCards(string client) { throw new NotSupportedException(); }
         public IAsyncResult BeginHideAllContactCards(string client, AsyncCallback callback, object asyncState) { throw new NotSupportedException(); }
         public void EndHideAllContactCards(IAsyncResult result) { throw new NotSupportedException(); }
-        public void MakeCall(string uri) { throw new NotSupportedException(); }
         public IAsyncResult BeginMakeCall(string uri, AsyncCallback callback, object asyncState) { throw new NotSupportedException(); }
         public void EndMakeCall(IAsyncResult result) { throw new NotSupportedException(); }
         public IAsyncResult BeginServerInfo(AsyncCallback callback, object asyncState) { throw new NotSupportedException(); }
@@ -116,7 +160,6 @@ namespace Browser.Tests
         public string EndShowBrowserSettingsPanel(IAsyncResult result) { throw new NotSupportedException(); }
         public IAsyncResult BeginGetBrowserSettingsPanelStatus(string pollingID, AsyncCallback callback, object asyncState) { throw new NotSupportedException(); }
         public SettingsPanelResponse EndGetBrowserSettingsPanelStatus(IAsyncResult result) { throw new NotSupportedException(); }
-        public ContactResponse GetContactData(string email) { throw new NotSupportedException(); }
         public IAsyncResult BeginGetContactData(string email, AsyncCallback callback, object asyncState) { throw new NotSupportedException(); }
         public ContactResponse EndGetContactData(IAsyncResult result) { throw new NotSupportedException(); }
     }
