@@ -59,7 +59,17 @@ namespace Collaboration.Tests
                 stopped = true;
                 foreach (Thread thread in threads)
                 {
-                    using (var client = new NamedPipeClientStream(".", name, PipeDirection.Out)) { client.Connect(1000); }
+                    // A listener that saw the stop after its last connection has ended already.
+                    if (thread.IsAlive)
+                    {
+                        try
+                        {
+                            using (var client = new NamedPipeClientStream(".", name, PipeDirection.Out)) { client.Connect(1000); }
+                        }
+                        catch (TimeoutException)
+                        {
+                        }
+                    }
                 }
 
                 Array.ForEach(threads, thread => thread.Join(5000));
