@@ -13,7 +13,7 @@ using System.Threading;
 
 namespace Galdevia.UCA.SparkManager
 {
-    public class APIInterface : IEngine
+    public partial class APIInterface : IEngine
     {
         private readonly BlockingCollection<object> outgoing = new BlockingCollection<object>();
         private readonly object stateLock = new object();
