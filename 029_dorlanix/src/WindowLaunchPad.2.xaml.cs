@@ -163,7 +163,7 @@ namespace dorlanix
 
         private void InitializeInboxControls()
         {
-            CallLog         callLogInfo = new CallLog(contactsManager);
+            Info.CallLog    callLogInfo = new Info.CallLog(contactsManager);
             Info.Messages   messagesInfo = new Info.Messages(contactsManager);
 
             Contacts.Initialize();
