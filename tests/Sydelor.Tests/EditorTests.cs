@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Data;
 using dorlanix.Config;
 using sydelor.Config;
+using sydelor.Converters;
 using sydelor.ViewModel;
 using Xunit;
 
@@ -66,6 +69,33 @@ namespace Sydelor.Tests
             Assert.Equal(CheckingType.Mandatory, saved.EnableRevocationChecking);
         }
 
+        /// <summary>
+        /// Sets a value as the view's combo box does, through its converter from the chosen index.
+        /// </summary>
+        private static T Chosen<T>(IValueConverter converter, int index)
+        {
+            return (T)converter.ConvertBack(index, typeof(T), null, CultureInfo.InvariantCulture);
+        }
+
+        [Fact]
+        public void FeaturesEditorSavesANewInstallConfigOnceTheEnvironmentIsChosen()
+        {
+            var file = Policy("InstallConfig", "");
+            var editor = new UserControlFeaturesViewModel(file);
+            Assert.False(editor.SaveCommand.CanExecute(null));
+
+            // "Federated", the third entry of the environment combo box.
+            editor.AuraOnlyEnvironment = Chosen<bool?>(new NullableBoolToComboBoxIndex(), 2);
+            Assert.True(editor.SaveCommand.CanExecute(null));
+            editor.SaveCommand.Execute(null);
+
+            var saved = file.Read<InstallConfig>();
+            Assert.True(saved.AuraOnlyEnvironmentSpecified);
+            Assert.False(saved.AuraOnlyEnvironment);
+            Assert.Equal("extensionAttribute14", saved.AttributeName);
+            Assert.False(saved.SignalProtocolSpecified || saved.EnableVideoSpecified || saved.OutlookMinDigitMatchSpecified);
+        }
+
         [Fact]
         public void LoginEditorSavesTheChangeAndDropsWhatDependsOnRememberedCredentials()
         {
@@ -125,6 +155,25 @@ namespace Sydelor.Tests
             Assert.False(saved.UISettings.ShowVideoTab);
         }
 
+        [Fact]
+        public void CustomizeEditorSavesANewFileWithTheIdleTimerAsChosen()
+        {
+            var file = Policy("Customize", "");
+            var editor = new UserControlCustomizeViewModel(file);
+            Assert.False(editor.SaveCommand.CanExecute(null));
+
+            // "Enabled" in the idle timer combo box, then the fourth timeout (30 minutes).
+            editor.EnableUserIdleTimer = Chosen<int?>(new NullableIntToComboBoxIndex(), 1);
+            Assert.True(editor.EnableUserIdleTimeoutSetting);
+            editor.UserIdleTimeoutIndex = 3;
+            editor.SaveCommand.Execute(null);
+
+            var saved = file.Read<Customize>().IMPresence;
+            Assert.True(saved.EnableUserIdleTimerSpecified && saved.EnableUserIdleTimer);
+            Assert.Equal(30, saved.UserIdleTimeout);
+            Assert.False(saved.AdhocPollingTimeoutSpecified);
+        }
+
         private static string Rule(string pattern, int type)
         {
             return "<DialingRulesPattern><type>" + type + "</type><pattern>" + pattern + "</pattern><subString>+1</subString>"
@@ -138,7 +187,8 @@ namespace Sydelor.Tests
             var editor = new UserControlDialingRulesViewModel(file);
             editor.OpenCommand.Execute(null);
 
-            var added = new WindowDialingRulesPatternViewModel { Pattern = "4", Prefix = "00", MaxLength = 12 };
+            // The Type combo box's index: 1 is a normalize rule.
+            var added = new WindowDialingRulesPatternViewModel { Pattern = "4", Type = 1, Prefix = "00", MaxLength = 12 };
             editor.AddRule(added);
             editor.Rules[1].Prefix = "+44";
             editor.RemoveRule(editor.Rules[0]);
@@ -148,6 +198,7 @@ namespace Sydelor.Tests
             var saved = file.Read<DialingRulesPatternList>().DialingRulesPattern;
             Assert.Equal(new[] { "4", "2", "3" }, saved.Select(rule => rule.pattern));
             Assert.Equal(12, saved[0].maxLength);
+            Assert.Equal(1, saved[0].type);
             Assert.Equal("+44", saved[1].subString);
             Assert.Equal(1, saved[1].type);
         }
