@@ -113,10 +113,11 @@ namespace VALTETIA.OutlookAddinCommon
 
                 List<MatchedElement> elements = MatchedElement.FindElements(normNumber, matchProp);
 
-                // we should only ever find one result ...
+                // we should only ever find one result ... Its call element is a tel: URI; the
+                // number alone is kept, as the contact number makes the URI from it.
                 if (elements.Count == 1)
                 {
-                    normNum = elements[0].CallElement;
+                    normNum = elements[0].CallElement.Replace("tel:", string.Empty);
                 }
 
                 logger.Debug("Normalise(" + number + "," + country + ")=>" + normNum);
@@ -155,17 +156,17 @@ namespace VALTETIA.OutlookAddinCommon
                 else if (phoneNo.StartsWith(uriLabel))
                 {
                     normalisedphoneNo = global::VALTETIA.Extensions.ExtensionUtilities.DisplayTelephoneNumber(Normalise(phoneNo, country), false);
+
+                    // Normalising can drop the leading label, so it is put back. A number with an
+                    // extension, above, is dialled as number and extension, without the label.
+                    if (!normalisedphoneNo.StartsWith(uriLabel))
+                    {
+                        normalisedphoneNo = string.Format(uriLabelFormat, normalisedphoneNo);
+                    }
                 }
                 else
                 {
                     normalisedphoneNo = phoneNo;
-                }
-
-                // Normalising can drop the leading label, so it is put back whenever the input
-                // carried it, including in the extension case.
-                if (phoneNo.StartsWith(uriLabel) && !normalisedphoneNo.StartsWith(uriLabel))
-                {
-                    normalisedphoneNo = string.Format(uriLabelFormat, normalisedphoneNo);
                 }
             }
 

@@ -19,9 +19,10 @@ namespace VALTETIA.Common
         public const char Hash = '#';
 
         /// <summary>
-        /// Joins a number and its extension in the URI handler's form, without the leading mark.
+        /// Joins a number and its extension as they are dialled, the extension after a pause, as
+        /// numbers found with an extension are: "+15550100100,42".
         /// </summary>
-        public const string PhoneNoWithExtensionFormat = "{0}#{1}";
+        public const string PhoneNoWithExtensionFormat = "{0},{1}";
 
         /// <summary>
         /// Dial-string pauses that put DTMF digits, such as a conference passcode, after a number.
