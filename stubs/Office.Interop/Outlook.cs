@@ -78,7 +78,7 @@ namespace Microsoft.Office.Interop.Outlook
         private static readonly COMAddIns comAddIns = new COMAddIns();
         private static readonly Reminders reminders = new Reminders();
         private static readonly Inspectors inspectors = new Inspectors();
-        private static readonly Explorers explorers = new Explorers();
+        private static readonly Explorers explorers = new Explorers(session.GetDefaultFolder(OlDefaultFolders.olFolderCalendar));
         private static string version = "16.0.0.0";
         private static ApplicationEvents_11_ItemContextMenuDisplayEventHandler itemContextMenuDisplay;
 
@@ -237,6 +237,11 @@ namespace Microsoft.Office.Interop.Outlook
             this.items.Add(item);
         }
 
+        internal bool Contains(object item)
+        {
+            return this.items.Contains(item);
+        }
+
         /// <summary>
         /// The items that meet every condition of a filter such as
         /// "[Start] > '1/2/2020' And [Start] &lt; '3/4/2020'"; dates are read in the current culture.
@@ -370,17 +375,20 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    /// <summary>The main windows; none is open here.</summary>
+    /// <summary>
+    /// The main windows. Outlook's own opens at its start, on the calendar here, before any
+    /// add-in loads, so add-ins find it among these rather than through NewExplorer.
+    /// </summary>
     public class Explorers : IEnumerable
     {
         private readonly List<Explorer> explorers = new List<Explorer>();
 
-        /// <summary>No main window opens here.</summary>
-        public event ExplorersEvents_NewExplorerEventHandler NewExplorer
+        internal Explorers(MAPIFolder startFolder)
         {
-            add { }
-            remove { }
+            this.Open(new Explorer(startFolder));
         }
+
+        public event ExplorersEvents_NewExplorerEventHandler NewExplorer;
 
         internal Explorer Last
         {
@@ -391,23 +399,66 @@ namespace Microsoft.Office.Interop.Outlook
         {
             return this.explorers.GetEnumerator();
         }
+
+        private void Open(Explorer explorer)
+        {
+            this.explorers.Add(explorer);
+            explorer.Closed += () => this.explorers.Remove(explorer);
+            if (this.NewExplorer != null)
+            {
+                this.NewExplorer(explorer);
+            }
+        }
     }
 
-    /// <summary>A main window and the items selected in it.</summary>
+    /// <summary>A main window showing a folder, and the items selected in it.</summary>
     public class Explorer : ExplorerEvents_10_Event
     {
-        public Explorer()
+        private readonly MAPIFolder folder;
+        private ExplorerEvents_10_CloseEventHandler close;
+
+        internal Explorer(MAPIFolder folder)
         {
+            this.folder = folder;
             this.Selection = new Selection();
         }
 
-        public event ExplorerEvents_10_CloseEventHandler Close
+        event ExplorerEvents_10_CloseEventHandler ExplorerEvents_10_Event.Close
         {
-            add { }
-            remove { }
+            add { this.close += value; }
+            remove { this.close -= value; }
         }
 
+        internal event ExplorerEvents_10_CloseEventHandler Closed;
+
         public Selection Selection { get; private set; }
+
+        /// <summary>
+        /// Selects an item as a click on it does; one that is not in the folder shown is an error,
+        /// as in Outlook.
+        /// </summary>
+        public void AddToSelection(object Item)
+        {
+            if (!this.folder.Items.Contains(Item))
+            {
+                throw new System.Runtime.InteropServices.COMException("The item cannot be selected in the current view.");
+            }
+
+            this.Selection.Add(Item);
+        }
+
+        public void Close()
+        {
+            if (this.close != null)
+            {
+                this.close();
+            }
+
+            if (this.Closed != null)
+            {
+                this.Closed();
+            }
+        }
     }
 
     /// <summary>Selected items, counted from 1.</summary>
@@ -428,6 +479,11 @@ namespace Microsoft.Office.Interop.Outlook
         public object this[int Index]
         {
             get { return this.items[Index - 1]; }
+        }
+
+        internal void Add(object item)
+        {
+            this.items.Add(item);
         }
 
         public IEnumerator GetEnumerator()
@@ -590,7 +646,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         public string EntryID { get; set; }
 
-        public string Subject { get; set; }
+        public virtual string Subject { get; set; }
 
         public PropertyAccessor PropertyAccessor { get; private set; }
 
@@ -694,6 +750,13 @@ namespace Microsoft.Office.Interop.Outlook
 
     public class ContactItem : FlaggedItem
     {
+        /// <summary>A contact's subject is its full name, as in Outlook.</summary>
+        public override string Subject
+        {
+            get { return this.FullName; }
+            set { this.FullName = value; }
+        }
+
         public string FullName { get; set; }
 
         public string CompanyName { get; set; }

@@ -16,6 +16,7 @@ namespace Office.Tests
     public class RibbonTests
     {
         private const string IsSent = "http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/8229000B";
+        private const string SentRepresentingEntryId = "http://schemas.microsoft.com/mapi/proptag/0x00410102";
 
         private static ConferenceBridge Bridge()
         {
@@ -52,6 +53,34 @@ namespace Office.Tests
 
             Assert.Equal("MakeCall tel:+44 20 7946 0000", service.CallAfter("MakeCall", before));
             inspector.Close();
+        }
+
+        [Fact]
+        public void AConferenceSelectedInTheCalendarIsJoinedFromItsContextMenu()
+        {
+            CollaborationService service = CollaborationService.Running;
+            OutlookHost host = OutlookHost.Running;
+            // An invitation the add-in wrote, received from a colleague.
+            var organiser = new AddressEntry { ID = "0A0B", Name = "Olivia", Address = "olivia@example.com" };
+            host.Outlook.Session.AddressEntries.Add(organiser);
+            var appointment = new AppointmentItem { Subject = "Planning", Start = DateTime.Now.AddDays(2) };
+            var numbers = new List<AccessNumber> { new AccessNumber("+442079460000", "London", true) };
+            CollaborationItem.AddCollaborationDetails(appointment, new ConferenceBridge("Team", "123456", numbers, null), 14);
+            appointment.PropertyAccessor.SetProperty(IsSent, true);
+            appointment.PropertyAccessor.SetProperty(SentRepresentingEntryId, new byte[] { 0x0A, 0x0B });
+            host.Outlook.Session.GetDefaultFolder(OlDefaultFolders.olFolderCalendar).Items.Add(appointment);
+
+            // Outlook's main window shows the calendar; a right click on the selected meeting
+            // hands the menu its selection.
+            Explorer explorer = host.Outlook.ActiveExplorer();
+            explorer.AddToSelection(appointment);
+            var control = new RibbonControl(explorer.Selection);
+            Assert.True(host.Ribbon.IsExplorerJoinConferenceVisible(control));
+            Assert.True(host.Ribbon.IsJoinConferenceEnabled(control));
+            int before = service.CallCount("MakeCall");
+            host.Ribbon.OnJoinConferenceButtonAction(control);
+
+            Assert.Equal("MakeCall tel:+442079460000,123456", service.CallAfter("MakeCall", before));
         }
 
         [Fact]
