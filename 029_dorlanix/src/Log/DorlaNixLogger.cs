@@ -66,11 +66,14 @@ namespace dorlanix.Log
             {
                 if (loggerSetting.componentName.Equals(DorlaNixLogger.ComponentUi))
                 {
-                    // Apply the new log level
-                    DorlaNixLogger.LogFileInstance.LogLevel = (MelvaTo.LEVEL)System.Enum.Parse(typeof(MelvaTo.LEVEL), loggerSetting.selectedLogLevel.ToString());
+                    // Apply the new log level. The engine's NONE (diagnostic logging off) has no
+                    // level of its own in the log file: it keeps the errors only, which are
+                    // written whatever categories are selected.
+                    string levelName = loggerSetting.selectedLogLevel == LogLevel.TYPE.NONE ? MelvaTo.LEVEL.ERROR.ToString() : loggerSetting.selectedLogLevel.ToString();
+                    DorlaNixLogger.LogFileInstance.LogLevel = (MelvaTo.LEVEL)System.Enum.Parse(typeof(MelvaTo.LEVEL), levelName);
                     // The level is also saved to the diagnostics config as its enum name.
                     DiagnosticsData diag = UserConfigManager.Diagnostics;
-                    diag.LogLevel = (loggerSetting.selectedLogLevel.ToString());
+                    diag.LogLevel = levelName;
 
                     // Apply the new connectedLogCategories
                     List<etDorlaNixLogCat> categories = new List<etDorlaNixLogCat>();
