@@ -248,6 +248,7 @@ namespace dorlanix.ViewModel
 
         private void discovery_DiscoverStopped(object source, DiscoverStoppedEventArgs e)
         {
+            IsInProgress = discovery.IsInProgress;
             // While the wizard is set to run, the final result is not shown here and the labels
             // keep their last values.
             if (!UserConfigManager.AppData.RunWizard)

@@ -1,7 +1,8 @@
 // Stand-in for the telephony engine's discovery helper (Galdevia.UCA.SparkManager.Helpers), which
 // fetches the administrator's settings from a discovery server. No such server is reachable from
-// the stand-in: a discovery with no server address stops with SCM_NO_SERVER_ADDRESS, one with an
-// address with SERVER_UNREACHABLE, after the same status steps the engine reports.
+// the stand-in: a discovery with no server address finds none in the DNS and stops with
+// ERR_DISC_DNS_NOT_PRESENCE, one with an address fails to reach it and stops with
+// ERR_SYS_FAILURE, after the same status steps the engine reports.
 using System;
 using System.Threading;
 
@@ -104,7 +105,7 @@ namespace Galdevia.UCA.SparkManager.Helpers
             }
             if (!stopRequested)
             {
-                result = string.IsNullOrEmpty(Server) ? ReturnCode.SCM_NO_SERVER_ADDRESS : ReturnCode.SERVER_UNREACHABLE;
+                result = string.IsNullOrEmpty(Server) ? ReturnCode.ERR_DISC_DNS_NOT_PRESENCE : ReturnCode.ERR_SYS_FAILURE;
             }
             IsInProgress = false;
             DiscoverStopped?.Invoke(this, new DiscoverStoppedEventArgs { Category = Category, Directory = directory, ReturnCode = result });
