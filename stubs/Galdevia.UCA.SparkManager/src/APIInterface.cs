@@ -1316,73 +1316,9 @@ namespace Galdevia.UCA.SparkManager
 
         #region audio and video devices
 
-        public void RequestAudioDevices()
-        {
-            Post(new GetAudioDevicesResponse { statusCode = ReturnCode.SUCCESS, playbackList = new DeviceStatus[0], microphoneList = new DeviceStatus[0], ringerList = new DeviceStatus[0] });
-        }
-
-        public void RequestNewAudioDevices()
-        {
-        }
-
-        public void RequestChangedAudioDevices()
-        {
-        }
-
-        public void SetAudioDevices(string playbackGuid, string playbackName, string microphoneGuid, string microphoneName, string ringerGuid, string ringerName, bool enableRingerDevice, bool ringSecondDevice, bool save)
-        {
-            Post(new SetAudioDevicesResponse { statusCode = ReturnCode.SUCCESS });
-            Post(new AudioDeviceSelectionEvent
-            {
-                selectedPlaybackDevice = playbackName,
-                selectedMicrophoneDevice = microphoneName,
-                selectedRingerDevice = ringerName,
-                activePlaybackChanged = true,
-                activeMicrophoneChanged = true,
-                activeRingerChanged = true
-            });
-        }
-
-        public void SetNewAudioDevices(string microphoneGuid, string microphoneName, string playbackGuid, string playbackName)
-        {
-        }
-
-        public void SetAudioPreferenceLists(string[] playbackList, string[] microphoneList, string[] ringerList)
-        {
-        }
-
-        public void RequestSetVolume(string guid, string name, AudioDeviceType.TYPE type, int volume, bool save, string applicationName)
-        {
-            Post(new SetVolumeResponse { statusCode = ReturnCode.SUCCESS, reason = name });
-        }
-
         public void RequestDeviceMuteStatus()
         {
             Post(new DeviceMuteStatusEvent { isMicrophoneMuted = audioMuted });
-        }
-
-        public void RequestStartPlaybackTest()
-        {
-            Post(new StartPlaybackTestResponse { statusCode = ReturnCode.SUCCESS });
-        }
-
-        public void RequestEndPlaybackTest()
-        {
-            Post(new EndPlaybackTestResponse { statusCode = ReturnCode.SUCCESS });
-        }
-
-        /// <summary>
-        /// The stand-in has no microphone: the level it measures is silence.
-        /// </summary>
-        public void RequestStartMonitorMicrophoneLevel()
-        {
-            Post(new StartMonitorMicrophoneLevelResponse { statusCode = ReturnCode.SUCCESS });
-            Post(new MicrophoneLevelEvent { level = 0 });
-        }
-
-        public void RequestEndMonitorMicrophoneLevel()
-        {
-            Post(new EndMonitorMicrophoneLevelResponse { statusCode = ReturnCode.SUCCESS });
         }
 
         public void RequestStartBackgroundNoiseTest()
@@ -1403,14 +1339,6 @@ namespace Galdevia.UCA.SparkManager
         {
         }
 
-        public void RequestStartRingerTest()
-        {
-        }
-
-        public void RequestEndRingerTest()
-        {
-        }
-
         public void RequestUpdateRingtones()
         {
         }
@@ -1424,14 +1352,6 @@ namespace Galdevia.UCA.SparkManager
         }
 
         public void StopPlayAll()
-        {
-        }
-
-        public void StartPowerMonitor()
-        {
-        }
-
-        public void StopPowerMonitor()
         {
         }
 
@@ -1449,14 +1369,6 @@ namespace Galdevia.UCA.SparkManager
         }
 
         public void RequestMediaCapabilities(MediaType.TYPE mediaType)
-        {
-        }
-
-        public void RequestStartMetricMonitor(MetricSubFrequency.TYPE frequency, string metrics)
-        {
-        }
-
-        public void RequestEndMetricMonitor(MetricSubFrequency.TYPE frequency, string metrics)
         {
         }
 
@@ -1680,6 +1592,7 @@ namespace Galdevia.UCA.SparkManager
 
         private void Post(object msg)
         {
+            ObserveCallMedia(msg);
             outgoing.Add(msg);
             if (dispatcher == null)
             {

@@ -11,6 +11,9 @@ namespace Galdevia.UCA.SparkManager
         public bool AllowMicBoost { get => Get<bool>(); set => Set(value); }
         public int Audio802Priority { get => Get<int>(); set => Set(value); }
         public int AudioPhb { get => Get<int>(); set => Set(value); }
+        // The sound devices of this machine, comma-separated names (see APIInterface.Audio.cs).
+        public string AudioMicrophoneDeviceList { get => Get<string>(); set => Set(value); }
+        public string AudioPlaybackDeviceList { get => Get<string>(); set => Set(value); }
         public string AutoDiscoveredPresenceDomain { get => Get<string>(); set => Set(value); }
         public string CertThumbprint { get => Get<string>(); set => Set(value); }
         public string BackupServerUri { get => Get<string>(); set => Set(value); }
