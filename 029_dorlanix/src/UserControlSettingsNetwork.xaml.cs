@@ -52,18 +52,21 @@ namespace dorlanix
 
         public void UpdateSettings()
         {
-            // The ports are read from the engine, and the QoS fields are filled by the view model
-            // that is the DataContext.
+            // The ports are read from the engine, and the QoS and encryption fields are filled by
+            // the view model that is the DataContext.
             BuildNetworkConfiguration();
             advSettings.BuildQoSConfiguration();
+            advSettings.UpdateSRTPSettings();
         }
                 
         public bool SaveSettings()
         {
             bool bChanged = false;
-            // Ports and QoS are saved independently, and each save catches its own parse errors.
+            // Ports, QoS and encryption are saved independently, and each save catches its own
+            // parse errors.
             SaveNetworkConfiguration();
             SaveQoSConfiguration();
+            advSettings.SaveSRTPSettings();
             return bChanged;
         }
 
