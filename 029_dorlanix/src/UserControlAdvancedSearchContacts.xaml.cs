@@ -67,17 +67,17 @@ namespace dorlanix
             sortProperties.Clear();
             sortProperties.Add("FirstName");
             sortProperties.Add("LastName");
-            sortProperties.Add("WorkNumber");
+            sortProperties.Add("PrimaryWorkNumber");
             sortProperties.Add("IMAddress");
             sortProperties.Add("City");
-            sortProperties.Add("EmailAddress");
+            sortProperties.Add("PrimaryEmail");
             sortProperties.Add("Nickname");
-            sortProperties.Add("MobileNumber");
-            sortProperties.Add("HomeNumber");
+            sortProperties.Add("PrimaryMobileNumber");
+            sortProperties.Add("PrimaryHomeNumber");
             sortProperties.Add("MiddleInitials");
             sortProperties.Add("Company");
             sortProperties.Add("Department");
-            sortProperties.Add("Street");
+            sortProperties.Add("Address");
             sortProperties.Add("State");
             sortProperties.Add("ZipCode");
             sortProperties.Add("Country");
@@ -140,7 +140,7 @@ namespace dorlanix
                 }
                 else if (headerClicked.Column == ColumnWorkNumber)
                 {
-                    GenerateSortOrder("WorkNumber", sortProperties);
+                    GenerateSortOrder("PrimaryWorkNumber", sortProperties);
                 }
                 else if (headerClicked.Column == ColumnIMAddress)
                 {
@@ -148,7 +148,7 @@ namespace dorlanix
                 }
                 else if (headerClicked.Column == ColumnEmailAddress)
                 {
-                    GenerateSortOrder("EmailAddress", sortProperties);
+                    GenerateSortOrder("PrimaryEmail", sortProperties);
                 }
                 else if (headerClicked.Column == ColumnNickname)
                 {
@@ -156,11 +156,11 @@ namespace dorlanix
                 }
                 else if (headerClicked.Column == ColumnMobileNumber)
                 {
-                    GenerateSortOrder("MobileNumber", sortProperties);
+                    GenerateSortOrder("PrimaryMobileNumber", sortProperties);
                 }
                 else if (headerClicked.Column == ColumnHomeNumber)
                 {
-                    GenerateSortOrder("HomeNumber", sortProperties);
+                    GenerateSortOrder("PrimaryHomeNumber", sortProperties);
                 }
                 else if (headerClicked.Column == ColumnDisplayName)
                 {
@@ -176,7 +176,7 @@ namespace dorlanix
                 }
                 else if (headerClicked.Column == ColumnStreet)
                 {
-                    GenerateSortOrder("Street", sortProperties);
+                    GenerateSortOrder("Address", sortProperties);
                 }
                 else if (headerClicked.Column == ColumnState)
                 {
@@ -224,24 +224,24 @@ namespace dorlanix
         /// <summary>
         /// Rebuilds the full key list and moves the clicked column to the front, leaving the rest
         /// as tie-breakers in their fixed order. For example, "City" gives City, FirstName,
-        /// LastName, WorkNumber, IMAddress, EmailAddress, and so on.
+        /// LastName, PrimaryWorkNumber, IMAddress, PrimaryEmail, and so on.
         /// </summary>
         private void GenerateSortOrder(string columnName, List<string> sortProperties)
         {
             sortProperties.Clear();
             sortProperties.Add("FirstName");
             sortProperties.Add("LastName");
-            sortProperties.Add("WorkNumber");
+            sortProperties.Add("PrimaryWorkNumber");
             sortProperties.Add("IMAddress");
             sortProperties.Add("City");
-            sortProperties.Add("EmailAddress");
+            sortProperties.Add("PrimaryEmail");
             sortProperties.Add("Nickname");
-            sortProperties.Add("MobileNumber");
-            sortProperties.Add("HomeNumber");
+            sortProperties.Add("PrimaryMobileNumber");
+            sortProperties.Add("PrimaryHomeNumber");
             sortProperties.Add("MiddleInitials");
             sortProperties.Add("Company");
             sortProperties.Add("Department");
-            sortProperties.Add("Street");
+            sortProperties.Add("Address");
             sortProperties.Add("State");
             sortProperties.Add("ZipCode");
             sortProperties.Add("Country");

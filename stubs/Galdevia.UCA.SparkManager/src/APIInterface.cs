@@ -888,6 +888,7 @@ namespace Galdevia.UCA.SparkManager
             lock (stateLock)
             {
                 Post(new GetContactListResponse { statusCode = ReturnCode.SUCCESS, list = contacts.ToArray() });
+                PostBuddyPresence(contacts);
             }
         }
 
@@ -919,6 +920,7 @@ namespace Galdevia.UCA.SparkManager
             }
             Post(new AddContactResponse { statusCode = ReturnCode.SUCCESS });
             Post(new ContactsAddedEvent { contacts = new[] { contact } });
+            PostBuddyPresence(new[] { contact });
         }
 
         public void RequestChangeContact(Contact contact)
@@ -926,9 +928,12 @@ namespace Galdevia.UCA.SparkManager
             bool known;
             lock (stateLock)
             {
+                // A change that carries no details keeps those stored.
+                Contact stored = contacts.FirstOrDefault(c => c.id == contact.id);
                 known = contacts.RemoveAll(c => c.id == contact.id) > 0;
                 if (known)
                 {
+                    contact.details = contact.details ?? stored.details;
                     Identify(contact);
                     contacts.Add(contact);
                 }
@@ -937,6 +942,7 @@ namespace Galdevia.UCA.SparkManager
             if (known)
             {
                 Post(new ContactsUpdatedEvent { contacts = new[] { contact } });
+                PostBuddyPresence(new[] { contact });
             }
         }
 
@@ -1043,24 +1049,13 @@ namespace Galdevia.UCA.SparkManager
             Post(new ChangeSearchDirectoryResponse { statusCode = ReturnCode.SUCCESS });
         }
 
-        public void RequestImportContactList(ImportExportType.TYPE type, string filePath)
-        {
-            Post(new ImportContactListResponse { statusCode = ReturnCode.SUCCESS, imported = 0, importedSpecified = true, duplicates = 0, duplicatesSpecified = true, notImported = 0, notImportedSpecified = true });
-        }
-
-        public void RequestExportContactList(ImportExportType.TYPE type, string filePath)
-        {
-            Post(new ExportContactListResponse { statusCode = ReturnCode.SUCCESS });
-        }
-
         public void RequestAbortContactsImport(bool remote, ImportExportType.TYPE type)
         {
             Post(new AbortContactsImportResponse { statusCode = ReturnCode.CONTACTS_IMPORT_ABORTED });
         }
 
         /// <summary>
-        /// Each address asked for is answered with the presence known of it: the user's own for
-        /// the user's address; with no presence server, offline for anyone else.
+        /// Each address asked for is answered with the presence known of it.
         /// </summary>
         public void RequestSearchPresenceSubscribe(List<string> addresses)
         {
@@ -1070,14 +1065,7 @@ namespace Galdevia.UCA.SparkManager
             {
                 foreach (string address in addresses)
                 {
-                    string uri = address.Split(';')[0];
-                    presence.Add(registered && string.Equals(uri, OwnUri(), StringComparison.OrdinalIgnoreCase) ? OwnPresence() : new PresenceData
-                    {
-                        userId = uri,
-                        presentity = uri,
-                        personData = new PresenceElement { state = PresenceState.TYPE.OFFLINE, contact = uri },
-                        channelData = new[] { new PresenceElement { channel = PresenceChannel.TYPE.IM, contact = uri, state = PresenceState.TYPE.OFFLINE } }
-                    });
+                    presence.Add(KnownPresence(address));
                 }
             }
             Post(new PresenceEvent { presData = presence.ToArray() });

@@ -545,14 +545,11 @@ namespace Galdevia.UCA.SparkManager
     {
         public enum TYPE
         {
-            COMPUTER,
             IET_EXCHANGE,
             IET_LOTUS,
             IET_VCARD_21,
             IET_VCARD_30,
             NONE,
-            NOTES,
-            OUTLOOK,
             XML_OPERATION
         }
     }

@@ -169,6 +169,7 @@ namespace dorlanix.Info.Contacts
             data.isBuddy = isFavorite;
             data.dataSource = contact.DataSource;
             data.group = contact.GroupId;
+            data.details = DetailsOf(contact);
             if (!string.IsNullOrWhiteSpace(handle))
                 data.URI = Contact.FormatData(handle);
             this.engine.RequestAddContact(data);
@@ -281,6 +282,7 @@ namespace dorlanix.Info.Contacts
             data.isBuddy = (bool)isFavorite;
             data.dataSource = contact.DataSource;
             data.group = contact.GroupId;
+            data.details = DetailsOf(contact);
             if (handle != "")
                 data.URI = Contact.FormatData(handle);
             this.engine.RequestChangeContact(data);
@@ -439,11 +441,11 @@ namespace dorlanix.Info.Contacts
         {
             // Import from a file on the computer is only allowed under H.323. Outlook and Notes
             // imports ignore filePath and always send an empty path.
-            if (this.IsLocalContactsEnvironment && type == ImportExportType.TYPE.COMPUTER)
+            if (this.IsLocalContactsEnvironment && type == ImportExportType.TYPE.IET_VCARD_21)
             {
                 this.engine.RequestImportContactList(type, filePath);
             }
-            if (type == ImportExportType.TYPE.OUTLOOK||type==ImportExportType.TYPE.NOTES)
+            if (type == ImportExportType.TYPE.IET_EXCHANGE||type==ImportExportType.TYPE.IET_LOTUS)
             {
                 this.engine.RequestImportContactList(type,"");
             }
@@ -451,7 +453,7 @@ namespace dorlanix.Info.Contacts
 
         public void ExportContacts(ImportExportType.TYPE type, string filePath = "")
         {
-            if (this.IsLocalContactsEnvironment && type == ImportExportType.TYPE.COMPUTER)
+            if (this.IsLocalContactsEnvironment && type == ImportExportType.TYPE.IET_VCARD_21)
             {
                 this.engine.RequestExportContactList(type, filePath);
             }          
@@ -1200,6 +1202,26 @@ namespace dorlanix.Info.Contacts
                 var number = list.FirstOrDefault(item => item.type == ContactNumberType.TYPE.EMailAddress);
                 Contact.UpdateNumber(contact, ContactNumberType.TYPE.EMailAddress, email, number, false);
             }
+        }
+
+        /// <summary>
+        /// The company, address and other details as the contact holds them, for the engine to
+        /// keep with the names and numbers.
+        /// </summary>
+        private static ContactDetails DetailsOf(Contact contact)
+        {
+            return new ContactDetails
+            {
+                company = contact.Company,
+                street = contact.Address,
+                city = contact.City,
+                state = contact.State,
+                zipCode = contact.ZipCode,
+                country = contact.Country,
+                middleInitials = contact.MiddleInitials,
+                nickName = contact.Nickname,
+                department = contact.Department
+            };
         }
 
         /// <summary>
