@@ -558,6 +558,22 @@ namespace dorlanix
             }
         }
 
+        /// <summary>
+        /// The files the user picks are offered in the conversation, as files dropped on it are.
+        /// </summary>
+        private void ButtonFile_Click(object sender, RoutedEventArgs e)
+        {
+            if (AdminConfig.InstallConfig.EnableFileTransfer)
+            {
+                Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog();
+                openFileDialog.Multiselect = true;
+                if (openFileDialog.ShowDialog(this) == true)
+                {
+                    this.viewModel.SendFiles(openFileDialog.FileNames);
+                }
+            }
+        }
+
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             //this.ActualWidth will be positive now

@@ -823,7 +823,7 @@ namespace dorlanix.Info
                         filePub.fileTransfers.RemoveAt(0);
                     }
 
-                    filePub.State = response.remotely ? FilePublicationState.FT_DELETED_REMOTE : FilePublicationState.FT_DELETED_LOCAL;
+                    filePub.State = response.remotely ? FilePublicationState.CancelledRemotely : FilePublicationState.Cancelled;
 
                     // Participant entries that were parked for this token and never claimed by a
                     // started transfer are dropped, so they do not pile up in
@@ -1327,7 +1327,7 @@ namespace dorlanix.Info
             }
             else
             {
-                filePub.State = remotely ? FilePublicationState.FT_DELETED_REMOTE : FilePublicationState.FT_DELETED_LOCAL;
+                filePub.State = remotely ? FilePublicationState.CancelledRemotely : FilePublicationState.Cancelled;
                 if (filePub.fileTransfers.Count > 0)
                 {
                     filePub.fileTransfers.RemoveAt(0);

@@ -65,8 +65,10 @@ namespace dorlanix.ViewModel
                 return;
             }
 
+            // The file manager keeps a publication pending while its transfers run.
             switch (this.filePub.State)
             {
+                case FilePublicationState.Pending:
                 case FilePublicationState.Active:
                     {
                         if (e.AddedFileTransfer != null)

@@ -118,6 +118,10 @@ namespace Galdevia.UCA.SparkManager
             {
                 SetAudioDevices(null, devices.playbackDevice, null, devices.recordDevice, null, null, devices.enableRingerDevice, false, true);
             }
+            else if (msg is PublishFileRequest || msg is CancelPublishFileRequest)
+            {
+                HandleFileMessage(msg);
+            }
         }
 
         #region start-up and logging

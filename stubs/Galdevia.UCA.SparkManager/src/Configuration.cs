@@ -27,6 +27,12 @@ namespace Galdevia.UCA.SparkManager
 
         private readonly object syncLock = new object();
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        /// <summary>
+        /// The engine's own values of the settings that need one before they are set: an offered
+        /// file waits five minutes to be taken.
+        /// </summary>
+        private static readonly Dictionary<string, object> defaults = new Dictionary<string, object> { { "FileTransferTimeOut", 300 } };
         private Dictionary<string, object> pending;
 
         public static Configuration Instance
@@ -121,8 +127,9 @@ namespace Galdevia.UCA.SparkManager
                 {
                     return (T)value;
                 }
-                // A setting never set reads as the engine's empty value (an empty text for text).
-                return values.TryGetValue(name, out value) ? (T)value : typeof(T) == typeof(string) ? (T)(object)string.Empty : default(T);
+                // A setting never set reads as the engine's own value, else as its empty value (an
+                // empty text for text).
+                return values.TryGetValue(name, out value) || defaults.TryGetValue(name, out value) ? (T)value : typeof(T) == typeof(string) ? (T)(object)string.Empty : default(T);
             }
         }
 

@@ -445,8 +445,6 @@ namespace Galdevia.UCA.SparkManager
         Active,
         Cancelled,
         CancelledRemotely,
-        FT_DELETED_LOCAL,
-        FT_DELETED_REMOTE,
         Pending
     }
 
@@ -454,6 +452,7 @@ namespace Galdevia.UCA.SparkManager
     {
         public enum TYPE
         {
+            FT_NO_ERROR,
             FT_CHECKSUM_ERROR,
             FT_COMPATIBILITY_ERROR,
             FT_DECRYPTION_ERROR,
