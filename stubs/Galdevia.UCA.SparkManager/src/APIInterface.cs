@@ -212,6 +212,10 @@ namespace Galdevia.UCA.SparkManager
                 account = accepted ? user : null;
             }
             Post(new LoginStatusEvent { registered = accepted, inactive = false, statusCode = accepted ? ReturnCode.SUCCESS : ReturnCode.INVALID_CREDENTIALS });
+            if (accepted)
+            {
+                PostMailbox();
+            }
             // With instant messaging on, the engine signs in to its service as the configured
             // user (else the account at the messaging domain).
             if (accepted && Configuration.Instance.InstantMsgEnabled)
@@ -511,6 +515,7 @@ namespace Galdevia.UCA.SparkManager
                     remoteUserName = account
                 };
                 sessions[incoming.connectionId] = incoming;
+                ringing[incoming.connectionId] = new RingingCall { CallerId = caller.connectionId, Session = incoming };
             }
             Post(new IncomingSessionEvent
             {
@@ -534,6 +539,7 @@ namespace Galdevia.UCA.SparkManager
             if (known)
             {
                 Post(new EstablishedEvent { connectionId = connectionId, conferenceId = -1 });
+                StopRinging(connectionId, true);
             }
         }
 
@@ -545,6 +551,7 @@ namespace Galdevia.UCA.SparkManager
             {
                 Post(new SessionEndedEvent { connectionId = connectionId });
             }
+            StopRinging(connectionId, false);
         }
 
         public void RequestEndSession(int connectionId)
@@ -554,7 +561,9 @@ namespace Galdevia.UCA.SparkManager
             if (known)
             {
                 Post(new SessionEndedEvent { connectionId = connectionId });
+                HangUpRinging(connectionId);
             }
+            StopRinging(connectionId, false);
         }
 
         public void RequestSessionHold(int connectionId)
@@ -1222,14 +1231,18 @@ namespace Galdevia.UCA.SparkManager
             RequestDeleteCallLogEntries(new[] { id });
         }
 
+        /// <summary>
+        /// The entries there are of those asked for are deleted; when there is none, nothing is.
+        /// </summary>
         public void RequestDeleteCallLogEntries(int[] ids)
         {
+            int[] deleted;
             lock (stateLock)
             {
-                callHistory.RemoveAll(h => ids.Contains(h.callHistoryId));
+                deleted = callHistory.Select(h => h.callHistoryId).Where(ids.Contains).ToArray();
+                callHistory.RemoveAll(h => deleted.Contains(h.callHistoryId));
             }
-            Post(new DeleteCallHistoryEntriesResponse { statusCode = ReturnCode.SUCCESS });
-            Post(new CallHistoryEntriesDeletedEvent { historyId = ids });
+            PostDeleted(deleted, deleted.Length > 0);
         }
 
         public void RequestDeleteAllCallLogEntries()
@@ -1238,8 +1251,18 @@ namespace Galdevia.UCA.SparkManager
             lock (stateLock)
             {
                 ids = callHistory.Select(h => h.callHistoryId).ToArray();
+                callHistory.Clear();
             }
-            RequestDeleteCallLogEntries(ids);
+            PostDeleted(ids, true);
+        }
+
+        private void PostDeleted(int[] ids, bool done)
+        {
+            Post(new DeleteCallHistoryEntriesResponse { statusCode = done ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (done)
+            {
+                Post(new CallHistoryEntriesDeletedEvent { historyId = ids });
+            }
         }
 
         public void RequestUpdateCallHistoryEntry(CallHistoryData entry)
@@ -1266,30 +1289,6 @@ namespace Galdevia.UCA.SparkManager
                 callHistory.Add(entry);
             }
             Post(new CallHistoryEntryEvent { callHistoryEntry = entry });
-        }
-
-        /// <summary>
-        /// No voicemail server: no message is waiting.
-        /// </summary>
-        public void RequestMessageWaitingIndicatorState()
-        {
-            Post(new GetMessageWaitingIndicationResponse { statusCode = ReturnCode.SUCCESS });
-            Post(new MessageWaitingIndicationEvent { IsPrimaryMWIaddress = 1, messagewaiting = false });
-        }
-
-        public void RequestMessageFile(string messageId)
-        {
-            Post(new VMMMessageFileResponse { statusCode = ReturnCode.INVALID_PARAMETER, reason = messageId });
-        }
-
-        public void RequestSetMessageFlag(string messageId, VMMMessageFlagType.TYPE flag, bool set)
-        {
-            Post(new VMMMessageSetFlagResponse { statusCode = ReturnCode.INVALID_PARAMETER, reason = messageId });
-        }
-
-        public void RequestDeleteMessage(string messageId)
-        {
-            Post(new VMMDeleteMessageResponse { statusCode = ReturnCode.INVALID_PARAMETER, reason = messageId });
         }
 
         public void RequestDeleteMessages(string[] messageIds)
