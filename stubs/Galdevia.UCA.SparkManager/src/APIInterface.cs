@@ -118,6 +118,10 @@ namespace Galdevia.UCA.SparkManager
             {
                 SetAudioDevices(null, devices.playbackDevice, null, devices.recordDevice, null, null, devices.enableRingerDevice, false, true);
             }
+            else if (msg is PublishFileRequest || msg is CancelPublishFileRequest)
+            {
+                HandleFileMessage(msg);
+            }
         }
 
         #region start-up and logging
@@ -208,6 +212,10 @@ namespace Galdevia.UCA.SparkManager
                 account = accepted ? user : null;
             }
             Post(new LoginStatusEvent { registered = accepted, inactive = false, statusCode = accepted ? ReturnCode.SUCCESS : ReturnCode.INVALID_CREDENTIALS });
+            if (accepted)
+            {
+                PostMailbox();
+            }
             // With instant messaging on, the engine signs in to its service as the configured
             // user (else the account at the messaging domain).
             if (accepted && Configuration.Instance.InstantMsgEnabled)
@@ -507,6 +515,7 @@ namespace Galdevia.UCA.SparkManager
                     remoteUserName = account
                 };
                 sessions[incoming.connectionId] = incoming;
+                ringing[incoming.connectionId] = new RingingCall { CallerId = caller.connectionId, Session = incoming };
             }
             Post(new IncomingSessionEvent
             {
@@ -530,6 +539,7 @@ namespace Galdevia.UCA.SparkManager
             if (known)
             {
                 Post(new EstablishedEvent { connectionId = connectionId, conferenceId = -1 });
+                StopRinging(connectionId, true);
             }
         }
 
@@ -541,6 +551,7 @@ namespace Galdevia.UCA.SparkManager
             {
                 Post(new SessionEndedEvent { connectionId = connectionId });
             }
+            StopRinging(connectionId, false);
         }
 
         public void RequestEndSession(int connectionId)
@@ -550,7 +561,9 @@ namespace Galdevia.UCA.SparkManager
             if (known)
             {
                 Post(new SessionEndedEvent { connectionId = connectionId });
+                HangUpRinging(connectionId);
             }
+            StopRinging(connectionId, false);
         }
 
         public void RequestSessionHold(int connectionId)
@@ -888,6 +901,7 @@ namespace Galdevia.UCA.SparkManager
             lock (stateLock)
             {
                 Post(new GetContactListResponse { statusCode = ReturnCode.SUCCESS, list = contacts.ToArray() });
+                PostBuddyPresence(contacts);
             }
         }
 
@@ -919,6 +933,7 @@ namespace Galdevia.UCA.SparkManager
             }
             Post(new AddContactResponse { statusCode = ReturnCode.SUCCESS });
             Post(new ContactsAddedEvent { contacts = new[] { contact } });
+            PostBuddyPresence(new[] { contact });
         }
 
         public void RequestChangeContact(Contact contact)
@@ -926,9 +941,12 @@ namespace Galdevia.UCA.SparkManager
             bool known;
             lock (stateLock)
             {
+                // A change that carries no details keeps those stored.
+                Contact stored = contacts.FirstOrDefault(c => c.id == contact.id);
                 known = contacts.RemoveAll(c => c.id == contact.id) > 0;
                 if (known)
                 {
+                    contact.details = contact.details ?? stored.details;
                     Identify(contact);
                     contacts.Add(contact);
                 }
@@ -937,6 +955,7 @@ namespace Galdevia.UCA.SparkManager
             if (known)
             {
                 Post(new ContactsUpdatedEvent { contacts = new[] { contact } });
+                PostBuddyPresence(new[] { contact });
             }
         }
 
@@ -1043,24 +1062,13 @@ namespace Galdevia.UCA.SparkManager
             Post(new ChangeSearchDirectoryResponse { statusCode = ReturnCode.SUCCESS });
         }
 
-        public void RequestImportContactList(ImportExportType.TYPE type, string filePath)
-        {
-            Post(new ImportContactListResponse { statusCode = ReturnCode.SUCCESS, imported = 0, importedSpecified = true, duplicates = 0, duplicatesSpecified = true, notImported = 0, notImportedSpecified = true });
-        }
-
-        public void RequestExportContactList(ImportExportType.TYPE type, string filePath)
-        {
-            Post(new ExportContactListResponse { statusCode = ReturnCode.SUCCESS });
-        }
-
         public void RequestAbortContactsImport(bool remote, ImportExportType.TYPE type)
         {
             Post(new AbortContactsImportResponse { statusCode = ReturnCode.CONTACTS_IMPORT_ABORTED });
         }
 
         /// <summary>
-        /// Each address asked for is answered with the presence known of it: the user's own for
-        /// the user's address; with no presence server, offline for anyone else.
+        /// Each address asked for is answered with the presence known of it.
         /// </summary>
         public void RequestSearchPresenceSubscribe(List<string> addresses)
         {
@@ -1070,14 +1078,7 @@ namespace Galdevia.UCA.SparkManager
             {
                 foreach (string address in addresses)
                 {
-                    string uri = address.Split(';')[0];
-                    presence.Add(registered && string.Equals(uri, OwnUri(), StringComparison.OrdinalIgnoreCase) ? OwnPresence() : new PresenceData
-                    {
-                        userId = uri,
-                        presentity = uri,
-                        personData = new PresenceElement { state = PresenceState.TYPE.OFFLINE, contact = uri },
-                        channelData = new[] { new PresenceElement { channel = PresenceChannel.TYPE.IM, contact = uri, state = PresenceState.TYPE.OFFLINE } }
-                    });
+                    presence.Add(KnownPresence(address));
                 }
             }
             Post(new PresenceEvent { presData = presence.ToArray() });
@@ -1230,14 +1231,18 @@ namespace Galdevia.UCA.SparkManager
             RequestDeleteCallLogEntries(new[] { id });
         }
 
+        /// <summary>
+        /// The entries there are of those asked for are deleted; when there is none, nothing is.
+        /// </summary>
         public void RequestDeleteCallLogEntries(int[] ids)
         {
+            int[] deleted;
             lock (stateLock)
             {
-                callHistory.RemoveAll(h => ids.Contains(h.callHistoryId));
+                deleted = callHistory.Select(h => h.callHistoryId).Where(ids.Contains).ToArray();
+                callHistory.RemoveAll(h => deleted.Contains(h.callHistoryId));
             }
-            Post(new DeleteCallHistoryEntriesResponse { statusCode = ReturnCode.SUCCESS });
-            Post(new CallHistoryEntriesDeletedEvent { historyId = ids });
+            PostDeleted(deleted, deleted.Length > 0);
         }
 
         public void RequestDeleteAllCallLogEntries()
@@ -1246,8 +1251,18 @@ namespace Galdevia.UCA.SparkManager
             lock (stateLock)
             {
                 ids = callHistory.Select(h => h.callHistoryId).ToArray();
+                callHistory.Clear();
             }
-            RequestDeleteCallLogEntries(ids);
+            PostDeleted(ids, true);
+        }
+
+        private void PostDeleted(int[] ids, bool done)
+        {
+            Post(new DeleteCallHistoryEntriesResponse { statusCode = done ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
+            if (done)
+            {
+                Post(new CallHistoryEntriesDeletedEvent { historyId = ids });
+            }
         }
 
         public void RequestUpdateCallHistoryEntry(CallHistoryData entry)
@@ -1274,30 +1289,6 @@ namespace Galdevia.UCA.SparkManager
                 callHistory.Add(entry);
             }
             Post(new CallHistoryEntryEvent { callHistoryEntry = entry });
-        }
-
-        /// <summary>
-        /// No voicemail server: no message is waiting.
-        /// </summary>
-        public void RequestMessageWaitingIndicatorState()
-        {
-            Post(new GetMessageWaitingIndicationResponse { statusCode = ReturnCode.SUCCESS });
-            Post(new MessageWaitingIndicationEvent { IsPrimaryMWIaddress = 1, messagewaiting = false });
-        }
-
-        public void RequestMessageFile(string messageId)
-        {
-            Post(new VMMMessageFileResponse { statusCode = ReturnCode.INVALID_PARAMETER, reason = messageId });
-        }
-
-        public void RequestSetMessageFlag(string messageId, VMMMessageFlagType.TYPE flag, bool set)
-        {
-            Post(new VMMMessageSetFlagResponse { statusCode = ReturnCode.INVALID_PARAMETER, reason = messageId });
-        }
-
-        public void RequestDeleteMessage(string messageId)
-        {
-            Post(new VMMDeleteMessageResponse { statusCode = ReturnCode.INVALID_PARAMETER, reason = messageId });
         }
 
         public void RequestDeleteMessages(string[] messageIds)
