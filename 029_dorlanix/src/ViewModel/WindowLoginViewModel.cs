@@ -1616,7 +1616,7 @@ namespace dorlanix.ViewModel
             if (this.callModeSettings != null)
             {
                 this.callModeSettings.GetPhoneNumbers(ref tmpPhoneNumbers);
-                phoneNumbers = tmpPhoneNumbers;
+                PhoneNumbers = tmpPhoneNumbers;
 
                 this.PhoneNumbersAdded = this.phoneNumbers.Count > 0;
 

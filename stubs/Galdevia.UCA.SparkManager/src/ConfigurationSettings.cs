@@ -93,7 +93,8 @@ namespace Galdevia.UCA.SparkManager
         public string TelecommuteNumber { get => Get<string>(); set => Set(value); }
         public string TransmitGain { get => Get<string>(); set => Set(value); }
         public bool UseOwnExtForEmergencyCall { get => Get<bool>(); set => Set(value); }
-        public string UserAccount { get => Get<string>(); set => Set(value); }
+        // The client writes the account as SipUserAccount and reads it under both names: one value.
+        public string UserAccount { get => SipUserAccount; set => SipUserAccount = value; }
         public bool UserEnableDialingRules { get => Get<bool>(); set => Set(value); }
         public bool UserEnableOneXPortal { get => Get<bool>(); set => Set(value); }
         public bool UserEnableVideo { get => Get<bool>(); set => Set(value); }
