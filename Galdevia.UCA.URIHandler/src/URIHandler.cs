@@ -11,8 +11,9 @@ namespace Galdevia.UCA.URIHandler
     /// <summary>
     /// Handles "galdevia-flare:verb?target" links for the client. A link opened from the system
     /// starts a second instance of the client with the link as its argument; that instance writes
-    /// its arguments, one a line, to the pipe named URIHandlerName, and the running instance's
-    /// handler reads them and raises the call or message request.
+    /// its arguments, one a line, to the pipe named URIHandlerName, as the collaboration service's
+    /// URI provider writes a link, and the running instance's handler reads them and raises the
+    /// call or message request on the thread that started it.
     /// </summary>
     public class URIHandler
     {
@@ -25,6 +26,7 @@ namespace Galdevia.UCA.URIHandler
         private bool suppressPrompt;
         private Thread listener;
         private volatile bool running;
+        private SynchronizationContext startingContext;
 
         public event EventHandler<URIHandlerCallEventArgs> CallRequestFromURI;
         public event EventHandler<URIHandlerMessageEventArgs> MessageRequestFromURI;
@@ -45,7 +47,9 @@ namespace Galdevia.UCA.URIHandler
         }
 
         /// <summary>
-        /// Starts listening for the links of the verbs given.
+        /// Starts listening for the links of the verbs given. The links read from the pipe are
+        /// raised through the synchronization context of the thread that starts the listener (a
+        /// window's dispatcher); without one, on the listener's own thread.
         /// </summary>
         public void Start(URIHandlerVerbType[] verbTypes, bool suppressPrompt)
         {
@@ -53,6 +57,7 @@ namespace Galdevia.UCA.URIHandler
             {
                 verbs = new HashSet<URIHandlerVerbType>(verbTypes ?? new URIHandlerVerbType[0]);
                 this.suppressPrompt = suppressPrompt;
+                startingContext = SynchronizationContext.Current;
                 if (running)
                 {
                     return;
@@ -163,37 +168,68 @@ namespace Galdevia.UCA.URIHandler
             return address;
         }
 
+        /// <summary>
+        /// Takes one connection after another. Each connection is read while the next instance of
+        /// the pipe already listens, so the pipe stays open between them: the collaboration
+        /// service probes the pipe with one connection, then writes its link on another.
+        /// </summary>
         private void Listen()
         {
-            while (running)
+            NamedPipeServerStream listening = null;
+            try
             {
-                try
+                while (running)
                 {
-                    using (NamedPipeServerStream server = new NamedPipeServerStream(URIHandlerName, PipeDirection.InOut, 1))
+                    NamedPipeServerStream connected = null;
+                    try
                     {
-                        server.WaitForConnection();
+                        listening = listening ?? new NamedPipeServerStream(URIHandlerName, PipeDirection.InOut, 2);
+                        listening.WaitForConnection();
+                        connected = listening;
+                        listening = null;
                         if (!running)
                         {
                             return;
                         }
-                        using (StreamReader reader = new StreamReader(server))
+                        listening = new NamedPipeServerStream(URIHandlerName, PipeDirection.InOut, 2);
+                        using (StreamReader reader = new StreamReader(connected))
                         {
                             string line;
                             while ((line = reader.ReadLine()) != null)
                             {
                                 if (IsHandledURI(line))
                                 {
-                                    HandleURI(line);
+                                    Deliver(line);
                                 }
                             }
                         }
                     }
+                    catch (Exception e)
+                    {
+                        Log(URIHandlerLogMessageType.Error, "URI handler pipe: " + e.Message);
+                        Thread.Sleep(500);
+                    }
+                    finally
+                    {
+                        connected?.Dispose();
+                    }
                 }
-                catch (Exception e)
-                {
-                    Log(URIHandlerLogMessageType.Error, "URI handler pipe: " + e.Message);
-                    Thread.Sleep(500);
-                }
+            }
+            finally
+            {
+                listening?.Dispose();
+            }
+        }
+
+        private void Deliver(string link)
+        {
+            if (startingContext != null)
+            {
+                startingContext.Post(state => HandleURI((string)state), link);
+            }
+            else
+            {
+                HandleURI(link);
             }
         }
 

@@ -1,12 +1,14 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
-using System.IO;
-using System.IO.Pipes;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using Galdevia.Collaboration.Framework;
 using Galdevia.Collaboration.ServiceProvider.UriHandler;
+using Galdevia.UCA.URIHandler;
+using VALTETIA.Common;
 using Xunit;
 
 namespace Collaboration.Tests
@@ -14,102 +16,60 @@ namespace Collaboration.Tests
     public class UriHandlerTests
     {
         /// <summary>
-        /// The client's end of the pipe: two instances take one connection after another, so a
-        /// link written right after the provider's probe finds one listening, and keep the lines.
+        /// The provider probes the client's pipe, then writes each link on a connection of its
+        /// own; the client's listener, started on a thread with a window's message loop as the
+        /// main window starts it, raises each request on that thread.
         /// </summary>
-        private sealed class PipeListener : IDisposable
-        {
-            private readonly string name;
-            private readonly Thread[] threads;
-            private readonly SemaphoreSlim listening = new SemaphoreSlim(0);
-            private volatile bool stopped;
-            public readonly List<string> Lines = new List<string>();
-
-            public PipeListener(string name)
-            {
-                this.name = name;
-                threads = new[] { new Thread(Listen) { IsBackground = true }, new Thread(Listen) { IsBackground = true } };
-                Array.ForEach(threads, thread => thread.Start());
-            }
-
-            private void Listen()
-            {
-                while (!stopped)
-                {
-                    using (var server = new NamedPipeServerStream(name, PipeDirection.In, 2))
-                    {
-                        listening.Release();
-                        server.WaitForConnection();
-                        string line = new StreamReader(server).ReadLine();
-                        if (!string.IsNullOrEmpty(line))
-                        {
-                            lock (Lines) { Lines.Add(line); }
-                        }
-                    }
-                }
-            }
-
-            public void WaitUntilListening()
-            {
-                Assert.True(listening.Wait(TimeSpan.FromSeconds(5)));
-            }
-
-            public void Dispose()
-            {
-                stopped = true;
-                foreach (Thread thread in threads)
-                {
-                    // A listener that saw the stop after its last connection has ended already.
-                    if (thread.IsAlive)
-                    {
-                        try
-                        {
-                            using (var client = new NamedPipeClientStream(".", name, PipeDirection.Out)) { client.Connect(1000); }
-                        }
-                        catch (TimeoutException)
-                        {
-                        }
-                    }
-                }
-
-                Array.ForEach(threads, thread => thread.Join(5000));
-            }
-        }
-
         [Fact]
-        public void WritesCallVideoMessageAndConferenceLinksToTheClientsPipe()
+        public void LinksWrittenToTheClientsPipeReachItsHandlerOnTheThreadThatStartedIt()
         {
             var container = new CompositionContainer(new AssemblyCatalog(typeof(UriHandlerProvider).Assembly));
             var provider = container.GetExports<ICollaborationServiceProvider, IDictionary<string, object>>().Single();
             Assert.Equal("UriHandler", provider.Metadata["ProviderName"]);
             provider.Value.Initialize();
 
-            using (var client = new PipeListener("galdevia.urlhandler." + Environment.UserName))
+            // Each request as it arrived, and the thread it arrived on.
+            var requests = new BlockingCollection<Tuple<string, int>>();
+            var client = new URIHandler();
+            client.CallRequestFromURI += (s, e) => requests.Add(Tuple.Create(e.CallingMode + " " + e.Uri, Thread.CurrentThread.ManagedThreadId));
+            client.MessageRequestFromURI += (s, e) => requests.Add(Tuple.Create("Message " + string.Join(" ", e.Participants), Thread.CurrentThread.ManagedThreadId));
+            SynchronizationContext loop = null;
+            var started = new ManualResetEventSlim();
+            var window = new Thread(() =>
             {
-                var calls = new Action[]
+                loop = new WindowsFormsSynchronizationContext();
+                SynchronizationContext.SetSynchronizationContext(loop);
+                client.Start(new[] { URIHandlerVerbType.Unknown, URIHandlerVerbType.MakeCall, URIHandlerVerbType.Message }, false);
+                started.Set();
+                Application.Run();
+            });
+            window.Start();
+            try
+            {
+                Assert.True(started.Wait(TimeSpan.FromSeconds(5)));
+                for (int tries = 0; !PipeIO.IsPipeOpen(URIHandler.URIHandlerName) && tries < 50; tries++)
                 {
-                    () => container.GetExportedValue<ICallProvider>().MakeCall("(555) 123-4567"),
-                    () => container.GetExportedValue<IVideoCallProvider>().MakeVideoCall("ann@example.com"),
-                    () => container.GetExportedValue<IInstantMessageProvider>().SendInstantMessage(new List<string> { "ann@example.com", "+44 20 7946 0000" }, "hello"),
-                    () => container.GetExportedValue<IConferenceCallProvider>().MakeConferenceCall("+1 555 010 0100", "1234 #"),
-                };
-                client.WaitUntilListening();
-                client.WaitUntilListening();
-                foreach (Action call in calls)
-                {
-                    call();
-                    // The probe and the link each free an instance, which listens again.
-                    client.WaitUntilListening();
-                    client.WaitUntilListening();
+                    Thread.Sleep(100);
                 }
 
-                Assert.Equal(new[]
+                container.GetExportedValue<ICallProvider>().MakeCall("(555) 123-4567");
+                container.GetExportedValue<IVideoCallProvider>().MakeVideoCall("ann@example.com");
+                container.GetExportedValue<IInstantMessageProvider>().SendInstantMessage(new List<string> { "ann@example.com", "+44 20 7946 0000" }, "hello");
+                container.GetExportedValue<IConferenceCallProvider>().MakeConferenceCall("+1 555 010 0100", "1234 #");
+
+                var expected = new[] { "Audio 5551234567", "Video ann@example.com", "Message ann@example.com +442079460000", "Audio +15550100100,1234#" };
+                foreach (string request in expected)
                 {
-                    "galdevia-flare:call?tel:5551234567",
-                    "galdevia-flare:video?sip:ann@example.com",
-                    "galdevia-flare:message?sip:ann@example.com,tel:+442079460000",
-                    "galdevia-flare:call?tel:+15550100100,1234#",
-                }, client.Lines);
+                    Tuple<string, int> arrived;
+                    Assert.True(requests.TryTake(out arrived, 5000), "not arrived: " + request);
+                    Assert.Equal(Tuple.Create(request, window.ManagedThreadId), arrived);
+                }
+            }
+            finally
+            {
+                client.ShutDown();
+                loop?.Post(state => Application.ExitThread(), null);
+                window.Join(5000);
             }
         }
 
