@@ -40,7 +40,8 @@ namespace dorlanix
         }
 
         /// <summary>
-        /// Error codes show an alert and keep the window open. Only FEATURE_INFORMED closes it.
+        /// Error codes show an alert and keep the window open. The view model's SUCCESS (a call
+        /// picked up, the pickup cancelled or no call left) and FEATURE_INFORMED close it.
         /// </summary>
         void FeatureInvocationHandler(ReturnCode rc, string reason)
         {
@@ -53,6 +54,7 @@ namespace dorlanix
                     WindowMessageBox.Show(this, FindResource("String_LabelError").ToString(), reason, WindowMessageBox.MessageType.ALERT); 
                     break;
 
+                case ReturnCode.SUCCESS:
                 case ReturnCode.FEATURE_INFORMED:
                     Terminate();
                     break;

@@ -1,3 +1,5 @@
+using System.Linq;
+
 using Galdevia.UCA.SparkManager;
 using Xunit;
 
@@ -68,24 +70,50 @@ namespace Dorlanix.Tests
             Assert.Equal(other.connectionId, client.Expect<SessionEndedEvent>().connectionId);
 
             // Two calls make a new conference, which the launch pad moves them into once it is
-            // created; a third joins the conference of a call in it.
+            // created; each is then reported in it, and a third joins the conference of a call in
+            // it.
             CallSessionData first = Place("5550101");
             CallSessionData second = Place("5550102");
             WindowLaunchPad.Conference(first, second);
             int conferenceId = client.Expect<ConferenceCreatedEvent>().conferenceId;
-            client.Engine.RequestMovingSessionToConference(first.connectionId, conferenceId);
-            Assert.Equal(ReturnCode.SUCCESS, client.Expect<MoveSessionToConferenceResponse>().statusCode);
-            client.Engine.RequestMovingSessionToConference(second.connectionId, conferenceId);
-            Assert.Equal(ReturnCode.SUCCESS, client.Expect<MoveSessionToConferenceResponse>().statusCode);
+            foreach (CallSessionData call in new[] { first, second })
+            {
+                client.Engine.RequestMovingSessionToConference(call.connectionId, conferenceId);
+                Assert.Equal(ReturnCode.SUCCESS, client.Expect<MoveSessionToConferenceResponse>().statusCode);
+                TakeUpdate(call);
+            }
+            Assert.Equal(conferenceId, second.conferenceId);
 
-            second.conferenceId = conferenceId;
             CallSessionData third = Place("5550103");
             WindowLaunchPad.Conference(third, second);
             Assert.Equal(ReturnCode.SUCCESS, client.Expect<MoveSessionToConferenceResponse>().statusCode);
+            TakeUpdate(third);
             Assert.Equal(conferenceId.ToString(), client.Expect<ConferenceUpdatedEvent>().conference.bridgeConferenceId);
 
-            client.Engine.RequestEndConference(conferenceId);
-            client.Expect<EndConferenceResponse>();
+            // End on a call in the conference ends the conference, every call in it.
+            Assert.Equal(conferenceId, third.conferenceId);
+            client.Engine.RequestEndConference(third.conferenceId);
+            Assert.Equal(ReturnCode.SUCCESS, client.Expect<EndConferenceResponse>().statusCode);
+            int[] ended = { client.Expect<SessionEndedEvent>().connectionId, client.Expect<SessionEndedEvent>().connectionId, client.Expect<SessionEndedEvent>().connectionId };
+            Assert.Equal(new[] { first.connectionId, second.connectionId, third.connectionId }, ended.OrderBy(id => id));
+            Assert.Equal(conferenceId.ToString(), client.Expect<ConferenceEndedEvent>().conference.bridgeConferenceId);
+        }
+
+        /// <summary>
+        /// The engine's next session update, taken into the call as the launch pad takes it into
+        /// the call's appearance.
+        /// </summary>
+        private void TakeUpdate(CallSessionData call)
+        {
+            SessionUpdatedEvent update = client.Expect<SessionUpdatedEvent>();
+            Assert.Equal(call.connectionId, update.connectionId);
+            call.Merge(new CallSessionData
+            {
+                connectionId = update.connectionId,
+                name = update.remoteUserName,
+                address = update.remoteAddress,
+                conferenceId = update.conferenceIdSpecified ? update.conferenceId : -1
+            });
         }
 
         private CallSessionData Place(string number)

@@ -27,6 +27,7 @@ namespace Dorlanix.Tests
 
             // The login waits for other credentials; the user cancels it, as the login window
             // does, and logs in again.
+            ClientSession.Wait(() => client.Endpoint.IsLoginInProgress, "waiting for other credentials");
             Assert.True(client.Endpoint.Logoff());
             Assert.Equal(ReturnCode.CancelEntitiesSignOn, client.NextLoginState(LoginState.LoginFailed).StatusCode);
             ClientSession.Wait(() => !client.Endpoint.IsLoginInProgress, "login cancelled");

@@ -481,6 +481,10 @@ namespace Galdevia.UCA.SparkManager
                 lineAppearanceOwner = session.lineAppearanceOwner
             });
             Post(new DeliveredEvent { connectionId = session.connectionId, remoteUserName = session.remoteUserName });
+            if (RingAtStation(session))
+            {
+                return session.connectionId;
+            }
             if (target == account)
             {
                 // A call to the user's own account rings back here, as an incoming call to answer.
@@ -494,20 +498,7 @@ namespace Galdevia.UCA.SparkManager
 
         private void Ring(CallSessionInformation caller)
         {
-            CallSessionInformation incoming;
-            lock (stateLock)
-            {
-                incoming = new CallSessionInformation
-                {
-                    connectionId = nextId++,
-                    conferenceId = -1,
-                    mediaType = caller.mediaType,
-                    outgoing = false,
-                    remoteAddress = account,
-                    remoteUserName = account
-                };
-                sessions[incoming.connectionId] = incoming;
-            }
+            CallSessionInformation incoming = AnsweringLeg(caller);
             Post(new IncomingSessionEvent
             {
                 connectionId = incoming.connectionId,
@@ -530,17 +521,13 @@ namespace Galdevia.UCA.SparkManager
             if (known)
             {
                 Post(new EstablishedEvent { connectionId = connectionId, conferenceId = -1 });
+                EstablishOtherLeg(connectionId);
             }
         }
 
         public void RequestDenySession(int connectionId, int denyType)
         {
-            bool known = RemoveSession(connectionId);
-            Post(new DenySessionResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
-            if (known)
-            {
-                Post(new SessionEndedEvent { connectionId = connectionId });
-            }
+            DenySession(connectionId, denyType);
         }
 
         public void RequestEndSession(int connectionId)
@@ -550,6 +537,7 @@ namespace Galdevia.UCA.SparkManager
             if (known)
             {
                 Post(new SessionEndedEvent { connectionId = connectionId });
+                EndOtherLeg(connectionId);
             }
         }
 
@@ -620,23 +608,27 @@ namespace Galdevia.UCA.SparkManager
             Post(new ConferenceCreatedEvent { conferenceId = conferenceId, conference = new BridgeConference { bridgeConferenceId = conferenceId.ToString() } });
         }
 
+        /// <summary>
+        /// The call joins the conference and is reported a member of it.
+        /// </summary>
         public void RequestMovingSessionToConference(int connectionId, int conferenceId)
         {
             bool known;
+            CallSessionInformation session = null;
             lock (stateLock)
             {
-                CallSessionInformation session;
                 known = conferences.ContainsKey(conferenceId) && sessions.TryGetValue(connectionId, out session);
                 if (known)
                 {
                     conferences[conferenceId].Add(connectionId);
-                    sessions[connectionId].conferenceId = conferenceId;
-                    sessions[connectionId].conferenceIdSpecified = true;
+                    session.conferenceId = conferenceId;
+                    session.conferenceIdSpecified = true;
                 }
             }
             Post(new MoveSessionToConferenceResponse { statusCode = known ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER });
             if (known)
             {
+                Post(new SessionUpdatedEvent { connectionId = connectionId, conferenceId = conferenceId, conferenceIdSpecified = true, remoteAddress = session.remoteAddress, remoteUserName = session.remoteUserName });
                 Post(new ConferenceUpdatedEvent { conference = new BridgeConference { bridgeConferenceId = conferenceId.ToString() } });
             }
         }
@@ -690,13 +682,14 @@ namespace Galdevia.UCA.SparkManager
             if (members != null)
             {
                 members.ForEach(id => Post(new SessionEndedEvent { connectionId = id }));
+                members.ForEach(EndOtherLeg);
                 Post(new ConferenceEndedEvent { conference = new BridgeConference { bridgeConferenceId = conferenceId.ToString() } });
             }
         }
 
         public void RequestDropParticipant(int conferenceId, string participantId)
         {
-            Post(new DropParticipantResponse { statusCode = HasConference(conferenceId) ? ReturnCode.SUCCESS : ReturnCode.INVALID_PARAMETER, reason = participantId });
+            DropParticipant(conferenceId, participantId);
         }
 
         public void RequestHoldParticipant(int conferenceId, string participantId, bool hold)
@@ -762,28 +755,6 @@ namespace Galdevia.UCA.SparkManager
                     confList = conferences.Keys.Select(id => new ConferenceListElement { conferenceId = id }).ToArray()
                 });
             }
-        }
-
-        public void RequestFeatureButtonData()
-        {
-            Post(new ASTFeaturesListResponse { statusCode = ReturnCode.SUCCESS, list = new ASTFeatureList { feature = new ASTFeature[0] } });
-        }
-
-        public void RequestFeatureInvocation(ASTFeature feature)
-        {
-            Post(new ASTFeatureInvocationResponse { statusCode = ReturnCode.FEATURE_NOT_IMPLEMENTED, fnu = feature.fnu });
-        }
-
-        public int RequestFeatureAction(ASTFeature feature, FeatureAction.TYPE action, ASTFeatureAttribute[] attributes)
-        {
-            return RequestFeatureAction(feature, action, attributes, null);
-        }
-
-        public int RequestFeatureAction(ASTFeature feature, FeatureAction.TYPE action, ASTFeatureAttribute[] attributes, string callId)
-        {
-            int requestId = NextRequestId();
-            Post(new FeatureActionResponse { requestId = requestId, statusCode = ReturnCode.FEATURE_NOT_IMPLEMENTED });
-            return requestId;
         }
 
         public void MuteRemoteClient()
@@ -1034,7 +1005,7 @@ namespace Galdevia.UCA.SparkManager
 
         public void RequestSearchDirectory()
         {
-            Post(new GetSearchDirectoryResponse { searchDir = searchDirectory ?? new SearchDirectory() });
+            Post(new GetSearchDirectoryResponse { searchDir = searchDirectory ?? DirectoryFromSettings() });
         }
 
         public void RequestChangeSearchDirectory(SearchDirectory directory)

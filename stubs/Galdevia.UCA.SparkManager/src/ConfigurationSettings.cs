@@ -90,6 +90,9 @@ namespace Galdevia.UCA.SparkManager
         public string SipUserAccount { get => Get<string>(); set => Set(value); }
         public string SipUserId { get => Get<string>(); set => Set(value); }
         public string SipUserPassword { get => Get<string>(); set => Set(value); }
+        // The station's feature buttons as the phone server would give them (the stand-in's own
+        // setting): "fnu" or "fnu=address" entries, comma-separated, in button order.
+        public string StationFeatures { get => Get<string>(); set => Set(value); }
         public string TelecommuteNumber { get => Get<string>(); set => Set(value); }
         public string TransmitGain { get => Get<string>(); set => Set(value); }
         public bool UseOwnExtForEmergencyCall { get => Get<bool>(); set => Set(value); }

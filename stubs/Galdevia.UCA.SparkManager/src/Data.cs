@@ -332,9 +332,10 @@ namespace Galdevia.UCA.SparkManager
         public bool videoPrivacySpecified;
     }
 
+    // A deny type of 0, the call pop-up's Ignore, silences the call and leaves it ringing.
     public enum DenyType
     {
-        BUSY
+        BUSY = 1
     }
 
     public class DevicePresence
@@ -361,7 +362,15 @@ namespace Galdevia.UCA.SparkManager
 
     public enum DirectoryType
     {
-        LOCAL
+        LOCAL,
+        LDAP
+    }
+
+    // How the engine binds to the directory server: simple (UNDEFINED) or negotiated (GSSBIND).
+    public enum BindOption
+    {
+        UNDEFINED,
+        GSSBIND
     }
 
     public class EncryptionConfig
@@ -432,7 +441,7 @@ namespace Galdevia.UCA.SparkManager
 
     public class FeatureCallInfo
     {
-        public bool alert;
+        public string alert;
         public string call_id;
         public string called_name;
         public string called_num;
@@ -1032,7 +1041,7 @@ namespace Galdevia.UCA.SparkManager
     public class SearchDirectory
     {
         public string address;
-        public string bindOption;
+        public BindOption bindOption;
         public ContactNumberType.TYPE imHandle;
         public string imHandleAttributeName;
         public bool imHandleDomainSubstitution;
@@ -1041,7 +1050,7 @@ namespace Galdevia.UCA.SparkManager
         public int port;
         public string searchRoot;
         public int searchTimeout;
-        public string type;
+        public DirectoryType type;
         public string userName;
         public string userPassword;
     }
