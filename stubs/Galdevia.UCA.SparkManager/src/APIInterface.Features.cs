@@ -93,7 +93,8 @@ namespace Galdevia.UCA.SparkManager
         }
 
         /// <summary>
-        /// Applying a team button takes the call given; invoking the enhanced call forwarding
+        /// Applying a team button, or requesting its call from the team call's pop-up, takes the
+        /// call given; invoking the enhanced call forwarding
         /// stores the forwards sent, over a call to the server that ends once the feature has
         /// changed. Cancel and purge end the exchange and change nothing.
         /// </summary>
@@ -104,7 +105,7 @@ namespace Galdevia.UCA.SparkManager
             ReturnCode result = stored == null ? ReturnCode.FEATURE_NOT_IMPLEMENTED : ReturnCode.SUCCESS;
             int serverCall = -1;
             int ringing = -1;
-            if (stored != null && action == FeatureAction.TYPE.APPLY)
+            if (stored != null && (action == FeatureAction.TYPE.APPLY || action == FeatureAction.TYPE.REQUEST))
             {
                 ringing = RingingCall(stored, callId);
                 result = ringing >= 0 ? ReturnCode.SUCCESS : ReturnCode.FEATURE_EXECUTION_FAILED;
