@@ -18,7 +18,8 @@ namespace Galdevia.Collaboration.BusinessLogic
     /// The local collaboration service that the add-ins reach through the client proxy: calls go to
     /// the call providers, contacts to the directory provider, settings come from the application
     /// configuration, and contact cards and the settings panel are shown by the service's windows.
-    /// The asynchronous pairs of the contract complete at once with the synchronous answer.
+    /// Resources are the files of the service's install folder. The asynchronous pairs of the
+    /// contract complete at once with the synchronous answer.
     /// </summary>
     [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple)]
     public class CollaborationService : ClientProxy.CollaborationProxy.Collaboration
@@ -30,6 +31,11 @@ namespace Galdevia.Collaboration.BusinessLogic
 
         private const string TelScheme = "tel:";
         private const string EmailScheme = "email:";
+
+        /// <summary>
+        /// The Chrome extension's update manifest, as the Chrome add-in's setup (005) writes it.
+        /// </summary>
+        private const string ChromeUpdateManifest = "accs_crx_update_manifest.xml";
 
         private static readonly ILog logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
@@ -82,7 +88,7 @@ namespace Galdevia.Collaboration.BusinessLogic
                 logger.Debug(string.Format("No directory entry for {0}.", uri), e);
             }
 
-            ServiceWindows.ShowContactCard(ToDouble(locationX), ToDouble(locationY) + ToDouble(elementHeight), uri, originalNumber, contact);
+            ServiceWindows.ShowContactCard(ToDouble(locationX), ToDouble(locationY) + ToDouble(elementHeight), uri, client, originalNumber, contact);
         }
 
         public void HideContactCard(string uri)
@@ -90,8 +96,12 @@ namespace Galdevia.Collaboration.BusinessLogic
             ServiceWindows.HideContactCard(uri);
         }
 
+        /// <summary>
+        /// Closes the cards shown for the client ("IE" for the browser add-in).
+        /// </summary>
         public void HideAllContactCards(string client)
         {
+            ServiceWindows.HideAllContactCards(client);
         }
 
         public void MakeCall(string uri)
@@ -104,23 +114,38 @@ namespace Galdevia.Collaboration.BusinessLogic
             return new ServerResponse { Status = ResponseCode.Success };
         }
 
+        /// <summary>
+        /// A client's error, shown as the service shows its own.
+        /// </summary>
         public void ReportError(string title, string error)
         {
+            Report(title, error);
         }
 
+        /// <summary>
+        /// The file at the path under the resource root; nocache only keeps a browser from caching
+        /// the address.
+        /// </summary>
         public Stream GetResource(string path, string nocache)
         {
-            return Stream.Null;
+            return OpenResource(path);
         }
 
+        /// <summary>
+        /// The Chrome extension's update manifest in the folder at the path under the resource root
+        /// (none: the root itself).
+        /// </summary>
         public Stream GetChromeUpdateManifest(string path)
         {
-            return Stream.Null;
+            return OpenResource(Path.Combine(path ?? string.Empty, ChromeUpdateManifest));
         }
 
+        /// <summary>
+        /// The one root of the resources: the service's install folder.
+        /// </summary>
         public ResourceRootsResponse ResourceRoots()
         {
-            return new ResourceRootsResponse();
+            return new ResourceRootsResponse { Roots = new List<string> { ApplicationData.InstallDirectory } };
         }
 
         /// <summary>
@@ -219,12 +244,32 @@ namespace Galdevia.Collaboration.BusinessLogic
             catch (Exception e)
             {
                 logger.Error(string.Format("The request for {0} failed.", target), e);
-                Action<string, string> reported = ErrorReported;
-                if (reported != null)
-                {
-                    reported(VALTETIA.Languages.Properties.Resources.msgTitleInternalError, VALTETIA.Languages.Properties.Resources.msgInternalError);
-                }
+                Report(VALTETIA.Languages.Properties.Resources.msgTitleInternalError, VALTETIA.Languages.Properties.Resources.msgInternalError);
             }
+        }
+
+        private static void Report(string title, string message)
+        {
+            Action<string, string> reported = ErrorReported;
+            if (reported != null)
+            {
+                reported(title, message);
+            }
+        }
+
+        /// <summary>
+        /// Opens a file of the install folder; a path that leads out of it names no resource.
+        /// </summary>
+        private static Stream OpenResource(string path)
+        {
+            string root = ApplicationData.InstallDirectory;
+            string file = Path.GetFullPath(Path.Combine(root, path ?? string.Empty));
+            if (!file.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+            {
+                throw new FileNotFoundException("No resource of the service.", path);
+            }
+
+            return File.OpenRead(file);
         }
 
         private static double ToDouble(string value)

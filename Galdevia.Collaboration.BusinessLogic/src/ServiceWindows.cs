@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -13,7 +14,8 @@ namespace Galdevia.Collaboration.BusinessLogic
 {
     /// <summary>
     /// The windows the service shows for its clients, on the thread of the service's application.
-    /// Without a running application nothing is shown.
+    /// Without a running application nothing is shown. A contact card holds the client it was shown
+    /// for as its tag.
     /// </summary>
     internal static class ServiceWindows
     {
@@ -24,7 +26,7 @@ namespace Galdevia.Collaboration.BusinessLogic
 
         private static readonly Dictionary<string, Window> contactCards = new Dictionary<string, Window>();
 
-        public static void ShowContactCard(double left, double top, string uri, string originalNumber, IContactResolutionData contact)
+        public static void ShowContactCard(double left, double top, string uri, string client, string originalNumber, IContactResolutionData contact)
         {
             Dispatch(() =>
             {
@@ -37,6 +39,7 @@ namespace Galdevia.Collaboration.BusinessLogic
                 Window card = ContactCard(uri, originalNumber, contact);
                 card.Left = left;
                 card.Top = top;
+                card.Tag = client;
                 card.MouseLeave += (sender, e) => card.Close();
                 card.Closed += (sender, e) =>
                 {
@@ -70,6 +73,17 @@ namespace Galdevia.Collaboration.BusinessLogic
                     }
                 };
                 delay.Start();
+            });
+        }
+
+        public static void HideAllContactCards(string client)
+        {
+            Dispatch(() =>
+            {
+                foreach (Window card in contactCards.Values.Where(card => Equals(card.Tag, client)).ToList())
+                {
+                    card.Close();
+                }
             });
         }
 
@@ -138,7 +152,7 @@ namespace Galdevia.Collaboration.BusinessLogic
                 return false;
             }
 
-            application.Dispatcher.BeginInvoke(show);
+            application.Dispatcher.BeginInvoke(DispatcherPriority.Normal, show);
             return true;
         }
     }

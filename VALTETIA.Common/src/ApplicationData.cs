@@ -56,7 +56,8 @@ namespace VALTETIA.Common
         /// </summary>
         public static string InstallDirectory
         {
-            get { return Path.GetDirectoryName(typeof(ApplicationData).Assembly.Location) + Path.DirectorySeparatorChar; }
+            // CodeBase is where the assembly was installed, also when the host runs a shadow copy.
+            get { return Path.GetDirectoryName(new Uri(typeof(ApplicationData).Assembly.CodeBase).LocalPath) + Path.DirectorySeparatorChar; }
         }
 
         public static string ApplicationVersion

@@ -12,7 +12,16 @@ namespace System.Windows
 {
     public class UIElement : System.Windows.Media.Visual
     {
-        public bool IsVisible { get; private set; }
+        public bool IsVisible { get; protected set; }
+
+        /// <summary>
+        /// There is no mouse: it is over no element, and it leaves none.
+        /// </summary>
+        public bool IsMouseOver => false;
+
+#pragma warning disable 0067
+        public event System.Windows.Input.MouseEventHandler MouseLeave;
+#pragma warning restore 0067
 
         public bool IsEnabled { get; set; }
 

@@ -12,7 +12,7 @@ namespace System.Windows
     {
     }
 
-    public class Application : System.Windows.Threading.DispatcherObject
+    public partial class Application : System.Windows.Threading.DispatcherObject
     {
         public Application()
         {

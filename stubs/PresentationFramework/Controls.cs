@@ -8,7 +8,7 @@ namespace System.Windows.Controls
     {
     }
 
-    public class ContentControl : Control
+    public partial class ContentControl : Control
     {
     }
 
@@ -28,7 +28,7 @@ namespace System.Windows.Controls
     {
     }
 
-    public class TextBlock : FrameworkElement
+    public partial class TextBlock : FrameworkElement
     {
     }
 
@@ -36,7 +36,7 @@ namespace System.Windows.Controls
     {
     }
 
-    public class Panel : FrameworkElement
+    public partial class Panel : FrameworkElement
     {
     }
 
@@ -67,7 +67,7 @@ namespace System.Windows.Controls
 
 namespace System.Windows.Controls.Primitives
 {
-    public class ButtonBase : System.Windows.Controls.ContentControl
+    public partial class ButtonBase : System.Windows.Controls.ContentControl
     {
     }
 
@@ -108,7 +108,7 @@ namespace System.Windows.Markup
 
 namespace System.Windows.Controls
 {
-    public class Border : FrameworkElement { }
+    public partial class Border : Decorator { }
     public class Image : FrameworkElement { }
     public class CheckBox : System.Windows.Controls.Primitives.ToggleButton { }
     public class RadioButton : System.Windows.Controls.Primitives.ToggleButton { }
@@ -184,8 +184,6 @@ namespace System.Windows.Media
 namespace System.Windows
 {
     public class FrameworkElementFactory { }
-
-    public enum SizeToContent { Manual, Width, Height, WidthAndHeight }
 
     public enum WindowStartupLocation { Manual, CenterScreen, CenterOwner }
 }

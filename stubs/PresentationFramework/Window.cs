@@ -4,7 +4,7 @@
 // without types of these names. The tests pass null wherever a window is asked for.
 namespace System.Windows
 {
-    public class FrameworkElement : UIElement
+    public partial class FrameworkElement : UIElement
     {
         public object FindResource(object resourceKey)
         {
@@ -27,10 +27,7 @@ namespace System.Windows
     {
     }
 
-    public class Window : System.Windows.Controls.ContentControl
+    public partial class Window : System.Windows.Controls.ContentControl
     {
-        public void Close()
-        {
-        }
     }
 }

@@ -43,7 +43,7 @@ namespace Service.Tests
         }
     }
 
-    public class ServerTests : IClassFixture<RunningService>
+    public partial class ServerTests : IClassFixture<RunningService>
     {
         /// <summary>
         /// The softphone client's end of the pipe the call provider writes its links to, with two
