@@ -90,6 +90,10 @@ namespace VALTETIA.Languages.Properties {
             get { return ResourceManager.GetString("btnOK", resourceCulture); }
         }
 
+        public static string btnReportProblem {
+            get { return ResourceManager.GetString("btnReportProblem", resourceCulture); }
+        }
+
         public static string btnTestUrl {
             get { return ResourceManager.GetString("btnTestUrl", resourceCulture); }
         }
@@ -370,12 +374,20 @@ namespace VALTETIA.Languages.Properties {
             get { return ResourceManager.GetString("labelConferenceNumbers", resourceCulture); }
         }
 
+        public static string labelCopyright {
+            get { return ResourceManager.GetString("labelCopyright", resourceCulture); }
+        }
+
         public static string labelDefaultAccessNumber {
             get { return ResourceManager.GetString("labelDefaultAccessNumber", resourceCulture); }
         }
 
         public static string labelDefaultConferenceBridge {
             get { return ResourceManager.GetString("labelDefaultConferenceBridge", resourceCulture); }
+        }
+
+        public static string labelDiagnosticLogging {
+            get { return ResourceManager.GetString("labelDiagnosticLogging", resourceCulture); }
         }
 
         public static string labelModeratorPasscode {
