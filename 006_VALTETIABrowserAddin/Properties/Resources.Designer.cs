@@ -3,6 +3,7 @@ namespace VALTETIA.BrowserAddin.Properties
     using System.Drawing;
     using System.Globalization;
     using System.Resources;
+    using System.Resources.Extensions;
 
     /// <summary>
     /// The add-in's images (Resources.resx): the toolbar's page states and a flag per ISO code.
@@ -17,7 +18,7 @@ namespace VALTETIA.BrowserAddin.Properties
             {
                 if (resourceMan == null)
                 {
-                    resourceMan = new ResourceManager("VALTETIA.BrowserAddin.Properties.Resources", typeof(Resources).Assembly);
+                    resourceMan = new AddinResourceManager();
                 }
 
                 return resourceMan;
@@ -34,6 +35,30 @@ namespace VALTETIA.BrowserAddin.Properties
         internal static Bitmap unknown
         {
             get { return (Bitmap)ResourceManager.GetObject("unknown", Culture); }
+        }
+
+        /// <summary>
+        /// The images are built as preserialized resources, whose header names the reader of
+        /// System.Resources.Extensions 4.0.0.0. The host that loads the add-in (Internet Explorer)
+        /// carries no binding redirect to the version beside the add-in, so the set is read with
+        /// that reader directly. The images have no cultures: every culture gets the one set.
+        /// </summary>
+        private sealed class AddinResourceManager : ResourceManager
+        {
+            private ResourceSet images;
+
+            public AddinResourceManager()
+                : base("VALTETIA.BrowserAddin.Properties.Resources", typeof(Resources).Assembly)
+            {
+            }
+
+            protected override ResourceSet InternalGetResourceSet(CultureInfo culture, bool createIfNotExists, bool tryParents)
+            {
+                lock (this)
+                {
+                    return images ?? (images = new ResourceSet(new DeserializingResourceReader(MainAssembly.GetManifestResourceStream(BaseNameField + ".resources"))));
+                }
+            }
         }
     }
 }

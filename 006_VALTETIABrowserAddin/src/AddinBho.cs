@@ -444,11 +444,12 @@ namespace VALTETIA.BrowserAddin
         /// </summary>
         public void OnDownloadComplete()
         {
-            logger.Debug("OnDownloadComplete page.Url = " + this.page.Url);
+            logger.Debug("OnDownloadComplete page.Url = " + this.Url);
 
             // Download completions are ignored until DocumentComplete has processed the current
-            // page, and again after a top-level navigation starts.
-            if (IsHtmlPage(this.webBrowser, this.page.Url) && this.documentCompleted)
+            // page, and again after a top-level navigation starts. Internet Explorer raises
+            // DownloadComplete before DocumentComplete, so the window's first page has none yet.
+            if (IsHtmlPage(this.webBrowser, this.Url) && this.documentCompleted)
             {
                 this.page.RefreshData();
                 // An Unknown result does not replace what the toolbar already shows.

@@ -1,7 +1,7 @@
 // Stand-in for the Internet Explorer browser control library (the SHDocVw interop assembly), which
 // is not on these machines. It declares only the members that the Internet Explorer add-in (006)
 // calls. WebBrowserClass plays the browser window: it loads a page into the mshtml stand-in and
-// raises the navigation events an add-in subscribes to, in the order a finished load gives them.
+// raises the navigation events an add-in subscribes to, in Internet Explorer's order.
 using System;
 using System.Net;
 using mshtml;
@@ -84,7 +84,8 @@ namespace SHDocVw
 
         /// <summary>
         /// Loads the page at the URL (a file or web address), as when the user opens it, unless a
-        /// BeforeNavigate2 handler cancels.
+        /// BeforeNavigate2 handler cancels. As in Internet Explorer, DownloadComplete comes when the
+        /// page is downloaded and parsed, before DocumentComplete tells that it is complete.
         /// </summary>
         public void Navigate(string url)
         {
@@ -105,9 +106,10 @@ namespace SHDocVw
 
             this.Document = new HTMLDocumentClass(html, url);
             this.LocationURL = url;
+            this.ReadyState = tagREADYSTATE.READYSTATE_INTERACTIVE;
+            this.DownloadComplete?.Invoke();
             this.ReadyState = tagREADYSTATE.READYSTATE_COMPLETE;
             this.DocumentComplete?.Invoke(this, ref location);
-            this.DownloadComplete?.Invoke();
         }
 
         /// <summary>

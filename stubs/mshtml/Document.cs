@@ -25,6 +25,33 @@ namespace mshtml
         {
             this.page.LoadHtml(html);
             this.url = new HTMLLocation(url);
+
+            // Internet Explorer's parser gives every document its html and body elements, also
+            // where the markup has none (an empty page too): what stands outside the head is in
+            // the body.
+            this.Complete(this.Complete(this.page.DocumentNode, "html", null), "body", "head");
+        }
+
+        /// <summary>
+        /// The element of the name under the parent; a missing one is made, holding the parent's
+        /// children but its comments and the element named to stay.
+        /// </summary>
+        private HtmlNode Complete(HtmlNode parent, string name, string stays)
+        {
+            HtmlNode element = parent.Element(name);
+            if (element == null)
+            {
+                element = this.page.CreateElement(name);
+                foreach (HtmlNode child in parent.ChildNodes.Where(c => c.Name != stays && c.NodeType != HtmlNodeType.Comment).ToList())
+                {
+                    child.Remove();
+                    element.AppendChild(child);
+                }
+
+                parent.AppendChild(element);
+            }
+
+            return element;
         }
 
         public IHTMLElement body => (IHTMLElement)this.Wrap(this.page.DocumentNode.Descendants("body").FirstOrDefault());

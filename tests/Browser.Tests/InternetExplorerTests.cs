@@ -19,7 +19,7 @@ namespace Browser.Tests
     /// Internet Explorer's part played by the browser stand-in: it loads a page into a window
     /// holding the add-in's helper or toolbar, and the add-in talks to the collaboration service.
     /// </summary>
-    public class InternetExplorerTests
+    public partial class InternetExplorerTests
     {
         private const string Page =
             "<html><head><title>Call 020 7946 0009</title></head><body>" +
@@ -151,6 +151,8 @@ namespace Browser.Tests
 
         private class Toolbar : AddinToolbar
         {
+            public string Tip => this.browserAddinToolbarButton.ToolTipText;
+
             public void Click()
             {
                 this.browserAddinToolbarButton.PerformClick();
