@@ -28,19 +28,14 @@ namespace Browser.Tests
             File.WriteAllText(numbers, Page);
             File.WriteAllText(empty, string.Empty);
             string installed = new Uri(typeof(ExplorerWindow).Assembly.CodeBase).LocalPath;
+            // The domain stays until the process ends, as Internet Explorer's does: Mono's
+            // unloading of a domain that has held windows can bring the whole process down.
             AppDomain explorer = AppDomain.CreateDomain("iexplore", null, new AppDomainSetup { ApplicationBase = explorerFolder });
-            try
-            {
-                var window = (ExplorerWindow)explorer.CreateInstanceFromAndUnwrap(installed, typeof(ExplorerWindow).FullName);
-                Assert.Equal(
-                    new[] { "United Kingdom (+44)", "tel:+442079460000", "tel:2345", "tel:+442079460002" },
-                    window.Open(CollaborationService.Port, new Uri(numbers).AbsoluteUri));
-                Assert.Equal(new[] { "United Kingdom (+44)" }, window.Open(CollaborationService.Port, new Uri(empty).AbsoluteUri));
-            }
-            finally
-            {
-                AppDomain.Unload(explorer);
-            }
+            var window = (ExplorerWindow)explorer.CreateInstanceFromAndUnwrap(installed, typeof(ExplorerWindow).FullName);
+            Assert.Equal(
+                new[] { "United Kingdom (+44)", "tel:+442079460000", "tel:2345", "tel:+442079460002" },
+                window.Open(CollaborationService.Port, new Uri(numbers).AbsoluteUri));
+            Assert.Equal(new[] { "United Kingdom (+44)" }, window.Open(CollaborationService.Port, new Uri(empty).AbsoluteUri));
         }
 
         /// <summary>

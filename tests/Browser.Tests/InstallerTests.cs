@@ -58,7 +58,7 @@ namespace Browser.Tests
         private static string ChromeFolder()
         {
             string folder = NewFolder("chrome");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "accs_crx_update_manifest.xml"), Path.Combine(folder, "accs_crx_update_manifest.xml"));
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(InstallerTests).Assembly.Location), "accs_crx_update_manifest.xml"), Path.Combine(folder, "accs_crx_update_manifest.xml"));
             return folder;
         }
 

@@ -11,7 +11,7 @@ namespace Foundation.Tests
     {
         public static Process Start(string exeName, string arguments, string path = null, string dataHome = null)
         {
-            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exeName);
+            var exe = Path.Combine(Path.GetDirectoryName(typeof(Programs).Assembly.Location), exeName);
             var onMono = Type.GetType("Mono.Runtime") != null;
             var startInfo = new ProcessStartInfo(onMono ? "mono" : exe, onMono ? "\"" + exe + "\" " + arguments : arguments)
             {

@@ -51,7 +51,7 @@ namespace Service.Tests
         [Fact]
         public void TheSwitchesPickInstallUninstallOrTheApp()
         {
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Galdevia.Collaboration.Service.exe");
+            string exe = Path.Combine(Path.GetDirectoryName(typeof(InstallTests).Assembly.Location), "Galdevia.Collaboration.Service.exe");
             string errors;
 
             Assert.Equal(0, Run(exe, "/Install", out errors));
