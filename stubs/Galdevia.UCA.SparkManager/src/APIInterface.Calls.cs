@@ -53,7 +53,7 @@ namespace Galdevia.UCA.SparkManager
 
         /// <summary>
         /// A call that ended leaves its conference, stops ringing where it rang, and its other
-        /// leg, if it has one, ends with it.
+        /// leg, if it has one, ends with it (unanswered, if it was still ringing).
         /// </summary>
         private void EndOtherLeg(int connectionId)
         {
@@ -80,6 +80,7 @@ namespace Galdevia.UCA.SparkManager
             if (ended)
             {
                 Post(new SessionEndedEvent { connectionId = other });
+                StopRinging(other, false);
             }
         }
 

@@ -17,7 +17,7 @@ namespace Galdevia.UCA.SparkManager
         /// <summary>
         /// The calls ringing here, by their connection.
         /// </summary>
-        private readonly Dictionary<int, RingingCall> ringing = new Dictionary<int, RingingCall>();
+        private readonly Dictionary<int, CallSessionInformation> ringing = new Dictionary<int, CallSessionInformation>();
 
         private readonly object mailboxLock = new object();
 
@@ -27,7 +27,7 @@ namespace Galdevia.UCA.SparkManager
         /// </summary>
         private void StopRinging(int connectionId, bool answered)
         {
-            RingingCall call;
+            CallSessionInformation call;
             lock (stateLock)
             {
                 if (!ringing.TryGetValue(connectionId, out call))
@@ -36,33 +36,7 @@ namespace Galdevia.UCA.SparkManager
                 }
                 ringing.Remove(connectionId);
             }
-            AddHistory(call.Session, !answered);
-        }
-
-        /// <summary>
-        /// The caller hangs up: the calls it rang here end unanswered.
-        /// </summary>
-        private void HangUpRinging(int callerId)
-        {
-            int[] rung;
-            lock (stateLock)
-            {
-                rung = ringing.Where(r => r.Value.CallerId == callerId).Select(r => r.Key).ToArray();
-            }
-            foreach (int connectionId in rung)
-            {
-                if (RemoveSession(connectionId))
-                {
-                    Post(new SessionEndedEvent { connectionId = connectionId });
-                }
-                StopRinging(connectionId, false);
-            }
-        }
-
-        private class RingingCall
-        {
-            public int CallerId;
-            public CallSessionInformation Session;
+            AddHistory(call, !answered);
         }
 
         private static string MailboxFolder

@@ -509,7 +509,7 @@ namespace Galdevia.UCA.SparkManager
             CallSessionInformation incoming = AnsweringLeg(caller);
             lock (stateLock)
             {
-                ringing[incoming.connectionId] = new RingingCall { CallerId = caller.connectionId, Session = incoming };
+                ringing[incoming.connectionId] = incoming;
             }
             Post(new IncomingSessionEvent
             {
@@ -551,7 +551,6 @@ namespace Galdevia.UCA.SparkManager
             {
                 Post(new SessionEndedEvent { connectionId = connectionId });
                 EndOtherLeg(connectionId);
-                HangUpRinging(connectionId);
             }
             StopRinging(connectionId, false);
         }
