@@ -43,5 +43,19 @@ namespace Dorlanix.Tests
             Assert.Null(callLog.GetEntry(entry.Id));
             Assert.DoesNotContain(entry, callLog.Outgoing);
         }
+
+        [Fact]
+        public void ACallToTheUsersOwnNumberIsAnOutgoingCallOfTheLog()
+        {
+            CallLog callLog = new CallLog(client.Contacts);
+            client.Engine.CreateAudioSession("3001", new CreateSessionParameters());
+            SessionCreatedEvent created = client.Expect<SessionCreatedEvent>();
+            client.Expect<IncomingSessionEvent>();
+            client.Engine.RequestEndSession(created.connectionId);
+
+            client.Engine.RequestCallLogData();
+            callLog.Load(client.Expect<GetCallHistoryEntriesResponse>().callHistoryList);
+            Assert.Equal("3001", callLog.Outgoing.Single(e => e.Id == created.connectionId).Number);
+        }
     }
 }

@@ -69,19 +69,10 @@ namespace Dorlanix.Tests
             Assert.Equal(answered.connectionId, client.Expect<SessionEndedEvent>().connectionId);
             Assert.Equal(other.connectionId, client.Expect<SessionEndedEvent>().connectionId);
 
-            // Two calls make a new conference, which the launch pad moves them into once it is
-            // created; each is then reported in it, and a third joins the conference of a call in
-            // it.
+            // Two calls make a new conference, and a third joins the conference of a call in it.
             CallSessionData first = Place("5550101");
             CallSessionData second = Place("5550102");
-            WindowLaunchPad.Conference(first, second);
-            int conferenceId = client.Expect<ConferenceCreatedEvent>().conferenceId;
-            foreach (CallSessionData call in new[] { first, second })
-            {
-                client.Engine.RequestMovingSessionToConference(call.connectionId, conferenceId);
-                Assert.Equal(ReturnCode.SUCCESS, client.Expect<MoveSessionToConferenceResponse>().statusCode);
-                TakeUpdate(call);
-            }
+            int conferenceId = NewConference(first, second);
             Assert.Equal(conferenceId, second.conferenceId);
 
             CallSessionData third = Place("5550103");
@@ -97,6 +88,52 @@ namespace Dorlanix.Tests
             int[] ended = { client.Expect<SessionEndedEvent>().connectionId, client.Expect<SessionEndedEvent>().connectionId, client.Expect<SessionEndedEvent>().connectionId };
             Assert.Equal(new[] { first.connectionId, second.connectionId, third.connectionId }, ended.OrderBy(id => id));
             Assert.Equal(conferenceId.ToString(), client.Expect<ConferenceEndedEvent>().conference.bridgeConferenceId);
+        }
+
+        [Fact]
+        public void ACallMovedFromOneConferenceToAnotherIsEndedOnceWithTheSecond()
+        {
+            CallSessionData moved = Place("5550111");
+            CallSessionData left = Place("5550112");
+            int first = NewConference(moved, left);
+            CallSessionData target = Place("5550113");
+            CallSessionData other = Place("5550114");
+            int second = NewConference(target, other);
+
+            // The call in the first conference is merged into the second, twice.
+            for (int i = 0; i < 2; i++)
+            {
+                WindowLaunchPad.Conference(moved, target);
+                Assert.Equal(ReturnCode.SUCCESS, client.Expect<MoveSessionToConferenceResponse>().statusCode);
+                TakeUpdate(moved);
+            }
+            Assert.Equal(second, moved.conferenceId);
+
+            // Ending the first conference ends only the call left in it.
+            client.Engine.RequestEndConference(first);
+            Assert.Equal(left.connectionId, client.Expect<SessionEndedEvent>().connectionId);
+            Assert.Equal(first.ToString(), client.Expect<ConferenceEndedEvent>().conference.bridgeConferenceId);
+            client.Engine.RequestEndConference(second);
+            int[] ended = { client.Expect<SessionEndedEvent>().connectionId, client.Expect<SessionEndedEvent>().connectionId, client.Expect<SessionEndedEvent>().connectionId };
+            Assert.Equal(second.ToString(), client.Expect<ConferenceEndedEvent>().conference.bridgeConferenceId);
+            Assert.Equal(new[] { moved.connectionId, target.connectionId, other.connectionId }, ended.OrderBy(id => id));
+        }
+
+        /// <summary>
+        /// Two calls make a new conference, which the launch pad moves them into once it is
+        /// created; each is then reported in it.
+        /// </summary>
+        private int NewConference(CallSessionData source, CallSessionData target)
+        {
+            WindowLaunchPad.Conference(source, target);
+            int conferenceId = client.Expect<ConferenceCreatedEvent>().conferenceId;
+            foreach (CallSessionData call in new[] { source, target })
+            {
+                client.Engine.RequestMovingSessionToConference(call.connectionId, conferenceId);
+                Assert.Equal(ReturnCode.SUCCESS, client.Expect<MoveSessionToConferenceResponse>().statusCode);
+                TakeUpdate(call);
+            }
+            return conferenceId;
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 
 using Galdevia.UCA.SparkManager;
@@ -55,6 +56,28 @@ namespace Dorlanix.Tests
             client.Contacts.DeleteContact(added.Id);
             Assert.Equal(added.Id, ClientSession.Next(deleted).Id);
             Assert.Null(client.Contacts.Contacts.GetById(added.Id));
+        }
+
+        [Fact]
+        public void AnAdvancedSearchMatchesEachValueInTheFieldItNames()
+        {
+            BlockingCollection<Contact> updated = new BlockingCollection<Contact>();
+            BlockingCollection<SearchResultEventArgs> searched = new BlockingCollection<SearchResultEventArgs>();
+            client.Contacts.ContactsUpdated += (sender, e) => { foreach (Contact c in e.Contacts) updated.Add(c); };
+            client.Contacts.AdvancedSearchResultUpdated += (sender, e) => searched.Add(e);
+            client.Contacts.AddContact(new Contact { FirstName = "Rita", LastName = "Moss", City = "Rye", Department = "Sales" }, false, "", "", "rita@example.com", "5554321", "", true);
+            int id = ClientSession.Next(updated).Id;
+
+            // As the advanced search window sends the rows City = Rye and E-mail = rita, then
+            // First = Rye.
+            foreach (var query in new[] { new Dictionary<string, string> { { "city", "Rye" }, { "mail", "rita" } }, new Dictionary<string, string> { { "firstName", "Rye" } } })
+            {
+                client.Contacts.SearchAdvanced(query, "LDAP");
+                Assert.Equal(SearchAction.RequestSent, ClientSession.Next(searched).Action);
+                SearchResultEventArgs found = ClientSession.Next(searched);
+                Assert.Equal(query.ContainsKey("city"), found.Contacts.Any(c => c.Id == id));
+            }
+            client.Contacts.DeleteContact(id);
         }
     }
 }

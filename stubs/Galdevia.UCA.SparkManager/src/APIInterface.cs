@@ -450,8 +450,9 @@ namespace Galdevia.UCA.SparkManager
         }
 
         /// <summary>
-        /// A call to the address asked for: created, delivered and, with no far end to wait for,
-        /// established at once. Without a registered account the request is refused.
+        /// A call to the address asked for: created, delivered and, unless it rings at a station of
+        /// the user's, established at once, with no far end to wait for; each is an outgoing call
+        /// of the history. Without a registered account the request is refused.
         /// </summary>
         private int CreateSession(string target, CreateSessionParameters parameters, MediaType.TYPE mediaType)
         {
@@ -489,17 +490,16 @@ namespace Galdevia.UCA.SparkManager
                 lineAppearanceOwner = session.lineAppearanceOwner
             });
             Post(new DeliveredEvent { connectionId = session.connectionId, remoteUserName = session.remoteUserName });
-            if (RingAtStation(session))
-            {
-                return session.connectionId;
-            }
-            if (target == account)
+            bool ringsAtStation = RingAtStation(session);
+            if (!ringsAtStation && target == account)
             {
                 // A call to the user's own account rings back here, as an incoming call to answer.
                 Ring(session);
-                return session.connectionId;
             }
-            Post(new EstablishedEvent { connectionId = session.connectionId, conferenceId = -1 });
+            else if (!ringsAtStation)
+            {
+                Post(new EstablishedEvent { connectionId = session.connectionId, conferenceId = -1 });
+            }
             AddHistory(session, false);
             return session.connectionId;
         }
@@ -623,7 +623,8 @@ namespace Galdevia.UCA.SparkManager
         }
 
         /// <summary>
-        /// The call joins the conference and is reported a member of it.
+        /// The call leaves the conference it was in, joins this one once and is reported a member
+        /// of it.
         /// </summary>
         public void RequestMovingSessionToConference(int connectionId, int conferenceId)
         {
@@ -634,6 +635,10 @@ namespace Galdevia.UCA.SparkManager
                 known = conferences.ContainsKey(conferenceId) && sessions.TryGetValue(connectionId, out session);
                 if (known)
                 {
+                    foreach (List<int> members in conferences.Values)
+                    {
+                        members.Remove(connectionId);
+                    }
                     conferences[conferenceId].Add(connectionId);
                     session.conferenceId = conferenceId;
                     session.conferenceIdSpecified = true;
@@ -1016,10 +1021,14 @@ namespace Galdevia.UCA.SparkManager
             Post(new SearchContactsResponse { searchRequestId = searchRequestId, results = results });
         }
 
+        /// <summary>
+        /// Searches the contacts held here, each value in the field its key names.
+        /// </summary>
         public void RequestAdvancedSearchContacts(int searchRequestId, Dictionary<string, string> searchParams, string directory)
         {
-            List<string> terms = (searchParams ?? new Dictionary<string, string>()).Values.Where(v => !string.IsNullOrEmpty(v)).ToList();
-            Contact[] results = terms.Count == 0 ? new Contact[0] : FindContacts(c => terms.All(t => Matches(c, t)));
+            List<KeyValuePair<string, string>> terms = (searchParams ?? new Dictionary<string, string>()).Where(t => !string.IsNullOrEmpty(t.Value)).ToList();
+            Contact[] results = terms.Count == 0 ? new Contact[0]
+                : FindContacts(c => terms.All(t => FieldValues(c, t.Key).Any(v => v != null && v.IndexOf(t.Value, StringComparison.OrdinalIgnoreCase) >= 0)));
             Post(new ContactsSearchEvent { searchRequestId = searchRequestId, results = results });
         }
 
@@ -1545,6 +1554,35 @@ namespace Galdevia.UCA.SparkManager
                 number.shortForm = number.shortForm ?? string.Empty;
             }
         }
+
+        /// <summary>
+        /// The values the contact holds in a field of the advanced search.
+        /// </summary>
+        private static IEnumerable<string> FieldValues(Contact contact, string field)
+        {
+            ContactDetails details = contact.details ?? new ContactDetails();
+            switch (field)
+            {
+                case "firstName": return new[] { contact.firstName };
+                case "lastName": return new[] { contact.lastName };
+                case "displayName": return new[] { contact.displayName };
+                case "city": return new[] { details.city };
+                case "department": return new[] { details.department };
+            }
+            ContactNumberType.TYPE type;
+            return SearchedNumbers.TryGetValue(field, out type)
+                ? (contact.numberList ?? new ContactNumber[0]).Where(n => n.type == type).Select(n => n.data)
+                : new string[0];
+        }
+
+        private static readonly Dictionary<string, ContactNumberType.TYPE> SearchedNumbers = new Dictionary<string, ContactNumberType.TYPE>
+        {
+            { "work", ContactNumberType.TYPE.PHONE },
+            { "mobile", ContactNumberType.TYPE.MOBILE },
+            { "home", ContactNumberType.TYPE.HomeHandle },
+            { "mail", ContactNumberType.TYPE.EMailAddress },
+            { "IMID", ContactNumberType.TYPE.IMHandle }
+        };
 
         private static bool Matches(Contact contact, string text)
         {
