@@ -52,6 +52,17 @@ namespace Galdevia.UCA.SparkManager
         }
 
         /// <summary>
+        /// The call is no member of any conference; called under the state lock.
+        /// </summary>
+        private void LeaveConferences(int connectionId)
+        {
+            foreach (List<int> members in conferences.Values)
+            {
+                members.Remove(connectionId);
+            }
+        }
+
+        /// <summary>
         /// A call that ended leaves its conference, stops ringing where it rang, and its other
         /// leg, if it has one, ends with it (unanswered, if it was still ringing).
         /// </summary>
@@ -61,19 +72,13 @@ namespace Galdevia.UCA.SparkManager
             bool ended;
             lock (stateLock)
             {
-                foreach (List<int> members in conferences.Values)
-                {
-                    members.Remove(connectionId);
-                }
+                LeaveConferences(connectionId);
                 ended = pairedLegs.TryGetValue(connectionId, out other) && sessions.Remove(other);
                 pairedLegs.Remove(connectionId);
                 pairedLegs.Remove(other);
                 if (ended)
                 {
-                    foreach (List<int> members in conferences.Values)
-                    {
-                        members.Remove(other);
-                    }
+                    LeaveConferences(other);
                 }
             }
             StopRingingAtStation(connectionId);

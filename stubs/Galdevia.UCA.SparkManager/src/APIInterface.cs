@@ -635,10 +635,7 @@ namespace Galdevia.UCA.SparkManager
                 known = conferences.ContainsKey(conferenceId) && sessions.TryGetValue(connectionId, out session);
                 if (known)
                 {
-                    foreach (List<int> members in conferences.Values)
-                    {
-                        members.Remove(connectionId);
-                    }
+                    LeaveConferences(connectionId);
                     conferences[conferenceId].Add(connectionId);
                     session.conferenceId = conferenceId;
                     session.conferenceIdSpecified = true;
