@@ -13,9 +13,8 @@ namespace Galdevia.Collaboration.ServiceProvider.DirectoryServices {
         public System.DirectoryServices.ActiveDirectory.Domain ComputerDomain {
 
             get {
-                // The domain object is disposed when the using block ends, so callers receive an
-                // already disposed instance.
-                using (var dom = System.DirectoryServices.ActiveDirectory.Domain.GetComputerDomain()) {
+                // The returned domain object is owned by the caller, who disposes it when done.
+                var dom = System.DirectoryServices.ActiveDirectory.Domain.GetComputerDomain();
 
                     // The domain name is logged only once per instance, after the first successful
                     // lookup; a null domain leaves the flag unset so a later call logs again.
@@ -23,7 +22,6 @@ namespace Galdevia.Collaboration.ServiceProvider.DirectoryServices {
                         LogTheDomain(dom);
 
                     return dom;
-                }
             }
         }
 
