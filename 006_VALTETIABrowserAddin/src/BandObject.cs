@@ -81,7 +81,7 @@ namespace VALTETIA.BrowserAddin
                 IntPtr hdc = e.Graphics.GetHdc();
                 // The clip rectangle is copied into a local because the native call takes it by
                 // ref.
-                Rectangle rect = new Rectangle(e.ClipRectangle.Left, e.ClipRectangle.Top, e.ClipRectangle.Width, e.ClipRectangle.Height);
+                Rectangle rect = new Rectangle(e.ClipRectangle.Left, e.ClipRectangle.Top, e.ClipRectangle.Right, e.ClipRectangle.Bottom);
                 DrawThemeParentBackground(this.Handle, hdc, ref rect);
                 e.Graphics.ReleaseHdc(hdc);
             }
