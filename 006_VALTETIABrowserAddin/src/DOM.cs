@@ -207,8 +207,10 @@ namespace VALTETIA.BrowserAddin
         foreach (var element in ((DispHTMLDocument)document).getElementsByTagName("avayaelement"))
         {
           var elm = (IHTMLElement)element;
-          if (elm.className == "GaldeviaContentElement" || elm.className == "GaldeviaAnchorElement")
+          if ((elm.className == "GaldeviaContentElement" || elm.className == "GaldeviaAnchorElement") &&
+              string.IsNullOrEmpty(elm.getAttribute("GaldeviaHoverBound", 0) as string))
           {
+            elm.setAttribute("GaldeviaHoverBound", "1", 0);
             HtmlEventProxy.Create("onmouseover", elm, MouseOverHandler);
             HtmlEventProxy.Create("onmouseout", elm, MouseOutHandler);
           }
