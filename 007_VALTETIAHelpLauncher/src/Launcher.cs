@@ -39,7 +39,9 @@ namespace VALTETIA.HelpLauncher {
         private static Uri PathToUri(string path) {
             // Trim drops stray spaces from the folder; the result must be absolute, since
             // UriKind.Absolute throws on a relative path.
-            return new Uri(Path.Combine(path.Trim(), "index.html").Replace(@"\\", @"\"), UriKind.Absolute);
+            var combined = Path.Combine(path.Trim(), "index.html");
+            var prefix = combined.StartsWith(@"\\") ? @"\\" : string.Empty;
+            return new Uri(prefix + combined.Substring(prefix.Length).Replace(@"\\", @"\"), UriKind.Absolute);
         }
 
         /// <summary>
