@@ -180,9 +180,11 @@ namespace VALTETIA.OfficeSmartTag
             set
             {
                 // Both fields are cleared first so that the Name getter never returns a value left
-                // over from an earlier selection. Assigning Number also replaces calledParty.
+                // over from an earlier selection. Assigning Number also replaces calledParty, which
+                // is then cleared.
                 Number = string.Empty;
                 name = string.Empty;
+                calledParty = null;
 
                 // The add-in is asked for the contacts when this code is hosted by Outlook or when
                 // any Outlook process is running, even if the smart tag itself was created by
