@@ -79,6 +79,19 @@ namespace VALTETIA.OutlookAddinCommon
             if (context != null)
             {
                 tasks.Remove(context);
+                ArrayList staleKeys = new ArrayList();
+                foreach (object o in tasks.Keys)
+                {
+                    if (o is Selection || o is AddressEntry)
+                    {
+                        staleKeys.Add(o);
+                    }
+                }
+
+                foreach (object o in staleKeys)
+                {
+                    tasks.Remove(o);
+                }
             }
         }
 
