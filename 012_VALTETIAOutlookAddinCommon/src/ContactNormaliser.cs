@@ -28,7 +28,7 @@ namespace VALTETIA.OutlookAddinCommon
 
             foreach (CultureInfo culture in CultureInfo.GetCultures(CultureTypes.SpecificCultures))
             {
-                RegionInfo region = new RegionInfo(new CultureInfo(culture.Name, false).LCID);
+                RegionInfo region = new RegionInfo(culture.Name);
                 // The key is the region's display name, lower-cased. Country text on a contact
                 // therefore matches only when it is spelled as that name.
                 string desc = region.DisplayName.ToLower();
@@ -307,7 +307,7 @@ namespace VALTETIA.OutlookAddinCommon
             #region Error Conditions
             catch (System.Exception ex)
             {
-                logger.Error(ex.InnerException);
+                logger.Error("Failed to get contact numbers for exchange user", ex);
             }
             #endregion
 
