@@ -756,7 +756,7 @@ namespace VALTETIA.OutlookAddinCommon
                     // to pick the bridge, so the menu order must match the list order.
                     id = string.Format(CustomUI.CallButtonIdFormat, i.ToString());
                     paramSB.Append(string.Format(CustomUI.AddConferenceDetailsButtonFormat,
-                        id, bridge.Description, BuildSuperTip(bridge), bridge.Description, i.ToString()));
+                        id, EscapeXml(bridge.Description), BuildSuperTip(bridge), EscapeXml(bridge.Description), i.ToString()));
                     i++;
                 }
                 returnValue = string.Format(CustomUI.DynamicMenuFormat,

@@ -159,6 +159,18 @@ namespace Office.Tests
         }
 
         [Fact]
+        public void TheBridgeMenuListsABridgeWhoseNameHoldsAnAmpersand()
+        {
+            OutlookHost host = OutlookHost.Running;
+            var numbers = new List<AccessNumber> { new AccessNumber("+442079460000", "London", true) };
+            ConferenceConfiguration.Configuration = new ConferenceConfiguration(new List<ConferenceBridge> { Bridge(), new ConferenceBridge("Sales & Support", "654321", numbers, null) });
+
+            XElement menu = XElement.Parse(host.Ribbon.GetMultipleAddConferenceDetailsContent(null));
+
+            Assert.Equal(new[] { "Team", "Sales & Support" }, menu.Elements().Where(e => e.Name.LocalName == "button").Select(b => (string)b.Attribute("label")));
+        }
+
+        [Fact]
         public void AReceivedInvitationIsFoundInTheBodyAndTakenOut()
         {
             var appointment = new AppointmentItem { Subject = "Weekly", Start = DateTime.Now.AddDays(1) };
