@@ -690,6 +690,7 @@ namespace VALTETIA.OutlookAddinCommon
                         Microsoft.Office.Interop.Outlook.Recipient recipient = ns.CreateRecipient(name);
                         if (recipient != null)
                         {
+                            recipient.Resolve();
                             if (recipient.AddressEntry.AddressEntryUserType == OlAddressEntryUserType.olExchangeUserAddressEntry)
                             {
                                 // Exchange contact always has a type of 0, hence this condition is being used  

@@ -53,7 +53,9 @@ namespace VALTETIA.OutlookAddinCommon
 				return outlookAddinCommo.Application.Session.GetAddressEntryFromID(card.Address);
 			}
 
-			return outlookAddinCommo.Application.Session.CreateRecipient(card.Address).AddressEntry;
+			Recipient recipient = outlookAddinCommo.Application.Session.CreateRecipient(card.Address);
+			recipient.Resolve();
+			return recipient.AddressEntry;
 		}
 
 		public string GetAddressEntryID(IRibbonControl control, OutlookAddinCommon addIn)

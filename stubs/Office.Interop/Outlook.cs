@@ -191,14 +191,10 @@ namespace Microsoft.Office.Interop.Outlook
             }
         }
 
-        /// <summary>A recipient resolved by display name or address against the address book.</summary>
+        /// <summary>A recipient named by display name or address, without an address entry until it is resolved.</summary>
         public Recipient CreateRecipient(string RecipientName)
         {
-            Recipient recipient = new Recipient(RecipientName);
-            recipient.AddressEntry = this.AddressEntries.Find(e =>
-                string.Equals(e.Name, RecipientName, StringComparison.OrdinalIgnoreCase) ||
-                string.Equals(e.Address, RecipientName, StringComparison.OrdinalIgnoreCase));
-            return recipient;
+            return new Recipient(RecipientName) { Session = this };
         }
 
         internal ContactItem FindContact(string address)
@@ -499,9 +495,20 @@ namespace Microsoft.Office.Interop.Outlook
             this.Address = name;
         }
 
+        internal NameSpace Session { get; set; }
+
         public string Address { get; set; }
 
         public AddressEntry AddressEntry { get; set; }
+
+        /// <summary>Looks the name up in the address book; true when an entry was found.</summary>
+        public bool Resolve()
+        {
+            this.AddressEntry = this.Session.AddressEntries.Find(e =>
+                string.Equals(e.Name, this.Address, StringComparison.OrdinalIgnoreCase) ||
+                string.Equals(e.Address, this.Address, StringComparison.OrdinalIgnoreCase));
+            return this.AddressEntry != null;
+        }
     }
 
     /// <summary>An address book entry; its ID is what item properties name the sender by.</summary>
