@@ -488,7 +488,7 @@ namespace VALTETIA.OutlookAddinCommon
                 bool webCallabOnly = !String.IsNullOrEmpty(webCollabortionUrl) && (calledParty == null || calledParty.Contacts == null || calledParty.Contacts.Count == 0);
                 UpdateButtonImage(reminderItem, calledParty, webCallabOnly);
 
-                if (calledParty != null)
+                if (calledParty != null && calledParty.Contacts != null && calledParty.Contacts.Count > 0)
                 {
                     //Menu item only has more than one contact
                     if (calledParty.Contacts.Count > 1 || (calledParty.Contacts.Count == 1 && !String.IsNullOrEmpty(webCollabortionUrl)))
@@ -672,6 +672,7 @@ namespace VALTETIA.OutlookAddinCommon
                     // The last entry, which is the earliest due reminder, is selected and shown in
                     // the details area.
                     this.lvReminderCollection.SelectedIndex = this.lvReminderCollection.Items.Count - 1;
+                    btDismiss.IsEnabled = btDismissAll.IsEnabled = btSnooze.IsEnabled = lvReminderCollection.IsEnabled = true;
                     ReminderListItem selectedItem = this.lvReminderCollection.Items[this.lvReminderCollection.Items.Count - 1] as ReminderListItem;
 
                     if (itemCollection.Count == 1)
