@@ -104,7 +104,7 @@ namespace VALTETIA.UserControls
                     for (int i = index + len - 1; i >= index; i--)
                         this.secureString.RemoveAt(i);
                 }
-                else
+                else if (this.TextLength == 0)
                 {
                     this.secureString.Clear();
                     this.Text = string.Empty;
