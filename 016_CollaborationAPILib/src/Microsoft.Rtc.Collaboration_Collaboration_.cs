@@ -262,12 +262,41 @@ namespace CollaborationAPILib {
             this.m_wkConnectionPointContainer = new System.WeakReference(((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(container)), false);
         }
         
+        ~_IFrequentContactsEvents_EventProvider() {
+            this.Cleanup();
+        }
+        
+        private void Cleanup() {
+            lock (this) {
+                try {
+                    if ((this.m_ConnectionPoint != null)) {
+                        int tmpCount = this.m_aEventSinkHelpers.Count;
+                        int tmpIndex = 0;
+                        for (
+                        ; (tmpIndex < tmpCount); 
+                        ) {
+                            _IFrequentContactsEvents_SinkHelper tmpSinkHelper = ((_IFrequentContactsEvents_SinkHelper)(this.m_aEventSinkHelpers[tmpIndex]));
+                            this.m_ConnectionPoint.Unadvise(tmpSinkHelper.m_dwCookie);
+                            tmpIndex = (tmpIndex + 1);
+                        }
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    }
+                }
+                catch (System.Exception) {
+                }
+                finally {
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+        }
+        
         /// <summary>
         /// Suppressing finalization after the explicit call keeps the finalizer from running the
         /// same cleanup a second time.
         /// </summary>
         public void Dispose() {
-            this.Finalize();
+            this.Cleanup();
             System.GC.SuppressFinalize(this);
         }
     }
@@ -445,8 +474,37 @@ namespace CollaborationAPILib {
             this.m_wkConnectionPointContainer = new System.WeakReference(((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(container)), false);
         }
         
+        ~_IFavoriteContactsEvents_EventProvider() {
+            this.Cleanup();
+        }
+        
+        private void Cleanup() {
+            lock (this) {
+                try {
+                    if ((this.m_ConnectionPoint != null)) {
+                        int tmpCount = this.m_aEventSinkHelpers.Count;
+                        int tmpIndex = 0;
+                        for (
+                        ; (tmpIndex < tmpCount); 
+                        ) {
+                            _IFavoriteContactsEvents_SinkHelper tmpSinkHelper = ((_IFavoriteContactsEvents_SinkHelper)(this.m_aEventSinkHelpers[tmpIndex]));
+                            this.m_ConnectionPoint.Unadvise(tmpSinkHelper.m_dwCookie);
+                            tmpIndex = (tmpIndex + 1);
+                        }
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    }
+                }
+                catch (System.Exception) {
+                }
+                finally {
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+        }
+        
         public void Dispose() {
-            this.Finalize();
+            this.Cleanup();
             System.GC.SuppressFinalize(this);
         }
     }
