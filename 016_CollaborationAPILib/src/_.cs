@@ -301,8 +301,30 @@ namespace CollaborationAPILib
         // Dispose メソッドの省略形。
         public void Dispose()
         {
-            // Only finalization is suppressed. Advised sinks and the connection point stay in
-            // place until every handler is removed.
+            // Every advised sink is unadvised and the connection point is released before
+            // finalization is suppressed.
+            bool lockTaken = false;
+            try
+            {
+                System.Threading.Monitor.Enter(this, ref lockTaken);
+                if ((m_ConnectionPoint != null))
+                {
+                    for (int index = 0; (index < m_aEventSinkHelpers.Count); index = (index + 1))
+                    {
+                        m_ConnectionPoint.Unadvise(((_IConversationHistoryEvents_SinkHelper)(m_aEventSinkHelpers[index])).m_dwCookie);
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
+            finally
+            {
+                if (lockTaken)
+                {
+                    System.Threading.Monitor.Exit(this);
+                }
+            }
             System.GC.SuppressFinalize(this);
         }
     }
@@ -730,8 +752,30 @@ namespace CollaborationAPILib
         // Dispose メソッドの省略形。
         public void Dispose()
         {
-            // Only finalization is suppressed. Advised sinks and the connection point stay until
-            // every handler is removed.
+            // Every advised sink is unadvised and the connection point is released before
+            // finalization is suppressed.
+            bool lockTaken = false;
+            try
+            {
+                System.Threading.Monitor.Enter(this, ref lockTaken);
+                if ((m_ConnectionPoint != null))
+                {
+                    for (int index = 0; (index < m_aEventSinkHelpers.Count); index = (index + 1))
+                    {
+                        m_ConnectionPoint.Unadvise(((_IAVModalityEvents_SinkHelper)(m_aEventSinkHelpers[index])).m_dwCookie);
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
+            finally
+            {
+                if (lockTaken)
+                {
+                    System.Threading.Monitor.Exit(this);
+                }
+            }
             System.GC.SuppressFinalize(this);
         }
     }
@@ -940,8 +984,30 @@ namespace CollaborationAPILib
         // Dispose メソッドの省略形。
         public void Dispose()
         {
-            // Only finalization is suppressed. Advised sinks and the connection point stay until
-            // every handler is removed.
+            // Every advised sink is unadvised and the connection point is released before
+            // finalization is suppressed.
+            bool lockTaken = false;
+            try
+            {
+                System.Threading.Monitor.Enter(this, ref lockTaken);
+                if ((m_ConnectionPoint != null))
+                {
+                    for (int index = 0; (index < m_aEventSinkHelpers.Count); index = (index + 1))
+                    {
+                        m_ConnectionPoint.Unadvise(((_IChannelEvents_SinkHelper)(m_aEventSinkHelpers[index])).m_dwCookie);
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
+            finally
+            {
+                if (lockTaken)
+                {
+                    System.Threading.Monitor.Exit(this);
+                }
+            }
             System.GC.SuppressFinalize(this);
         }
     }
