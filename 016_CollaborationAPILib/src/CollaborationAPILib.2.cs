@@ -335,10 +335,18 @@ namespace CollaborationAPILib
 	    //Implement IDisposable
         public void Dispose()
         {
-            // Invoking the virtual Finalize through reflection dispatches to the most derived
-            // override, so Dispose runs whatever finalization cleanup the type has.
-            // SuppressFinalize afterwards stops the GC from running it a second time.
-            typeof(object).GetMethod("Finalize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(this, null);
+            // Unadvises every sink and releases the connection point; SuppressFinalize follows.
+            lock(this)
+            {
+                if (m_ConnectionPoint != null)
+                {
+                    foreach (_IVoiceMailsManagerEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             System.GC.SuppressFinalize(this);
         }
    }
@@ -647,9 +655,18 @@ namespace CollaborationAPILib
 	    //Implement IDisposable
         public void Dispose()
         {
-            // Reflection invokes the most derived Finalize override. SuppressFinalize then
-            // prevents a second run by the GC.
-            typeof(object).GetMethod("Finalize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(this, null);
+            // Unadvises every sink and releases the connection point; SuppressFinalize follows.
+            lock(this)
+            {
+                if (m_ConnectionPoint != null)
+                {
+                    foreach (_IPreviousConversationsManagerEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             System.GC.SuppressFinalize(this);
         }
    }

@@ -186,12 +186,21 @@ namespace CollaborationAPILib
 			m_wkConnectionPointContainer = new WeakReference(aContainer, false);
 		}
 		/// <summary>
-		/// Runs the finalization cleanup now, and SuppressFinalize then keeps the garbage collector
-		/// from running it a second time.
+		/// Unadvises every sink and releases the connection point; SuppressFinalize follows.
 		/// </summary>
 		public void Dispose()
 		{
-			Finalize();
+			lock (this)
+			{
+				if (m_ConnectionPoint != null)
+				{
+					foreach (_IConversationWindowEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
+				}
+			}
 			GC.SuppressFinalize(this);
 		}
     }
@@ -427,11 +436,21 @@ namespace CollaborationAPILib
 			m_wkConnectionPointContainer = new WeakReference(aContainer, false);
 		}
 		/// <summary>
-		/// SuppressFinalize follows the explicit cleanup so it does not run twice.
+		/// Unadvises every sink and releases the connection point; SuppressFinalize follows.
 		/// </summary>
 		public void Dispose()
 		{
-			Finalize();
+			lock (this)
+			{
+				if (m_ConnectionPoint != null)
+				{
+					foreach (_IConversationManagerEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
+				}
+			}
 			GC.SuppressFinalize(this);
 		}
     }

@@ -573,9 +573,16 @@ namespace CollaborationAPILib {
         }
         
         public void Dispose() {
-            // Runs the finalizer's work now, and SuppressFinalize then stops the garbage collector
-            // from running it a second time.
-            this.Finalize();
+            // Unadvises every sink and releases the connection point; SuppressFinalize follows.
+            lock (this) {
+                if (m_ConnectionPoint != null) {
+                    foreach (_ILyncClientEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             System.GC.SuppressFinalize(this);
         }
     }
@@ -701,9 +708,16 @@ namespace CollaborationAPILib {
         }
         
         public void Dispose() {
-            // SuppressFinalize follows the explicit call so the finalizer does not run again at
-            // collection.
-            this.Finalize();
+            // Unadvises every sink and releases the connection point; SuppressFinalize follows.
+            lock (this) {
+                if (m_ConnectionPoint != null) {
+                    foreach (_IDelegatorClientEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             System.GC.SuppressFinalize(this);
         }
     }
@@ -829,8 +843,16 @@ namespace CollaborationAPILib {
         }
         
         public void Dispose() {
-            // SuppressFinalize follows, so the finalizer work runs only once.
-            this.Finalize();
+            // Unadvises every sink and releases the connection point; SuppressFinalize follows.
+            lock (this) {
+                if (m_ConnectionPoint != null) {
+                    foreach (_IUCOfficeIntegrationEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             System.GC.SuppressFinalize(this);
         }
     }

@@ -144,8 +144,18 @@ namespace CollaborationAPILib {
         }
         public void Dispose()
         {
-            // Cleanup runs here; suppressing finalization stops the GC from repeating it.
-            Finalize();
+            // Unadvises every sink and releases the connection point; SuppressFinalize follows.
+            lock (this)
+            {
+                if (m_ConnectionPoint != null)
+                {
+                    foreach (_IAccessPermissionEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             System.GC.SuppressFinalize(this);
         }
     }

@@ -200,11 +200,18 @@ namespace CollaborationAPILib {
             m_wkConnectionPointContainer = new System.WeakReference((IConnectionPointContainer)pConnectionPointContainer, false);
         }
         /// <summary>
-        /// Performs the finalizer's cleanup immediately, then suppresses finalization so it is not
-        /// repeated.
+        /// Unadvises every sink and releases the connection point; SuppressFinalize follows.
         /// </summary>
         public void Dispose() {
-            Finalize();
+            lock (this) {
+                if (m_ConnectionPoint != null) {
+                    foreach (_IContactEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             GC.SuppressFinalize(this);
         }
     }

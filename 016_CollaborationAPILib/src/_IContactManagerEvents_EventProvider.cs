@@ -210,7 +210,17 @@ namespace CollaborationAPILib {
         /// second time.
         /// </summary>
         public void Dispose() {
-            Finalize();
+            lock (this) {
+                if (m_ConnectionPoint != null) {
+                    if (m_aEventSinkHelpers != null) {
+                        foreach (_IContactManagerEvents_SinkHelper pEventSinkHelper in m_aEventSinkHelpers)
+                            m_ConnectionPoint.Unadvise(pEventSinkHelper.m_dwCookie);
+                        m_aEventSinkHelpers = null;
+                    }
+                    Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                }
+            }
             GC.SuppressFinalize(this);
         }
     }

@@ -34,11 +34,18 @@ namespace CollaborationAPILib {
         }
 
         /// <summary>
-        /// Finalize is invoked explicitly here, and SuppressFinalize then keeps the garbage
-        /// collector from calling it a second time for this object.
+        /// Unadvises every sink and releases the connection point; SuppressFinalize follows.
         /// </summary>
         public void Dispose() {
-            Finalize();
+            lock (this) {
+                if (m_ConnectionPoint != null) {
+                    foreach (_IConversationEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             System.GC.SuppressFinalize(this);
         }
 

@@ -199,11 +199,18 @@ namespace CollaborationAPILib {
             m_wkConnectionPointContainer = new System.WeakReference((IConnectionPointContainer)pConnectionPointContainer, false);
         }
         /// <summary>
-        /// Runs the finalization cleanup now and suppresses the finalizer so that it does not run
-        /// again.
+        /// Unadvises every sink and releases the connection point; SuppressFinalize follows.
         /// </summary>
         public void Dispose() {
-            Finalize();
+            lock (this) {
+                if (m_ConnectionPoint != null) {
+                    foreach (_ICustomGroupEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             GC.SuppressFinalize(this);
         }
     }

@@ -553,12 +553,21 @@ namespace CollaborationAPILib
         }
 
         /// <summary>
-        /// SuppressFinalize comes after the cleanup so the garbage collector does not run the
-        /// finalizer a second time.
+        /// Unadvises every sink and releases the connection point; SuppressFinalize follows.
         /// </summary>
         public void Dispose()
         {
-            this.Finalize();
+            lock (this)
+            {
+                if (m_ConnectionPoint != null)
+                {
+                    foreach (_IDistributionGroupEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             GC.SuppressFinalize(this);
         }
     }

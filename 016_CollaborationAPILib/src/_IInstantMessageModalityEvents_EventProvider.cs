@@ -446,12 +446,21 @@ namespace CollaborationAPILib
 		IConnectionPoint m_ConnectionPoint;
 
 		/// <summary>
-		/// Runs the finalization logic directly, then suppresses the finalizer so it does not run
-		/// again.
+		/// Unadvises every sink and releases the connection point; SuppressFinalize follows.
 		/// </summary>
 		public void Dispose()
 		{
-			Finalize();
+			lock (this)
+			{
+				if (m_ConnectionPoint != null)
+				{
+					foreach (_IInstantMessageModalityEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
+				}
+			}
 			GC.SuppressFinalize(this);
 		}
 	}

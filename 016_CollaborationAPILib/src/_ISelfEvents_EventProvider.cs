@@ -142,9 +142,18 @@ namespace CollaborationAPILib {
         }
         public void Dispose()
         {
-            // Cleanup is done here; SuppressFinalize keeps the finalizer from running it a second
-            // time.
-            Finalize();
+            // Unadvises every sink and releases the connection point; SuppressFinalize follows.
+            lock (this)
+            {
+                if (m_ConnectionPoint != null)
+                {
+                    foreach (_ISelfEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             System.GC.SuppressFinalize(this);
         }
     }
