@@ -326,11 +326,8 @@ namespace AVCPanel
             {
                 RemoteWindowVisibility = Visibility.Visible;
 
-                // The previous explicit remote size is captured before the size is reset to NaN,
-                // which lets layout stretch the remote window. The captured size is then passed to
-                // the manager.
-                double oldWidth = RemoteWindowWidth;
-                double oldHeight = RemoteWindowHeight;
+                // The size is reset to NaN, which lets layout stretch the remote window. The
+                // manager is then given the remote source size.
                 RemoteWindowWidth = Double.NaN;
                 RemoteWindowHeight = Double.NaN;
 
@@ -339,7 +336,7 @@ namespace AVCPanel
                 {
                     IsPIPVisible = true;
 
-                   videoMgr.UpdateWindowSize(oldWidth, oldHeight);
+                   videoMgr.UpdateWindowSize(remoteSrcWidth, remoteSrcHeight);
                    
                     // When video is active the local picture becomes a corner preview, top-left
                     // aligned and positioned by its margin. SetPIPLocation then moves it to the
