@@ -284,7 +284,7 @@ namespace MelvaTo
 			}
 		}
 
-		private string m_sFilePath = "";	// Default to application directory.
+		private string m_sFilePath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd( new char[] { '\\' } );	// Default to application directory.
 
 		//===================
 
@@ -609,7 +609,7 @@ namespace MelvaTo
 			FileInfo fileInfo = new FileInfo( this.FilePath + "\\" + this.FilePrefix + "." + this.FileSuffix );
 
 			// FileSizeLimit is in KB, so it is multiplied by 1024 to compare with the byte length.
-			if ( FileSizeLimit > 0 && ( fileInfo.Length >= ( FileSizeLimit * 1024 ) ) )
+			if ( FileSizeLimit > 0 && fileInfo.Exists && ( fileInfo.Length >= ( FileSizeLimit * 1024 ) ) )
 			{
 				if ( this.UseLogRolling == true )
 				{
@@ -617,8 +617,13 @@ namespace MelvaTo
 				}
 				else
 				{
-					// Without rolling, the file is just reopened with the current WriteStyle.
+					// Without rolling, the file is reopened with the current WriteStyle, after an
+					// appended file is backed up.
 					Close();
+					if ( WriteStyle == etLogWriteStyle.AppendToFile )
+					{
+						Backup();
+					}
 					Start();
 				}
 			}
@@ -760,7 +765,13 @@ namespace MelvaTo
 						this.Stop();
 						// The old name was built before the property changed, and this moves that
 						// file to the new name.
-						File.Move( sOldLogName, CurrentFileName );
+						try
+						{
+							File.Move( sOldLogName, CurrentFileName );
+						}
+						catch ( Exception )
+						{
+						}
 						this.Start();
 
 						bSuccess = true;

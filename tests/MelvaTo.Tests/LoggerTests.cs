@@ -39,5 +39,24 @@ namespace MelvaTo.Tests
             Assert.DoesNotContain("unselected notice", text);
             Assert.Contains("unselected error", text);
         }
+
+        [Fact]
+        public void AnAppendedLogThatReachesItsLimitIsBackedUpAndStartedAfresh()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "melvato-" + Guid.NewGuid().ToString("N"));
+            string backups = Path.Combine(dir, "backup");
+            Directory.CreateDirectory(backups);
+            var file = new LogFile { FilePath = dir, BackupPath = backups, FilePrefix = "append", FileSizeLimit = 1, WriteStyle = etLogWriteStyle.AppendToFile };
+            Assert.True(file.Start());
+
+            for (int i = 0; i < 40; i++)
+            {
+                file.Write(LEVEL.NOTICE, "General", "Test", new string('x', 100));
+            }
+            file.Stop();
+
+            Assert.InRange(new FileInfo(file.CurrentFileName).Length, 0, 1023);
+            Assert.InRange(new FileInfo(Path.Combine(backups, "append.txt")).Length, 1024, 2048);
+        }
     }
 }
