@@ -70,9 +70,9 @@ namespace Galdevia.Collaboration.Service
         {
             string useLDAPConfigFromRegistry = useLDAPConfigFromRegistryParam;
 
-            // Convert.ToBoolean returns false for null, but an empty or non-boolean string throws
+            // A null or empty flag means false, but a non-boolean string throws
             // FormatException, and nothing here catches it.
-            bool all = Convert.ToBoolean(useLDAPConfigFromRegistry);
+            bool all = !string.IsNullOrEmpty(useLDAPConfigFromRegistry) && Convert.ToBoolean(useLDAPConfigFromRegistry);
             installUtils.UseLDAPConfigFromRegistry = all;
 
         }

@@ -118,9 +118,8 @@ namespace Galdevia.Collaboration.Service
         private void SetUseLDAPConfigFromRegistry()
         {
             string useLDAPConfigFromRegistry = Context.Parameters["useLDAPConfigFromRegistry"];
-            // A missing parameter gives null, which Convert.ToBoolean turns into false.
-            // Non-boolean text throws.
-            bool flag = Convert.ToBoolean(useLDAPConfigFromRegistry);
+            // A missing or empty parameter means false. Non-boolean text throws.
+            bool flag = !string.IsNullOrEmpty(useLDAPConfigFromRegistry) && Convert.ToBoolean(useLDAPConfigFromRegistry);
             installUtils.UseLDAPConfigFromRegistry = flag;
         }
 
