@@ -32,10 +32,11 @@ namespace VALTETIA.Languages
             remove
             {
                 _handler -= value;
-                // Any removal drops the registry subscription, even while other handlers remain
-                // attached. Adding a handler never subscribes; only AddLanguageRegistryWatcher
+                // The registry subscription is dropped only once the last handler is removed.
+                // Adding a handler never subscribes; only AddLanguageRegistryWatcher
                 // does.
-                SubscribeForRegistryNotification.Instance.UnSubscribe(LanguageChangeRegsitryKey, HandleLanguageRegistryChangeEvent);
+                if (_handler == null)
+                    SubscribeForRegistryNotification.Instance.UnSubscribe(LanguageChangeRegsitryKey, HandleLanguageRegistryChangeEvent);
             }
         }
 
