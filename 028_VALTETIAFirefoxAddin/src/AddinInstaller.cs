@@ -114,7 +114,7 @@ namespace VALTETIA.FirefoxAddin
                                         .OpenSubKey(FirefoxExtensionRegPath, true))
             {
                 // DeleteValue throws when the value is absent, so it is removed only if present.
-                var val = key.GetValue(FirefoxExtensionId);
+                var val = key == null ? null : key.GetValue(FirefoxExtensionId);
                 if (val != null)
                 {
                     key.DeleteValue(FirefoxExtensionId);
