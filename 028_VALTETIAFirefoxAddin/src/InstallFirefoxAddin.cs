@@ -62,7 +62,7 @@ namespace VALTETIA.FirefoxAddin
             using (var key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32)
                                         .OpenSubKey(FirefoxExtensionRegPath, true))
             {
-                var val = key.GetValue(FirefoxExtensionId);
+                var val = key == null ? null : key.GetValue(FirefoxExtensionId);
                 if (val != null)
                 {
                     key.DeleteValue(FirefoxExtensionId);
@@ -71,7 +71,7 @@ namespace VALTETIA.FirefoxAddin
             using (var key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64)
                                         .OpenSubKey(FirefoxExtensionRegPath, true))
             {
-                var val = key.GetValue(FirefoxExtensionId);
+                var val = key == null ? null : key.GetValue(FirefoxExtensionId);
                 if (val != null)
                 {
                     key.DeleteValue(FirefoxExtensionId);
