@@ -732,18 +732,36 @@ namespace dorlanix.Config
             // log
             {
                 // Boolean.Parse accepts "True"/"False" in any case with surrounding white space.
-                // Anything else throws out of Load, since there is no try here.
+                // Anything else falls back to the field default and is written back.
                 if (GetValue(paramEnableDebugLog, ref value) == ReturnCode.SUCCESS)
-                    enabledebuglog = Boolean.Parse(value);
+                {
+                    try
+                    {
+                        enabledebuglog = Boolean.Parse(value);
+                    }
+                    catch
+                    {
+                        enabledebuglog = true;
+                        SetValue(paramEnableDebugLog, true.ToString());
+                    }
+                }
             }
 
             // Diagnstic Logging
             {
                 if (GetValue(paramEnableDiagnosticLogging, ref value) == ReturnCode.SUCCESS)
                 {
-                    // Like EnableDebugLog, this parse has no catch, so a bad value throws out of
-                    // Load.
-                    enablediagnosticlogging = Boolean.Parse(value);
+                    // Like EnableDebugLog, a bad value falls back to the field default and is
+                    // written back.
+                    try
+                    {
+                        enablediagnosticlogging = Boolean.Parse(value);
+                    }
+                    catch
+                    {
+                        enablediagnosticlogging = false;
+                        SetValue(paramEnableDiagnosticLogging, false.ToString());
+                    }
                 }
 
                 if (GetValue(paramSelectedDiagnosticLoggingIssue, ref value) == ReturnCode.SUCCESS)
