@@ -534,8 +534,9 @@ namespace dorlanix.Config
             // Save the new configuration format
             Save();
 
-            // Delete the entire old configruation file
-            oldConfig.DeleteConfig();
+            // Delete the entire old configruation file, only once the new one has been written
+            if( System.IO.File.Exists( m_sConfigFile ) )
+                oldConfig.DeleteConfig();
             oldConfig = null;
         }
     }
