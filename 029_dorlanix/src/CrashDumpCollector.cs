@@ -131,6 +131,12 @@ namespace dorlanix
             ref MiniDumpExceptionInformation exceptionInfo, IntPtr userStreamParam, IntPtr callbackParam);
 
         /// <summary>
+        /// Native method to get the operating system id of the calling thread
+        /// </summary>
+        [DllImport("kernel32.dll")]
+        static extern UInt32 GetCurrentThreadId();
+
+        /// <summary>
         /// Native type to hold exception information
         /// </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 4)]
@@ -162,9 +168,8 @@ namespace dorlanix
             using (FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None))
             {
                 MiniDumpExceptionInformation dumpInfo;
-                // This is the managed thread id, not the native thread id the dump API expects, so
-                // the dump may not name the faulting thread correctly.
-                dumpInfo.ThreadId = (UInt32)Thread.CurrentThread.ManagedThreadId;
+                // The dump API expects the native thread id of the calling thread.
+                dumpInfo.ThreadId = GetCurrentThreadId();
                 dumpInfo.ClientPointers = false;
                 // GetExceptionPointers yields a non-zero value only while an exception is being
                 // handled on this thread; outside a catch or filter the dump carries no exception
