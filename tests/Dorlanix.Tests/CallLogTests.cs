@@ -57,5 +57,26 @@ namespace Dorlanix.Tests
             callLog.Load(client.Expect<GetCallHistoryEntriesResponse>().callHistoryList);
             Assert.Equal("3001", callLog.Outgoing.Single(e => e.Id == created.connectionId).Number);
         }
+
+        [Fact]
+        public void TheOutgoingListAViewShowsReceivesEveryOutgoingCallLoaded()
+        {
+            CallLog callLog = new CallLog(client.Contacts);
+            // Bound by the call log view before the history arrives.
+            CallLogList shown = callLog.Outgoing;
+            foreach (string number in new[] { "5550101", "5550102" })
+            {
+                client.Engine.CreateAudioSession(number, new CreateSessionParameters { applyDialingRules = false });
+                SessionCreatedEvent created = client.Expect<SessionCreatedEvent>();
+                client.Expect<EstablishedEvent>();
+                client.Engine.RequestEndSession(created.connectionId);
+                client.Expect<SessionEndedEvent>();
+            }
+
+            client.Engine.RequestCallLogData();
+            callLog.Load(client.Expect<GetCallHistoryEntriesResponse>().callHistoryList);
+            Assert.Contains(shown, e => e.Number == "5550101");
+            Assert.Contains(shown, e => e.Number == "5550102");
+        }
     }
 }

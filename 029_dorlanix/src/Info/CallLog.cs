@@ -167,7 +167,7 @@ namespace dorlanix.Info
                 {
                     UpdateEntryContactData(entry);
                 }
-                else if (entry.ContactId > 0)
+                else if (contactsManager != null && entry.ContactId > 0)
                 {
                     Contact contact = contactsManager.Contacts.GetById(entry.ContactId);
                     if (contact != null)
@@ -175,7 +175,7 @@ namespace dorlanix.Info
                         entry.Contact = contact;
                     }
                 }
-                else if (entry.ContactId == -1)
+                else if (contactsManager != null && entry.ContactId == -1)
                 {
                     var contacts = contactsManager.Contacts;
                     // Partial matching is only tried when the called number has at least
@@ -256,10 +256,14 @@ namespace dorlanix.Info
                     case CallLogEntry.TYPE.OUTGOING:
                         outgoing.Add(entry);
                         // Re-sorts by Time so the last item is the most recent outgoing call,
-                        // which GetLastOutgoing reads. This replaces the list object, so anyone
-                        // holding the old Outgoing instance keeps the unsorted list and stops
-                        // seeing changes.
-                        outgoing = new CallLogList(outgoing.OrderBy(e => e.Time));
+                        // which GetLastOutgoing reads. The same list object is refilled, so anyone
+                        // holding the Outgoing instance keeps seeing changes.
+                        List<CallLogEntry> sortedOutgoing = outgoing.OrderBy(e => e.Time).ToList();
+                        outgoing.Clear();
+                        foreach (CallLogEntry sortedEntry in sortedOutgoing)
+                        {
+                            outgoing.Add(sortedEntry);
+                        }
                         break;
 
                     case CallLogEntry.TYPE.MISSED:
@@ -284,7 +288,7 @@ namespace dorlanix.Info
                     entry.ContactId = data.remoteUsers[0].contactId;
                     if (entry.ContactId > 0)
                     {
-                        Contact contact = contactsManager.Contacts.GetById(entry.ContactId);
+                        Contact contact = contactsManager != null ? contactsManager.Contacts.GetById(entry.ContactId) : null;
                         if (contact != null)
                         {
                             entry.Contact = contact;

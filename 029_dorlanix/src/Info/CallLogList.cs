@@ -18,8 +18,7 @@ namespace dorlanix.Info
         }
 
         /// <summary>
-        /// Copies the given sequence in its enumeration order. CallLog uses this to keep the
-        /// outgoing list sorted.
+        /// Copies the given sequence in its enumeration order.
         /// </summary>
         public CallLogList(IEnumerable<CallLogEntry> list) : base(list)
         {
