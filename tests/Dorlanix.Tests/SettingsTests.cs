@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -119,6 +120,26 @@ namespace Dorlanix.Tests
 
             // A late answer for a number no longer waited for is dropped.
             Assert.False(page.LoadNumberWithDialingRulesApplied(rules.originalNumber, "0"));
+        }
+
+        [Fact]
+        public void TheOtherPhoneModeChosenWithoutANumberReachesTheEngineWithTheFirstNumber()
+        {
+            client.LogIn();
+            CallModeSettings callMode = CallModeSettings.GetInstance();
+            Assert.True(callMode.AddPhoneNumber(new PhoneNumber { Name = "Home", Number = "5550123" }));
+            ObservableCollection<PhoneNumber> numbers = new ObservableCollection<PhoneNumber>();
+            ClientSession.Wait(() => { callMode.GetPhoneNumbers(ref numbers); return numbers.Any(n => n.Number == "5550123" && !string.IsNullOrEmpty(n.Id)); }, "number confirmed");
+
+            Assert.True(callMode.SaveCallMode(CallModeType.OtherPhone, string.Empty));
+            UserMode sent = client.Expect<UserModeListEvent>().userModes[0];
+            Assert.Equal(StationMode.TYPE.OtherPhone, sent.primaryStationMode);
+            Assert.Equal(callMode.OtherPhoneSelectionId, sent.primaryStationAddress);
+
+            callMode.SaveCallMode(CallModeType.MyComputer, string.Empty);
+            client.Expect<UserModeListEvent>();
+            callMode.RemovePhoneNumber(numbers.First(n => n.Number == "5550123").Id);
+            ClientSession.Wait(() => { callMode.GetPhoneNumbers(ref numbers); return numbers.All(n => n.Number != "5550123"); }, "number removed");
         }
     }
 }

@@ -189,10 +189,11 @@ namespace dorlanix.Info
                         UserAddress ua = GetUserAddressIDByNumber(WindowLaunchPad.SparkConfig.TelecommuteNumber);
                         if (ua != null)
                         {
-                            // This writes the id onto the incoming UserMode only, not into
-                            // otherPhoneSelectionId. Validation below therefore sees whatever
-                            // selection was already held.
+                            // This writes the id onto the incoming UserMode and into
+                            // otherPhoneSelectionId, so validation below sees the matched
+                            // selection.
                             userMode.primaryStationAddress = ua.id;
+                            otherPhoneSelectionId = ua.id;
                         }
                     }
                     break;
@@ -212,6 +213,7 @@ namespace dorlanix.Info
 
             // update our in memory mode
             callMode = loadedCallMode;
+            NotifyCallModeChanged();
         }
 
         public void UserAddressAdded(UserAddress newUserAddress)
@@ -311,14 +313,15 @@ namespace dorlanix.Info
             }
 
             // The id stays empty until the server answers. UserAddressAdded matches the echo by
-            // number through GetAddedUserAddressPendingId. This method does not put the entry into
-            // the local list.
+            // number through GetAddedUserAddressPendingId. This method puts the entry into the
+            // local list while it waits.
             UserAddress userAddress = new UserAddress();
             userAddress.label = phoneNumber.Name;
             userAddress.addressString = phoneNumber.Number;
             userAddress.type = "t";
             userAddress.id = String.Empty;
             userAddress.qualifier = "?";
+            userAddresses.Add(userAddress);
 
             // With OneXps in use, the server request skips its confirmation step.
             // UpdatePhoneNumber passes the same flag.
@@ -401,8 +404,13 @@ namespace dorlanix.Info
                     {
                         if (this.userAddresses.Count > 0)
                         {
+                            primaryStationMode = StationMode.TYPE.OtherPhone;
                             this.otherPhoneSelectionId = this.userAddresses[0].id;
                             NotifyPhoneNumbersChanged();
+                        }
+                        else
+                        {
+                            return false;
                         }
                     }
                     else

@@ -383,12 +383,14 @@ namespace Galdevia.UCA.SparkManager
 
         public void RequestAddUserAddress(UserAddress address, bool onexPortal)
         {
+            // The engine answers with its own record of the number, not the request's object.
+            UserAddress added = new UserAddress { addressString = address.addressString, description = address.description, label = address.label, qualifier = address.qualifier, rowVersion = address.rowVersion, type = address.type };
             lock (stateLock)
             {
-                address.id = (nextId++).ToString();
-                userAddresses.Add(address);
+                added.id = (nextId++).ToString();
+                userAddresses.Add(added);
             }
-            Post(new UserAddressAddedEvent { errorCode = 0, userAddress = address });
+            Post(new UserAddressAddedEvent { errorCode = 0, userAddress = added });
         }
 
         public void RequestUpdateUserAddress(UserAddress address, bool onexPortal)
