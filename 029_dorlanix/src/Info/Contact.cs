@@ -239,7 +239,7 @@ namespace dorlanix.Info
         public string IMAddress
         {
             get { return GetPrimaryNumber(ContactNumberType.TYPE.TYPE_IMADDRESS); }
-            set { handle = value; OnPropertyChanged("IMAddress"); }
+            set { imaddress = value; OnPropertyChanged("IMAddress"); }
         }
 
         public string PresenceAddress
@@ -466,6 +466,8 @@ namespace dorlanix.Info
                     newNumber.fnKey = HttpUtility.UrlDecode(string.Copy(number.fnKey));
                     newNumber.speedDial = number.speedDial;
                     newNumber.type = number.type;
+                    newNumber.handleType = number.handleType;
+                    newNumber.handleSubtype = number.handleSubtype;
                     newContact.Numbers.Add(newNumber);
                 }
             }
