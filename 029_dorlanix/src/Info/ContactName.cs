@@ -66,15 +66,16 @@ namespace dorlanix.Info
         public ContactName(string full)
         {
             full = full.Trim();
+            this.full = full;
             // A comma selects the "Last, First" form; without one the last space-separated word is
             // taken as the last name.
             int c = full.IndexOf(",");
             if (c > -1)
             {
                 last = full.Remove(c);
-                // Replace removes every occurrence, so a part repeated elsewhere in the name is
-                // stripped there too.
-                full = full.Replace(last, "");
+                // Only the leading last name is removed, so a part repeated elsewhere in the name
+                // is kept there.
+                full = full.Remove(0, c);
                 full = full.Trim(',');
                 full = full.Trim();
                 c = full.LastIndexOf("(");
@@ -83,7 +84,7 @@ namespace dorlanix.Info
                     // Everything from the last "(" onward becomes the nickname, e.g. "Smith, John
                     // (Jack)" gives first "John", nickname "Jack".
                     nickname = full.Remove(0, c);
-                    full = full.Replace(nickname, "");
+                    full = full.Remove(c);
                     full = full.Trim();
                     nickname = nickname.Trim('(');
                     nickname = nickname.Trim(')');
@@ -97,7 +98,7 @@ namespace dorlanix.Info
                     // For "John Paul Smith" this gives last "Smith", leaving "John Paul" for first
                     // and middle.
                     last = full.Remove(0, c + 1);
-                    full = full.Replace(last, "");
+                    full = full.Remove(c);
                     full = full.Trim();
                 }
             }
@@ -113,7 +114,7 @@ namespace dorlanix.Info
             {
                 first = full.Remove(c);
             }
-            full = full.Replace(first, "");
+            full = full.Remove(0, first.Length);
             full = full.Trim();
             middle = full;
             // Only the first character is kept, so "Paul Andrew" yields initials "P", not "PA".
