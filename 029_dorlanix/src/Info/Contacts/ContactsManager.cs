@@ -894,14 +894,15 @@ namespace dorlanix.Info.Contacts
                     var oldGroupId = contact.GroupId;
                     var oldUserId = contact.UserId;
                     var groupId = Contact.GetGroupId(cd);
-                    // When the group changed, only GroupId and GroupName are set here. Update(cd)
-                    // is called only when the group is unchanged.
+                    // When the group changed, GroupId and GroupName are also set here after
+                    // Update(cd).
                     if (oldGroupId == groupId)
                     {
                         contact.Update(cd);
                     }
                     else
                     {
+                        contact.Update(cd);
                         contact.GroupId = groupId;
                         // The group may not exist. 
                         contact.GroupName = this.GetGroupNameById(groupId);
