@@ -63,8 +63,8 @@ namespace dorlanix.Info
   #region Constructors
 
   /// <summary>
-  /// The watcher filter reads FileName while it is still null in this constructor, so it is not
-  /// restricted to this file's name.
+  /// The watcher filter reads FileName while it is still null in this constructor, so the watcher
+  /// sees the whole directory; FilePublicationChanged passes on only changes to FileName.
   /// </summary>
   public FilePublication(string DirectoryPath = null)
             : this(Guid.NewGuid())
@@ -180,7 +180,7 @@ namespace dorlanix.Info
   public event FileSystemEventHandler Changed;
   private void FilePublicationChanged(object sender, FileSystemEventArgs e)
   {
-   if (Changed != null)
+   if (Changed != null && (FileName == null || string.Equals(e.Name, FileName, StringComparison.OrdinalIgnoreCase)))
    {
     this.Changed(this, e);
    }
