@@ -280,8 +280,7 @@ namespace dorlanix.Info
             if (contact != null)
             {
                 // Only the base XMPP id is used here, without the normalization applied in the
-                // constructor, so RemoteUser.Equals can fail for ids that normalization would
-                // change.
+                // constructor; the remote user check below also compares the normalized form.
                 String friendlyAddr = Utility.GetXMPPBaseUserId(userId);
 
                 if (this.IsMultiUser)
@@ -295,7 +294,8 @@ namespace dorlanix.Info
                 }
                 else
                 {
-                    if (this.RemoteUser.Equals(friendlyAddr))
+                    if (this.RemoteUser.Equals(friendlyAddr) ||
+                        this.RemoteUser.Equals(Utility.GetNormalizedIMAddress(friendlyAddr)))
                     {
                         this.Contact = contact;
                     }
