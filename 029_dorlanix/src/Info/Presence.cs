@@ -161,6 +161,7 @@ namespace dorlanix.Info
                 IsBusy = IsBusy,
                 IsOpen = IsOpen,
                 Priority = Priority,
+                StatusMessage = StatusMessage,
             };
         }
     }
