@@ -212,6 +212,10 @@ namespace dorlanix.Info.Presence
 									subscription.PermanentIndividualLinks--;
 									pendingSearchUnsubscriptions.Add(subscription);
 								}
+								else
+								{
+									subscription.PermanentIndividualLinks--;
+								}
 					        }
 							break;
 					}
@@ -468,6 +472,7 @@ namespace dorlanix.Info.Presence
 	        if (subscription == null)
 			{
 				subscription = new PresenceSubscription(normalUri);
+				subscription.AdhocSubscriptionTimer.Elapsed += (object source, ElapsedEventArgs e) => this.AdhocSubscriptionTimer_Elapsed(subscription);
 			}
 
 			if (data.personData == null)
