@@ -629,8 +629,8 @@ namespace dorlanix.Info
         /// <returns>Collection of device presences that represent the presence data.</returns>
         public static List<SparkManager.DevicePresence> GetDevicePresenceFromPresenceData(PresenceData presData)
         {
-            // The list is returned empty in every case; the converted device presences are built
-            // but never added to it.
+            // The list holds one converted device presence per channel element; the first office
+            // phone element contributes IM, video and voice entries and ends the list.
             List<SparkManager.DevicePresence> r = new List<SparkManager.DevicePresence>();
 
             if (presData != null)
@@ -649,20 +649,20 @@ namespace dorlanix.Info
                                 voice.priority = channel.priority;
                                 voice.state = channel.state;
                                 voice.channel = SparkManager.PresenceChannel.TYPE.IM;
-                                PresenceManager.GetDevicePresenceFromPresenceElement(voice);
+                                r.Add(PresenceManager.GetDevicePresenceFromPresenceElement(voice));
 
                                 voice.channel = SparkManager.PresenceChannel.TYPE.VIDEO;
-                                PresenceManager.GetDevicePresenceFromPresenceElement(voice);
+                                r.Add(PresenceManager.GetDevicePresenceFromPresenceElement(voice));
 
                                 voice.channel = SparkManager.PresenceChannel.TYPE.VOICE;
-                                PresenceManager.GetDevicePresenceFromPresenceElement(voice);
+                                r.Add(PresenceManager.GetDevicePresenceFromPresenceElement(voice));
 
                                 voice.channel = SparkManager.PresenceChannel.TYPE.PEOPLE;
                                 break;
                             }
                             else
                             {
-                                PresenceManager.GetDevicePresenceFromPresenceElement(channel);
+                                r.Add(PresenceManager.GetDevicePresenceFromPresenceElement(channel));
                             }
                         }
                     }
