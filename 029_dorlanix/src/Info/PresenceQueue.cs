@@ -138,7 +138,10 @@ namespace dorlanix.Info
                 {
                     dorlanix.Log.DorlaNixLogger.LoggerInstance.LogDebugH("PRESENCE : QUEUE : Subscribe [ " + PresenceRegistry.NormalizeHandle(Handles[i]) + " ]");
 
-                    queue.Enqueue(Handles[i]);
+                    lock (queue)
+                    {
+                        queue.Enqueue(Handles[i]);
+                    }
                     // The AutoResetEvent merges repeated signals into one wake, which is enough
                     // because the worker drains the whole queue per wake.
                     notification.Set();
@@ -371,7 +374,10 @@ namespace dorlanix.Info
                                 }
                             }
 
-                            Handle = queue.Dequeue();
+                            lock (queue)
+                            {
+                                Handle = queue.Dequeue();
+                            }
 
                             // A cancelled handle is skipped when dequeued and one matching pending
                             // entry is removed, so a handle queued twice but cancelled once is
