@@ -484,10 +484,15 @@ namespace dorlanix.Info
 
                             Thread.Sleep(WAIT_FOR_SPARK_TO_COMPLETE_INIT);
 
-                            // Readiness means the engine is listening on its port. This loop has
-                            // no upper bound, so it blocks until the port is in use.
+                            // Readiness means the engine is listening on its port. This loop
+                            // blocks until the port is in use or the engine process exits.
                             while(!Utility.IsPortInUse(onexcEnginePort))
                             {
+                                if (process.HasExited)
+                                {
+                                    DorlaNixLogger.LoggerInstance.LogError("{0} exited before binding port {1}", ONEXCENGINE_EXE, onexcEnginePort);
+                                    return false;
+                                }
                                 Thread.Sleep(125);
                             }
 
