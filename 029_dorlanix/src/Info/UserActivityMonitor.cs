@@ -147,8 +147,9 @@ namespace dorlanix.Info
                 // Both values are tick counts in milliseconds; the later of last input and last
                 // call end starts the idle period. Integer division floors: with timeout 10,
                 // 599999 ms gives 9 (not idle), 600000 ms gives 10 (idle).
-                int lastActivity = Math.Max(this.lastCallTime, (int)this.lastInputBuffer.dwTime);
-                int idle = (Environment.TickCount - lastActivity) / 60000;
+                int now = Environment.TickCount;
+                int sinceActivity = unchecked(Math.Min(now - this.lastCallTime, now - (int)this.lastInputBuffer.dwTime));
+                int idle = sinceActivity / 60000;
                 state = (idle >= this.UserIdleTimeout);
             }
 
