@@ -70,6 +70,7 @@ namespace dorlanix.Info
             Id = origACLEntry.Id;
             RowVersion = origACLEntry.RowVersion;
             AccessOptionIndex = origACLEntry.AccessOptionIndex;
+            AccessLevel = origACLEntry.AccessLevel;
             IsRequest = origACLEntry.IsRequest;
             IsChanged = false;
         }
