@@ -154,15 +154,16 @@ namespace dorlanix
 			SliderComfortLevel.TickFrequency = 4;
 
 			// This guard keeps the divisor in the ratio below from being zero.
-			if (Config.UserConfigManager.Audio.MaxAGCComfortLevel > 0)
+			if (Config.UserConfigManager.Audio.MaxAGCComfortLevel - Config.UserConfigManager.Audio.MinAGCComfortLevel > 0)
 			{
 				double ratio = 1 - (WindowLaunchPad.SparkConfig.AGCComfortLevel - Config.UserConfigManager.Audio.MinAGCComfortLevel) /
-									((double)Config.UserConfigManager.Audio.MaxAGCComfortLevel);
+									((double)(Config.UserConfigManager.Audio.MaxAGCComfortLevel - Config.UserConfigManager.Audio.MinAGCComfortLevel));
 				SliderComfortLevel.Value = ratio * ComfortLevels;
 			}
 
 			// volume track
-			SliderVolume.Value = 0;
+			if (recordDevice == null)
+				SliderVolume.Value = 0;
 		}
 	}
 }
