@@ -31,6 +31,7 @@ namespace dorlanix
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             progressTimer.Elapsed += progressTimer_Elapsed;
+            UpdateInProgress();
         }
 
         private void progressTimer_Elapsed(object sender, ElapsedEventArgs e)
