@@ -188,9 +188,14 @@ namespace dorlanix
 
             WindowLaunchPad.SessionStateChanged += OnSessionStateChanged;
             // Unsubscribing on Unloaded drops the static event's reference to this control. A
-            // control loaded again after that gets no more session updates, since the handler is
-            // added only in the constructor.
+            // control loaded again after that subscribes again on Loaded, so it keeps getting
+            // session updates.
             this.Unloaded += (s, e) => WindowLaunchPad.SessionStateChanged -= OnSessionStateChanged;
+            this.Loaded += (s, e) =>
+            {
+                WindowLaunchPad.SessionStateChanged -= OnSessionStateChanged;
+                WindowLaunchPad.SessionStateChanged += OnSessionStateChanged;
+            };
         }
 
         #endregion
@@ -444,7 +449,7 @@ namespace dorlanix
         {
             lock (numberLock)
             {
-                if (numbers == null || numbers.Count == 0)
+                if (numbers == null)
                 {
                     return;
                 }
@@ -754,7 +759,7 @@ namespace dorlanix
                         case ContactNumberType.TYPE.IMHandle:
                             if (Contact.IsDataValid(number.data))
                             {
-                                var subMenu = new MenuItem { Header = number.data };
+                                var subMenu = new MenuItem { Header = number.data, Tag = number };
                                 subMenu.Click += menuItemChat_Click;
                                 menu.Items.Add(subMenu);
                             }
