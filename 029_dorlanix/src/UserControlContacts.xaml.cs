@@ -943,6 +943,11 @@ namespace dorlanix
                 return;
             }
 
+            if (ListView.SelectedItem != info)
+            {
+                ListView.SelectedItem = info;
+            }
+
             ImageButton button = (ImageButton)sender;
             button.ContextMenu = BuildMenu(info);
             button.ContextMenu.PlacementTarget = button;
