@@ -268,9 +268,9 @@ namespace dorlanix
                                             int interval = 1000 * delayDuration;
 
                                             teamButtonToastTimer.Interval = interval;
-                                            // Every new delayed call adds one more Elapsed handler
-                                            // to the same timer. The handler is idempotent per
-                                            // call id only through the list checks in the handler.
+                                            // The handler is detached before it is attached, so the
+                                            // timer holds at most one Elapsed handler.
+                                            teamButtonToastTimer.Elapsed -= new ElapsedEventHandler(TeamButtonToastTimer_Elapsed);
                                             teamButtonToastTimer.Elapsed += new ElapsedEventHandler(TeamButtonToastTimer_Elapsed);
                                             // One timer is shared by every delayed call on this
                                             // button. Restarting it for a new call pushes back the
@@ -279,10 +279,6 @@ namespace dorlanix
                                         }
                                         else if (callInfo.alert.Equals("no"))
                                         {
-                                            // Removing a handler with a new delegate works because
-                                            // delegate equality compares the target and method.
-                                            // Only one copy is removed per call, however.
-                                            teamButtonToastTimer.Elapsed -= new ElapsedEventHandler(TeamButtonToastTimer_Elapsed);
                                             delayedTeamButtonCalls.Remove(callInfo.call_id);
                                             activeTeamButtonCalls.Remove(callInfo.call_id);
                                             WindowLaunchPad.ToastWindowsManager.RemoveTeamButtonNotification(callInfo.call_id);
