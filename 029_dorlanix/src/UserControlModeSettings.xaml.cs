@@ -22,6 +22,11 @@ namespace dorlanix
             // changes. A DataContext of any other type leaves viewModel null.
             DataContextChanged += (sender, e) =>
             {
+                UserControlModeSettingsViewModel oldViewModel = e.OldValue as UserControlModeSettingsViewModel;
+                if (oldViewModel != null)
+                {
+                    oldViewModel.PropertyChanged -= this.ViewModel_PropertyChanged;
+                }
                 viewModel = e.NewValue as UserControlModeSettingsViewModel;
                 if (viewModel != null)
                 {
@@ -47,7 +52,10 @@ namespace dorlanix
             else
             {
                 // Any property change refreshes the location display.
-                UpdateLocationMode(viewModel.Location);
+                if (viewModel != null)
+                {
+                    UpdateLocationMode(viewModel.Location);
+                }
             }
         }
 
