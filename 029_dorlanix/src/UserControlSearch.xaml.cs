@@ -50,9 +50,10 @@ namespace dorlanix
             {
                 // m_SearchTimeInterval is static, so this assignment also changes the starting
                 // value for every UserControlSearch created after this one.
-                m_SearchTimeInterval = UserConfigManager.Features.ContactLookupDelay;
-                if (m_SearchTimeInterval > 0)
+                double lookupDelay = UserConfigManager.Features.ContactLookupDelay;
+                if (lookupDelay > 0)
                 {
+                    m_SearchTimeInterval = lookupDelay;
                     m_searchTimer.Interval = m_SearchTimeInterval;
                 }
             }
