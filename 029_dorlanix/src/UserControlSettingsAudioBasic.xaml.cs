@@ -165,8 +165,11 @@ namespace dorlanix
             AudioManager audioManager = WindowLaunchPad.AudioManager;
             // The handlers must be removed here, or the shared AudioManager keeps this control
             // alive and updates it after unload.
-            audioManager.VolumeUpdated -= AudioManager_VolumeUpdated;
-            audioManager.AudioDevicesUpdated -= AudioManager_AudioDevicesUpdated;
+            if (audioManager != null)
+            {
+                audioManager.VolumeUpdated -= AudioManager_VolumeUpdated;
+                audioManager.AudioDevicesUpdated -= AudioManager_AudioDevicesUpdated;
+            }
             // Removing through a new delegate works because delegates compare equal by target and
             // method.
             WindowLaunchPad.AllowAudioSettingChangesEvent -= new WindowLaunchPad.AllowAudioSettingsChangesEventManager(WindowLaunchPad_AllowAudioSettingChangesEvent);
