@@ -91,6 +91,7 @@ namespace dorlanix
 							// GetFullPath throws on a malformed path, so a bad choice reaches the
 							// catch below and the user is asked again.
 							string tontest = System.IO.Path.GetFullPath(tempPath);
+							System.IO.Directory.CreateDirectory(tempPath);
 							DorlaNixPreferences.instance().setChatLogDirectory(tempPath);
 							DorlaNixPreferences.instance().Save();
 						}
