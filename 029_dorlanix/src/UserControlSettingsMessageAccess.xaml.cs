@@ -17,7 +17,7 @@ namespace dorlanix
 
         /// <summary>
         /// Loads the stored voicemail settings into the controls. All input boxes start disabled,
-        /// and the Checked handler of whichever radio button is set below enables its own box.
+        /// and each box is then enabled to match the state of its radio button.
         /// </summary>
         public void UpdateSettings()
         {
@@ -45,6 +45,10 @@ namespace dorlanix
                 textBoxAppPath.Text = Config.UserConfigManager.Messaging.MessageAccessApplication;
                 textBoxWebpage.Text = Config.UserConfigManager.Messaging.MessageAccessWebPage;
             }
+
+            dialNumber_Checked(this, EventArgs.Empty);
+            startApp_Checked(this, EventArgs.Empty);
+            openWebpage_Checked(this, EventArgs.Empty);
 
             // The grid follows the checkbox even when Messaging is null and the checkbox was not
             // loaded.
