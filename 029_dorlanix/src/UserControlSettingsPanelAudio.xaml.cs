@@ -54,12 +54,12 @@ namespace dorlanix
 		}
 
 		/// <summary>
-		/// Reads Visibility, not e.NewValue. A panel hidden because an ancestor is hidden may still
-		/// report Visible here.
+		/// Reads e.NewValue, not Visibility. A panel hidden because an ancestor is hidden counts
+		/// as hidden here.
 		/// </summary>
 		private void UserControl_IsVisibleChanged(object sender, System.Windows.DependencyPropertyChangedEventArgs e)
 		{
-			if (this.Visibility == Visibility.Visible)
+			if ((bool)e.NewValue)
 			{
 				this.audioSettings.Loaded();
 			}
