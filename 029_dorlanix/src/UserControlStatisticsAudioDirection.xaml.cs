@@ -155,7 +155,10 @@ namespace dorlanix
                     UpdatePacketRate(metrics.commonRxTx.packetCount, metrics.commonRxTx.mediaFormat.audioFormat.packetSize);
                 }
 
-                PacketsSent.Text = metrics.commonRxTx.packetCount.ToString();
+                if (metrics.commonRxTx != null)
+                {
+                    PacketsSent.Text = metrics.commonRxTx.packetCount.ToString();
+                }
 
                 // Rtp ToS/DCSP
                 if (metrics.commonTx.rtpDSCPVal >= 0)
@@ -200,12 +203,18 @@ namespace dorlanix
                     UpdatePacketRate(metrics.commonRxTx.packetCount, metrics.commonRxTx.mediaFormat.audioFormat.packetSize);
                 }
 
-                PacketsReceived.Text = metrics.commonRxTx.packetCount.ToString();
-                Jitter.Text = metrics.commonRxTx.jitter.ToString();
+                if (metrics.commonRxTx != null)
+                {
+                    PacketsReceived.Text = metrics.commonRxTx.packetCount.ToString();
+                    Jitter.Text = metrics.commonRxTx.jitter.ToString();
+                }
                 JitterMax.Text = metrics.commonRx.maxJitterMs.ToString();
                 OneWayNetworkDelay.Text = metrics.commonRx.oneWayNetworkDelay.ToString();
                 //round loss percentage to just 0 decimal points
-                PacketLoss.Text = (metrics.commonRxTx.packetLossTotal / 100).ToString() + "%";
+                if (metrics.commonRxTx != null)
+                {
+                    PacketLoss.Text = (metrics.commonRxTx.packetLossTotal / 100).ToString() + "%";
+                }
             }
         }
 
