@@ -297,6 +297,7 @@ namespace dorlanix
             if (viewModel != null)
             {
                 viewModel.ReadControllerList();
+                TextBoxPassword.Password = viewModel.Password ?? string.Empty;
             }
         }
     }
