@@ -832,18 +832,18 @@ namespace dorlanix
          {
             window.Top = window.Top + (screen.Top - window.Top);
          }
-         else if ((window.Top + window.ActualHeight) > screen.Height)
+         else if ((window.Top + window.ActualHeight) > screen.Bottom)
          {
-            window.Top = window.Top - ((window.Top + window.ActualHeight) - screen.Height);
+            window.Top = window.Top - ((window.Top + window.ActualHeight) - screen.Bottom);
          }
 
          if (window.Left < screen.Left)
          {
             window.Left = window.Left + (screen.Left - window.Left);
          }
-         else if ((window.Left + window.ActualWidth) > screen.Width)
+         else if ((window.Left + window.ActualWidth) > screen.Right)
          {
-            window.Left = window.Left - ((window.Left + window.ActualWidth) - screen.Width);
+            window.Left = window.Left - ((window.Left + window.ActualWidth) - screen.Right);
          }
       }
 
@@ -859,7 +859,7 @@ namespace dorlanix
             return false;
          }
 
-         if ((window.Top + window.ActualHeight) > screen.Height)
+         if ((window.Top + window.ActualHeight) > screen.Bottom)
          {
             return false;
          }
@@ -869,7 +869,7 @@ namespace dorlanix
             return false;
          }
 
-         if ((window.Left + window.ActualWidth) > screen.Width)
+         if ((window.Left + window.ActualWidth) > screen.Right)
          {
             return false;
          }
