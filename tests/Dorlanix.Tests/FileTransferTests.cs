@@ -1,6 +1,7 @@
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 using Galdevia.UCA.SparkManager;
 using Xunit;
@@ -47,6 +48,23 @@ namespace Dorlanix.Tests
             // The conversation ended, the file is no longer offered.
             conversation.EndSession();
             ClientSession.Wait(() => file.State == FilePublicationState.Cancelled, "file withdrawn");
+        }
+
+        [Fact]
+        public void TheFilePanelKeepsEveryRecipientWhenAPlaceholderCameBetweenTheirTransfers()
+        {
+            FilePublication file = new FilePublication(System.Guid.NewGuid());
+            dorlanix.ViewModel.UserControlIMFilePanelViewModel panel = new dorlanix.ViewModel.UserControlIMFilePanelViewModel(file);
+            System.Net.IPEndPoint bob = new System.Net.IPEndPoint(System.Net.IPAddress.Parse("10.0.0.2"), 5000);
+            System.Net.IPEndPoint carol = new System.Net.IPEndPoint(System.Net.IPAddress.Parse("10.0.0.3"), 5000);
+
+            file.AddFileTransfer(new FileTransfer(1, file, bob));
+            // The directory connection was lost: the file manager's placeholder transfer.
+            file.AddFileTransfer(new FileTransfer(-1, file, new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0)) { Error = FileTransferError.TYPE.FILE_TRANSFER_ERROR_SERVICE_DIRECTORY_DISCONNECTION });
+            file.AddFileTransfer(new FileTransfer(2, file, carol));
+            file.AddFileTransfer(new FileTransfer(1, file, bob));
+
+            Assert.Equal(new[] { bob, carol }, panel.TransferViews.Select(v => v.Transfer.EndPoint));
         }
     }
 }

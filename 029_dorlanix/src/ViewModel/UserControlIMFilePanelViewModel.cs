@@ -88,7 +88,7 @@ namespace dorlanix.ViewModel
                             {
                                 // fake transfer
                                 this.fakeTransfer = e.AddedFileTransfer;
-                                this.TransferViews.Add(newViewModel);
+                                this.TransferViews.Insert(0, newViewModel);
                             }
                             else if (this.viewModels.ContainsKey(e.AddedFileTransfer.EndPoint))
                             {
