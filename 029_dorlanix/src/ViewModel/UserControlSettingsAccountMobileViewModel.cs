@@ -442,6 +442,10 @@ namespace dorlanix.ViewModel
                     string SMSAddressDomain = string.Empty;
                     if (String.IsNullOrEmpty(OtherSMSDomain))
                     {
+                        if (SelectedSmsDomain.Equals(Application.Current.FindResource("String_LabelDiagLoggingIssueOther").ToString()))
+                        {
+                            return;
+                        }
                         SMSAddressDomain = SMSAddress + "@" + SelectedSmsDomain;
                     }
                     else
@@ -647,6 +651,7 @@ namespace dorlanix.ViewModel
                     }
                 }
                 this.SelectedCountry = GetCountryName(CountryName);
+                savedSelectedCountry = SelectedCountry;
             }
         }
 
