@@ -60,6 +60,25 @@ namespace Dorlanix.Tests
         }
 
         [Fact]
+        public void CancelOnTheAudioPageGoesBackToTheSpeakerInUseWhenItOpenedAfterTheListIsRefreshed()
+        {
+            Configuration.Instance.AudioPlaybackDeviceList = "Speakers,Headset";
+            Configuration.Instance.AudioMicrophoneDeviceList = "Headset";
+
+            UserControlSettingsAudioViewModel page = OpenAudioPage();
+            string opened = page.ActiveSpeaker.DeviceName;
+            page.ActiveSpeaker = page.Speakers.First(d => d.DeviceName != opened);
+
+            // A device plugged in meanwhile makes the page ask for the list again.
+            client.Engine.RequestAudioDevices();
+            Assert.True(page.UpdateDevices(client.Expect<GetAudioDevicesResponse>()));
+
+            Assert.True(page.CancelSettings());
+            Assert.Equal(opened, page.ActiveSpeaker.DeviceName);
+            page.Unloaded();
+        }
+
+        [Fact]
         public void DiagnosticLoggingTurnedOnLogsEverythingAndTurnedOffKeepsTheErrors()
         {
             // The diagnostic logging window's checkbox sets the manager's flag.

@@ -612,11 +612,11 @@ namespace dorlanix.ViewModel
                             if (device.available)
                             {
                                 // The device with state set is the one the engine has in use. It
-                                // becomes both the current selection and the prev baseline. If
-                                // several devices have state set, the last one wins.
+                                // becomes the current selection and, on the first response, the
+                                // prev baseline. If several devices have state set, the last one wins.
                                 if (device.state)
                                 {
-                                    this.prevSpeaker = newDevice;
+                                    if (setPrev) this.prevSpeaker = newDevice;
                                     this.activeSpeaker = newDevice;
                                     this.speakerVolume = device.volume;
                                 }
@@ -658,7 +658,7 @@ namespace dorlanix.ViewModel
                                 tempMics.Add(newDevice);
                                 if (device.state)
                                 {
-                                    this.prevMicrophone = newDevice;
+                                    if (setPrev) this.prevMicrophone = newDevice;
                                     this.activeMicrophone = newDevice;
                                 }
                             }
@@ -692,7 +692,7 @@ namespace dorlanix.ViewModel
                         {
                             var newDevice = new AudioDevice(active.name + " " + this.disconnectedStr, active);
 
-                            this.prevRinger = newDevice;
+                            if (setPrev) this.prevRinger = newDevice;
                             this.activeRinger = newDevice;
                             this.ringerVolume = active.volume;
                             tempRingers.Add(newDevice);
@@ -711,14 +711,14 @@ namespace dorlanix.ViewModel
                                 // only set/show enabled devices
                                 if (device.state && this.ActiveRinger == null)
                                 {
-                                    this.prevRinger = newDevice;
+                                    if (setPrev) this.prevRinger = newDevice;
                                     this.activeRinger = newDevice;
                                     this.ringerVolume = device.volume;
                                 }
 
                                 // dont add in list if select option is set to auto and if its same as speaker device
                                 if (!WindowLaunchPad.SparkConfig.RingingDeviceAutoSelect||
-                                    (newDevice.Status.guid !=ActiveSpeaker.Status.guid ))
+                                    (ActiveSpeaker == null || newDevice.Status.guid !=ActiveSpeaker.Status.guid ))
                                     tempRingers.Add(newDevice);
                             }
                         }
@@ -753,14 +753,14 @@ namespace dorlanix.ViewModel
                     // create string with selected devices
                     if (Configuration.Instance.LoginMode == LoginMode.ENDPOINT)
                     {
-                        // Both names are dereferenced here. If the engine reported no speaker or
-                        // microphone with state set, the active device is still null at this
-                        // point.
-                        this.SelectedSummary = String.Format("{0} / {1}", this.ActiveSpeaker.DeviceName, this.ActiveMicrophone.DeviceName);
+                        // Each name is read only when its device is set. If the engine reported no
+                        // speaker or microphone with state set, the active device is still null at
+                        // this point.
+                        this.SelectedSummary = String.Format("{0} / {1}", this.ActiveSpeaker != null ? this.ActiveSpeaker.DeviceName : string.Empty, this.ActiveMicrophone != null ? this.ActiveMicrophone.DeviceName : string.Empty);
                     }
                     else
                     {
-                        this.SelectedSummary = String.Format("{0}", this.ActiveSpeaker.DeviceName);
+                        this.SelectedSummary = String.Format("{0}", this.ActiveSpeaker != null ? this.ActiveSpeaker.DeviceName : string.Empty);
                     }
                 }
             }
@@ -813,7 +813,8 @@ namespace dorlanix.ViewModel
             if (this.ActiveSpeaker != this.prevSpeaker ||
                 this.ActiveMicrophone != this.prevMicrophone ||
                 this.ActiveRinger != this.prevRinger ||
-                enableRingerDevice != this.prevEnableRingerDevice)
+                enableRingerDevice != this.prevEnableRingerDevice ||
+                ringSecondary != this.prevSecondRingerDevice)
             {
                 // With no microphone selected, which is allowed outside ENDPOINT mode, empty
                 // strings are sent for the microphone.
