@@ -395,7 +395,7 @@ namespace dorlanix.ViewModel
         {
             ObservableCollection<Info.PhoneNumber> phoneNumbers = new ObservableCollection<Info.PhoneNumber>();
             callModeSettings.GetPhoneNumbers(ref phoneNumbers);
-            this.phoneNumbers = phoneNumbers;
+            PhoneNumbers = phoneNumbers;
             PhoneNumbersAdded = (this.phoneNumbers.Count > 0);
             // If the chosen other phone is gone from the list, fall back to my computer, then desk
             // phone, as the admin config allows. If neither is allowed, only the selection is
