@@ -600,7 +600,7 @@ namespace dorlanix.ViewModel
         }
 
         /// <summary>
-        /// Fills a local collection and assigns it to the field directly, with no PhoneNumbers
+        /// Fills a local collection and assigns it through PhoneNumbers, raising its
         /// notification. The ring list is rebuilt on the dispatcher thread, which may differ from
         /// the thread that raised the event.
         /// </summary>
@@ -611,7 +611,8 @@ namespace dorlanix.ViewModel
             {
                 // check if other phone number exist in the preset
                 callModeSettings.GetPhoneNumbers(ref phoneNumbers);
-                this.phoneNumbers = phoneNumbers;
+                PhoneNumbers = phoneNumbers;
+                OnPropertyChanged("OtherPhoneSelectionLabel");
                 PhoneNumbersAdded = this.phoneNumbers.Count > 0;
                 if (CallMode == CallModeType.OtherPhone)
                 {
