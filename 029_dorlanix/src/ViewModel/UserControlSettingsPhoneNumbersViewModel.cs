@@ -73,7 +73,7 @@ namespace dorlanix.ViewModel
         {
             // Removal is refused only for the row whose number text equals the other-phone number
             // in use when the screen was set up. The match is on Number, not Id.
-            get { return ((InitialCallMode != Info.CallModeType.OtherPhone) || !InitialOtherPhoneNumber.Equals(SelectedPhoneNumber.Number)); }
+            get { return ((InitialCallMode != Info.CallModeType.OtherPhone) || (SelectedPhoneNumber == null) || !InitialOtherPhoneNumber.Equals(SelectedPhoneNumber.Number)); }
         }
 
         public bool PhoneNumbersAdded
@@ -294,8 +294,9 @@ namespace dorlanix.ViewModel
         {
             if (selectedPhoneNumber != null)
             {
-                callModeSettings.RemovePhoneNumber(selectedPhoneNumber.Id);
+                string id = selectedPhoneNumber.Id;
                 IsUpdateInProgress = true;
+                callModeSettings.RemovePhoneNumber(id);
             }
         }
 
