@@ -153,7 +153,7 @@ namespace dorlanix.ViewModel
                 return;
             }
 
-            if (response.statusCode == StatusCode.eStatusFailed && response.errors != null)
+            if (response.statusCode == StatusCode.eStatusFailed)
             {
                 // When showError is false, a failed verification is silent and the previous
                 // selection stays in place.
@@ -161,7 +161,9 @@ namespace dorlanix.ViewModel
                 {
                     // Each engine error becomes one localized line, and the lines are shown
                     // together in one message box.
-                    var details = String.Join("\n", response.errors.Select(err => this.GetCertErrorDesc(err)));
+                    var details = response.errors != null
+                        ? String.Join("\n", response.errors.Select(err => this.GetCertErrorDesc(err)))
+                        : ViewModelBase.FindStringResource("String_CertError_CRYPTO_CUSTOM_UNKNOWN");
                     WindowMessageBox.ShowMessage(WindowSettingsGeneral.GetInstance(),
                         ViewModelBase.FindStringResource("String_MessageCertError"),
                         details, WindowMessageBox.MessageType.STOP);
