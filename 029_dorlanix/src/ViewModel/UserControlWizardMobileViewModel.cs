@@ -602,6 +602,10 @@ namespace dorlanix.ViewModel
                 // over the combo selection.
                 if (string.IsNullOrEmpty(OtherSMSDomain))
                 {
+                    if (SelectedSmsDomain.Equals(Application.Current.FindResource("String_LabelDiagLoggingIssueOther").ToString()))
+                    {
+                        return;
+                    }
                     concatenatedSMSAddress = SMSAddress + "@" + SelectedSmsDomain;
                 }
                 else
