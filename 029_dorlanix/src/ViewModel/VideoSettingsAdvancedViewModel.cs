@@ -375,10 +375,10 @@ namespace dorlanix.ViewModel
                 }
             }
 
-            // Keeps a missing preferred camera selectable with a disconnected suffix; if
-            // prefCamera is AUTO, NONE or the separator and not in the list, the later Add of the
-            // same key throws.
-            if (!isChecked)
+            // Keeps a missing preferred camera selectable with a disconnected suffix; an unset or
+            // AUTO preference is skipped, as AUTO is added below. If prefCamera is the separator
+            // and not in the list, the later Add of the same key throws.
+            if (!isChecked && prefCamera != null && !prefCamera.Equals(CAMERA_AUTO))
             {
                 availCameras.Add(prefCamera, String.Format("{0} {1}", prefCamera, FindStringResource("String_LabelCamDisconnectedSuffix", "")));
             }
