@@ -1061,8 +1061,8 @@ namespace dorlanix.ViewModel
 		#region Methods
 
 		/// <summary>
-		/// The loop stops at the first updated contact that does not match the open one, so a
-		/// matching contact later in the batch is not applied.
+		/// The loop skips updated contacts that do not match the open one, so a matching contact
+		/// later in the batch is still applied.
 		/// </summary>
 		private void UpdateInfo(IEnumerable<Contact> contacts)
 		{
@@ -1079,12 +1079,12 @@ namespace dorlanix.ViewModel
 								// enterprise contacts in My Contacts
 								if (updatedContact.Id != Contact.Id)
 								{
-									return;
+									continue;
 								}
 							}
 							else if (updatedContact.OneXId != Contact.OneXId)
 							{
-								return;
+								continue;
 							}
 
 							// The window switches to the updated instance, then Update makes its
