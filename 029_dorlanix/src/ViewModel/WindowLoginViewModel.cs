@@ -1063,11 +1063,11 @@ namespace dorlanix.ViewModel
                     break;
                 case ReturnCode.SCM_LOGIN_ONEXPORTAL_NOT_LOGGED_IN:
                     // This is the single silent retry armed by AllowAutoLogin. Login() runs again
-                    // and no error is shown. needToSecondAttempt is not cleared here, so if the
-                    // retry fails the same way it retries again, until another failure code
-                    // reaches the notification below and clears it.
+                    // and no error is shown. needToSecondAttempt is cleared here, so if the
+                    // retry fails the same way the error is shown.
                     if(needToSecondAttempt)
                     {
+                        needToSecondAttempt = false;
                         this.Login();
                         return confirmLogin;
                     }
