@@ -681,7 +681,7 @@ namespace dorlanix.ViewModel
             // This runs after every skip branch, so a skipped feature page moves on to the next
             // selected page or completes. The oneXCESConfiguration flow is excluded, because its
             // pages are not in SelectedControls and the counter must not move for it.
-            if (ShowNextControl() == false && !oneXCESConfiguration)
+            if (!oneXCESConfiguration && ShowNextControl() == false)
             {
                 this.ShowSuccessfulConfiguration();
             }
@@ -780,6 +780,10 @@ namespace dorlanix.ViewModel
                 CurrentFeature = Utility.GetResourceString("String_LabelDesktopIntegration");
                 ShowDesktopIntegrationSettings = true;
             }
+            else if (feature == Controls.CONFERENCE || feature == Controls.MESSAGING || feature == Controls.MOBILE)
+            {
+                ShowBackControl();
+            }
         }
 
         /// <summary>
@@ -805,7 +809,7 @@ namespace dorlanix.ViewModel
 
                     // Only IMANDPRESENCE, DIRECTORY, MISCELLANEOUS, DESKTOPINTEGRATION and ONEXCES
                     // open a page here. CONFERENCE, MESSAGING and MOBILE fall through to the final
-                    // return false, so callers treat them as the end of the list.
+                    // return, which moves on to the entry after them.
                     if (feature == Controls.IMANDPRESENCE)
                     {
                         CurrentFeature = Utility.GetResourceString("String_IMPresenceSetup");
@@ -870,7 +874,7 @@ namespace dorlanix.ViewModel
 
                 return false;
             }
-            return false;
+            return ShowNextControl();
         }
         public string Title
         {
