@@ -35,6 +35,8 @@ namespace dorlanix
             if (window != null)
             {
                 imWindow = window;
+                imWindow.Activated -= new EventHandler(IMWindow_Activated);
+                imWindow.Closed -= new EventHandler(IMWindow_Closed);
                 imWindow.Activated += new EventHandler(IMWindow_Activated);
                 imWindow.Closed += new EventHandler(IMWindow_Closed);
             }
