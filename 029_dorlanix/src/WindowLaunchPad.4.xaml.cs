@@ -947,6 +947,9 @@ namespace dorlanix
             if (data == null)
                 data = GetActionSourceCall();
 
+            if (data == null)
+                return;
+
             ArrayList otherClientCalls = new ArrayList();
             Session.CallSessionData otherCallData;
 
