@@ -414,9 +414,9 @@ namespace dorlanix
                 Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog();
 
                 System.IO.FileInfo fileInfo = new System.IO.FileInfo(file);
-                // Removes the leading dot, for example ".wav" becomes "wav". This throws if the
-                // file has no extension.
-                saveFileDialog.DefaultExt = fileInfo.Extension.Remove(0, 1);
+                // Removes the leading dot, for example ".wav" becomes "wav". A file with no
+                // extension gives an empty default.
+                saveFileDialog.DefaultExt = (fileInfo.Extension.Length > 0) ? fileInfo.Extension.Remove(0, 1) : "";
                 // Limits the dialog to the source's own extension, for example "*.wav|*.wav".
                 saveFileDialog.Filter = string.Format("*{0}|*{0}", fileInfo.Extension);
                 saveFileDialog.RestoreDirectory = true;
