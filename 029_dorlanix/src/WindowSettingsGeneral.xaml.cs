@@ -446,12 +446,10 @@ namespace dorlanix
 
     private void ButtonOk_Click(object sender, RoutedEventArgs e)
     {
-      // When validation fails, pending audio changes are cancelled and the transaction is rolled
-      // back. The window stays open.
+      // When validation fails, the window stays open with its edits and its transaction, so the
+      // next OK commits them.
       if (ValidateSettings() == false)
       {
-        SettingsAudio.CancelSettings();
-        WindowLaunchPad.SparkConfig.RollBackTransaction();
         return;
       }
 
