@@ -35,17 +35,13 @@ namespace dorlanix
 
         private void ButtonOk_Click(object sender, RoutedEventArgs e)
         {
-            // DialogResult can only be set on a window opened with ShowDialog, where it is
-            // non-null at this point. The check avoids the exception that setting it would throw
-            // on a window opened with Show.
-            if (DialogResult.HasValue)
-            {
-                this.DialogResult = true;
-            }
-
             // The feature is invoked before Close, so an exception from the request leaves the
             // window open.
             this.InvokeComplexFeature(this.TextBox.Text);
+
+            // The window is opened with ShowDialog, where DialogResult is null until set here.
+            this.DialogResult = true;
+
             Close();
         }
 
