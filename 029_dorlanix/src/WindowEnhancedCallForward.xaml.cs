@@ -84,6 +84,12 @@ namespace dorlanix
         {
             this.DragMove();
         }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            WindowEnhancedCallForwardViewModel.GetInstance().InvocationEvent -= new WindowEnhancedCallForwardViewModel.InvocationEventHandler(FeatureInvocationHandler);
+            base.OnClosed(e);
+        }
         #endregion
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -28,6 +29,12 @@ namespace dorlanix
         private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             DragMove();
+        }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            WindowTeamPickupViewModel.GetInstance().InvocationEvent -= new WindowTeamPickupViewModel.InvocationEventHandler(FeatureInvocationHandler);
+            base.OnClosed(e);
         }
 
         private void Terminate()

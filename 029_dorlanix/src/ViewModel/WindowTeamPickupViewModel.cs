@@ -146,9 +146,9 @@ namespace dorlanix.ViewModel
                     {
                         reason = Utility.GetResourceString("String_TeamFailed");
                     }
-                    // InvocationEvent is raised here without a null check, so a subscriber must
-                    // exist before a call is selected.
-                    InvocationEvent(rc, reason);
+                    // No window may be listening any more, for one closed before the answer came.
+                    if (InvocationEvent != null)
+                        InvocationEvent(rc, reason);
                 }
                 actionReqId = 0;
                 InvocationInProgress = false;
