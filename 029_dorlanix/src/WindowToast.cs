@@ -115,6 +115,7 @@ namespace dorlanix
             // the tick was queued still keeps the window open.
             if (this.fadeOutTimer.Enabled)
             {
+                this.fadeOutTimer.Stop();
                 this.Close();
             }
         }
