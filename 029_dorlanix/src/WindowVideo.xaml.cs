@@ -369,7 +369,7 @@ namespace dorlanix
                 newWindowVideo.AlwaysOnTop = instance.AlwaysOnTop;
 
                 // Restart video, if video was running before
-                if (instance.Visibility == Visibility.Hidden)
+                if (instance.Visibility != Visibility.Visible)
                 {
                     newWindowVideo.ShowVideoWindow(false);
                     newWindowVideo.Visibility = Visibility.Hidden;
