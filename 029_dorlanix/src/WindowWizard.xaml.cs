@@ -22,8 +22,8 @@ namespace dorlanix
         private static WindowWizard instance;
 
         /// <summary>
-        /// Only the first call creates the window and sets its owner; later calls return the same
-        /// window and ignore the owner passed in.
+        /// Only the first call creates the window and sets its owner; later calls while it is open
+        /// return the same window and ignore the owner passed in.
         /// </summary>
         public static WindowWizard Create(Window owner)
         {
@@ -54,6 +54,7 @@ namespace dorlanix
                 DorlaNixLogger.LoggerInstance.LogException(ex);
             }
             InitializeComponent();
+            Closed += delegate { if (instance == this) instance = null; };
         }
 
         public static WindowWizard GetInstance()
