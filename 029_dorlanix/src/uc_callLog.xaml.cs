@@ -199,6 +199,7 @@ namespace dorlanix
 							MenuItem addVIP = new MenuItem();
 							addVIP.SetResourceReference(MenuItem.HeaderProperty, "String_LabelAddVIP");
 							addVIP.Click += new System.Windows.RoutedEventHandler(this.menuItemAddVIP_Click);
+							addVIP.Tag = entry;
 							cMenu.Items.Add(addVIP);
 						}
 						if (entry.Contact.IsFavorite == false)
@@ -206,6 +207,7 @@ namespace dorlanix
 							MenuItem addVIP = new MenuItem();
 							addVIP.SetResourceReference(MenuItem.HeaderProperty, "String_LabelAddFavorite");
 							addVIP.Click += new System.Windows.RoutedEventHandler(this.menuItemAddFavorite_Click);
+							addVIP.Tag = entry;
 							cMenu.Items.Add(addVIP);
 						}
 
@@ -224,6 +226,7 @@ namespace dorlanix
 						mItem7.Name = "MenuItemAddPersonal";
 						mItem7.SetResourceReference(MenuItem.HeaderProperty, "String_LabelAddToContacts");
 						mItem7.Click += new System.Windows.RoutedEventHandler(this.menuItemAddPersonal_Click);
+						mItem7.Tag = entry;
 						cMenu.Items.Add( mItem7 );
 						cMenu.Items.Add(new Separator());
 					}
@@ -242,6 +245,7 @@ namespace dorlanix
 			mItem4.Name = "MenuItemDetails";
 			mItem4.SetResourceReference(MenuItem.HeaderProperty, "String_LabelShowDetails");
 			mItem4.Click += new System.Windows.RoutedEventHandler(this.menuItemDetails_Click);
+			mItem4.Tag = entry;
 			cMenu.Items.Add(mItem4);
 
 			return cMenu;
@@ -316,7 +320,7 @@ namespace dorlanix
 
 		private void menuItemAddVIP_Click(object sender, System.Windows.RoutedEventArgs e)
 		{
-			CallLogEntry selected = (CallLogEntry)ListView.SelectedItem;
+			CallLogEntry selected = ((MenuItem)sender).Tag as CallLogEntry;
 			if (selected != null )
 			{
 				IContactsManager manager = ServiceLocator.Current.GetInstance<IContactsManager>();
@@ -326,7 +330,7 @@ namespace dorlanix
 
 		private void menuItemAddFavorite_Click(object sender, System.Windows.RoutedEventArgs e)
 		{
-			CallLogEntry selected = (CallLogEntry)ListView.SelectedItem;
+			CallLogEntry selected = ((MenuItem)sender).Tag as CallLogEntry;
 			if (selected != null)
 			{
 				IContactsManager manager = ServiceLocator.Current.GetInstance<IContactsManager>();
@@ -336,7 +340,7 @@ namespace dorlanix
 
 		private void menuItemAddPersonal_Click(object sender, System.Windows.RoutedEventArgs e)
 		{
-			CallLogEntry selected = (CallLogEntry)ListView.SelectedItem;
+			CallLogEntry selected = ((MenuItem)sender).Tag as CallLogEntry;
 			if (selected != null)
 			{
 				Contact nContact = new Contact();
@@ -366,7 +370,7 @@ namespace dorlanix
 
 		private void menuItemDetails_Click(object sender, System.Windows.RoutedEventArgs e)
 		{
-			CallLogEntry selected = (CallLogEntry)ListView.SelectedItem;
+			CallLogEntry selected = ((MenuItem)sender).Tag as CallLogEntry;
 			this.Details(selected);
 		}
 		private void ComboBoxShow_SelectionChanged(object sender, SelectionChangedEventArgs e)
