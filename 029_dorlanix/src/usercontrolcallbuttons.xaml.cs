@@ -292,15 +292,15 @@ namespace dorlanix
 
       public void EnableVideoInitiateButton(bool bEnable)
       {
-         // A video offer that has not yet been accepted shows only the blinking accept button. The
-         // stop button is restyled as reject, so the same StopVideoButtonPressedEvent serves to
-         // decline the offer.
+         // A video offer that has not yet been accepted shows the blinking accept button and the
+         // reject button. The stop button is restyled as reject, so the same
+         // StopVideoButtonPressedEvent serves to decline the offer.
          if (bEnable && !callData.videoAccepted)
          {
             ButtonAcceptVideo.BlinkImage(true);
             ButtonMuteVideo.Visibility = System.Windows.Visibility.Hidden;
             ButtonAcceptVideo.Visibility = System.Windows.Visibility.Visible;
-            ButtonStopVideo.Visibility = System.Windows.Visibility.Hidden;
+            ButtonStopVideo.Visibility = System.Windows.Visibility.Visible;
             ButtonStopVideo.SetResourceReference(StyleProperty, "ButtonRejectVideoStyle");
          }
          else
