@@ -77,10 +77,15 @@ namespace dorlanix
         {
             if (IsLoaded)
             {
-                // Once collapsed, the button is never made visible again if ShowDetailsButton
-                // later returns to true.
+                // The button is collapsed while ShowDetailsButton is false and shown again
+                // when it returns to true.
                 if (ShowDetailsButton)
                 {
+                    // Clearing the contact makes setting it again rerun the button's own visibility rule.
+                    if (ButtonContactDetails.Visibility == Visibility.Collapsed)
+                    {
+                        ButtonContactDetails.ClearValue(UserControlButtonContact.ContactProperty);
+                    }
                     ButtonContactDetails.Contact = Contact;
                 }
                 else
