@@ -156,7 +156,7 @@ namespace sydelor.Config
         /// <param name="type">The type to serializer to</param>
         public void Serialize(string file, object data, System.Type type)
         {
-            // Every exception is caught, so callers get no signal when a write fails.
+            // Every exception is caught and reported to the user in a message box.
             try
             {
                 // Create a new XML serializer for our data type
@@ -171,9 +171,9 @@ namespace sydelor.Config
                 // Close the stream
                 writer.Close();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MessageBox.Show("The file could not be saved: " + ex.Message);
             }
         }
 
