@@ -353,9 +353,10 @@ namespace sydelor.ViewModel
             if (!string.IsNullOrEmpty(installConfig.CultureName))
                 cultureName = installConfig.CultureName;
 
-            // This is copied whether or not DscpForVideoSpecified is set. An absent element
-            // therefore comes through as 0, not null.
-            DscpForVideo = installConfig.DscpForVideo;
+            // This is copied only when DscpForVideoSpecified is set. An absent element
+            // therefore leaves the current value, usually null.
+            if (installConfig.DscpForVideoSpecified)
+                DscpForVideo = installConfig.DscpForVideo;
 
             if (installConfig.BypassSetupWizardSpecified)
                 BypassSetupWizard = installConfig.BypassSetupWizard;
