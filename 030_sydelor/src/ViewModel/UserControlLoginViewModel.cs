@@ -204,9 +204,9 @@ namespace sydelor.ViewModel
             if (login == null)
                 return;                        
 
-            // Clears the fields directly, without notifications. The values from the file are then
-            // set through the properties, which do notify. An option not in the file is not
-            // re-raised, so its control can keep showing the old value.
+            // Clears the options through the properties, which notify. The values from the file are then
+            // set through the properties, which do notify. An option not in the file stays cleared,
+            // and its control shows it as unset.
             ResetData();
             if (login.AllowAutoLoginSpecified)
                 AllowAutoLogin = login.AllowAutoLogin;
@@ -287,15 +287,15 @@ namespace sydelor.ViewModel
 
         private void ResetData()
         {
-            allowAutoLogin = null;
-            rememberLoginCredentials = null;
-            rememberLoginPassword = null;
-            allowMyComputerLogin = null;
-            allowDeskPhoneLogin = null;
-            allowOtherPhoneLogin = null;
-            networkRegion = null;
-            allowSignalProtocolChange = null;
-            allowLanguageChange = null;
+            AllowAutoLogin = null;
+            RememberLoginCredentials = null;
+            RememberLoginPassword = null;
+            AllowMyComputerLogin = null;
+            AllowDeskPhoneLogin = null;
+            AllowOtherPhoneLogin = null;
+            NetworkRegion = null;
+            AllowSignalProtocolChange = null;
+            AllowLanguageChange = null;
         }
     }
 }
