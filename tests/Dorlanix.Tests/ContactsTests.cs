@@ -62,8 +62,10 @@ namespace Dorlanix.Tests
         public void AnAdvancedSearchMatchesEachValueInTheFieldItNames()
         {
             BlockingCollection<Contact> updated = new BlockingCollection<Contact>();
+            BlockingCollection<Contact> deleted = new BlockingCollection<Contact>();
             BlockingCollection<SearchResultEventArgs> searched = new BlockingCollection<SearchResultEventArgs>();
             client.Contacts.ContactsUpdated += (sender, e) => { foreach (Contact c in e.Contacts) updated.Add(c); };
+            client.Contacts.ContactsDeleted += (sender, e) => { foreach (Contact c in e.Contacts) deleted.Add(c); };
             client.Contacts.AdvancedSearchResultUpdated += (sender, e) => searched.Add(e);
             client.Contacts.AddContact(new Contact { FirstName = "Rita", LastName = "Moss", City = "Rye", Department = "Sales" }, false, "", "", "rita@example.com", "5554321", "", true);
             int id = ClientSession.Next(updated).Id;
@@ -78,6 +80,7 @@ namespace Dorlanix.Tests
                 Assert.Equal(query.ContainsKey("city"), found.Contacts.Any(c => c.Id == id));
             }
             client.Contacts.DeleteContact(id);
+            Assert.Equal(id, ClientSession.Next(deleted).Id);
         }
     }
 }
