@@ -481,13 +481,12 @@ namespace dorlanix
             bool allowDNDSACLinkChange = SparkConfig.AllowDNDSACLinkChange;
             bool enableOutlookNameLookup = SparkConfig.EnableOutlookNameLookup;
             int outlookMinDigitMatch = SparkConfig.OutlookMinDigitMatch;
-            // Fix for MR: 0058 - Revocation Checking
+            // Revocation checking
             CheckingType revocationCheckingEnabled = (CheckingType)SparkConfig.RevocationCheckingEnabled;
             int maxTrustCerts = SparkConfig.MaxTrustCerts;
             int adHocPollingTimeOut = SparkConfig.AdhocPollingTimeout;
 
             //+1 IP Office 9.1 Feature
-            //*@CST for CST task 18/06/2015
             bool IsHostNameValidationEnabled = SparkConfig.IsHostNameValidationEnabled;
             #endregion
 
@@ -543,7 +542,7 @@ namespace dorlanix
                 needCommit = true;
             }
 
-            //Fix for MR: 0058 - Revocation Checking
+            //Revocation checking
             if ((AdminConfig.InstallConfig.EnableRevocationChecking != null) && (AdminConfig.InstallConfig.EnableRevocationChecking != revocationCheckingEnabled))
             {
                 revocationCheckingEnabled = (CheckingType)AdminConfig.InstallConfig.EnableRevocationChecking;
@@ -587,13 +586,11 @@ namespace dorlanix
                 SparkConfig.AllowDNDSACLinkChange = allowDNDSACLinkChange;
                 SparkConfig.EnableOutlookNameLookup = enableOutlookNameLookup;
                 SparkConfig.OutlookMinDigitMatch = outlookMinDigitMatch;
-                //Fix for MR: 0058
                 SparkConfig.RevocationCheckingEnabled = (int)revocationCheckingEnabled;
                 SparkConfig.MaxTrustCerts = maxTrustCerts;
                 SparkConfig.AdhocPollingTimeout = adHocPollingTimeOut;
                 //AdminConfig End
                //+1 IP Office 9.1 Feature
-                //*@CST for CST task 18/06/2015
                 SparkConfig.IsHostNameValidationEnabled = IsHostNameValidationEnabled;
                 // This waits for the commit to finish, so the engine uses the merged settings
                 // before the directory request below.
@@ -636,7 +633,6 @@ namespace dorlanix
             endpointManager = EndpointManager.Create();
 
 
-            // DEFECT: wsxqa00055894 one_X Portal ID empty
             endpointManager.EndpointInitialized += new EndpointManager.EndpointInitializedEventHandler(endpointManager_EndpointInitialized);
 
             endpointManager.LoginStatusUpdated += new EndpointManager.LoginStatusEventHandler(endpointManager_LoginStatusUpdated);

@@ -332,7 +332,7 @@ namespace dorlanix
             return instance;
         }
 
-        #region Fix for MA-3881: Video Stopped working in Multi-Monitor environment when monitor is turned off.
+        #region Keeping video working in a multi-monitor environment when a monitor is turned off.
         /// <summary>
         /// Start the multi monitor state check timer.
         /// </summary>
@@ -530,7 +530,7 @@ namespace dorlanix
             if (FullScreen == true && !Config.UserConfigManager.Video.StretchFullScreenVideo)
             {
                 // In Full Screen mode, need to handle custom width and height calculations based on aspect ratio.
-                if (this.ActualHeight > 0) // This checking is fix for MA-3853
+                if (this.ActualHeight > 0)
                 {
                     double screenRatio = this.ActualWidth / this.ActualHeight;
 
