@@ -388,8 +388,7 @@ namespace dorlanix
             ListViewItem item = parent as ListViewItem;
             if (item != null)
             {
-                Contact contact = item.Content as Contact;
-                return contact;
+                return item.Content as Contact;
             }
             else
                 return GetContact(parent);

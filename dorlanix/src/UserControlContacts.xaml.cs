@@ -361,9 +361,7 @@ namespace dorlanix
             // the separator is missing, IndexOf returns -1 and Remove(0, 2) cuts off the first two
             // characters.
             int startIdx = label.IndexOf(":  ");
-            string number = label.Remove(0, startIdx + 3);
-
-            return number;
+            return label.Remove(0, startIdx + 3);
         }
 
         private void menuItemNumberTrans_Click(object sender, RoutedEventArgs e)
@@ -705,8 +703,7 @@ namespace dorlanix
             }
 
             // The cast assumes that every row in ListView is a Contact.
-            Contact info = (Contact)this.ListView.ItemContainerGenerator.ItemFromContainer(dep);
-            return info;
+            return (Contact)this.ListView.ItemContainerGenerator.ItemFromContainer(dep);
         }
 
         public ContactsGroup GetGroupUnderMousePointer(System.Windows.DependencyObject obj)

@@ -50,8 +50,7 @@ namespace dorlanix
         {
             // Returning false tells the caller that this panel has nothing to persist, because the
             // mic boost value is written as soon as the box changes.
-            bool ret = false;
-            return ret;
+            return false;
         }
 
         /// <summary>

@@ -896,8 +896,7 @@ namespace dorlanix
             info.FileName = filePath;
             info.Verb = verb;
             Process process = new Process { StartInfo = info };
-            bool created = process.Start();
-            return created;
+            return process.Start();
          }
          catch (Exception ex)
          {
@@ -1419,9 +1418,7 @@ namespace dorlanix
       {
          Application currentInstance = Application.Current;
          // FindResource throws when the key is not found. There is no Application, "" is returned.
-         string retVal = currentInstance != null ? currentInstance.FindResource(resourceId).ToString() : string.Empty;
-
-         return retVal;
+         return currentInstance != null ? currentInstance.FindResource(resourceId).ToString() : string.Empty;
       }
 
       public static void ShowButtonMenu(Button button)

@@ -394,8 +394,7 @@ namespace dorlanix
 			}
 			if (dep == null) 
 				return null;
-			CallLogEntry selected = (CallLogEntry)ListView.ItemContainerGenerator.ItemFromContainer(dep);
-			return selected;
+			return (CallLogEntry)ListView.ItemContainerGenerator.ItemFromContainer(dep);
 		}
 
 		private void GridViewColumnHeaderClickedHandler(object sender, RoutedEventArgs e) 
