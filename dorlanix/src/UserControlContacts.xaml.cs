@@ -720,7 +720,7 @@ namespace dorlanix
                 return null;
             }
 
-            GroupItem gi = (GroupItem)obj as GroupItem;
+            GroupItem gi = (GroupItem)obj;
             string groupName = (string)gi.Tag;
 
             foreach (ContactsGroup group in contactGroups)
@@ -1203,7 +1203,7 @@ namespace dorlanix
                         }
                         else
                         {
-                            GroupItem gi = (GroupItem)oringinItem as GroupItem;
+                            GroupItem gi = (GroupItem)oringinItem;
                             string groupName = (string)gi.Tag;
 
                             // Groups are matched by name, so if two groups share a name a drag of

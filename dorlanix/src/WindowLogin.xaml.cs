@@ -295,7 +295,7 @@ namespace dorlanix
             if (this.Dispatcher.CheckAccess() == false)
             {
                 this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal,
-                    new WindowLoginViewModel.LoginFailedEventHandler(this.viewModel_LoginFailed), source, (object)e);
+                    new WindowLoginViewModel.LoginFailedEventHandler(this.viewModel_LoginFailed), source, e);
                 return;
             }
 
