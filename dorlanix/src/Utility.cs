@@ -1678,12 +1678,12 @@ namespace dorlanix
          if ((listView != null) && (scrollController != null))
          {
             // Contact list entry is 22px height
-            countContact = (int)(scrollController.ViewportHeight / 22.0);
+            countContact = (int)(scrollController.ViewportHeight / WindowLaunchPad.ContactSize);
             if (listView.Items.Count <= countContact)
             {
                countContact = listView.Items.Count;
             }
-            startIdx = (int)Math.Round((scrollController.VerticalOffset / 22.0));
+            startIdx = (int)Math.Round((scrollController.VerticalOffset / WindowLaunchPad.ContactSize));
          }
          else
          {

@@ -496,7 +496,7 @@ namespace dorlanix
             // handle a missing adorner.
             if (dragScope != null)
             {
-                DragAdorner adorner = new DragAdorner(dragScope, source, 0.5, true);
+                DragAdorner adorner = new DragAdorner(dragScope, source, adornerOpacity, true);
                 AdornerLayer layer = AdornerLayer.GetAdornerLayer(dragScope);
                 if (layer != null)
                 {
@@ -690,7 +690,7 @@ namespace dorlanix
                 Activate();
                 MakeCall(m_clipText, false, "");
                 m_clipText = "";
-                cnMenu.MenuItems[0].Visible = false;
+                cnMenu.MenuItems[CLIPB_DIAL_ITEM_INDEX].Visible = false;
             }
         }
         #endregion

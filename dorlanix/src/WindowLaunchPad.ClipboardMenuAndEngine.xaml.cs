@@ -38,14 +38,14 @@ namespace dorlanix
                 // text.
                 menutext = string.Format(menutext, m_clipText);
                 // First menu item: wipe-to-dial
-                System.Windows.Forms.MenuItem menuItem0 = cnMenu.MenuItems[0];
+                System.Windows.Forms.MenuItem menuItem0 = cnMenu.MenuItems[CLIPB_DIAL_ITEM_INDEX];
                 menuItem0.Text = menutext;
                 menuItem0.Visible = true;
             }
             else
             {
                 // Invisible
-                cnMenu.MenuItems[0].Visible = false;
+                cnMenu.MenuItems[CLIPB_DIAL_ITEM_INDEX].Visible = false;
             }
         }
 

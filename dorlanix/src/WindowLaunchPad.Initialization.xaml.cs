@@ -341,7 +341,7 @@ namespace dorlanix
             menuItemDial.Click += new EventHandler(menuItemClipboardDial_Click);
             menuItemDial.Visible = false;
             // The Call item is inserted at the top of the menu and starts out hidden.
-            cnMenu.MenuItems.Add(0, menuItemDial);
+            cnMenu.MenuItems.Add(CLIPB_DIAL_ITEM_INDEX, menuItemDial);
 
             m_notifyIcon = new System.Windows.Forms.NotifyIcon();
             m_notifyIcon.BalloonTipText = this.FindResource("String_LabelOneXCStillRunning").ToString();
