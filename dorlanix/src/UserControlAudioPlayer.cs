@@ -83,10 +83,10 @@ namespace dorlanix
             {
                 return false;
             }
-            System.Windows.Media.Animation.ClockState foo = storyBoard.GetCurrentState(this);
+            System.Windows.Media.Animation.ClockState clockState = storyBoard.GetCurrentState(this);
             // A paused clock stays Active, so this also reports true while paused, and Stop still
             // ends paused audio.
-            if (foo ==  System.Windows.Media.Animation.ClockState.Active)
+            if (clockState ==  System.Windows.Media.Animation.ClockState.Active)
             {
                 return true;
             }

@@ -1293,14 +1293,14 @@ namespace dorlanix
                     ContactsGroup group = this.GetGroupUnderMousePointer(e.OriginalSource as System.Windows.DependencyObject);
                     if (group != null)
                     {
-                        Contact data2 = dragData as Contact;
+                        Contact droppedContact = dragData as Contact;
                         // A contact dropped onto a group with an empty id gets an empty GroupId,
                         // which removes it from its group. A drop onto its current group does
                         // nothing.
-                        if (data2.GroupId != group.id)
+                        if (droppedContact.GroupId != group.id)
                         {
                             string groupId = group.id;
-                            contactsManager.UpdateContact(data2, data2, false, null, null, groupId);
+                            contactsManager.UpdateContact(droppedContact, droppedContact, false, null, null, groupId);
                         }
                     }
                     // Contact and group drops act at once, so their drag state is cleared straight

@@ -38,9 +38,9 @@ namespace dorlanix
                 // text.
                 menutext = string.Format(menutext, m_clipText);
                 // First menu item: wipe-to-dial
-                System.Windows.Forms.MenuItem menuItem0 = cnMenu.MenuItems[CLIPB_DIAL_ITEM_INDEX];
-                menuItem0.Text = menutext;
-                menuItem0.Visible = true;
+                System.Windows.Forms.MenuItem dialItem = cnMenu.MenuItems[CLIPB_DIAL_ITEM_INDEX];
+                dialItem.Text = menutext;
+                dialItem.Visible = true;
             }
             else
             {

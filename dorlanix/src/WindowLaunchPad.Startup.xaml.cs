@@ -977,10 +977,10 @@ namespace dorlanix
                 ComboBoxBridgeIdentities.Items.Add(item);
             }
 
-            ComboBoxItem item2 = new ComboBoxItem();
-            item2.Content = label;
-            item2.IsEnabled = bridgeData.available;
-            ComboBoxBridgeIdentities.Items.Add(item2);
+            ComboBoxItem identityItem = new ComboBoxItem();
+            identityItem.Content = label;
+            identityItem.IsEnabled = bridgeData.available;
+            ComboBoxBridgeIdentities.Items.Add(identityItem);
 
             // if there is more than one item, show ourselves
             StackPanelBridgeIdentities.Visibility = (ComboBoxBridgeIdentities.Items.Count > 1) ? Visibility.Visible : Visibility.Collapsed;

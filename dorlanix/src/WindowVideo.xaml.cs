@@ -45,7 +45,7 @@ namespace dorlanix
         {
             add
             {
-                WindowStateEvent startupFinished = windowShownHandler;
+                WindowStateEvent current = windowShownHandler;
                 WindowStateEvent comparand;
 
                 // Lock-free subscribe. Delegates are immutable, so Combine builds a new list, and
@@ -54,26 +54,26 @@ namespace dorlanix
                 // that thread stored.
                 do
                 {
-                    comparand = startupFinished;
-                    startupFinished = System.Threading.Interlocked.CompareExchange(
+                    comparand = current;
+                    current = System.Threading.Interlocked.CompareExchange(
                         ref windowShownHandler,
                         (WindowStateEvent)Delegate.Combine(comparand, value),
                         comparand);
-                } while ((object)startupFinished != (object)comparand);
+                } while ((object)current != (object)comparand);
             }
 
             remove
             {
-                WindowStateEvent startupFinished = windowShownHandler;
+                WindowStateEvent current = windowShownHandler;
                 WindowStateEvent comparand;
 
                 // Same retry loop for unsubscribe. Removing a handler that was never added leaves
                 // the list unchanged.
                 do
                 {
-                    comparand = startupFinished;
-                    startupFinished = System.Threading.Interlocked.CompareExchange(ref windowShownHandler, (WindowStateEvent)Delegate.Remove(comparand, value), comparand);
-                } while ((object)startupFinished != (object)comparand);
+                    comparand = current;
+                    current = System.Threading.Interlocked.CompareExchange(ref windowShownHandler, (WindowStateEvent)Delegate.Remove(comparand, value), comparand);
+                } while ((object)current != (object)comparand);
             }
         }
         private WindowStateEvent windowHiddenHandler = null;
@@ -82,30 +82,30 @@ namespace dorlanix
             add
             {
                 // Same lock-free pattern as WindowShownEvent.
-                WindowStateEvent startupFinished = windowHiddenHandler;
+                WindowStateEvent current = windowHiddenHandler;
                 WindowStateEvent comparand;
 
                 do
                 {
-                    comparand = startupFinished;
-                    startupFinished = System.Threading.Interlocked.CompareExchange(
+                    comparand = current;
+                    current = System.Threading.Interlocked.CompareExchange(
                         ref windowHiddenHandler,
                         (WindowStateEvent)Delegate.Combine(comparand, value),
                         comparand);
-                } while ((object)startupFinished != (object)comparand);
+                } while ((object)current != (object)comparand);
             }
 
             remove
             {
                 // Same lock-free pattern as WindowShownEvent.
-                WindowStateEvent startupFinished = windowHiddenHandler;
+                WindowStateEvent current = windowHiddenHandler;
                 WindowStateEvent comparand;
 
                 do
                 {
-                    comparand = startupFinished;
-                    startupFinished = System.Threading.Interlocked.CompareExchange(ref windowHiddenHandler, (WindowStateEvent)Delegate.Remove(comparand, value), comparand);
-                } while ((object)startupFinished != (object)comparand);
+                    comparand = current;
+                    current = System.Threading.Interlocked.CompareExchange(ref windowHiddenHandler, (WindowStateEvent)Delegate.Remove(comparand, value), comparand);
+                } while ((object)current != (object)comparand);
             }
         }
 

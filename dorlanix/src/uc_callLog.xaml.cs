@@ -222,12 +222,12 @@ namespace dorlanix
 					if (found == null)
 					{
 						// If not found, add 'add to personal' menu which saves entry to contacts
-						MenuItem mItem7 = new MenuItem();
-						mItem7.Name = "MenuItemAddPersonal";
-						mItem7.SetResourceReference(MenuItem.HeaderProperty, "String_LabelAddToContacts");
-						mItem7.Click += new System.Windows.RoutedEventHandler(this.menuItemAddPersonal_Click);
-						mItem7.Tag = entry;
-						cMenu.Items.Add( mItem7 );
+						MenuItem addPersonalItem = new MenuItem();
+						addPersonalItem.Name = "MenuItemAddPersonal";
+						addPersonalItem.SetResourceReference(MenuItem.HeaderProperty, "String_LabelAddToContacts");
+						addPersonalItem.Click += new System.Windows.RoutedEventHandler(this.menuItemAddPersonal_Click);
+						addPersonalItem.Tag = entry;
+						cMenu.Items.Add( addPersonalItem );
 						cMenu.Items.Add(new Separator());
 					}
 				}
@@ -241,12 +241,12 @@ namespace dorlanix
 			cMenu.Items.Add(new Separator());
 
 			// add 'details' menu
-			MenuItem mItem4 = new MenuItem();
-			mItem4.Name = "MenuItemDetails";
-			mItem4.SetResourceReference(MenuItem.HeaderProperty, "String_LabelShowDetails");
-			mItem4.Click += new System.Windows.RoutedEventHandler(this.menuItemDetails_Click);
-			mItem4.Tag = entry;
-			cMenu.Items.Add(mItem4);
+			MenuItem detailsItem = new MenuItem();
+			detailsItem.Name = "MenuItemDetails";
+			detailsItem.SetResourceReference(MenuItem.HeaderProperty, "String_LabelShowDetails");
+			detailsItem.Click += new System.Windows.RoutedEventHandler(this.menuItemDetails_Click);
+			detailsItem.Tag = entry;
+			cMenu.Items.Add(detailsItem);
 
 			return cMenu;
 		}
