@@ -152,7 +152,7 @@ namespace dorlanix
             }           
         }
 
-        private void ComboBox_SelectionChanged_1(object sender, SelectionChangedEventArgs e)
+        private void ComboboxSMSDomain_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // check for "Other"
             if (viewModel.SelectedSmsDomain != null && 
