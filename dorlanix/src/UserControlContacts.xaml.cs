@@ -361,9 +361,7 @@ namespace dorlanix
             // the separator is missing, IndexOf returns -1 and Remove(0, 2) cuts off the first two
             // characters.
             int startIdx = label.IndexOf(":  ");
-            string number = label.Remove(0, startIdx + 3);
-
-            return number;
+            return label.Remove(0, startIdx + 3);
         }
 
         private void menuItemNumberTrans_Click(object sender, RoutedEventArgs e)
@@ -705,8 +703,7 @@ namespace dorlanix
             }
 
             // The cast assumes that every row in ListView is a Contact.
-            Contact info = (Contact)this.ListView.ItemContainerGenerator.ItemFromContainer(dep);
-            return info;
+            return (Contact)this.ListView.ItemContainerGenerator.ItemFromContainer(dep);
         }
 
         public ContactsGroup GetGroupUnderMousePointer(System.Windows.DependencyObject obj)
@@ -723,7 +720,7 @@ namespace dorlanix
                 return null;
             }
 
-            GroupItem gi = (GroupItem)obj as GroupItem;
+            GroupItem gi = (GroupItem)obj;
             string groupName = (string)gi.Tag;
 
             foreach (ContactsGroup group in contactGroups)
@@ -1206,7 +1203,7 @@ namespace dorlanix
                         }
                         else
                         {
-                            GroupItem gi = (GroupItem)oringinItem as GroupItem;
+                            GroupItem gi = (GroupItem)oringinItem;
                             string groupName = (string)gi.Tag;
 
                             // Groups are matched by name, so if two groups share a name a drag of
@@ -1296,14 +1293,14 @@ namespace dorlanix
                     ContactsGroup group = this.GetGroupUnderMousePointer(e.OriginalSource as System.Windows.DependencyObject);
                     if (group != null)
                     {
-                        Contact data2 = dragData as Contact;
+                        Contact droppedContact = dragData as Contact;
                         // A contact dropped onto a group with an empty id gets an empty GroupId,
                         // which removes it from its group. A drop onto its current group does
                         // nothing.
-                        if (data2.GroupId != group.id)
+                        if (droppedContact.GroupId != group.id)
                         {
                             string groupId = group.id;
-                            contactsManager.UpdateContact(data2, data2, false, null, null, groupId);
+                            contactsManager.UpdateContact(droppedContact, droppedContact, false, null, null, groupId);
                         }
                     }
                     // Contact and group drops act at once, so their drag state is cleared straight

@@ -896,8 +896,7 @@ namespace dorlanix
             info.FileName = filePath;
             info.Verb = verb;
             Process process = new Process { StartInfo = info };
-            bool created = process.Start();
-            return created;
+            return process.Start();
          }
          catch (Exception ex)
          {
@@ -1419,9 +1418,7 @@ namespace dorlanix
       {
          Application currentInstance = Application.Current;
          // FindResource throws when the key is not found. There is no Application, "" is returned.
-         string retVal = currentInstance != null ? currentInstance.FindResource(resourceId).ToString() : string.Empty;
-
-         return retVal;
+         return currentInstance != null ? currentInstance.FindResource(resourceId).ToString() : string.Empty;
       }
 
       public static void ShowButtonMenu(Button button)
@@ -1681,12 +1678,12 @@ namespace dorlanix
          if ((listView != null) && (scrollController != null))
          {
             // Contact list entry is 22px height
-            countContact = (int)(scrollController.ViewportHeight / 22.0);
+            countContact = (int)(scrollController.ViewportHeight / WindowLaunchPad.ContactSize);
             if (listView.Items.Count <= countContact)
             {
                countContact = listView.Items.Count;
             }
-            startIdx = (int)Math.Round((scrollController.VerticalOffset / 22.0));
+            startIdx = (int)Math.Round((scrollController.VerticalOffset / WindowLaunchPad.ContactSize));
          }
          else
          {

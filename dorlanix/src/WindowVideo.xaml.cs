@@ -45,7 +45,7 @@ namespace dorlanix
         {
             add
             {
-                WindowStateEvent startupFinished = windowShownHandler;
+                WindowStateEvent current = windowShownHandler;
                 WindowStateEvent comparand;
 
                 // Lock-free subscribe. Delegates are immutable, so Combine builds a new list, and
@@ -54,26 +54,26 @@ namespace dorlanix
                 // that thread stored.
                 do
                 {
-                    comparand = startupFinished;
-                    startupFinished = System.Threading.Interlocked.CompareExchange(
+                    comparand = current;
+                    current = System.Threading.Interlocked.CompareExchange(
                         ref windowShownHandler,
                         (WindowStateEvent)Delegate.Combine(comparand, value),
                         comparand);
-                } while ((object)startupFinished != (object)comparand);
+                } while ((object)current != (object)comparand);
             }
 
             remove
             {
-                WindowStateEvent startupFinished = windowShownHandler;
+                WindowStateEvent current = windowShownHandler;
                 WindowStateEvent comparand;
 
                 // Same retry loop for unsubscribe. Removing a handler that was never added leaves
                 // the list unchanged.
                 do
                 {
-                    comparand = startupFinished;
-                    startupFinished = System.Threading.Interlocked.CompareExchange(ref windowShownHandler, (WindowStateEvent)Delegate.Remove(comparand, value), comparand);
-                } while ((object)startupFinished != (object)comparand);
+                    comparand = current;
+                    current = System.Threading.Interlocked.CompareExchange(ref windowShownHandler, (WindowStateEvent)Delegate.Remove(comparand, value), comparand);
+                } while ((object)current != (object)comparand);
             }
         }
         private WindowStateEvent windowHiddenHandler = null;
@@ -82,30 +82,30 @@ namespace dorlanix
             add
             {
                 // Same lock-free pattern as WindowShownEvent.
-                WindowStateEvent startupFinished = windowHiddenHandler;
+                WindowStateEvent current = windowHiddenHandler;
                 WindowStateEvent comparand;
 
                 do
                 {
-                    comparand = startupFinished;
-                    startupFinished = System.Threading.Interlocked.CompareExchange(
+                    comparand = current;
+                    current = System.Threading.Interlocked.CompareExchange(
                         ref windowHiddenHandler,
                         (WindowStateEvent)Delegate.Combine(comparand, value),
                         comparand);
-                } while ((object)startupFinished != (object)comparand);
+                } while ((object)current != (object)comparand);
             }
 
             remove
             {
                 // Same lock-free pattern as WindowShownEvent.
-                WindowStateEvent startupFinished = windowHiddenHandler;
+                WindowStateEvent current = windowHiddenHandler;
                 WindowStateEvent comparand;
 
                 do
                 {
-                    comparand = startupFinished;
-                    startupFinished = System.Threading.Interlocked.CompareExchange(ref windowHiddenHandler, (WindowStateEvent)Delegate.Remove(comparand, value), comparand);
-                } while ((object)startupFinished != (object)comparand);
+                    comparand = current;
+                    current = System.Threading.Interlocked.CompareExchange(ref windowHiddenHandler, (WindowStateEvent)Delegate.Remove(comparand, value), comparand);
+                } while ((object)current != (object)comparand);
             }
         }
 
@@ -332,7 +332,7 @@ namespace dorlanix
             return instance;
         }
 
-        #region Fix for MA-3881: Video Stopped working in Multi-Monitor environment when monitor is turned off.
+        #region Keeping video working in a multi-monitor environment when a monitor is turned off.
         /// <summary>
         /// Start the multi monitor state check timer.
         /// </summary>
@@ -530,7 +530,7 @@ namespace dorlanix
             if (FullScreen == true && !Config.UserConfigManager.Video.StretchFullScreenVideo)
             {
                 // In Full Screen mode, need to handle custom width and height calculations based on aspect ratio.
-                if (this.ActualHeight > 0) // This checking is fix for MA-3853
+                if (this.ActualHeight > 0)
                 {
                     double screenRatio = this.ActualWidth / this.ActualHeight;
 
