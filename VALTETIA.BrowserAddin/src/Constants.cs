@@ -18,12 +18,12 @@ namespace VALTETIA.BrowserAddin
         public const string MatchedElementTag = "avayaelement";
 
         /// <summary>
-        /// CallElementAttr Attribute constant Value SIM-741: Call number is not attribute of an element
+        /// CallElementAttr Attribute constant Value: Call number is not attribute of an element
         /// </summary>
         public const string CallElementAttr = "GaldeviaCallElement";
 
         /// <summary>
-        /// OriginalTextAttr Attribute constant Value see SIM-554, SIM-1023: EndToEnd Encrypting
+        /// OriginalTextAttr Attribute constant Value: EndToEnd Encrypting
         /// </summary>
         public const string OriginalTextAttr = "OriginalText";
 
@@ -43,22 +43,22 @@ namespace VALTETIA.BrowserAddin
         public const string WrapperClass = "GaldeviaWrappertElement";
 
         /// <summary>
-        /// SIM-2463: VALTETIA Add In memory leak
+        /// VALTETIA Add In memory leak
         /// </summary>
         public const string DOMLock = "2F19252A-461E-49a1-A2AB-184E5DD900AB-DOM-LOCK";
 
         /// <summary>
-        /// SIM-2463: VALTETIA Add In memory leak
+        /// VALTETIA Add In memory leak
         /// </summary>
         public const string DOMLockID = "avayabrowseraddinlock";
 
         /// <summary>
-        /// SIM-3517 Send mouse position with CS212 click to call
+        /// Send mouse position with CS212 click to call
         /// </summary>
         public const string PointXFormat = "{0}X";
 
         /// <summary>
-        /// SIM-3517 Send mouse position with CS212 click to call
+        /// Send mouse position with CS212 click to call
         /// </summary>
         public const string PointYFormat = "{0}Y";
 

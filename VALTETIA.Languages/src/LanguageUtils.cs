@@ -292,7 +292,7 @@ namespace VALTETIA.Languages
         }
 
         /// <summary>
-        /// CRIPP-4979 : Handles the language registry change event.
+        /// Handles the language registry change event.
         /// Reads UICulture Value from registy.Sets the language in current User.
         /// Throws the event to the client.
         /// Client will call 
