@@ -475,30 +475,18 @@ namespace MelvaTo
 		
 		private bool StartOverwritePreviousFile()
 		{
-			bool bSuccess = false;
-
-			bSuccess = Open( CurrentFileName, false );
-      
-			return bSuccess;
+			return Open( CurrentFileName, false );
 		}
 
 		private bool StartBackupOldStartNewFile()
 		{
-			bool bSuccess = false;
-
 			Backup();		// Don't worry about return value here.
-			bSuccess = Open( CurrentFileName, false );
-      
-			return bSuccess;
+			return Open( CurrentFileName, false );
 		}
 				
 		private bool StartAppendToFile()
 		{
-			bool bSuccess = false;
-
-			bSuccess = Open( CurrentFileName, true );
-	        
-			return bSuccess;
+			return Open( CurrentFileName, true );
 		}
 
 		//===================

@@ -79,15 +79,13 @@ namespace VALTETIA.ChromeAddin
             }
 
             var crxPath = Path.Combine(workingDirectory, crxFileName);
-            var crxUri = new Uri(crxPath);
-            return crxUri;
+            return new Uri(crxPath);
         }
 
         public static Uri GetUpdateManifestUri(string workingDirectory)
         {
             var path = Path.Combine(workingDirectory, "accs_crx_update_manifest.xml");
-            var updateManifestUri = new Uri(path);
-            return updateManifestUri;
+            return new Uri(path);
         }
     }
 }

@@ -61,8 +61,7 @@ namespace VALTETIA.HelpLauncher {
                 tmpPath = languageNeutralPath;
             }
             
-            var helpPath = Path.Combine(tmpPath, HelpConfiguration.Default);
-            return helpPath;
+            return Path.Combine(tmpPath, HelpConfiguration.Default);
         }
 
         public static void Run(string workingDir) {

@@ -162,8 +162,7 @@ namespace VALTETIA.OutlookAddinCommon
         public AddressEntry GetAddressEntryFromCache(AddressEntry addressEntry)
         {
             // addressEntry must not be null, because its ID is read directly.
-            AddressEntry existingAddressEntry = GetAddressEntryFromCache(addressEntry.ID);
-            return existingAddressEntry;
+            return GetAddressEntryFromCache(addressEntry.ID);
         }
 
         public AddressEntry GetAddressEntryFromCache(string addressEntryID)

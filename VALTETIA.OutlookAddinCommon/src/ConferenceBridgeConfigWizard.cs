@@ -433,15 +433,13 @@ namespace VALTETIA.OutlookAddinCommon
 
             // Passcodes are stored without whitespace and links in normalised form. An empty link
             // stays empty.
-            ConferenceBridge bridge = new ConferenceBridge(
+            return new ConferenceBridge(
                 tbDescription.Text,
                 CleanPasscode( tbParticipantPasscode.Text ),
                 numbers,
                 CleanUrl( tbParticipantUrl.Text ),
                 CleanPasscode( tbModeratorPasscode.Text ),
                 CleanUrl( tbModeratorUrl.Text ) );
-
-            return bridge;
         }
 
         private bool ValidateUrls()

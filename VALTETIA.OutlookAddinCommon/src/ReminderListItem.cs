@@ -541,8 +541,7 @@ namespace VALTETIA.OutlookAddinCommon
                 cultureName = CCESupportedCultures[cultureName];
             }
 
-            var cceCultureInfo = new CultureInfo(cultureName);
-            return cceCultureInfo;
+            return new CultureInfo(cultureName);
         }
 
         /// <summary>

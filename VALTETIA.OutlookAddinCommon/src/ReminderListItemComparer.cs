@@ -27,8 +27,7 @@ namespace VALTETIA.OutlookAddinCommon
             // Arguments are swapped so a later Due sorts first. For example, x due 10:00 and y due
             // 11:00 gives 1, placing y ahead. Both objects must be ReminderListItem or the cast
             // throws.
-            int returnValue = DateTime.Compare(((ReminderListItem)y).Due, ((ReminderListItem)x).Due);
-            return returnValue;
+            return DateTime.Compare(((ReminderListItem)y).Due, ((ReminderListItem)x).Due);
         }
     }
 }
