@@ -76,7 +76,7 @@ namespace MelvaTo
 		public void LogException( T eLogCategory, System.Exception e )
 		{
 			// This path skips the category filter and always logs at EMERGENCY.
-			string exMsg = string.Format( "{0} Exception:{1} Stack Trace {2}", e.TargetSite.Name.Trim(), e.Message.Trim(), e.StackTrace.ToString().Trim() );
+			string exMsg = string.Format( "{0} Exception:{1} Stack Trace {2}", e.TargetSite.Name.Trim(), e.Message.Trim(), e.StackTrace.Trim() );
 			Logger<T>.LogFileInstance.Write( LEVEL.EMERGENCY, eLogCategory.ToString(), m_sClassName, exMsg );
 		}
 

@@ -210,7 +210,7 @@ namespace VALTETIA.BrowserAddin
                 // The src is lower-cased and then normalized, so it can be compared with the
                 // normalized navigation URLs in IsUrlFromFrame. Frames showing about:blank are not
                 // recorded.
-                string url = ((object)htmlElement.getAttribute(@"src", 0)).ToString().ToLower();
+                string url = htmlElement.getAttribute(@"src", 0).ToString().ToLower();
 
                 if (!@"about:blank".Equals(url))
                 {
