@@ -216,13 +216,13 @@ namespace VALTETIA.OfficeSmartTag
 
             if (smartTagName == "urn:schemas-galdevia-com:ace:valtetia#smarttag")
             {
-                count = 1;
+                count = Constants.VerbIds;
             }
             else if (smartTagName == "urn:schemas-microsoft-com:office:smarttags#PersonName")
             {
                 // 13 verbs for a name gives IDs 11 to 23 through get_VerbID, one per possible
                 // contact number; this count and the 11..23 ranges below must change together.
-                count = 13;
+                count = Constants.PersonaVerbIds;
             }
 
             return count;
@@ -257,7 +257,7 @@ namespace VALTETIA.OfficeSmartTag
                 // Person name verbs are shifted by 10 so index 1 becomes ID 11 and index 13
                 // becomes ID 23, kept apart from the recognizer verb ID 1. checked throws on
                 // overflow instead of wrapping.
-                return checked(10 + verbIndex);
+                return checked(Constants.PersonaVerbIdBase + verbIndex);
             }
 
             // For the own tag the only index is 1, which is used as the verb ID directly.
@@ -275,7 +275,7 @@ namespace VALTETIA.OfficeSmartTag
         /// </returns>
         public string get_VerbNameFromID(int verbID)
         {
-            if (verbID == 1)
+            if (verbID == Constants.VerbId)
             {
                 // Every verb ID other than 1 is a contact verb.
                 return "valtetiaCall";
@@ -325,7 +325,7 @@ namespace VALTETIA.OfficeSmartTag
 
                     // IDs 11 to 23 are the contact verbs from get_VerbID; they follow the 13 count
                     // in get_VerbCount.
-                    if (verbID >= 11 && verbID <= 23)
+                    if (verbID >= Constants.MinimumPersonaVerbId && verbID <= Constants.MaximumPersonaVerbId)
                     {
                         // Phone numbers from contacts
                         if (this.calledParty.Name != text)
@@ -337,7 +337,7 @@ namespace VALTETIA.OfficeSmartTag
 
                         caption = this.GetMenuItemName(verbID);
                     }
-                    else if (verbID == 1)
+                    else if (verbID == Constants.VerbId)
                     {
                         // number passed in from smart tag recogniser
                         var bag = string.Empty;
@@ -461,7 +461,7 @@ namespace VALTETIA.OfficeSmartTag
 
                 // The called party is updated again here, because the last caption request may
                 // have been for a different tag than the one clicked.
-                if (verbID >= 11 && verbID <= 23)
+                if (verbID >= Constants.MinimumPersonaVerbId && verbID <= Constants.MaximumPersonaVerbId)
                 {
                     // Phone numbers from contacts
                     if (this.calledParty.Name != text)
@@ -469,7 +469,7 @@ namespace VALTETIA.OfficeSmartTag
                         this.calledParty.Name = text;
                     }
                 }
-                else if (verbID == 1)
+                else if (verbID == Constants.VerbId)
                 {
                     // number passed in from smart tag recogniser
                     var bag = string.Empty;
@@ -518,17 +518,17 @@ namespace VALTETIA.OfficeSmartTag
             // Without contacts no caption is built, and the empty text hides the entry.
             if (this.calledParty.HasContacts)
             {
-                if (verbID == 1)
+                if (verbID == Constants.VerbId)
                 { 
                     // passed in from Smart Tag Recognizer
                     text = string.Format(
                         VALTETIA.Languages.Properties.Resources.callButton, this.calledParty.Number.DisplayTelephoneNumber(true));
                 }
-                else if (verbID >= 11 && verbID <= 23)
+                else if (verbID >= Constants.MinimumPersonaVerbId && verbID <= Constants.MaximumPersonaVerbId)
                 {
                     // Verb IDs 11..23 map to contact entries 0..12, for example ID 11 is entry 0;
                     // a null entry leaves the caption empty so unused slots stay hidden.
-                    var cn = this.calledParty[verbID - 11];
+                    var cn = this.calledParty[verbID - Constants.MinimumPersonaVerbId];
 
                     if (cn != null)
                     {
@@ -549,13 +549,13 @@ namespace VALTETIA.OfficeSmartTag
         {
             try
             {
-                if (verbID >= 11 && verbID <= 23)
+                if (verbID >= Constants.MinimumPersonaVerbId && verbID <= Constants.MaximumPersonaVerbId)
                 {
                     // Uses the same 11-based offset as GetMenuItemName, so the clicked caption and
                     // the dialled entry agree.
-                    this.calledParty.MakeCall(verbID - 11);
+                    this.calledParty.MakeCall(verbID - Constants.MinimumPersonaVerbId);
                 }
-                else if (verbID == 1)
+                else if (verbID == Constants.VerbId)
                 {
                     // The recognizer verb always dials entry 0 of the called party.
                     this.calledParty.MakeCall(0);
