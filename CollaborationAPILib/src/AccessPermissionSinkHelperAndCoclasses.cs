@@ -22,20 +22,20 @@ namespace CollaborationAPILib {
         /// </summary>
         public int m_dwCookie;
         
-        public void OnAccessEntryAdded(AccessPermission a, AccessEntryCollectionChangedEventData b) {
+        public void OnAccessEntryAdded(AccessPermission source, AccessEntryCollectionChangedEventData eventData) {
             // An event can arrive for a sink that has no handler attached for this callback. The
             // null check turns that call into a no-op instead of a NullReferenceException inside
             // the COM callback.
             if ((this.m_OnAccessEntryAddedDelegate != null)) {
-                this.m_OnAccessEntryAddedDelegate(a, b);
+                this.m_OnAccessEntryAddedDelegate(source, eventData);
             }
         }
         
-        public void OnAccessEntryRemoved(AccessPermission a, AccessEntryCollectionChangedEventData b) {
+        public void OnAccessEntryRemoved(AccessPermission source, AccessEntryCollectionChangedEventData eventData) {
             // The delegate is null whenever no handler is attached for removals, so the callback
             // does nothing in that case.
             if ((this.m_OnAccessEntryRemovedDelegate != null)) {
-                this.m_OnAccessEntryRemovedDelegate(a, b);
+                this.m_OnAccessEntryRemovedDelegate(source, eventData);
             }
         }
         

@@ -23,7 +23,7 @@ namespace CollaborationAPILib
         /// </summary>
         public int m_dwCookie;
 
-        public void OnNeedsSizeChange(ConversationWindow a, ConversationWindowNeedsSizeChangeEventData b)
+        public void OnNeedsSizeChange(ConversationWindow source, ConversationWindowNeedsSizeChangeEventData eventData)
         {
             // A callback can arrive while no handler is assigned. Returning quietly drops the
             // event instead of throwing into the COM caller, which could not handle a managed
@@ -33,14 +33,14 @@ namespace CollaborationAPILib
             // The handler field is read twice without a lock. If another thread clears it between
             // the check and this call, the call can hit null. Copy it into a local first if
             // handlers change while events are being delivered.
-            m_OnNeedsSizeChangeDelegate(a, b);
+            m_OnNeedsSizeChangeDelegate(source, eventData);
         }
 
-        public void OnNeedsAttention(ConversationWindow a, ConversationWindowNeedsAttentionEventData b)
+        public void OnNeedsAttention(ConversationWindow source, ConversationWindowNeedsAttentionEventData eventData)
         {
             if (m_OnNeedsAttentionDelegate == null)
                 return;
-            m_OnNeedsAttentionDelegate(a, b);
+            m_OnNeedsAttentionDelegate(source, eventData);
         }
 
         /// <summary>
@@ -84,25 +84,25 @@ namespace CollaborationAPILib
             m_OnSummarizerStatesChangedDelegate = null;
         }
 
-        public void OnConversationAdded(ConversationManager a, ConversationManagerEventData b)
+        public void OnConversationAdded(ConversationManager source, ConversationManagerEventData eventData)
         {
             if (m_OnConversationAddedDelegate == null)
                 return;
-            m_OnConversationAddedDelegate(a, b);
+            m_OnConversationAddedDelegate(source, eventData);
         }
 
-        public void OnConversationRemoved(ConversationManager a, ConversationManagerEventData b)
+        public void OnConversationRemoved(ConversationManager source, ConversationManagerEventData eventData)
         {
             if (m_OnConversationRemovedDelegate == null)
                 return;
-            m_OnConversationRemovedDelegate(a, b);
+            m_OnConversationRemovedDelegate(source, eventData);
         }
 
-        public void OnSummarizerStatesChanged(ConversationManager a, SummarizerStatesChangedEventData b)
+        public void OnSummarizerStatesChanged(ConversationManager source, SummarizerStatesChangedEventData eventData)
         {
             if (m_OnSummarizerStatesChangedDelegate == null)
                 return;
-            m_OnSummarizerStatesChangedDelegate(a, b);
+            m_OnSummarizerStatesChangedDelegate(source, eventData);
         }
     }
 
@@ -144,92 +144,92 @@ namespace CollaborationAPILib
 
         public int m_dwCookie;
 
-        public void OnStateChanged(Conversation a, ConversationStateChangedEventData b)
+        public void OnStateChanged(Conversation source, ConversationStateChangedEventData eventData)
         {
             if (m_OnStateChangedDelegate == null)
                 return;
-            m_OnStateChangedDelegate(a, b);
+            m_OnStateChangedDelegate(source, eventData);
         }
 
-        public void OnPropertyChanged(Conversation a, ConversationPropertyChangedEventData b)
+        public void OnPropertyChanged(Conversation source, ConversationPropertyChangedEventData eventData)
         {
             if (m_OnPropertyChangedDelegate == null)
                 return;
-            m_OnPropertyChangedDelegate(a, b);
+            m_OnPropertyChangedDelegate(source, eventData);
         }
 
-        public void OnParticipantAdded(Conversation a, ParticipantCollectionChangedEventData b)
+        public void OnParticipantAdded(Conversation source, ParticipantCollectionChangedEventData eventData)
         {
             if (m_OnParticipantAddedDelegate == null)
                 return;
-            m_OnParticipantAddedDelegate(a, b);
+            m_OnParticipantAddedDelegate(source, eventData);
         }
 
-        public void OnParticipantRemoved(Conversation a, ParticipantCollectionChangedEventData b)
+        public void OnParticipantRemoved(Conversation source, ParticipantCollectionChangedEventData eventData)
         {
             if (m_OnParticipantRemovedDelegate == null)
                 return;
-            m_OnParticipantRemovedDelegate(a, b);
+            m_OnParticipantRemovedDelegate(source, eventData);
         }
 
-        public void OnActionAvailabilityChanged(Conversation a, ConversationActionAvailabilityEventData b)
+        public void OnActionAvailabilityChanged(Conversation source, ConversationActionAvailabilityEventData eventData)
         {
             if (m_OnActionAvailabilityChangedDelegate == null)
                 return;
-            m_OnActionAvailabilityChangedDelegate(a, b);
+            m_OnActionAvailabilityChangedDelegate(source, eventData);
         }
 
-        public void OnConversationContextAdded(Conversation a, ConversationContextCollectionEventData b)
+        public void OnConversationContextAdded(Conversation source, ConversationContextCollectionEventData eventData)
         {
             if (m_OnConversationContextAddedDelegate == null)
                 return;
-            m_OnConversationContextAddedDelegate(a, b);
+            m_OnConversationContextAddedDelegate(source, eventData);
         }
 
-        public void OnConversationContextRemoved(Conversation a, ConversationContextCollectionEventData b)
+        public void OnConversationContextRemoved(Conversation source, ConversationContextCollectionEventData eventData)
         {
             if (m_OnConversationContextRemovedDelegate == null)
                 return;
-            m_OnConversationContextRemovedDelegate(a, b);
+            m_OnConversationContextRemovedDelegate(source, eventData);
         }
 
         /// <summary>
         /// The event data here has the same type as for initial context sent or received, so a
         /// handler written for those events can be reused.
         /// </summary>
-        public void OnConversationContextLinkClicked(Conversation a, InitialContextEventData b)
+        public void OnConversationContextLinkClicked(Conversation source, InitialContextEventData eventData)
         {
             if (m_OnConversationContextLinkClickedDelegate == null)
                 return;
-            m_OnConversationContextLinkClickedDelegate(a, b);
+            m_OnConversationContextLinkClickedDelegate(source, eventData);
         }
 
-        public void OnInitialContextReceived(Conversation a, InitialContextEventData b)
+        public void OnInitialContextReceived(Conversation source, InitialContextEventData eventData)
         {
             if (m_OnInitialContextReceivedDelegate == null)
                 return;
-            m_OnInitialContextReceivedDelegate(a, b);
+            m_OnInitialContextReceivedDelegate(source, eventData);
         }
 
-        public void OnInitialContextSent(Conversation a, InitialContextEventData b)
+        public void OnInitialContextSent(Conversation source, InitialContextEventData eventData)
         {
             if (m_OnInitialContextSentDelegate == null)
                 return;
-            m_OnInitialContextSentDelegate(a, b);
+            m_OnInitialContextSentDelegate(source, eventData);
         }
 
-        public void OnContextDataReceived(Conversation a, ContextEventData b)
+        public void OnContextDataReceived(Conversation source, ContextEventData eventData)
         {
             if (m_OnContextDataReceivedDelegate == null)
                 return;
-            m_OnContextDataReceivedDelegate(a, b);
+            m_OnContextDataReceivedDelegate(source, eventData);
         }
 
-        public void OnContextDataSent(Conversation a, ContextEventData b)
+        public void OnContextDataSent(Conversation source, ContextEventData eventData)
         {
             if (m_OnContextDataSentDelegate == null)
                 return;
-            m_OnContextDataSentDelegate(a, b);
+            m_OnContextDataSentDelegate(source, eventData);
         }
 
         /// <summary>

@@ -22,16 +22,16 @@ namespace CollaborationAPILib {
         /// <summary>
         /// With no handler attached the event is dropped silently, so an unset field never throws.
         /// </summary>
-        public void OnStateChanged(Channel a, ChannelStateChangedEventData b) {
+        public void OnStateChanged(Channel source, ChannelStateChangedEventData eventData) {
             if ((this.m_OnStateChangedDelegate != null)) {
-                this.m_OnStateChangedDelegate(a, b);
+                this.m_OnStateChangedDelegate(source, eventData);
                 return;
             }
         }
         
-        public void OnActionAvailabilityChanged(Channel a, ChannelActionAvailabilityEventData b) {
+        public void OnActionAvailabilityChanged(Channel source, ChannelActionAvailabilityEventData eventData) {
             if ((this.m_OnActionAvailabilityChangedDelegate != null)) {
-                this.m_OnActionAvailabilityChangedDelegate(a, b);
+                this.m_OnActionAvailabilityChangedDelegate(source, eventData);
                 return;
             }
         }

@@ -27,13 +27,13 @@ namespace CollaborationAPILib
         
         public _IContactEvents_OnUriChangedEventHandler m_OnUriChangedDelegate;
         
-        public void OnContactInformationChanged(CollaborationAPILib.Contact a, CollaborationAPILib.ContactInformationChangedEventData b)
+        public void OnContactInformationChanged(CollaborationAPILib.Contact source, CollaborationAPILib.ContactInformationChangedEventData eventData)
         {
             // A null delegate means nobody subscribed to this notice, so the call is dropped and
             // returns normally to the COM caller instead of throwing.
             if ((this.m_OnContactInformationChangedDelegate != null))
             {
-                this.m_OnContactInformationChangedDelegate(a, b);
+                this.m_OnContactInformationChangedDelegate(source, eventData);
             }
             else
             {
@@ -41,11 +41,11 @@ namespace CollaborationAPILib
             }
         }
         
-        public void OnSettingChanged(CollaborationAPILib.Contact a, CollaborationAPILib.ContactSettingChangedEventData b)
+        public void OnSettingChanged(CollaborationAPILib.Contact source, CollaborationAPILib.ContactSettingChangedEventData eventData)
         {
             if ((this.m_OnSettingChangedDelegate != null))
             {
-                this.m_OnSettingChangedDelegate(a, b);
+                this.m_OnSettingChangedDelegate(source, eventData);
             }
             else
             {
@@ -53,11 +53,11 @@ namespace CollaborationAPILib
             }
         }
         
-        public void OnUriChanged(CollaborationAPILib.Contact a, CollaborationAPILib.UriChangedEventData b)
+        public void OnUriChanged(CollaborationAPILib.Contact source, CollaborationAPILib.UriChangedEventData eventData)
         {
             if ((this.m_OnUriChangedDelegate != null))
             {
-                this.m_OnUriChangedDelegate(a, b);
+                this.m_OnUriChangedDelegate(source, eventData);
             }
             else
             {

@@ -25,9 +25,9 @@ namespace CollaborationAPILib {
         /// Each handler field is checked for null on its own, so a host may attach any subset of
         /// the three events.
         /// </summary>
-        public void OnHistoryItemAdded(ConversationHistory a, ConversationHistoryItemAddedEventData b) {
+        public void OnHistoryItemAdded(ConversationHistory source, ConversationHistoryItemAddedEventData eventData) {
             if ((this.m_OnHistoryItemAddedDelegate != null)) {
-                this.m_OnHistoryItemAddedDelegate(a, b);
+                this.m_OnHistoryItemAddedDelegate(source, eventData);
                 return;
             }
         }
@@ -36,16 +36,16 @@ namespace CollaborationAPILib {
         /// A missing handler makes this a no-op, and any exception thrown by the handler propagates
         /// back to the caller.
         /// </summary>
-        public void OnPreviousHistoryRetrievalStateChanged(ConversationHistory a, PreviousHistoryRetrievalStateChangedEventData b) {
+        public void OnPreviousHistoryRetrievalStateChanged(ConversationHistory source, PreviousHistoryRetrievalStateChangedEventData eventData) {
             if ((this.m_OnPreviousHistoryRetrievalStateChangedDelegate != null)) {
-                this.m_OnPreviousHistoryRetrievalStateChangedDelegate(a, b);
+                this.m_OnPreviousHistoryRetrievalStateChangedDelegate(source, eventData);
                 return;
             }
         }
         
-        public void OnHistoryActionAvailabilityChanged(ConversationHistory a, ConversationHistoryActionAvailabilityEventData b) {
+        public void OnHistoryActionAvailabilityChanged(ConversationHistory source, ConversationHistoryActionAvailabilityEventData eventData) {
             if ((this.m_OnHistoryActionAvailabilityChangedDelegate != null)) {
-                this.m_OnHistoryActionAvailabilityChangedDelegate(a, b);
+                this.m_OnHistoryActionAvailabilityChangedDelegate(source, eventData);
                 return;
             }
         }

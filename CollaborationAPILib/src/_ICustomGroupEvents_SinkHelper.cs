@@ -25,13 +25,13 @@ namespace CollaborationAPILib
         
         public _ICustomGroupEvents_OnContactRemovedEventHandler m_OnContactRemovedDelegate;
         
-        public void OnNameChanged(CollaborationAPILib.Group a, CollaborationAPILib.GroupNameChangedEventData b)
+        public void OnNameChanged(CollaborationAPILib.Group source, CollaborationAPILib.GroupNameChangedEventData eventData)
         {
             // An event with no handler is silently ignored and never raises an error back into the
             // client.
             if ((this.m_OnNameChangedDelegate != null))
             {
-                this.m_OnNameChangedDelegate(a, b);
+                this.m_OnNameChangedDelegate(source, eventData);
             }
             else
             {
@@ -43,11 +43,11 @@ namespace CollaborationAPILib
         /// Adding and removing members go to separate delegates, so subscribing to one does not
         /// deliver the other.
         /// </summary>
-        public void OnContactAdded(CollaborationAPILib.Group a, CollaborationAPILib.GroupMemberChangedEventData b)
+        public void OnContactAdded(CollaborationAPILib.Group source, CollaborationAPILib.GroupMemberChangedEventData eventData)
         {
             if ((this.m_OnContactAddedDelegate != null))
             {
-                this.m_OnContactAddedDelegate(a, b);
+                this.m_OnContactAddedDelegate(source, eventData);
             }
             else
             {
@@ -55,11 +55,11 @@ namespace CollaborationAPILib
             }
         }
         
-        public void OnContactRemoved(CollaborationAPILib.Group a, CollaborationAPILib.GroupMemberChangedEventData b)
+        public void OnContactRemoved(CollaborationAPILib.Group source, CollaborationAPILib.GroupMemberChangedEventData eventData)
         {
             if ((this.m_OnContactRemovedDelegate != null))
             {
-                this.m_OnContactRemovedDelegate(a, b);
+                this.m_OnContactRemovedDelegate(source, eventData);
             }
             else
             {

@@ -35,13 +35,13 @@ namespace CollaborationAPILib
         
         public _IDistributionGroupEvents_OnDescriptionChangedEventHandler m_OnDescriptionChangedDelegate;
         
-        public void OnNameChanged(CollaborationAPILib.Group a, CollaborationAPILib.GroupNameChangedEventData b)
+        public void OnNameChanged(CollaborationAPILib.Group source, CollaborationAPILib.GroupNameChangedEventData eventData)
         {
             // Every handler here follows one rule: call the delegate if one is set, otherwise
             // return quietly so the COM caller sees success.
             if ((this.m_OnNameChangedDelegate != null))
             {
-                this.m_OnNameChangedDelegate(a, b);
+                this.m_OnNameChangedDelegate(source, eventData);
             }
             else
             {
@@ -49,11 +49,11 @@ namespace CollaborationAPILib
             }
         }
         
-        public void OnContactAdded(CollaborationAPILib.Group a, CollaborationAPILib.GroupMemberChangedEventData b)
+        public void OnContactAdded(CollaborationAPILib.Group source, CollaborationAPILib.GroupMemberChangedEventData eventData)
         {
             if ((this.m_OnContactAddedDelegate != null))
             {
-                this.m_OnContactAddedDelegate(a, b);
+                this.m_OnContactAddedDelegate(source, eventData);
             }
             else
             {
@@ -61,11 +61,11 @@ namespace CollaborationAPILib
             }
         }
         
-        public void OnContactRemoved(CollaborationAPILib.Group a, CollaborationAPILib.GroupMemberChangedEventData b)
+        public void OnContactRemoved(CollaborationAPILib.Group source, CollaborationAPILib.GroupMemberChangedEventData eventData)
         {
             if ((this.m_OnContactRemovedDelegate != null))
             {
-                this.m_OnContactRemovedDelegate(a, b);
+                this.m_OnContactRemovedDelegate(source, eventData);
             }
             else
             {
@@ -76,11 +76,11 @@ namespace CollaborationAPILib
         /// <summary>
         /// Expansion state changes have their own delegate, separate from membership changes.
         /// </summary>
-        public void OnExpansionStateChanged(CollaborationAPILib.DistributionGroup a, CollaborationAPILib.DistributionGroupExpansionStateChangedEventData b)
+        public void OnExpansionStateChanged(CollaborationAPILib.DistributionGroup source, CollaborationAPILib.DistributionGroupExpansionStateChangedEventData eventData)
         {
             if ((this.m_OnExpansionStateChangedDelegate != null))
             {
-                this.m_OnExpansionStateChangedDelegate(a, b);
+                this.m_OnExpansionStateChangedDelegate(source, eventData);
             }
             else
             {
@@ -92,11 +92,11 @@ namespace CollaborationAPILib
         /// Nested group notices carry GroupCollectionChangedEventData rather than member data, so
         /// they are kept apart from the contact added and removed events.
         /// </summary>
-        public void OnNestedGroupAdded(CollaborationAPILib.DistributionGroup a, CollaborationAPILib.GroupCollectionChangedEventData b)
+        public void OnNestedGroupAdded(CollaborationAPILib.DistributionGroup source, CollaborationAPILib.GroupCollectionChangedEventData eventData)
         {
             if ((this.m_OnNestedGroupAddedDelegate != null))
             {
-                this.m_OnNestedGroupAddedDelegate(a, b);
+                this.m_OnNestedGroupAddedDelegate(source, eventData);
             }
             else
             {
@@ -104,11 +104,11 @@ namespace CollaborationAPILib
             }
         }
         
-        public void OnNestedGroupRemoved(CollaborationAPILib.DistributionGroup a, CollaborationAPILib.GroupCollectionChangedEventData b)
+        public void OnNestedGroupRemoved(CollaborationAPILib.DistributionGroup source, CollaborationAPILib.GroupCollectionChangedEventData eventData)
         {
             if ((this.m_OnNestedGroupRemovedDelegate != null))
             {
-                this.m_OnNestedGroupRemovedDelegate(a, b);
+                this.m_OnNestedGroupRemovedDelegate(source, eventData);
             }
             else
             {
@@ -116,11 +116,11 @@ namespace CollaborationAPILib
             }
         }
         
-        public void OnDescriptionChanged(CollaborationAPILib.DistributionGroup a, CollaborationAPILib.DescriptionChangedEventData b)
+        public void OnDescriptionChanged(CollaborationAPILib.DistributionGroup source, CollaborationAPILib.DescriptionChangedEventData eventData)
         {
             if ((this.m_OnDescriptionChangedDelegate != null))
             {
-                this.m_OnDescriptionChangedDelegate(a, b);
+                this.m_OnDescriptionChangedDelegate(source, eventData);
             }
             else
             {

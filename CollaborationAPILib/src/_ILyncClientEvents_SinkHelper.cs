@@ -33,16 +33,16 @@ namespace CollaborationAPILib {
         /// Unlike the other events here, this one passes a Client rather than a LyncClient,
         /// matching the handler's declared signature.
         /// </summary>
-        public void OnStateChanged(Client a, ClientStateChangedEventData b) {
+        public void OnStateChanged(Client source, ClientStateChangedEventData eventData) {
             if ((this.m_OnStateChangedDelegate != null)) {
-                this.m_OnStateChangedDelegate(a, b);
+                this.m_OnStateChangedDelegate(source, eventData);
                 return;
             }
         }
         
-        public void OnNotificationReceived(LyncClient a, LyncClientNotificationReceivedEventData b) {
+        public void OnNotificationReceived(LyncClient source, LyncClientNotificationReceivedEventData eventData) {
             if ((this.m_OnNotificationReceivedDelegate != null)) {
-                this.m_OnNotificationReceivedDelegate(a, b);
+                this.m_OnNotificationReceivedDelegate(source, eventData);
                 return;
             }
         }
@@ -51,23 +51,23 @@ namespace CollaborationAPILib {
         /// When no handler is attached the request is simply ignored, so the host gets no chance to
         /// answer it.
         /// </summary>
-        public void OnCredentialRequested(LyncClient a, CredentialRequestedEventData b) {
+        public void OnCredentialRequested(LyncClient source, CredentialRequestedEventData eventData) {
             if ((this.m_OnCredentialRequestedDelegate != null)) {
-                this.m_OnCredentialRequestedDelegate(a, b);
+                this.m_OnCredentialRequestedDelegate(source, eventData);
                 return;
             }
         }
         
-        public void OnSignInDelayed(LyncClient a, SignInDelayedEventData b) {
+        public void OnSignInDelayed(LyncClient source, SignInDelayedEventData eventData) {
             if ((this.m_OnSignInDelayedDelegate != null)) {
-                this.m_OnSignInDelayedDelegate(a, b);
+                this.m_OnSignInDelayedDelegate(source, eventData);
                 return;
             }
         }
         
-        public void OnCapabilitiesChanged(LyncClient a, PreferredCapabilitiesChangedEventData b) {
+        public void OnCapabilitiesChanged(LyncClient source, PreferredCapabilitiesChangedEventData eventData) {
             if ((this.m_OnCapabilitiesChangedDelegate != null)) {
-                this.m_OnCapabilitiesChangedDelegate(a, b);
+                this.m_OnCapabilitiesChangedDelegate(source, eventData);
                 return;
             }
         }
@@ -76,16 +76,16 @@ namespace CollaborationAPILib {
         /// Added and removed share one event data type but have separate handler fields, so each
         /// can be attached or left null on its own.
         /// </summary>
-        public void OnDelegatorClientAdded(LyncClient a, DelegatorClientCollectionEventData b) {
+        public void OnDelegatorClientAdded(LyncClient source, DelegatorClientCollectionEventData eventData) {
             if ((this.m_OnDelegatorClientAddedDelegate != null)) {
-                this.m_OnDelegatorClientAddedDelegate(a, b);
+                this.m_OnDelegatorClientAddedDelegate(source, eventData);
                 return;
             }
         }
         
-        public void OnDelegatorClientRemoved(LyncClient a, DelegatorClientCollectionEventData b) {
+        public void OnDelegatorClientRemoved(LyncClient source, DelegatorClientCollectionEventData eventData) {
             if ((this.m_OnDelegatorClientRemovedDelegate != null)) {
-                this.m_OnDelegatorClientRemovedDelegate(a, b);
+                this.m_OnDelegatorClientRemovedDelegate(source, eventData);
                 return;
             }
         }

@@ -29,29 +29,29 @@ namespace CollaborationAPILib
 
         #region _IParticipantEvents Members
 
-        public void OnPropertyChanged(Participant a, ParticipantPropertyChangedEventData b)
+        public void OnPropertyChanged(Participant source, ParticipantPropertyChangedEventData eventData)
         {
             // A null delegate means no handler for this event, so the notification is dropped
             // rather than throwing back into the COM caller.
             if (m_OnPropertyChangedDelegate != null)
             {
-                m_OnPropertyChangedDelegate(a, b);
+                m_OnPropertyChangedDelegate(source, eventData);
             }
         }
 
-        public void OnIsMutedChanged(Participant a, MutedChangedEventData b)
+        public void OnIsMutedChanged(Participant source, MutedChangedEventData eventData)
         {
             if (m_OnIsMutedChangedDelegate != null)
             {
-                m_OnIsMutedChangedDelegate(a, b);
+                m_OnIsMutedChangedDelegate(source, eventData);
             }
         }
 
-        public void OnActionAvailabilityChanged(Participant a, ParticipantActionAvailabilityChangedEventData b)
+        public void OnActionAvailabilityChanged(Participant source, ParticipantActionAvailabilityChangedEventData eventData)
         {
             if (m_OnActionAvailabilityChangedDelegate != null)
             {
-                m_OnActionAvailabilityChangedDelegate(a, b);
+                m_OnActionAvailabilityChangedDelegate(source, eventData);
             }
         }
 
