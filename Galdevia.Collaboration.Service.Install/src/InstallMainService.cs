@@ -68,12 +68,9 @@ namespace Galdevia.Collaboration.Service
 
         private void SetUseLDAPConfigFromRegistry(string useLDAPConfigFromRegistryParam)
         {
-            string useLDAPConfigFromRegistry = useLDAPConfigFromRegistryParam;
-
             // A null or empty flag means false, but a non-boolean string throws
             // FormatException, and nothing here catches it.
-            bool all = !string.IsNullOrEmpty(useLDAPConfigFromRegistry) && Convert.ToBoolean(useLDAPConfigFromRegistry);
-            installUtils.UseLDAPConfigFromRegistry = all;
+            installUtils.UseLDAPConfigFromRegistry = !string.IsNullOrEmpty(useLDAPConfigFromRegistryParam) && Convert.ToBoolean(useLDAPConfigFromRegistryParam);
 
         }
 
@@ -84,10 +81,9 @@ namespace Galdevia.Collaboration.Service
             try
             {
                 bool isMultiuserEnv = false;
-                string IsMultiUserEnvStr = IsMultiUserEnv;
-                if (!string.IsNullOrEmpty(IsMultiUserEnvStr))
+                if (!string.IsNullOrEmpty(IsMultiUserEnv))
                 {
-                    isMultiuserEnv = Convert.ToBoolean(IsMultiUserEnvStr);
+                    isMultiuserEnv = Convert.ToBoolean(IsMultiUserEnv);
                 }
                 installUtils.IsMultiUserEnv = isMultiuserEnv;
                 // The multi-user choice is written both to the install helper, where it picks the

@@ -119,8 +119,7 @@ namespace Galdevia.Collaboration.Service
         {
             string useLDAPConfigFromRegistry = Context.Parameters["useLDAPConfigFromRegistry"];
             // A missing or empty parameter means false. Non-boolean text throws.
-            bool flag = !string.IsNullOrEmpty(useLDAPConfigFromRegistry) && Convert.ToBoolean(useLDAPConfigFromRegistry);
-            installUtils.UseLDAPConfigFromRegistry = flag;
+            installUtils.UseLDAPConfigFromRegistry = !string.IsNullOrEmpty(useLDAPConfigFromRegistry) && Convert.ToBoolean(useLDAPConfigFromRegistry);
         }
 
         [SecurityPermissionAttribute(SecurityAction.Demand)]

@@ -134,8 +134,7 @@ namespace Galdevia.Collaboration.ServiceProvider.DirectoryServices
 
         private static DirectoryEntry CreateGCRoot()
         {
-            DirectoryEntry directoryEntry = new DirectoryEntry(DirectoryConstants.RootDSE);
-            return directoryEntry;
+            return new DirectoryEntry(DirectoryConstants.RootDSE);
         }
 
         

@@ -123,7 +123,6 @@ namespace Galdevia.Collaboration.ServiceProvider.DirectoryServices
                 throw new ArgumentNullException("propertyKey", "parameter must not be null or empty.");
             }
 
-            Object retKey = new Object();
             // An exact match is tried first because it is a hashed lookup; the loop below is
             // linear in the number of keys.
             if (base.ContainsKey(propertyKey))
@@ -142,8 +141,7 @@ namespace Galdevia.Collaboration.ServiceProvider.DirectoryServices
                     // culture.
                     if (lowerPropertyKey.Equals(key.ToLower()))
                     {
-                        retKey = key;
-                        return (string)retKey;
+                        return key;
                     }
                 }
             }

@@ -182,8 +182,7 @@ namespace Galdevia.Collaboration.ServiceProvider.DirectoryServices
         {
             if (DirectoryServiceConnectionState != DirectoryServiceConnectionState.OK)
                 return false;
-            bool isconnected = SearcherWrapper.IsConnectionExists();
-            return isconnected;
+            return SearcherWrapper.IsConnectionExists();
         }
 
         #endregion
