@@ -103,7 +103,7 @@ namespace Galdevia.Collaboration.SettingsView.Models
         {
             // Case-insensitive in the current UI culture. A null argument sorts before this item;
             // any other type fails the cast with InvalidCastException.
-            return string.Compare(this.sortingKey, obj != null ? ((LanguageItem)obj).sortingKey : null, true, (CultureInfo)LangUtils.CurrentUICulture);
+            return string.Compare(this.sortingKey, obj != null ? ((LanguageItem)obj).sortingKey : null, true, LangUtils.CurrentUICulture);
         }
     }
 }
