@@ -40,7 +40,7 @@ namespace Galdevia.Collaboration.ServiceProvider.DirectoryServices
         /// <summary>
         /// DirectorySearcher.ClientTimeout value in 100-nanosecond ticks.
         /// </summary>
-        public static readonly long ClientTimeLimit = DirectoryConstants.ClientTimeLimitSeconds * 10000000;
+        public static readonly long ClientTimeLimit = DirectoryConstants.ClientTimeLimitSeconds * TimeSpan.TicksPerSecond;
         /// <summary>
         /// The LDAP query share manager filter format
         /// </summary>
