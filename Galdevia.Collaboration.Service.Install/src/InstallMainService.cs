@@ -37,26 +37,26 @@ namespace Galdevia.Collaboration.Service
             // neither present the option stays false.
             string enableCustomIMProviders = enableCustomIMProvidersParam.Trim(new char[] { ' ', '\\' }); // For some reason in the custom action data. There are backslashes after the value. So trimming them.
 
-            bool all = false;
+            bool isEnabled = false;
             if (!string.IsNullOrEmpty(enableCustomIMProviders))
             {
                 // Convert.ToBoolean accepts only "True"/"False" in any case. Other text throws
                 // FormatException, which the catch below does not handle.
-                all = Convert.ToBoolean( enableCustomIMProviders);
-                logger.InfoFormat("Reading value of EnableCustomIMProviders from Installation flag , the value is = {0}" ,all) ;
+                isEnabled = Convert.ToBoolean( enableCustomIMProviders);
+                logger.InfoFormat("Reading value of EnableCustomIMProviders from Installation flag , the value is = {0}" ,isEnabled) ;
             }
             else if (isCustomIMProvidersEnabled.HasValue)
             {
                 
-               all = isCustomIMProvidersEnabled.Value;
-               logger.InfoFormat("Reading value of EnableCustomIMProviders from msi flag, the value = {0}" , all ) ;
+               isEnabled = isCustomIMProvidersEnabled.Value;
+               logger.InfoFormat("Reading value of EnableCustomIMProviders from msi flag, the value = {0}" , isEnabled ) ;
             }
 
             // Only InvalidOperationException is caught here. Any other failure from the setter
             // reaches the caller.
             try
             {
-                installUtils.EnableCustomIMProviders = all;
+                installUtils.EnableCustomIMProviders = isEnabled;
             }
             catch (InvalidOperationException exception)
             {

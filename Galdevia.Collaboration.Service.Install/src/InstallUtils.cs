@@ -183,8 +183,8 @@ namespace Galdevia.Collaboration.Service
                 logger.InfoFormat("No DefaultIMApp value stored at CCE Installation, nothing to restore");
                 return;
             }
-            string oassState = oObjectState.ToString();
-            if (string.IsNullOrEmpty(oassState))
+            string savedProvider = oObjectState.ToString();
+            if (string.IsNullOrEmpty(savedProvider))
             {
                 logger.InfoFormat("No DefaultIMApp value stored at CCE Installation, nothing to restore");
                 return;

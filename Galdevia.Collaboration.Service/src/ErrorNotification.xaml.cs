@@ -16,7 +16,7 @@ namespace Galdevia.Collaboration.Service
         {
             if (item == null)
             {
-                throw new ArgumentNullException("titemitle");
+                throw new ArgumentNullException("item");
             }
             InitializeComponent();
             TaskbarIcon.AddBalloonClosingHandler(this, this.OnBalloonClosing);

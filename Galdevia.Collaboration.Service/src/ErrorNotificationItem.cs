@@ -23,13 +23,13 @@ namespace Galdevia.Collaboration.Service
         /// Initializes a new instance of the <see cref="ErrorNotificationItem" /> class.
         /// </summary>
         /// <param name="title">Title for the message</param>
-        /// <param name="messsage">Mesage content</param>
-        public ErrorNotificationItem(string title, string messsage)
+        /// <param name="message">Mesage content</param>
+        public ErrorNotificationItem(string title, string message)
         {
             // The values go through the setters, but no handler can be attached yet, so no
             // listener sees these changes.
             Title = title;
-            Message = messsage;
+            Message = message;
         }
 
         #region Notification Parameters

@@ -150,15 +150,15 @@ namespace Galdevia.Collaboration.Service
         {
             try
             {
-                bool isITRC = false; //default
+                bool isMultiUserEnv = false; //default
                 string customprop = Context.Parameters["IsMultiUserEnv"];
                 if (!string.IsNullOrEmpty(customprop))
                 {
-                    isITRC = Convert.ToBoolean(customprop);
+                    isMultiUserEnv = Convert.ToBoolean(customprop);
                 }
-                installUtils.IsMultiUserEnv = isITRC;
-                ApplicationData.IsCitrixEnvironmentEnabled = isITRC;
-                logger.DebugFormat("IsCitrixEnvironmentEnabled = {0}", isITRC);
+                installUtils.IsMultiUserEnv = isMultiUserEnv;
+                ApplicationData.IsCitrixEnvironmentEnabled = isMultiUserEnv;
+                logger.DebugFormat("IsCitrixEnvironmentEnabled = {0}", isMultiUserEnv);
             }
             catch (Exception ex)
             {

@@ -196,14 +196,14 @@ namespace Galdevia.Collaboration.ServiceProvider.DirectoryServices
         {
             bool result = false;
             logger.Info("Using logged in domain to get SearchRoot info");
-            using (DirectoryEntry rootDser =
+            using (DirectoryEntry rootDse =
                     new DirectoryEntry("GC://rootDSE"))
             {
-                ParseDirectoryEntry(rootDser);
+                ParseDirectoryEntry(rootDse);
                 // A missing rootDomainNamingContext throws NullReferenceException here, and
                 // nothing in this method catches it.
                 String rootDomainNamingContext =
-                    rootDser.Properties["rootDomainNamingContext"].Value.ToString();
+                    rootDse.Properties["rootDomainNamingContext"].Value.ToString();
                 logger.Info(String.Format("Default SearchRoot info: {0}", rootDomainNamingContext));
 
                 using (DirectoryEntry searchRoot =
