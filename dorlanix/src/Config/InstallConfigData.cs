@@ -32,7 +32,7 @@ namespace dorlanix.Config
         /// it to true.
         /// </summary>
         private bool enablePresenceForSearchResult = true;
-        private bool enableFileTransfer = false; //#X-54401
+        private bool enableFileTransfer = false;
         private bool? bypassSetupWizard = null;
         private string attributeName = "extensionAttribute14";
         private bool? enableOutlookNameLookup = null;
@@ -112,7 +112,7 @@ namespace dorlanix.Config
         }
 
         /// <summary>
-        /// #X-54401 : Property is used to determine is user sefile transer should be enabled from install config file.
+        /// Property is used to determine is user sefile transer should be enabled from install config file.
         /// </summary>
         public bool EnableFileTransfer
         {

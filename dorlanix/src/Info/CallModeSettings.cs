@@ -224,7 +224,7 @@ namespace dorlanix.Info
                 UserAddress existingUserAddress = GetUserAddressById(newUserAddress.id);
                 if (existingUserAddress == null)
                 {
-                    // check added phone numbers to see if airside already has it - CSCuc74016
+                    // check added phone numbers to see if airside already has it
                     existingUserAddress = GetAddedUserAddressPendingId(newUserAddress.addressString);
                     if (existingUserAddress != null)
                     {

@@ -338,7 +338,7 @@ namespace dorlanix.Info
 			String controllerAddresses = string.Empty;
 			bool result = false;
 
-			if (SignalProtocol.Equals(etSignalProtocol.SIP))// Per CR#160, correct bug in "if (SignalProtocol == etSignalProtocol.SIP)"
+			if (SignalProtocol.Equals(etSignalProtocol.SIP))// corrects a bug in "if (SignalProtocol == etSignalProtocol.SIP)"
 			{
 				Configuration config = Configuration.Instance;
 				controllerAddresses = config.SipControllerList;
@@ -443,7 +443,7 @@ namespace dorlanix.Info
 				if (IsPairedSignOnPossible())
 				{
 					NotifyPairedEndpointLoginStarted();			    
-					engine.RequestPairedEndpointLogin(loginEndpoint.UserAccount, loginEndpoint.UserPassword, false);//Per CR#504
+					engine.RequestPairedEndpointLogin(loginEndpoint.UserAccount, loginEndpoint.UserPassword, false);
 				}
 				else
 				{
@@ -765,7 +765,7 @@ namespace dorlanix.Info
 							StartLogin();
 							break;
 						case ReturnCode.PAIRED_SIGNON_UNLOCK_REQUIRED:
-							StartLogin();//Per CR#504
+							StartLogin();
 							break;
 						default:
 							SetRegState(RegistrationState.LoggedOff);
@@ -1043,7 +1043,7 @@ namespace dorlanix.Info
 									{
 										windowLaunchPad.windowMessageContactsImport.Close();
 										WindowMessageBox.Show(windowLaunchPad, Utility.GetResourceString("String_LabelImportContactList"), Utility.GetResourceString("String_MessageServerConnectionLost"), WindowMessageBox.MessageType.ALERT);
-										engine.RequestAbortContactsImport(false, ImportExportType.TYPE.XML_OPERATION); //Per CR#625: Convert Message RequestCancelImportContacts to RequestAbortContactsImport
+										engine.RequestAbortContactsImport(false, ImportExportType.TYPE.XML_OPERATION); // RequestAbortContactsImport replaces the message RequestCancelImportContacts
 										windowLaunchPad.windowMessageContactsImport = null;
 										if (UsingH323)
 										{

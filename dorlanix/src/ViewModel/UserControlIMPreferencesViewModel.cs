@@ -70,7 +70,7 @@ namespace dorlanix.ViewModel
         }
         #endregion
 
-        #region SPARK-80 Capture email phone number e164 format - The following is used to control the toggles based on the configuration item
+        #region Capture email phone number e164 format - The following is used to control the toggles based on the configuration item
         public bool EnableNumberParsing
         {
             get { return this.enableNumberParsing; }
@@ -82,7 +82,7 @@ namespace dorlanix.ViewModel
         }
         #endregion
 
-        #region 41806 Chat client needs to be able to turn off url hyper linkining on selected html objects. - The following is used to control the toggles based on the configuration item
+        #region Chat client needs to be able to turn off url hyper linkining on selected html objects. - The following is used to control the toggles based on the configuration item
         public bool EnableLinkParsing
         {
             get { return this.enableLinkParsing; }
@@ -94,7 +94,7 @@ namespace dorlanix.ViewModel
         }
         #endregion
 
-        #region SPARK-987: archival days setting
+        #region archival days setting
         public int ArchivalDays
         {
             get { return this.archivalDays; }
@@ -106,7 +106,7 @@ namespace dorlanix.ViewModel
         }
         #endregion
 
-        #region SPARK-531: Settings enableUserIdleTimer and userIdleTimeout must be administrable
+        #region Settings enableUserIdleTimer and userIdleTimeout must be administrable
         public bool EnableUserIdleTimerSettings
         {
             // The idle timer settings are editable only when the administrator has not fixed
@@ -153,7 +153,7 @@ namespace dorlanix.ViewModel
         }
         #endregion
 		
-        #region SPARK-2070: IM History shortcut on Settings page 
+        #region IM History shortcut on Settings page 
         public ICommand OpenHistoryCommand
         {
             get

@@ -403,8 +403,8 @@ namespace dorlanix.ViewModel
                 DorlaNixLogger.LoggerInstance.LogException(e);
             }
         }
-        #region NMS COMPLIANCE Bug #1780
-        /*************################Bug #1780 NMS Compliance ... CallModeSetting handlers
+        #region NMS COMPLIANCE
+        /*************################NMS Compliance ... CallModeSetting handlers
          * should be disabled/unsubscribed when the Panel closes.
          
          *************************/
