@@ -65,8 +65,8 @@ namespace dorlanix.Info
                 do
                 {
                     compare = handler;
-                    PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Combine(compare, value);
-                    handler = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref m_OnChange, value2, compare);
+                    PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(compare, value);
+                    handler = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref m_OnChange, combined, compare);
                 }
                 while ((object)handler != (object)compare);
             }
@@ -77,8 +77,8 @@ namespace dorlanix.Info
                 do
                 {
                     compare = handler;
-                    PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Remove(compare, value);
-                    handler = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref m_OnChange, value2, compare);
+                    PropertyChangedEventHandler remaining = (PropertyChangedEventHandler)Delegate.Remove(compare, value);
+                    handler = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref m_OnChange, remaining, compare);
                 }
                 while ((object)handler != (object)compare);
             }

@@ -171,10 +171,10 @@ namespace dorlanix.Info
                 return string.Empty;
             }
             var text = Handle.ToLower().Trim();
-            var num = text.IndexOf("@");
-            if (num >= 0)
+            var atIndex = text.IndexOf("@");
+            if (atIndex >= 0)
             {
-                text = text.Substring(0, num);
+                text = text.Substring(0, atIndex);
             }
             return text;
         }
@@ -297,13 +297,13 @@ namespace dorlanix.Info
             {
                 if (this.results.Count != 0)
                 {
-                    string str = string.Empty;
+                    string presenceAddress = string.Empty;
                     if (presData.contactId != -1)
                     {
                         Contact contact = contactsManager.Contacts.GetContact(presData.contactId);
                         if (contact != null)
                         {
-                            str = contact.PresenceAddress;
+                            presenceAddress = contact.PresenceAddress;
                         }
                     }
                     else if (presData.userId != null)
@@ -312,33 +312,33 @@ namespace dorlanix.Info
                         {
                             presData.userId = presData.userId.Substring(presData.userId.IndexOf(":") + 1);
                         }
-                        str = presData.userId;
+                        presenceAddress = presData.userId;
                     }
-                    if (str == null)
+                    if (presenceAddress == null)
                     {
-                        str = string.Empty;
+                        presenceAddress = string.Empty;
                     }
-                    if (str != string.Empty)
+                    if (presenceAddress != string.Empty)
                     {
-                        foreach (Contact local1 in this.results)
+                        foreach (Contact result in this.results)
                         {
-                            if (local1.Id == -1 && local1.PresenceAddress.Equals(str, StringComparison.InvariantCultureIgnoreCase))
+                            if (result.Id == -1 && result.PresenceAddress.Equals(presenceAddress, StringComparison.InvariantCultureIgnoreCase))
                             {
                                 string note = string.Empty;
                                 string systemMessage = string.Empty;
-                                List<PresenceChannel> list = PresenceManager.GetPresenceChannelsFromPresenceData(presData, ref note, ref systemMessage);
+                                List<PresenceChannel> channels = PresenceManager.GetPresenceChannelsFromPresenceData(presData, ref note, ref systemMessage);
                                 // Falls back to Offline when the data carries no person element.
-                                AvailabilityState invisible = AvailabilityState.Offline;
+                                AvailabilityState availability = AvailabilityState.Offline;
                                 if (presData.personData != (SparkManager.PresenceElement)null)
                                 {
-                                    invisible = PresenceManager.GetAvailabilityFromPresenceState(presData.personData.state);
+                                    availability = PresenceManager.GetAvailabilityFromPresenceState(presData.personData.state);
                                 }
-                                PresenceMode offline = PresenceManager.GetLocationModeFromChannels(presData.channelData);
-                                local1.UpdateAvailability(invisible);
-                                local1.UpdateNote(note);
-                                local1.UpdateSystemMessage(systemMessage);
-                                local1.UpdateLocationMode(offline);
-                                local1.Presence.UpdatePresenceChannels(new Collection<PresenceChannel>(list));
+                                PresenceMode locationMode = PresenceManager.GetLocationModeFromChannels(presData.channelData);
+                                result.UpdateAvailability(availability);
+                                result.UpdateNote(note);
+                                result.UpdateSystemMessage(systemMessage);
+                                result.UpdateLocationMode(locationMode);
+                                result.Presence.UpdatePresenceChannels(new Collection<PresenceChannel>(channels));
                             }
                         }
                     }
@@ -354,9 +354,9 @@ namespace dorlanix.Info
         {
             if (e.ContactIds != null)
             {
-                foreach (int num in e.ContactIds)
+                foreach (int contactId in e.ContactIds)
                 {
-                    Contact contact = this.results.GetContact(num);
+                    Contact contact = this.results.GetContact(contactId);
                     if (contact != null)
                     {
                         this.results.Remove(contact);
@@ -412,8 +412,8 @@ namespace dorlanix.Info
                         this.Clear(SearchContactsClearType.None);
                         if (this.ActivityUpdated != null)
                         {
-                            SearchActivityEventArgs eventArgs2 = new SearchActivityEventArgs(id, SearchAction.RESPONSE_RECEIVED);
-                            this.ActivityUpdated(this, eventArgs2);
+                            SearchActivityEventArgs eventArgs = new SearchActivityEventArgs(id, SearchAction.RESPONSE_RECEIVED);
+                            this.ActivityUpdated(this, eventArgs);
                         }
                     }
                     if (list != null)
@@ -422,7 +422,7 @@ namespace dorlanix.Info
                         {
                         id
                         });
-                        List<string> list2 = new List<string>();
+                        List<string> presenceAddresses = new List<string>();
                         foreach (Contact contact in list)
                         {
                             // Contacts already present are skipped, so their presence is not
@@ -435,17 +435,17 @@ namespace dorlanix.Info
                                 // presence subscription.
                                 if (!string.IsNullOrEmpty(contact.PresenceAddress) && PresenceRegistry.NormalizeHandle(SparkManager.Configuration.Instance.InstantMsgUserName) != contact.PresenceAddress)
                                 {
-                                    list2.Add(contact.PresenceAddress);
+                                    presenceAddresses.Add(contact.PresenceAddress);
                                 }
                             }
                         }
                         if (WindowLaunchPad.SparkConfig.EnablePresence)
                         {
-                            string[] array;
+                            string[] newHandles;
                             // Only handles new to the registry come back in the array, so users
                             // already watched by other lists are not subscribed again.
-                            WindowLaunchPad.PresenceManager.Registry.Add(list2.ToArray(), out array);
-                            WindowLaunchPad.PresenceManager.Queue.Subscribe(array);
+                            WindowLaunchPad.PresenceManager.Registry.Add(presenceAddresses.ToArray(), out newHandles);
+                            WindowLaunchPad.PresenceManager.Queue.Subscribe(newHandles);
                         }
                     }
                 }
@@ -490,7 +490,7 @@ namespace dorlanix.Info
 
             if (WindowLaunchPad.SparkConfig.EnablePresence)
             {
-                string[] array;
+                string[] releasedHandles;
                 List<string> list = new List<string>();
                 foreach (Contact contact in this.results)
                 {
@@ -501,11 +501,11 @@ namespace dorlanix.Info
                 }
                 // Only handles whose last reference went away are cancelled and unsubscribed.
                 // Users still held by other lists stay subscribed.
-                WindowLaunchPad.PresenceManager.Registry.Remove(list.ToArray(), out array);
+                WindowLaunchPad.PresenceManager.Registry.Remove(list.ToArray(), out releasedHandles);
                 // Pending subscriptions are cancelled as well as active ones, in case a subscribe
                 // request for the same handle is still queued.
-                WindowLaunchPad.presenceManager.Queue.CancelSubscribe(array);
-                WindowLaunchPad.presenceManager.Queue.Unsubscribe(array);
+                WindowLaunchPad.presenceManager.Queue.CancelSubscribe(releasedHandles);
+                WindowLaunchPad.presenceManager.Queue.Unsubscribe(releasedHandles);
             }
 
             if (ClearType != SearchContactsClearType.None)
@@ -513,25 +513,25 @@ namespace dorlanix.Info
                 // Walks backwards so that RemoveAt does not shift the indexes still to be visited.
                 for (int i = this.contactsManager.Contacts.Count - 1; i >= 0; i--)
                 {
-                    Contact contact2 = this.contactsManager.Contacts[i];
-                    if (contact2.SearchID.HasValue)
+                    Contact contact = this.contactsManager.Contacts[i];
+                    if (contact.SearchID.HasValue)
                     {
                         if (ClearType == SearchContactsClearType.Advanced)
                         {
-                            int? nullable = new int?(this.lastAdvancedSearchId);
-                            int? searchID = contact2.SearchID;
+                            int? lastSearchId = new int?(this.lastAdvancedSearchId);
+                            int? contactSearchId = contact.SearchID;
                             // This is a lifted int? equality: true only when both ids have values
                             // and those values are equal.
-                            if (nullable.GetValueOrDefault() == searchID.GetValueOrDefault() && (nullable.HasValue & searchID.HasValue))
+                            if (lastSearchId.GetValueOrDefault() == contactSearchId.GetValueOrDefault() && (lastSearchId.HasValue & contactSearchId.HasValue))
                             {
                                 this.contactsManager.Contacts.RemoveAt(i);
                             }
                         }
                         else if (ClearType == SearchContactsClearType.Basic)
                         {
-                            int? nullable2 = new int?(this.lastBasicSearchId);
-                            int? nullable4 = contact2.SearchID;
-                            if (nullable2.GetValueOrDefault() == nullable4.GetValueOrDefault() && (nullable2.HasValue & nullable4.HasValue))
+                            int? lastSearchId = new int?(this.lastBasicSearchId);
+                            int? contactSearchId = contact.SearchID;
+                            if (lastSearchId.GetValueOrDefault() == contactSearchId.GetValueOrDefault() && (lastSearchId.HasValue & contactSearchId.HasValue))
                             {
                                 this.contactsManager.Contacts.RemoveAt(i);
                             }
@@ -593,13 +593,13 @@ namespace dorlanix.Info
                         // text, and the other argument stays empty.
                         if (allowNumberSearch && EndpointManager.IsOneXpsUsed)
                         {
-                            bool flag = Utility.IsNumber(searchText, false);
+                            bool isPhoneNumber = Utility.IsNumber(searchText, false);
                             dorlanix.Log.DorlaNixLogger.LoggerInstance.LogDebugH("CONTACTS : SEARCH : Basic search for \"{0}\" is {1} phone number.", new object[]
                             {
                             searchText,
-                            flag ? "a" : "not a"
+                            isPhoneNumber ? "a" : "not a"
                             });
-                            if (flag)
+                            if (isPhoneNumber)
                             {
                                 phoneNumber = searchText;
                             }
@@ -621,8 +621,8 @@ namespace dorlanix.Info
                         SparkManager.APIInterface.RequestSearchContacts(this.requestId, text, phoneNumber, Utility.GetSearchDirectory());
                         if (this.ActivityUpdated != null)
                         {
-                            SearchActivityEventArgs eventArgs2 = new SearchActivityEventArgs(this.requestId, SearchAction.REQUEST_SENT);
-                            this.ActivityUpdated(this, eventArgs2);
+                            SearchActivityEventArgs eventArgs = new SearchActivityEventArgs(this.requestId, SearchAction.REQUEST_SENT);
+                            this.ActivityUpdated(this, eventArgs);
                         }
                     }
                 }
@@ -643,19 +643,19 @@ namespace dorlanix.Info
                 SparkManager.APIInterface.RequestAdvancedSearchContacts(this.requestId, searchParams, "LDAP");
                 var stringBuilder = new StringBuilder();
                 stringBuilder.Append("CONTACTS : SEARCH : Advanced search with parameters [ ");
-                var num = 0;
-                foreach (string text in searchParams.Keys)
+                var paramCount = 0;
+                foreach (string paramName in searchParams.Keys)
                 {
-                    if (num > 0)
+                    if (paramCount > 0)
                     {
                         stringBuilder.Append(", ");
                     }
-                    stringBuilder.Append(text);
+                    stringBuilder.Append(paramName);
                     stringBuilder.Append("=");
                     stringBuilder.Append("\"");
-                    stringBuilder.Append(searchParams[text]);
+                    stringBuilder.Append(searchParams[paramName]);
                     stringBuilder.Append("\"");
-                    num++;
+                    paramCount++;
                 }
                 stringBuilder.Append(" ]");
                 dorlanix.Log.DorlaNixLogger.LoggerInstance.LogDebugH(stringBuilder.ToString(), new object[0]);
@@ -879,9 +879,9 @@ namespace dorlanix.Info
                     if (contact != null)
                     {
                         Collection<SparkManager.ContactNumber> numbers = contact.Numbers;
-                        foreach (SparkManager.ContactNumber number2 in numbers)
+                        foreach (SparkManager.ContactNumber contactNumber in numbers)
                         {
-                            if (number2 != (SparkManager.ContactNumber)null && (number2.type == numberType && number2.data.Equals(number, StringComparison.InvariantCultureIgnoreCase)))
+                            if (contactNumber != (SparkManager.ContactNumber)null && (contactNumber.type == numberType && contactNumber.data.Equals(number, StringComparison.InvariantCultureIgnoreCase)))
                             {
                                 return contact;
                             }
@@ -900,22 +900,22 @@ namespace dorlanix.Info
         {
             if (onexid != "")
             {
-                Contact contact = null;
-                foreach (Contact contact2 in this)
+                Contact fallback = null;
+                foreach (Contact contact in this)
                 {
-                    if (contact2 != null && contact2.OneXId == onexid)
+                    if (contact != null && contact.OneXId == onexid)
                     {
-                        if (contact2.Id != -1)
+                        if (contact.Id != -1)
                         {
-                            return contact2;
+                            return contact;
                         }
-                        if (contact == null)
+                        if (fallback == null)
                         {
-                            contact = contact2;
+                            fallback = contact;
                         }
                     }
                 }
-                return contact;
+                return fallback;
             }
             return null;
         }
