@@ -387,8 +387,7 @@ namespace dorlanix.Info
         /// </summary>
         private void Load(int id, Contact[] list)
         {
-            object obj = lockObject;
-            lock (obj)
+            lock (lockObject)
             {
                 if (id == this.requestId)
                 {
@@ -563,8 +562,7 @@ namespace dorlanix.Info
         /// </summary>
         public void Search(string searchText, bool allowNumberSearch)
         {
-            object obj = lockObject;
-            lock (obj)
+            lock (lockObject)
             {
                 if (string.IsNullOrWhiteSpace(searchText))
                 {
@@ -635,8 +633,7 @@ namespace dorlanix.Info
         /// </summary>
         public void SearchAdvanced(Dictionary<string, string> searchParams)
         {
-            object obj = lockObject;
-            lock (obj)
+            lock (lockObject)
             {
                 this.requestId = SearchContacts.GetNextId();
                 this.lastAdvancedSearchId = this.requestId;
