@@ -301,7 +301,7 @@ namespace dorlanix.ViewModel
         {
             get
             {
-                return (int)( (int)config.VideoPerformanceMode );
+                return (int)config.VideoPerformanceMode;
             }
             set
             {
