@@ -230,8 +230,8 @@ namespace dorlanix.Config
 
                     InstallConfig installConfig = (InstallConfig)Deserialize(defaultPath, fileInstallConfig, typeof(InstallConfig));
                     AdminConfig.installConfig.Load(installConfig);
-                    InstallConfig installConfig2 = (InstallConfig)Deserialize(installPath, fileInstallConfig, typeof(InstallConfig));
-                    AdminConfig.installConfig.Load(installConfig2);
+                    InstallConfig installInstallConfig = (InstallConfig)Deserialize(installPath, fileInstallConfig, typeof(InstallConfig));
+                    AdminConfig.installConfig.Load(installInstallConfig);
 
                     // Feature button labels are read only from the installation folder.
                     FeatureButtonLabels featureLabels = (FeatureButtonLabels)Deserialize(installPath, fileFeatureButtonLabels, typeof(FeatureButtonLabels));

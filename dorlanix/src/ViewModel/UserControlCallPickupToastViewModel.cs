@@ -53,12 +53,12 @@ namespace dorlanix.ViewModel
             {
                 // Only the first call-info entry is shown; Update guarantees the list has at least
                 // one.
-                string strTemp1 = this.feature.callInfoList[0].called_name ?? string.Empty;
-                string strTemp2 = this.feature.callInfoList[0].called_num ?? string.Empty;
+                string calledName = this.feature.callInfoList[0].called_name ?? string.Empty;
+                string calledNumber = this.feature.callInfoList[0].called_num ?? string.Empty;
                 // Example: name "Ann" and number "" give "Ann " which trims to "Ann"; both empty
                 // give an empty string, leaving the label followed by a single space.
-                string strTemp = strTemp1.Trim() + " " + strTemp2.Trim();
-                return string.Format("{0} {1}", Utility.GetResourceString("String_LabelCallFor"), strTemp.Trim());
+                string nameAndNumber = calledName.Trim() + " " + calledNumber.Trim();
+                return string.Format("{0} {1}", Utility.GetResourceString("String_LabelCallFor"), nameAndNumber.Trim());
             }
         }
 

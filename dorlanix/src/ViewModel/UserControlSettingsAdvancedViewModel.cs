@@ -199,7 +199,7 @@ namespace dorlanix.ViewModel
         public void BuildQoSConfiguration()
         {
             int audioPHB = WindowLaunchPad.SparkConfig.AudioPhb;
-            int specification = UserConfigManager.QualityOfService.UserSpecifiedDSCPValueForAudio;
+            int userDscp = UserConfigManager.QualityOfService.UserSpecifiedDSCPValueForAudio;
 
             // QoS is editable except under the CS1000 signalling protocol.
             this.IsQoSEnabled = (EndpointManager.SignalProtocol == etSignalProtocol.CS1000) ? false : true;
@@ -209,7 +209,7 @@ namespace dorlanix.ViewModel
             if (audioPHB == -1)
             {
                 this.CheckDscpAudio = false;
-                this.DscpAudio = specification.ToString();
+                this.DscpAudio = userDscp.ToString();
             }
             else
             {
@@ -218,12 +218,12 @@ namespace dorlanix.ViewModel
             }
 
             int audio802Priority = WindowLaunchPad.SparkConfig.Audio802Priority;
-            int specification2 = UserConfigManager.QualityOfService.UserSpecifiedLayer2PriorityValueForAudio;
+            int userPriority = UserConfigManager.QualityOfService.UserSpecifiedLayer2PriorityValueForAudio;
 
             if (audio802Priority == -1)
             {
                 this.CheckPriority = false;
-                this.Priority = specification2.ToString();
+                this.Priority = userPriority.ToString();
             }
             else
             {

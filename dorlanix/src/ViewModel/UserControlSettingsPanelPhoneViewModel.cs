@@ -733,15 +733,15 @@ namespace dorlanix.ViewModel
 
         private void AddMobileNumber()
         {
-            string mobile1 = string.Empty;
+            string mobileNumber = string.Empty;
             UserControlSettingsAccountMobileViewModel umvm = UserControlSettingsAccountMobileViewModel.GetInstance();
             if (umvm != null)
             {
-                mobile1 = umvm.PhoneNumber;
-                if (!string.IsNullOrEmpty(mobile1))
+                mobileNumber = umvm.PhoneNumber;
+                if (!string.IsNullOrEmpty(mobileNumber))
                 {
                     PhoneNumber phoneNumber = new PhoneNumber();
-                    phoneNumber.Number = mobile1;
+                    phoneNumber.Number = mobileNumber;
                     phoneNumber.Name = System.Windows.Application.Current.FindResource("String_LabelMobile").ToString();
                     RingPhoneNumber ringPhoneNumber = new RingPhoneNumber(phoneNumber);
                     if (oneXpsManager.RingMobileNumber == true)

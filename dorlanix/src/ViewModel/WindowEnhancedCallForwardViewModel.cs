@@ -432,7 +432,7 @@ namespace dorlanix.ViewModel
             // A second Apply while groups are still being sent is ignored.
             if (invocationInProgress) return;
 
-            List<string> activeCalls = new List<string>();
+            List<string> queuedPrefixes = new List<string>();
 
             changedAttributes.Clear();
             // featureData must already be set here, because it is dereferenced without a check.
@@ -456,21 +456,21 @@ namespace dorlanix.ViewModel
                 // "galdevia-cm-cfall-external-dest" becomes "galdevia-cm-cfall-external". Dest and
                 // action for that prefix are always sent together as a pair.
                 string prefix = name.Remove(name.LastIndexOf("-"));
-                string d = prefix + "-dest";
-                string a = prefix + "-action";
+                string destName = prefix + "-dest";
+                string actionName = prefix + "-action";
 
                 // If both dest and action of a group changed, the group is queued only once.
-                if (activeCalls.Contains(prefix)) continue;
+                if (queuedPrefixes.Contains(prefix)) continue;
 
-                activeCalls.Add(prefix);
+                queuedPrefixes.Add(prefix);
 
                 Galdevia.UCA.SparkManager.ASTFeatureAttribute[] attrs = new ASTFeatureAttribute[2];
                 attrs[0] = new ASTFeatureAttribute();
-                attrs[0].name = d;
-                attrs[0].value = GetAttribute(d);
+                attrs[0].name = destName;
+                attrs[0].value = GetAttribute(destName);
                 attrs[1] = new ASTFeatureAttribute();
-                attrs[1].name = a;
-                attrs[1].value = GetAttribute(a);
+                attrs[1].name = actionName;
+                attrs[1].value = GetAttribute(actionName);
 
                 changedAttributes.Add(attrs);
             }
@@ -500,14 +500,14 @@ namespace dorlanix.ViewModel
 
             if (changedAttributes.Count > 0)
             {
-                Galdevia.UCA.SparkManager.ASTFeatureAttribute attr0 = changedAttributes[0][0];
-                Galdevia.UCA.SparkManager.ASTFeatureAttribute attr1 = changedAttributes[0][1];
+                Galdevia.UCA.SparkManager.ASTFeatureAttribute destAttr = changedAttributes[0][0];
+                Galdevia.UCA.SparkManager.ASTFeatureAttribute actionAttr = changedAttributes[0][1];
 
                 // The group counts as stored only when the server now reports the action that was
                 // sent. The destination must also match, unless the action sent was "off".
-                if (IsSameAttrValues(attr1.value, GetAttribute(attr1.name)))
+                if (IsSameAttrValues(actionAttr.value, GetAttribute(actionAttr.name)))
                 {
-                    if (IsSameAttrValues(attr0.value, GetAttribute(attr0.name)) || attr1.value == "off")
+                    if (IsSameAttrValues(destAttr.value, GetAttribute(destAttr.name)) || actionAttr.value == "off")
                     {
                         // If the server state does not match, the group stays at the head of the
                         // queue. No further request is sent from here and the invocation stays in

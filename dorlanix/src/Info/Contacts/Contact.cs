@@ -235,27 +235,27 @@ namespace dorlanix.Info.Contacts
             add
             {
                 var handler = this.propertyChangedHandler;
-                PropertyChangedEventHandler handler2;
+                PropertyChangedEventHandler compare;
                 do
                 {
-                    handler2 = handler;
-                    var handler3 = Delegate.Combine(handler2, value) as PropertyChangedEventHandler;
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.propertyChangedHandler, handler3, handler2);
+                    compare = handler;
+                    var updated = Delegate.Combine(compare, value) as PropertyChangedEventHandler;
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.propertyChangedHandler, updated, compare);
                 }
-                while (handler != handler2);
+                while (handler != compare);
             }
 
             remove
             {
                 var handler = this.propertyChangedHandler;
-                PropertyChangedEventHandler handler2;
+                PropertyChangedEventHandler compare;
                 do
                 {
-                    handler2 = handler;
-                    var handler3 = Delegate.Remove(handler2, value) as PropertyChangedEventHandler;
-                    handler = System.Threading.Interlocked.CompareExchange(ref this.propertyChangedHandler, handler3, handler2);
+                    compare = handler;
+                    var updated = Delegate.Remove(compare, value) as PropertyChangedEventHandler;
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.propertyChangedHandler, updated, compare);
                 }
-                while (handler != handler2);
+                while (handler != compare);
             }
         }
 
