@@ -254,16 +254,15 @@ namespace dorlanix.Info
                         incoming.Add(entry);
                         break;
                     case CallLogEntry.TYPE.OUTGOING:
-                        outgoing.Add(entry);
-                        // Re-sorts by Time so the last item is the most recent outgoing call,
-                        // which GetLastOutgoing reads. The same list object is refilled, so anyone
-                        // holding the Outgoing instance keeps seeing changes.
-                        List<CallLogEntry> sortedOutgoing = outgoing.OrderBy(e => e.Time).ToList();
-                        outgoing.Clear();
-                        foreach (CallLogEntry sortedEntry in sortedOutgoing)
+                        // Inserted in Time order, after entries of the same time, so the last item is
+                        // the most recent outgoing call, which GetLastOutgoing reads. The list object
+                        // stays the same, so anyone holding the Outgoing instance sees the change.
+                        int index = outgoing.Count;
+                        while (index > 0 && outgoing[index - 1].Time > entry.Time)
                         {
-                            outgoing.Add(sortedEntry);
+                            index--;
                         }
+                        outgoing.Insert(index, entry);
                         break;
 
                     case CallLogEntry.TYPE.MISSED:
