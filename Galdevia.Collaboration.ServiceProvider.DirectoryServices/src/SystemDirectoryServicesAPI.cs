@@ -16,12 +16,12 @@ namespace Galdevia.Collaboration.ServiceProvider.DirectoryServices {
                 // The returned domain object is owned by the caller, who disposes it when done.
                 var dom = System.DirectoryServices.ActiveDirectory.Domain.GetComputerDomain();
 
-                    // The domain name is logged only once per instance, after the first successful
-                    // lookup; a null domain leaves the flag unset so a later call logs again.
-                    if (!this.logged)
-                        LogTheDomain(dom);
+                // The domain name is logged only once per instance, after the first successful
+                // lookup; a null domain leaves the flag unset so a later call logs again.
+                if (!this.logged)
+                    LogTheDomain(dom);
 
-                    return dom;
+                return dom;
             }
         }
 

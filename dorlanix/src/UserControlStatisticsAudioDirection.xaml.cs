@@ -203,16 +203,13 @@ namespace dorlanix
                     UpdatePacketRate(metrics.commonRxTx.packetCount, metrics.commonRxTx.mediaFormat.audioFormat.packetSize);
                 }
 
+                JitterMax.Text = metrics.commonRx.maxJitterMs.ToString();
+                OneWayNetworkDelay.Text = metrics.commonRx.oneWayNetworkDelay.ToString();
                 if (metrics.commonRxTx != null)
                 {
                     PacketsReceived.Text = metrics.commonRxTx.packetCount.ToString();
                     Jitter.Text = metrics.commonRxTx.jitter.ToString();
-                }
-                JitterMax.Text = metrics.commonRx.maxJitterMs.ToString();
-                OneWayNetworkDelay.Text = metrics.commonRx.oneWayNetworkDelay.ToString();
-                //round loss percentage to just 0 decimal points
-                if (metrics.commonRxTx != null)
-                {
+                    //round loss percentage to just 0 decimal points
                     PacketLoss.Text = (metrics.commonRxTx.packetLossTotal / 100).ToString() + "%";
                 }
             }

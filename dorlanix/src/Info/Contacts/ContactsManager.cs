@@ -896,13 +896,9 @@ namespace dorlanix.Info.Contacts
                     var groupId = Contact.GetGroupId(cd);
                     // When the group changed, GroupId and GroupName are also set here after
                     // Update(cd).
-                    if (oldGroupId == groupId)
+                    contact.Update(cd);
+                    if (oldGroupId != groupId)
                     {
-                        contact.Update(cd);
-                    }
-                    else
-                    {
-                        contact.Update(cd);
                         contact.GroupId = groupId;
                         // The group may not exist. 
                         contact.GroupName = this.GetGroupNameById(groupId);

@@ -202,19 +202,11 @@ namespace dorlanix.Info.Presence
 						case PresenceSubscriptionType.PermanentIndividual:
 					        if (subscription.PermanentIndividualLinks > 0)
 					        {
-								if (this.PresenceSubsriptionType == SubscriptionType.TYPE.DynamicResourceList)
-								{
-									subscription.PermanentIndividualLinks--;
-								}
+								subscription.PermanentIndividualLinks--;
 								// Use 'subscribeSearchPresence' to subscribe to presence changes
-								else if(EndpointManager.UsingH323)
+								if (this.PresenceSubsriptionType != SubscriptionType.TYPE.DynamicResourceList && EndpointManager.UsingH323)
 								{
-									subscription.PermanentIndividualLinks--;
 									pendingSearchUnsubscriptions.Add(subscription);
-								}
-								else
-								{
-									subscription.PermanentIndividualLinks--;
 								}
 					        }
 							break;
