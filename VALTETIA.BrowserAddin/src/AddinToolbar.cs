@@ -104,15 +104,15 @@ namespace VALTETIA.BrowserAddin
         {
             try
             {
-                // Logging and language-pack setup run on their own STA thread, so the constructor
-                // does not wait for them.
-                System.Threading.Thread newThread = new System.Threading.Thread(InitAsync);
-                newThread.SetApartmentState(System.Threading.ApartmentState.STA);
-                newThread.Start();
-
                 Application.EnableVisualStyles();
 
                 InitializeComponent();
+
+                // Logging and language-pack setup run on their own STA thread, so the constructor
+                // does not wait for them. The button exists by then, as that thread sets it up.
+                System.Threading.Thread newThread = new System.Threading.Thread(InitAsync);
+                newThread.SetApartmentState(System.Threading.ApartmentState.STA);
+                newThread.Start();
             }
             catch (Exception e)
             {

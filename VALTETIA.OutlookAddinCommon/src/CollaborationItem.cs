@@ -152,14 +152,14 @@ namespace VALTETIA.OutlookAddinCommon
         {
             if (appointmentItem != null)
             {
-                // The body text and tags are removed only for tagged invitations, unless forced.
-                // The location is cleared in every case, even a location the user typed.
+                // The body text, tags and location are removed only for tagged invitations, unless
+                // forced, so an ordinary appointment keeps the location the user typed.
                 if (force || IsCollaborationInvitation(appointmentItem))
                 {
                     RemoveInvitationText(appointmentItem,OutlookMajorVersion);
                     RemoveCollaborationTags(appointmentItem);
+                    RemoveLocation(appointmentItem);
                 }
-                RemoveLocation(appointmentItem);
             }
         }
 

@@ -221,9 +221,9 @@ namespace dorlanix
                     sb.AppendLine("Stack trace: " + exception.InnerException .StackTrace);
                 }
 
-                // The filePath argument is not used; the file always goes to the log folder under
-                // DefaultStackTraceFileName and is overwritten each time.
-                File.WriteAllText(Path.Combine(Utility.GetLogPath(), DefaultStackTraceFileName), sb.ToString());
+                // The file goes to the folder filePath names, under DefaultStackTraceFileName, and is
+                // overwritten each time.
+                File.WriteAllText(Path.Combine(filePath, DefaultStackTraceFileName), sb.ToString());
             }
         }
     }

@@ -218,7 +218,7 @@ namespace Dorlanix.Tests
         private static void WritePolicies(string folder)
         {
             File.WriteAllText(Path.Combine(folder, "installconfig.xml"),
-                "<InstallConfig xmlns=\"" + Admin + "\"><SignalProtocol>1</SignalProtocol><CitrixMode>false</CitrixMode><EnableVideo>false</EnableVideo></InstallConfig>");
+                "<InstallConfig xmlns=\"" + Admin + "\"><SignalProtocol>1</SignalProtocol><CitrixMode>false</CitrixMode><EnableVideo>false</EnableVideo><MaxTrustCerts>3</MaxTrustCerts></InstallConfig>");
             File.WriteAllText(Path.Combine(folder, "customize.xml"),
                 "<Customize xmlns=\"" + Admin + "\">" +
                 "<Dialing><EnableDialingRules>1</EnableDialingRules></Dialing>" +

@@ -1,6 +1,7 @@
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 
+using Galdevia.UCA.PresenceNotificationService.Contract.Enums;
 using Galdevia.UCA.SparkManager;
 using Xunit;
 
@@ -63,6 +64,14 @@ namespace Dorlanix.Tests
             }
             while (self.UserId != "3001@example.com");
             Assert.Equal(AvailabilityState.Away, self.Presence.Availability);
+        }
+
+        [Fact]
+        public void AnAvailableContactsChannelIsReportedActive()
+        {
+            var channel = new PresenceElement { channel = PresenceChannel.TYPE.VOICE, state = PresenceState.TYPE.AVAILABLE };
+
+            Assert.Equal(ChannelPresenceState.Active, ChannelPresenceTranslator.Translate(new[] { channel })[0].State);
         }
     }
 }

@@ -84,6 +84,7 @@ namespace Dorlanix.Tests
             Assert.Equal((int)EnableOrDisableProperty.DisableProperty, ((UISettingsData)section("UISettings")).EnableTelephonySettings);
             Assert.Equal("department", ((DirectoryData)section("ADirectory")).CustomField);
             Assert.False(((InstallConfigData)section("InstallConfig")).CitrixMode.Value);
+            Assert.Equal(3, ((InstallConfigData)section("InstallConfig")).MaxTrustCerts);
 
             // login.xml keeps the user name but not the password.
             object[] credentials = { "3001", "secret" };
@@ -91,6 +92,22 @@ namespace Dorlanix.Tests
             Assert.False(kept);
             Assert.Equal("3001", credentials[0]);
             Assert.Equal("", credentials[1]);
+        }
+
+        [Fact]
+        public void ResettingThePrivateCallPageShowsTheSavedCodeAgain()
+        {
+            Configuration.Instance.PrivateCallFeatureCode = "*71";
+            Type pageType = typeof(UserConfigManager).Assembly.GetType("dorlanix.ViewModel.UserControlSettingsPrivateCallViewModel");
+            ViewModelBase page = (ViewModelBase)Activator.CreateInstance(pageType);
+            PropertyInfo featureCode = pageType.GetProperty("FeatureCode");
+            string shown = null;
+            page.PropertyChanged += (sender, e) => shown = e.PropertyName == "FeatureCode" ? (string)featureCode.GetValue(page) : shown;
+
+            featureCode.SetValue(page, "*99");
+            pageType.GetMethod("ResetSettings").Invoke(page, null);
+
+            Assert.Equal("*71", shown);
         }
 
         [Fact]

@@ -186,6 +186,11 @@ namespace Office.Tests
             Assert.DoesNotContain("meet.example.com", text);
             Assert.DoesNotContain("Chicago", text);
             Assert.Equal(string.Empty, appointment.Location);
+
+            // An ordinary appointment keeps the location the user typed.
+            var ordinary = new AppointmentItem { Subject = "Review", Location = "Room 4" };
+            CollaborationItem.RemoveCollaborationInvitation(ordinary, 14);
+            Assert.Equal("Room 4", ordinary.Location);
         }
     }
 }

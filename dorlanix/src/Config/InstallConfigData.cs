@@ -335,12 +335,7 @@ namespace dorlanix.Config
                 }
                 if (installConfig.MaxTrustCertsSpecified)
                 {
-                    // Only an explicit 0 is taken over. Any other specified value is ignored, and
-                    // the count stays at 6 or at whatever was set before.
-                    if (installConfig.MaxTrustCerts == 0)
-                    {
-                        MaxTrustCerts = 0;
-                    }
+                    MaxTrustCerts = installConfig.MaxTrustCerts;
                 }
                 if (installConfig.EnableOutlookPresenceForNonFavSpecified)
                 {

@@ -125,12 +125,13 @@ namespace dorlanix.Media
         }
 
         /// <summary>
-        /// The result of Open is discarded, so Play runs even when the open failed; only the Play
-        /// result reaches the caller.
+        /// When Open fails with -1, Play does not run and -1 reaches the caller; otherwise the
+        /// Play result does.
         /// </summary>
         static public int OpenAndPlay(string file, string device, Window window, bool loop, int time)
         {
-            AudioPlayer.Open(file, device, window);
+            if (AudioPlayer.Open(file, device, window) == -1)
+                return -1;
             return AudioPlayer.Play(loop, time);
         }
 

@@ -25,8 +25,20 @@ namespace dorlanix.ViewModel
             AccountCode = WindowLaunchPad.SparkConfig.PrivateCallAccountCode;
         }
 
-        public string FeatureCode { get; set; }
-        public string AccountCode { get; set; }
+        private string featureCode;
+        private string accountCode;
+
+        public string FeatureCode
+        {
+            get { return featureCode; }
+            set { featureCode = value; OnPropertyChanged("FeatureCode"); }
+        }
+
+        public string AccountCode
+        {
+            get { return accountCode; }
+            set { accountCode = value; OnPropertyChanged("AccountCode"); }
+        }
 
         public void SaveSettings()
         {

@@ -86,9 +86,9 @@ namespace dorlanix.Info.Presence
 
             switch (ups)
             {
-                // Away maps to Active, and the on-call and watching states map to Idle; these
+                // Available maps to Active, and the on-call and watching states map to Idle; these
                 // pairings are what the rest of the client receives.
-                case UserPresenceState.Away:
+                case UserPresenceState.Available:
                     cps = ChannelPresenceState.Active;
                     break;
                 case UserPresenceState.Busy:
